@@ -1,27 +1,19 @@
-using Privotec;
-using Privotec.Api.Quotes.Broker;
-using Privotec.CompositeControl;
-using Privotec.Core;
-using Privotec.Sdk;
-using Privotec.Sdk.Beans;
-using Privotec.Sdk.FuturePro;
-using Privotec.Interface;
-using Privotec.MqApi;
-using Privotec.UI;
-using Privotec.UI.Controls;
-using Privotec.UI.DependencyInjection;
-using Privotec.UI.WideService.Download;
-using Privotec.Util;
-using HICore.Entities;
+using Hevo;
+using Hevo.CompositeControl;
+using Hevo.Core;
+using Hevo.Sdk;
+using Hevo.Sdk.FuturePro;
+using Hevo.Interface;
+using Hevo.UI;
+using Hevo.UI.Controls;
+using Hevo.Util;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using Feature = Jalsavan.UI.Infrastructure.Navigation.Feature;
 using System.Xml.Linq;
-using HICore;
-using Privotec.Sdk.ModuleModel;
-using Jalsavan.Sdk;
+using Hevo.Sdk.ModuleModel;
+using Ths.Sdk;
 using Flight.API;
 using System.Diagnostics;
 using System.Windows.Controls;
@@ -165,7 +157,7 @@ namespace Product.FuturePro
         /// </summary>
         /// <param name="msgType"></param>
         /// <param name="msg"></param>
-        public static void SendPrivotecMsgAsync(MsgType msgType, string msg)
+        public static void SendHevoMsgAsync(MsgType msgType, string msg)
         {
             ApiController.Instance.NotifyReciveDllMsgAsync((int)msgType, msg);
         }
@@ -183,10 +175,10 @@ namespace Product.FuturePro
             }
             //已登录,但交易服务未启动
             else if (FlightCache.flightState == FlightState.Logined_OPen)
-                SendPrivotecMsgAsync(MsgType.ParentMsg_ShowWindow, ((int)WindowType.FutureLogin).ToString());
+                SendHevoMsgAsync(MsgType.ParentMsg_ShowWindow, ((int)WindowType.FutureLogin).ToString());
             //交易服务已经启动
             else if (FlightCache.flightState == FlightState.Trade_Connect)
-                SendPrivotecMsgAsync(MsgType.ParentMsg_ShowWindow, ((int)WindowType.FutureTradeMain).ToString());
+                SendHevoMsgAsync(MsgType.ParentMsg_ShowWindow, ((int)WindowType.FutureTradeMain).ToString());
         }
 
         /// <summary>
@@ -201,7 +193,7 @@ namespace Product.FuturePro
             }
             // Sends a StartType value on the ShowWindow message, not a WindowType, unlike the
             // other ShowWindow calls.
-            SendPrivotecMsgAsync(MsgType.ParentMsg_ShowWindow, ((int)StartType.StartLoginInTrade).ToString());
+            SendHevoMsgAsync(MsgType.ParentMsg_ShowWindow, ((int)StartType.StartLoginInTrade).ToString());
         }
 
         /// <summary>
@@ -219,10 +211,10 @@ namespace Product.FuturePro
             }
             //已登录,但交易服务未启动
             else if (FlightCache.flightState == FlightState.Logined_OPen)
-                SendPrivotecMsgAsync(MsgType.ParentMsg_ShowWindow, ((int)WindowType.FutureLogin).ToString());
+                SendHevoMsgAsync(MsgType.ParentMsg_ShowWindow, ((int)WindowType.FutureLogin).ToString());
             //交易服务已经启动
             else if (FlightCache.flightState == FlightState.Trade_Connect)
-                SendPrivotecMsgAsync(MsgType.ParentMsg_WarningShowWindow, ((int)WindowType.FutureTradeMain).ToString());
+                SendHevoMsgAsync(MsgType.ParentMsg_WarningShowWindow, ((int)WindowType.FutureTradeMain).ToString());
         }
 
         /// <summary>
@@ -247,7 +239,7 @@ namespace Product.FuturePro
                 }
                 else
                 {
-                    SendPrivotecMsgAsync(MsgType.ParentMsg_ShowWindow, ((int)windowType).ToString());
+                    SendHevoMsgAsync(MsgType.ParentMsg_ShowWindow, ((int)windowType).ToString());
                 }
 
             }
@@ -267,7 +259,7 @@ namespace Product.FuturePro
             }
             else
             {
-                SendPrivotecMsgAsync(msgType, msg);
+                SendHevoMsgAsync(msgType, msg);
             }
         }
 
@@ -277,7 +269,7 @@ namespace Product.FuturePro
         public static void ExitAccount(StartType startType = StartType.StartLogoutFromTrade)
         {
             MessageBoxControl messageBox = new MessageBoxControl("您确定要退出当前账号，更换其他账号登录吗？", message_box_button_type.Yes_No);
-            PrivotecWindow _messageBoxWindow = new PrivotecWindow(false, false)
+            HevoWindow _messageBoxWindow = new HevoWindow(false, false)
             {
                 Content = messageBox,
                 Width = 310,
@@ -301,7 +293,7 @@ namespace Product.FuturePro
             }
             else if (tag.ToString().Equals("FuturesSimulatedTradeExit", StringComparison.OrdinalIgnoreCase))
             {
-                SendPrivotecMsgAsync(MsgType.ParentMsg_SimulatedAccountChanged, ((int)TradeExitType.OnlyExit).ToString());
+                SendHevoMsgAsync(MsgType.ParentMsg_SimulatedAccountChanged, ((int)TradeExitType.OnlyExit).ToString());
             }
         }
 
@@ -312,7 +304,7 @@ namespace Product.FuturePro
         public static void SimulatedTradeOpenLogin(StartType startType, string otherMessage)
         {
             MessageBoxControl messageBox = new MessageBoxControl("您当前未登录同花顺账号，无法使用模拟交易\n是否去登录同花顺账号？", message_box_button_type.OK_Cancel);
-            PrivotecWindow _messageBoxWindow = new PrivotecWindow(false, false)
+            HevoWindow _messageBoxWindow = new HevoWindow(false, false)
             {
                 Content = messageBox,
                 Width = 310,
@@ -326,7 +318,7 @@ namespace Product.FuturePro
             {
                 if (FlightCache.flightState == FlightState.Logined_OPen)
                 {
-                    SendPrivotecMsgAsync(MsgType.ParentMsg_SimulatedAccountChanged, ((int)TradeSimulatedAccountChangedType.IntoFutureLogin).ToString());
+                    SendHevoMsgAsync(MsgType.ParentMsg_SimulatedAccountChanged, ((int)TradeSimulatedAccountChangedType.IntoFutureLogin).ToString());
                 }
                 // Runs after OK whatever the login state.
                 Helpers.NotifyRestart(false);
@@ -345,7 +337,7 @@ namespace Product.FuturePro
             {
                 string promote = "期货账户尚未登录,是否现在登录交易？";
                 MessageBoxControl messageBox = new MessageBoxControl(promote, message_box_button_type.OK_Cancel);
-                PrivotecWindow _messageBoxWindow = new PrivotecWindow(false, false)
+                HevoWindow _messageBoxWindow = new HevoWindow(false, false)
                 {
                     Content = messageBox,
                     Width = 310,
@@ -362,7 +354,7 @@ namespace Product.FuturePro
             {
                 if (FlightCache.flightState == FlightState.Logined_OPen)
                 {
-                    SendPrivotecMsgAsync(MsgType.ParentMsg_SimulatedAccountChanged, ((int)TradeSimulatedAccountChangedType.IntoFutureLogin).ToString());
+                    SendHevoMsgAsync(MsgType.ParentMsg_SimulatedAccountChanged, ((int)TradeSimulatedAccountChangedType.IntoFutureLogin).ToString());
                 }
                 LoginFuture(startType, otherMsg);
             }
@@ -372,17 +364,17 @@ namespace Product.FuturePro
         {
             // Reuses the SimulatedAccountChanged message type to carry the close-price-order
             // request.
-            SendPrivotecMsgAsync(MsgType.ParentMsg_SimulatedAccountChanged, ((int)TradeClosePriceOrderType.Default).ToString());
+            SendHevoMsgAsync(MsgType.ParentMsg_SimulatedAccountChanged, ((int)TradeClosePriceOrderType.Default).ToString());
         }
 
         /// <summary>
         /// Hides maximize and minimize buttons on prompt windows. The cast assumes the sender is a
-        /// PrivotecWindow.
+        /// HevoWindow.
         /// </summary>
         private static void TipWindow_Loaded(object sender, RoutedEventArgs e)
         {
-            (sender as PrivotecWindow).SetTitleContent("提示信息");
-            var privotecWindow = sender as PrivotecWindow;
+            (sender as HevoWindow).SetTitleContent("提示信息");
+            var privotecWindow = sender as HevoWindow;
             privotecWindow.CaptionBar.Title.Margin = new Thickness(5, 0, 0, 0);
             privotecWindow.MaximizeButton.Visibility = Visibility.Collapsed;
             privotecWindow.MinimizeButton.Visibility = Visibility.Collapsed;
@@ -476,7 +468,7 @@ namespace Product.FuturePro
                 return;
             }
             string futOrCode = await FutureHelper.GetFutOrderCode(futSecurity);
-            FutureOrderHelper.SendPrivotecMsgAsync(MsgType.ParentEmbedMsg_RequestPositionS, futOrCode);
+            FutureOrderHelper.SendHevoMsgAsync(MsgType.ParentEmbedMsg_RequestPositionS, futOrCode);
         }
 
         /// <summary>
@@ -500,7 +492,7 @@ namespace Product.FuturePro
                 return;
             }
             string futOrCode = await FutureHelper.GetFutOrderCode(futSecurity);
-            SendPrivotecMsgAsync(MsgType.ParentEmbedMsg_RequestPositionS, "remove_" + futOrCode);
+            SendHevoMsgAsync(MsgType.ParentEmbedMsg_RequestPositionS, "remove_" + futOrCode);
         }
 
         /// <summary>
@@ -530,7 +522,7 @@ namespace Product.FuturePro
                 return;
             }
             string futOrCode = await FutureHelper.GetFutOrderCode(futSecurity);
-            SendPrivotecMsgAsync(MsgType.ParentMsg_SetSecurityCode, futOrCode);
+            SendHevoMsgAsync(MsgType.ParentMsg_SetSecurityCode, futOrCode);
         }
 
         /// <summary>
@@ -593,7 +585,7 @@ namespace Product.FuturePro
                 return;
             }
             string futOrCode = await FutureHelper.GetFutOrderCode(futSecurity);
-            SendPrivotecMsgAsync(MsgType.ParentEmbedMsg_OpenOrderS, futOrCode);
+            SendHevoMsgAsync(MsgType.ParentEmbedMsg_OpenOrderS, futOrCode);
         }
 
         /// <summary>
@@ -648,7 +640,7 @@ namespace Product.FuturePro
                 return;
             }
             string futOrCode = await FutureHelper.GetFutOrderCode(futSecurity);
-            SendPrivotecMsgAsync(MsgType.ParentEmbedMsg_StopLossConditionOrderS, futOrCode);
+            SendHevoMsgAsync(MsgType.ParentEmbedMsg_StopLossConditionOrderS, futOrCode);
         }
 
         /// <summary>
@@ -695,7 +687,7 @@ namespace Product.FuturePro
                 return;
             }
             string futOrCode = await FutureHelper.GetFutOrderCode(futSecurity);
-            SendPrivotecMsgAsync(MsgType.ParentMsg_FuturesTradeConditionOrder, futOrCode);
+            SendHevoMsgAsync(MsgType.ParentMsg_FuturesTradeConditionOrder, futOrCode);
         }
 
         /// <summary>
@@ -809,12 +801,12 @@ namespace Product.FuturePro
             Security futSecurity = default(Security);
             SecurityHelper.IsForbidFutOrder(security, ref futSecurity);
             string futOrCode = await FutureHelper.GetFutOrderCode(futSecurity);
-            SendPrivotecMsgAsync(MsgType.ParentEmbedMsg_SecurityChanged, futOrCode);
+            SendHevoMsgAsync(MsgType.ParentEmbedMsg_SecurityChanged, futOrCode);
         }
 
         public static void HandleTradeLockChanged(string isOpen)
         {
-            SendPrivotecMsgAsync(MsgType.ParentEmbedMsg_TradeLock, isOpen);
+            SendHevoMsgAsync(MsgType.ParentEmbedMsg_TradeLock, isOpen);
         }
 
         public static UserControl GetTradeToolBar()

@@ -1,7 +1,6 @@
 using Flight.API;
 using Hevo.Core;
 using Hevo.Core.Protocols;
-using Hevo.Core.Storage;
 using Hevo.Sdk;
 using Hevo.Sdk.Internals;
 using Hevo.Sdk.ModuleModel;
@@ -11,7 +10,6 @@ using Hevo.UI.Theming;
 using Hevo.Util;
 using Hevo.Util.IPC;
 using Hevo.Util.Logs;
-using Product.Base;
 using System;
 using System.IO;
 using System.Linq;

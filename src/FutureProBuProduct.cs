@@ -1,6 +1,4 @@
 using Flight.Base;
-using Flight.Sdk;
-using Hevo.Api.Quotes;
 using Hevo.CompositeControl;
 using Hevo.Core;
 using Hevo.Core.Protocols;
@@ -9,13 +7,12 @@ using Hevo.Sdk.MultiScreen;
 using Hevo.UI.Controls;
 using Hevo.Util;
 using Hevo.Util.IPC;
-using Product.Base;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Windows;
-using Jalsavan.Sdk;
-using static Jalsavan.Sdk.AppService;
+using Ths.Sdk;
+using static Ths.Sdk.AppService;
 
 namespace Product.FuturePro
 {
@@ -189,7 +186,7 @@ namespace Product.FuturePro
                     AppContext.SetSwitch("Switch.System.Windows.Controls.Grid.StarDefinitionsCanExceedAvailableSpace", true);
                 }
                 await GridHeaderSchemeManager.Instance.InitConfigAsync();
-                await AppService.GetService<Jalsavan.Sdk.ISelfStockFun>().Query();
+                await AppService.GetService<Ths.Sdk.ISelfStockFun>().Query();
                 await MainContractClass.Getinstance().InitMainContractDetail();
             });
             var task2 = Task.Run(async () =>

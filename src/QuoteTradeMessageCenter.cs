@@ -60,9 +60,9 @@ namespace Product.FuturePro
         /// <summary>
         /// 初始化消息对接
         /// </summary>
-        public void Init()
+        public void InitLocalDllCallback()
         {
-            // Init attaches handlers without detaching earlier ones, so calling it twice makes
+            // InitLocalDllCallback attaches handlers without detaching earlier ones, so calling it twice makes
             // every command and message run twice. Dispose only removes the FutureHelper handler.
             ConsoleEvents.FutureHelper += Future_Command_binding_Executed;
             FutureOrderHelper.ReciveFlightMsgAction += OnReceiveFlightMsg;

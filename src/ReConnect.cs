@@ -1,20 +1,16 @@
 using Hevo.Core;
 using Hevo.Sdk;
-using Hevo.Sdk.UI;
 using Hevo.Util;
 using System;
-using Flight.Api.Core;
 using Flight.API;
 
 using System.Windows;
 
-using Hevo.Core.DataModel;
 using System.Windows.Threading;
 using System.Windows.Media.Effects;
 using System.Media;
 using System.Xml.Serialization;
 using Hevo.Sdk.FuturePro;
-using Hevo.Util.File;
 using Hevo.Common;
 
 namespace Product.FuturePro

@@ -1,0 +1,52 @@
+// Stand-in for the platform SDK (namespace Hevo.Core.Auth.V1): the sign-in token. The auth
+// centre's three answers (public key, session, passport) are JSON objects whose fields are read
+// into these classes. Not the platform's code: only the members the module calls.
+using Newtonsoft.Json;
+
+namespace Hevo.Core.Auth.V1
+{
+    public abstract class AuthCenterPart<T> where T : AuthCenterPart<T>, new()
+    {
+        /// <summary>Reads an auth-centre answer; null or empty text gives an empty part.</summary>
+        public static T LoadFromAuthCenterResponse(string response)
+        {
+            var part = new T();
+            if (!string.IsNullOrEmpty(response))
+                JsonConvert.PopulateObject(response, part);
+            return part;
+        }
+    }
+
+    public class AuthPublicKeyV1 : AuthCenterPart<AuthPublicKeyV1>
+    {
+        public string PublicKey { get; set; }
+    }
+
+    public class AuthSessionV1 : AuthCenterPart<AuthSessionV1>
+    {
+        public string UserID { get; set; }
+        public string SessionID { get; set; }
+        public string Account { get; set; }
+        public string InputUserName { get; set; }
+        public string InputPassword { get; set; }
+    }
+
+    /// <summary>What the user is entitled to. Every entitlement is off unless the auth centre says so.</summary>
+    public class AuthPassportV1 : AuthCenterPart<AuthPassportV1>
+    {
+        public bool IsLevel2 { get; set; }
+        public bool IsIndexFutureLevel2 { get; set; }
+        public bool IsDLFutureLevel2 { get; set; }
+        public bool IsZZFutureLevel2 { get; set; }
+        public bool IsGZFutureLevel2 { get; set; }
+    }
+
+    public class AuthTokenV1
+    {
+        public AuthPublicKeyV1 AuthPublicKey { get; set; }
+        public AuthSessionV1 Info { get; set; } = new AuthSessionV1();
+        public AuthPassportV1 AuthPassport { get; set; } = new AuthPassportV1();
+        public string UserId => Info?.UserID;
+        public bool IsGuest { get; set; }
+    }
+}

@@ -1,0 +1,13 @@
+// Stand-in for the platform SDK (namespace Hevo.UI.StandardWindows): dialog results. Not the
+// platform's code: only the members the module calls.
+namespace Hevo.UI.StandardWindows
+{
+    public enum StandardDialogResult
+    {
+        None,
+        OK,
+        Cancel,
+        Yes,
+        No,
+    }
+}
