@@ -1,9 +1,9 @@
-using Privotec.Core;
-using Privotec.Sdk;
-using Privotec.Sdk.Controls;
-using Privotec.Sdk.ModuleModel;
-using Privotec.UI;
-using Privotec.UI.Controls;
+using Hevo.Core;
+using Hevo.Sdk;
+using Hevo.Sdk.Controls;
+using Hevo.Sdk.ModuleModel;
+using Hevo.UI;
+using Hevo.UI.Controls;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -35,9 +35,9 @@ namespace Product.FuturePro
 		public Label NoResultLabel1 = new Label() { Content = "无相似个股", VerticalContentAlignment = VerticalAlignment.Center, HorizontalContentAlignment = HorizontalAlignment.Center };
 		public Label NoResultLabel2 = new Label() { Content = "无共同板块", VerticalContentAlignment = VerticalAlignment.Center, HorizontalContentAlignment = HorizontalAlignment.Center };
 
-		private Privotec.Core.Security _security = Privotec.Core.Security.BadSecurity;
+		private Hevo.Core.Security _security = Hevo.Core.Security.BadSecurity;
 
-		public Privotec.Core.Security security
+		public Hevo.Core.Security security
 		{
 			get
 			{
@@ -83,7 +83,7 @@ namespace Product.FuturePro
 			Widget grid = ModuleHost.CreateWidget(WidgetKeys.SecurityGrid);
 
 			(grid as IGridConf).SetGrid(FontKeys.Smaller);
-			(grid as IFunctionSettable).privotec_func = privotec_function.direct_block;
+			(grid as IFunctionSettable).hevo_func = hevo_function.direct_block;
 
 			return grid;
 		}
@@ -126,18 +126,18 @@ namespace Product.FuturePro
 			// chosen stock drives the shared-sector list.
 			List<WidgetGroup> castgroup = new List<WidgetGroup>();
 			this.stock_list.CastGroup = WidgetGroups.InLayout;
-			(this.stock_list as IMarketSupportable).support_markets = new List<Privotec.Core.Market> { Privotec.Core.Markets.ShanghaiStockA, Privotec.Core.Markets.ShanghaiStockB, Privotec.Core.Markets.ShanghaiRisk, Privotec.Core.Markets.ShenzhenStockA, Privotec.Core.Markets.ShenzhenStockB };
+			(this.stock_list as IMarketSupportable).support_markets = new List<Hevo.Core.Market> { Hevo.Core.Markets.ShanghaiStockA, Hevo.Core.Markets.ShanghaiStockB, Hevo.Core.Markets.ShanghaiRisk, Hevo.Core.Markets.ShenzhenStockA, Hevo.Core.Markets.ShenzhenStockB };
 			castgroup.Add(WidgetGroups.Number01);
 			this.stock_list.CastGroups = castgroup;
 
-			(this.stock_list as IBlockSettable).block = Privotec.Core.Blocks.ai_similiarty_type;
+			(this.stock_list as IBlockSettable).block = Hevo.Core.Blocks.ai_similiarty_type;
 
-			(this.stock_list as IFunctionSettable).privotec_func = privotec_function.forward_security;
+			(this.stock_list as IFunctionSettable).hevo_func = hevo_function.forward_security;
 			this.block_list = create_security_grid_by_collection_id();
 
-			(this.block_list as IBlockSettable).block = Privotec.Core.Blocks.ai_similarty_belong_block_type;
+			(this.block_list as IBlockSettable).block = Hevo.Core.Blocks.ai_similarty_belong_block_type;
 
-			(this.block_list as IFunctionSettable).privotec_func = privotec_function.forward_security;
+			(this.block_list as IFunctionSettable).hevo_func = hevo_function.forward_security;
 
 			Grid.SetColumn(this.stock_list, 0);
 			Grid.SetColumn(this.block_list, 1);
@@ -202,9 +202,9 @@ namespace Product.FuturePro
 		/// Needs list_data filled first, since CalcData matches returned securities against it by
 		/// code.
 		/// </summary>
-		public void DoReqplySubReqsecurityHandle(Privotec.Core.SearchLikeSecurityReplyData reply_data)
+		public void DoReqplySubReqsecurityHandle(Hevo.Core.SearchLikeSecurityReplyData reply_data)
 		{
-			Privotec.Core.RealtimeReplyData result = this.CalcData(reply_data.securities, this.list_data);
+			Hevo.Core.RealtimeReplyData result = this.CalcData(reply_data.securities, this.list_data);
 
 			(this.stock_list as ISetStockPoolDataSettable).StockPoolData = result;
 			(this.stock_list as ILocalSecuritiesSettable).local_securities = reply_data.securities;
@@ -231,7 +231,7 @@ namespace Product.FuturePro
 		/// async void with an empty catch: a bad reply or failed request leaves the previous
 		/// display untouched.
 		/// </summary>
-		public async void DoReqplyReqsecurityHandle(Privotec.Core.InfoServerFileReplyData reply_data)
+		public async void DoReqplyReqsecurityHandle(Hevo.Core.InfoServerFileReplyData reply_data)
 		{
 			try
 			{
@@ -259,7 +259,7 @@ namespace Product.FuturePro
 				var rsp_v2 = v2_rsp_99;
 				// The reply object is built off the UI thread; the await resumes on it before the
 				// grids are updated.
-				Privotec.Core.SearchLikeSecurityReplyData searchLikeSecurityReplyData = await Task.Run(() => new Privotec.Core.SearchLikeSecurityReplyData(rsp_v2));
+				Hevo.Core.SearchLikeSecurityReplyData searchLikeSecurityReplyData = await Task.Run(() => new Hevo.Core.SearchLikeSecurityReplyData(rsp_v2));
 
 				this.DoReqplySubReqsecurityHandle(searchLikeSecurityReplyData);
 			}
@@ -277,7 +277,7 @@ namespace Product.FuturePro
 			string base64 = Convert.ToBase64String(System.Text.Encoding.GetEncoding("gbk").GetBytes(path));
 			var v2_rsp_98 = await NewProtocol.DataCenter.RequestInfoServerFileBase64V2(base64);
 			var rsp_v2 = v2_rsp_98;
-			Privotec.Core.InfoServerFileReplyData infoServerFileReplyData = await Task.Run(() => new Privotec.Core.InfoServerFileReplyData(rsp_v2));
+			Hevo.Core.InfoServerFileReplyData infoServerFileReplyData = await Task.Run(() => new Hevo.Core.InfoServerFileReplyData(rsp_v2));
 			this.DoReqplyReqsecurityHandle(infoServerFileReplyData);
 		}
 
@@ -287,22 +287,22 @@ namespace Product.FuturePro
 		/// Builds one row per matched security with the ratio text and whether it is already
 		/// overlapped on the chart.
 		/// </summary>
-		Privotec.Core.RealtimeReplyData CalcData(List<Privotec.Core.Security> securities,List<AiSimilaityData> list_data)
+		Hevo.Core.RealtimeReplyData CalcData(List<Hevo.Core.Security> securities,List<AiSimilaityData> list_data)
 		{
-			Dictionary<Privotec.Core.Security, Dictionary<Privotec.Core.Field, object>> item = new Dictionary<Privotec.Core.Security, Dictionary<Privotec.Core.Field, object>>();
+			Dictionary<Hevo.Core.Security, Dictionary<Hevo.Core.Field, object>> item = new Dictionary<Hevo.Core.Security, Dictionary<Hevo.Core.Field, object>>();
 
 			foreach (AiSimilaityData data in list_data)
 			{
-				List<Privotec.Core.Security> l = securities.FindAll(i => i.Code.ToString() == data.code);
-				foreach (Privotec.Core.Security security in l)
+				List<Hevo.Core.Security> l = securities.FindAll(i => i.Code.ToString() == data.code);
+				foreach (Hevo.Core.Security security in l)
 				{           
 					// When one code matches several markets, only the Shanghai/Shenzhen A-share
 					// listing is kept; a unique match is kept whatever its market.
 					if (l.Count <= 1 || security.Market.IsOneOfShanghaiShenzhenStockA())
 					{
-						Dictionary<Privotec.Core.Field, object> table = new Dictionary<Privotec.Core.Field, object>();
-						Privotec.Core.QuoteField f1 = Privotec.Core.Data.DataModelConstants.GetQuoteField(900010);
-						Privotec.Core.QuoteField f2 = Privotec.Core.Data.DataModelConstants.GetQuoteField(900011);
+						Dictionary<Hevo.Core.Field, object> table = new Dictionary<Hevo.Core.Field, object>();
+						Hevo.Core.QuoteField f1 = Hevo.Core.Data.DataModelConstants.GetQuoteField(900010);
+						Hevo.Core.QuoteField f2 = Hevo.Core.Data.DataModelConstants.GetQuoteField(900011);
 						// Ratio is a fraction: "0.8532" becomes "85.3%". A non-numeric ratio
 						// throws and the whole reply is dropped.
 						double temp = (Convert.ToDouble(data.ratio))*100;
@@ -320,7 +320,7 @@ namespace Product.FuturePro
 
 				}
 			}
-			Privotec.Core.RealtimeReplyData result = new Privotec.Core.RealtimeReplyData(item);
+			Hevo.Core.RealtimeReplyData result = new Hevo.Core.RealtimeReplyData(item);
 
 			return result;
 		}

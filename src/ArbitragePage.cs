@@ -1,4 +1,4 @@
-using Jalsavan.Sdk.DiyArbitrage;
+using Ths.Sdk.DiyArbitrage;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,7 +17,7 @@ using Hevo.UI;
 using Hevo.Sdk;
 using Hevo.Util;
 using Hevo.BusinessModule;
-using Jalsavan.Sdk;
+using Ths.Sdk;
 using Hevo.UI.Controls;
 using Hevo.Sdk.ModuleModel;
 using Hevo.CompositeControl;
@@ -279,7 +279,7 @@ namespace Product.FuturePro
             // selection made during construction is not saved.
             if (this.IsVisible)
             {
-                Jalsavan.Sdk.CbasControl.CBASSendNavigation(_headerMain.SelectedItem, true);
+                Ths.Sdk.CbasControl.CBASSendNavigation(_headerMain.SelectedItem, true);
                 _ownerParentWindow.WindowConfig.SetSelectedTitle(PageNames.GetPageIndex(PageNames.ArbitragePage), _headerMain.SelectedIndex);
             }
 

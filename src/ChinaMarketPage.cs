@@ -9,20 +9,20 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Media;
 
-using Privotec.UI;
-using Privotec.UI.Controls;
-using Privotec.Sdk;
-using Privotec.Sdk.ModuleModel;
-using Privotec.Core;
-using Privotec.Core.Protocols;
-using Privotec.Core.Extension;
-using Privotec.Interface;
-using Privotec.Util;
-using Privotec.CompositeControl;
+using Hevo.UI;
+using Hevo.UI.Controls;
+using Hevo.Sdk;
+using Hevo.Sdk.ModuleModel;
+using Hevo.Core;
+using Hevo.Core.Protocols;
+using Hevo.Core.Extension;
+using Hevo.Interface;
+using Hevo.Util;
+using Hevo.CompositeControl;
 
 using Product.Base;
 
-using Jalsavan.Sdk;
+using Ths.Sdk;
 using Flight.Base;
 using Flight.Sdk;
 
@@ -117,7 +117,7 @@ namespace Product.FuturePro
         private GridLength _zeroLength = new GridLength(ZERO_WIDTH, GridUnitType.Star);
 
         // 展开折叠的按钮
-        private PrivotecSwitchIcon _rightButton;
+        private HevoSwitchIcon _rightButton;
         private readonly string _leftImage = "GeometryGroup.LeftPanel";
         private readonly string _rightImage = "GeometryGroup.RightPanel";
 
@@ -130,10 +130,10 @@ namespace Product.FuturePro
 
         #endregion
 
-        private PrivotecTag _indexRadio;
-        private PrivotecTag _regionRadio;
-        private PrivotecTag _industryRadio;
-        private PrivotecTag _ideaRadio;
+        private HevoTag _indexRadio;
+        private HevoTag _regionRadio;
+        private HevoTag _industryRadio;
+        private HevoTag _ideaRadio;
 
         private Widget _InfosWidget;
 
@@ -182,10 +182,10 @@ namespace Product.FuturePro
         private Popup _ideaMenu;
         private Popup _industryMenu;
 
-        public PrivotecCustomComboBox IdeaBtn = new PrivotecCustomComboBox { NameKey = "Product.ConceptStock", Padding = new Thickness(7, 0, 0, 0) };
-        public PrivotecCustomComboBox IndustryBtn = new PrivotecCustomComboBox { NameKey = "Product.IndustryStock", Padding = new Thickness(7, 0, 0, 0) };
-        public PrivotecCustomComboBox RegionBtn = new PrivotecCustomComboBox { NameKey = "Product.RegionStock", Padding = new Thickness(7, 0, 0, 0) };
-        public PrivotecCustomComboBox IndexBtn = new PrivotecCustomComboBox { NameKey = "Product.IndexStock", Padding = new Thickness(7, 0, 0, 0) };
+        public HevoCustomComboBox IdeaBtn = new HevoCustomComboBox { NameKey = "Product.ConceptStock", Padding = new Thickness(7, 0, 0, 0) };
+        public HevoCustomComboBox IndustryBtn = new HevoCustomComboBox { NameKey = "Product.IndustryStock", Padding = new Thickness(7, 0, 0, 0) };
+        public HevoCustomComboBox RegionBtn = new HevoCustomComboBox { NameKey = "Product.RegionStock", Padding = new Thickness(7, 0, 0, 0) };
+        public HevoCustomComboBox IndexBtn = new HevoCustomComboBox { NameKey = "Product.IndexStock", Padding = new Thickness(7, 0, 0, 0) };
 
         #region Constructor
         public ChinaMarketPage(LayoutWindow ownerWindow)
@@ -494,11 +494,11 @@ namespace Product.FuturePro
             // panel's current collapsed or expanded state.
             if (_ownerWindow.FuturePageLayoutManagerInstance.GetValue("ControlVisibityStatus") == "true")
             {
-                this._rightButton = new PrivotecSwitchIcon(_leftImage, _rightImage, null, true);
+                this._rightButton = new HevoSwitchIcon(_leftImage, _rightImage, null, true);
             }
             else
             {
-                this._rightButton = new PrivotecSwitchIcon(_rightImage, _leftImage, null, true);
+                this._rightButton = new HevoSwitchIcon(_rightImage, _leftImage, null, true);
             }
             this._rightButton.MouseLeftButtonDown += RightButton_MouseLeftButtonDown;
             this._headerMain.InnerTab.RightSettingContent = this._rightButton;
@@ -512,7 +512,7 @@ namespace Product.FuturePro
             _itemSSHSCs = _headerMain.add_tag_and_item("Product.SsHk");
             _itemCDRs = _headerMain.add_tag_and_item("Product.CDR");
             _itemBShares = _headerMain.add_tag_and_item("Product.HsB");
-            _itemETFs = _headerMain.add_tag_and_item("Product.JalsavanFund");
+            _itemETFs = _headerMain.add_tag_and_item("Product.ThsFund");
             _itemREITs = _headerMain.add_tag_and_item("Product.REITs");
         }
 
@@ -603,7 +603,7 @@ namespace Product.FuturePro
         {
             var thirdbar = new BlockThirdBar();
             thirdbar.RadioChanged += ThirdBarBarRadioChanged;
-            thirdbar.AddButtonMapping("Product.JalsavanIndex", BlockBarCommand.index, Blocks.jalsavan_hs_bk);
+            thirdbar.AddButtonMapping("Product.ThsIndex", BlockBarCommand.index, Blocks.jalsavan_hs_bk);
             thirdbar.AddButtonMapping("Product.IndustryIndex", BlockBarCommand.index, Blocks.hy_index_bk);
             thirdbar.AddButtonMapping("Product.Concept", BlockBarCommand.index, Blocks.gn_index_bk);
             thirdbar.AddButtonMapping("Product.WindDirection", BlockBarCommand.index, Blocks.dp_fx_bk);
@@ -1075,9 +1075,9 @@ namespace Product.FuturePro
         }
         #endregion
         #region 指标菜单
-        PrivotecPopupHotKeyControl make_index_menu()
+        HevoPopupHotKeyControl make_index_menu()
         {
-            var hotKeyPopup = new PrivotecPopupHotKeyControl();
+            var hotKeyPopup = new HevoPopupHotKeyControl();
             hotKeyPopup.PreviewKeyDownAction += IndexMenuHotKeyHandler;
 
             var totalPanel = new StackPanel();
@@ -1199,7 +1199,7 @@ namespace Product.FuturePro
         /// CheckedEvent by hand makes the bar reapply a new block or security chosen for the same
         /// button.
         /// </summary>
-        public void SetDropTagChecked(PrivotecTag radio)
+        public void SetDropTagChecked(HevoTag radio)
         {
             if (radio.IsChecked == false)
             {
@@ -1213,9 +1213,9 @@ namespace Product.FuturePro
         #endregion
         #region 地域菜单
 
-        PrivotecPopupHotKeyControl make_region_menu()
+        HevoPopupHotKeyControl make_region_menu()
         {
-            var hotKeyPopup = new PrivotecPopupHotKeyControl();
+            var hotKeyPopup = new HevoPopupHotKeyControl();
             hotKeyPopup.PreviewKeyDownAction += RegionMenuHotKeyHandler;
 
             var totalPanel = new StackPanel();
@@ -1336,9 +1336,9 @@ namespace Product.FuturePro
         /// left. _numPanel and _dicIndexWrapPanel are replaced, so SetFocus and the key handler
         /// must use these new instances.
         /// </summary>
-        PrivotecPopupHotKeyControl MakeIdeaMenu()
+        HevoPopupHotKeyControl MakeIdeaMenu()
         {
-            var hotKeyPopup = new PrivotecPopupHotKeyControl();
+            var hotKeyPopup = new HevoPopupHotKeyControl();
             _numPanel = new DockPanel();
             _dicIndexWrapPanel = new Dictionary<int, WrapPanel>();
             hotKeyPopup.PreviewKeyDownAction += MenuHotKeyHandle;
@@ -1659,9 +1659,9 @@ namespace Product.FuturePro
             }
         }
 
-        PrivotecPopupHotKeyControl make_industry_menu()
+        HevoPopupHotKeyControl make_industry_menu()
         {
-            var hotKeyPopup = new PrivotecPopupHotKeyControl();
+            var hotKeyPopup = new HevoPopupHotKeyControl();
             hotKeyPopup.PreviewKeyDownAction += IndustryMenuHotKeyHandle;
 
             var totalPanel = new StackPanel();
@@ -1701,7 +1701,7 @@ namespace Product.FuturePro
         }
         #endregion
         #region 指标选择器
-        PrivotecCustomComboBox Get_index_stock_menu()
+        HevoCustomComboBox Get_index_stock_menu()
         {
             IndexBtn.MouseLeftButtonDown += IndexStockMenuMouseLeftDown;
 
@@ -1785,7 +1785,7 @@ namespace Product.FuturePro
         }
         #endregion
         #region 地域股选择器
-        PrivotecCustomComboBox Get_region_stock_menu()
+        HevoCustomComboBox Get_region_stock_menu()
         {
             RegionBtn.MouseLeftButtonDown += RegionStockMouseLeftButtonDown;
             RegionBtn.TitleBlock.MouseDown += RegionStockWithTitleMouseDown;
@@ -1923,7 +1923,7 @@ namespace Product.FuturePro
             }
         }
 
-        PrivotecCustomComboBox Get_idea_stock_menu()
+        HevoCustomComboBox Get_idea_stock_menu()
         {
             IdeaBtn.MouseLeftButtonDown += IdeaStockMenuButtonDown;
             IdeaBtn.TitleBlock.MouseDown += IdeaStockMenuWithTitleMouseDown;
@@ -2046,7 +2046,7 @@ namespace Product.FuturePro
             }
         }
 
-        PrivotecCustomComboBox Get_industry_stock_menu()
+        HevoCustomComboBox Get_industry_stock_menu()
         {
             IndustryBtn.MouseLeftButtonDown += IndustryStockMenuLeftButtonDown;
             IndustryBtn.TitleBlock.MouseDown += IndustryStockMenuWithTitleMouseDown;
@@ -2610,7 +2610,7 @@ namespace Product.FuturePro
             }
         }
 
-        public void SetBlock(PrivotecTag button, Block block)
+        public void SetBlock(HevoTag button, Block block)
         {
             // Tags without a BarCommandInfo are ignored; the block is read when the radio's
             // Checked event fires.

@@ -1,8 +1,8 @@
-using Privotec.Core;
-using Privotec.Sdk;
-using Privotec.Sdk.ModuleModel;
-using Privotec.UI;
-using Privotec.UI.Controls;
+using Hevo.Core;
+using Hevo.Sdk;
+using Hevo.Sdk.ModuleModel;
+using Hevo.UI;
+using Hevo.UI.Controls;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;

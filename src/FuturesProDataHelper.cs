@@ -1,4 +1,4 @@
-using Privotec.Core;
+using Hevo.Core;
 using System.Collections.Generic;
 
 
@@ -19,7 +19,7 @@ namespace Product.FuturePro
         /// KeyNotFoundException. Futures and option markets, Hong Kong futures included, share the
         /// IndexFuture layout; a duplicate key would throw when the type initializes.
         /// </summary>
-        public static Dictionary<Privotec.Core.Market, string> MarketToQuotationLayoutKey = new Dictionary<Privotec.Core.Market, string>(){
+        public static Dictionary<Hevo.Core.Market, string> MarketToQuotationLayoutKey = new Dictionary<Hevo.Core.Market, string>(){
     { Markets.ShanghaiIndex, QuotationLayoutKeys.INDEX },
 {Markets.ShenzhenIndex, QuotationLayoutKeys.INDEX},
     { Markets.UZZI, QuotationLayoutKeys.INDEX },

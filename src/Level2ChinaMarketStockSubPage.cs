@@ -1,25 +1,25 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Privotec.Interface;
-using Privotec.Interface.Rpc;
-using Privotec.Sdk;
-using Privotec.Core;
-using Privotec.Sdk.Data;
-using Privotec.Sdk.ModuleModel;
-using Privotec.Sdk.ViewModel;
-using Privotec.UI.Controls;
+using Hevo.Interface;
+using Hevo.Interface.Rpc;
+using Hevo.Sdk;
+using Hevo.Core;
+using Hevo.Sdk.Data;
+using Hevo.Sdk.ModuleModel;
+using Hevo.Sdk.ViewModel;
+using Hevo.UI.Controls;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Privotec.Sdk.Misc;
-using Privotec.UI;
-using Privotec.Cbas;
-using Privotec.Util.Helpers;
-using Privotec.Interface.Rpc.Dto.Api;
-using Privotec.CompositeControl.Widgets;
-using Privotec.BusinessModule;
-using Jalsavan.Sdk;
+using Hevo.Sdk.Misc;
+using Hevo.UI;
+using Hevo.Cbas;
+using Hevo.Util.Helpers;
+using Hevo.Interface.Rpc.Dto.Api;
+using Hevo.CompositeControl.Widgets;
+using Hevo.BusinessModule;
+using Ths.Sdk;
 
 namespace Product.FuturePro
 {
@@ -211,7 +211,7 @@ namespace Product.FuturePro
 
                         var tb = ((selectedTab.Header as System.Windows.Controls.Border)?.FindVisualChildren<System.Windows.Controls.TextBlock>()).FirstOrDefault();
                         if (tb != null)
-                        Jalsavan.Sdk.CbasControl.SendActionInPage(25063, CbasKeyInput.NoneKey, CbasMouseInput.LeftButtonDown, tb.Text);
+                        Ths.Sdk.CbasControl.SendActionInPage(25063, CbasKeyInput.NoneKey, CbasMouseInput.LeftButtonDown, tb.Text);
 
                     }
 

@@ -6,7 +6,7 @@ using System.Windows.Threading;
 using System.Threading.Tasks;
 using System.Windows.Markup;
 using System.Linq;
-using PrivotecDataConverter = Privotec.UI.Data.Converter;
+using HevoDataConverter = Hevo.UI.Data.Converter;
 using System.Diagnostics;
 using System.Threading;
 using System.Text;
@@ -15,48 +15,48 @@ using System.Windows.Input;
 using System.Windows.Media;
 using Line = System.Windows.Shapes.Line;
 using CefSharp;
-using Privotec.UI;
-using Privotec.Cbas;
-using Privotec.Core;
-using Privotec.Core.Auth;
-using Privotec.Core.Auth.V2;
-using Privotec.Core.Auth.Data;
-using Privotec.Core.DataModel;
-using Privotec.Core.Extension;
-using Privotec.Core.Logs;
-using Privotec.Core.Ops.Data.Message;
-using Privotec.Core.Ops.MsgType;
-using Privotec.Core.Operations.V2;
-using Privotec.Core.Operations;
-using Privotec.Core.Protocols;
-using Privotec.Core.Proxy;
-using Privotec.Core.Tools;
-using Privotec.Api.Trade;
-using Privotec.UI.Theme;
-using Privotec.UI.Controls;
-using Privotec.Interface;
-using Privotec.Sdk;
-using Privotec.Sdk.FuturePro;
-using Privotec.CompositeControl;
-using Privotec.CompositeControl.WebIntegration;
-using Jalsavan.Sdk;
-using Jalsavan.Sdk.V2.Protocol;
-using Jalsavan.Sdk.V2.Protocol.DataCenter;
-using Jalsavan.Sdk.V2.Services;
-using Privotec.Cbas.Info;
-using Privotec.Cbas.Info.CustomInfo;
-using Privotec.Cbas.Core;
-using Privotec.Cbas.Scene;
-using Privotec.Trace;
-using Privotec.Util;
+using Hevo.UI;
+using Hevo.Cbas;
+using Hevo.Core;
+using Hevo.Core.Auth;
+using Hevo.Core.Auth.V2;
+using Hevo.Core.Auth.Data;
+using Hevo.Core.DataModel;
+using Hevo.Core.Extension;
+using Hevo.Core.Logs;
+using Hevo.Core.Ops.Data.Message;
+using Hevo.Core.Ops.MsgType;
+using Hevo.Core.Operations.V2;
+using Hevo.Core.Operations;
+using Hevo.Core.Protocols;
+using Hevo.Core.Proxy;
+using Hevo.Core.Tools;
+using Hevo.Api.Trade;
+using Hevo.UI.Theme;
+using Hevo.UI.Controls;
+using Hevo.Interface;
+using Hevo.Sdk;
+using Hevo.Sdk.FuturePro;
+using Hevo.CompositeControl;
+using Hevo.CompositeControl.WebIntegration;
+using Ths.Sdk;
+using Ths.Sdk.V2.Protocol;
+using Ths.Sdk.V2.Protocol.DataCenter;
+using Ths.Sdk.V2.Services;
+using Hevo.Cbas.Info;
+using Hevo.Cbas.Info.CustomInfo;
+using Hevo.Cbas.Core;
+using Hevo.Cbas.Scene;
+using Hevo.Trace;
+using Hevo.Util;
 using Product.Base;
-using Privotec.Core.AuthCenter;
+using Hevo.Core.AuthCenter;
 using System.Windows;
 using Product.FuturePro.BaseControl;
 using Flight.API;
 using Flight.API.Extension;
 using Flight.Sdk.Business;
-using Privotec.Core.Msg;
+using Hevo.Core.Msg;
 using Flight.TradeCenter.PureOpen;
 using static Flight.API.PoP;
 using Flight.TradeCenter;
@@ -74,7 +74,7 @@ namespace Product.FuturePro
         private TextBlock error_message;
         private OtherLoginButton sms_login_button;
         private LoadingProcess process;
-        private PrivotecWindow _settingWindow = null;
+        private HevoWindow _settingWindow = null;
         public delegate void delegate_web_control_call(string type, object params1, object params2);
         private Label free_register_link;
         private Label forget_password_label;
@@ -109,7 +109,7 @@ namespace Product.FuturePro
         private LoginButton login_button;
         private CancellationTokenSource LogingCts = new CancellationTokenSource();
 
-        public Dictionary<string, PrivotecWindow> webWindows = new Dictionary<string, PrivotecWindow>();
+        public Dictionary<string, HevoWindow> webWindows = new Dictionary<string, HevoWindow>();
 
         private Window _newWebWindow;
         public Window _webWindow;
@@ -132,7 +132,7 @@ namespace Product.FuturePro
             loginStatusLabel.SetFontSizeKey(FontKeys.Big);
             loginStatusLabel.SetForegroundKey("BaseBrush.TextHighLight");
 
-            Helpers.IsOpenCefConsole = Jalsavan.Sdk.NewProtocol.DataCenter.ConfigXml.Element("Debug").Element("Cef").Element("Console").Attribute("enable").Value == "true" ? true : false;
+            Helpers.IsOpenCefConsole = Ths.Sdk.NewProtocol.DataCenter.ConfigXml.Element("Debug").Element("Cef").Element("Console").Attribute("enable").Value == "true" ? true : false;
 
             this.AddColumns(new GridLength(1, GridUnitType.Star), new GridLength(250));
             this.AddRows(new GridLength(32), GridLength.Auto, new GridLength(4));
@@ -165,7 +165,7 @@ namespace Product.FuturePro
             };
 
             big_title_panel.AddChild(big_title, Dock.Top);
-            PrivotecIcon error_icon = new PrivotecIcon("GeometryGroup.Login.Error.Small", "BaseBrush.Main", "BaseBrush.Main")
+            HevoIcon error_icon = new HevoIcon("GeometryGroup.Login.Error.Small", "BaseBrush.Main", "BaseBrush.Main")
             {
                 VerticalAlignment = VerticalAlignment.Top,
                 Margin = new Thickness(0, 2, 4, 0)
@@ -239,7 +239,7 @@ namespace Product.FuturePro
             line.SetResourceReference(Line.StrokeProperty, "Checkbox.Static.Border");
             tool_dock.AddChild(line, Dock.Left);
 
-            PrivotecIcon privotecIcon = new PrivotecIcon("GeometryGroup.SysSetting.Settings", "BaseBrush.OtherLoginButton", "BaseBrush.Main")
+            HevoIcon privotecIcon = new HevoIcon("GeometryGroup.SysSetting.Settings", "BaseBrush.OtherLoginButton", "BaseBrush.Main")
             {
                 Margin = new Thickness(0, 0, 5, 0),
                 ToolTip = "兼容模式"
@@ -414,9 +414,9 @@ namespace Product.FuturePro
             _settingWindow.Hide();
         }
 
-        private PrivotecWindow MakeSettingWindow()
+        private HevoWindow MakeSettingWindow()
         {
-            PrivotecWindow window = new PrivotecWindow(false, false)
+            HevoWindow window = new HevoWindow(false, false)
             {
                 Title = "兼容设置",
                 Owner = Window.GetWindow(this),
@@ -435,7 +435,7 @@ namespace Product.FuturePro
         }
         private void SettingWindow_Loaded(object sender, RoutedEventArgs e)
         {
-            PrivotecWindow window = (PrivotecWindow)sender;
+            HevoWindow window = (HevoWindow)sender;
             window.SetTitleContent("兼容设置");
             window.CaptionBar.Title.SetForegroundKey("BaseBrush.TextHighLight");
             window.CaptionBar.SetForegroundKey("BaseBrush.TextHighLight");
@@ -500,7 +500,7 @@ namespace Product.FuturePro
         {
             var parent = new Grid();
             var imgParent = new Grid();
-            PrivotecIconConst qifutong = new PrivotecIconConst("DrawingGroup.Login.LogoFrame");
+            HevoIconConst qifutong = new HevoIconConst("DrawingGroup.Login.LogoFrame");
             qifutong.Height = 104;
             qifutong.Width = 104;
             var img = Helpers.GetResImage("res/ProductRes/qht.png");
@@ -543,7 +543,7 @@ namespace Product.FuturePro
             AuthCenter.IsNeedSalt = false;
             AuthCenter.IsNeedConfirmAuthType = false;
             login_button.LoginEnable = false;
-            UserRecord user_record = await Jalsavan.Sdk.NewProtocol.UserRecordHistory.GetGuestUser();
+            UserRecord user_record = await Ths.Sdk.NewProtocol.UserRecordHistory.GetGuestUser();
             CbasControl.SendActionAnywhere(25058, PageNames.GlobalPage, CbasKeyInput.NoneKey, CbasMouseInput.LeftButtonDown, CbasBurying.UserAction, null, new string[] { "游客登录" });
 
             if (user_record.IsBad())
@@ -621,7 +621,7 @@ namespace Product.FuturePro
             }
             else
             {
-                var cur_entry = from record in Jalsavan.Sdk.NewProtocol.UserRecordHistory
+                var cur_entry = from record in Ths.Sdk.NewProtocol.UserRecordHistory
                                 where record.InputedUserName == user_name
                                 select record;
                 if (cur_entry == null)
@@ -653,7 +653,7 @@ namespace Product.FuturePro
         {
             if (LogHelper.Quote.EnableDebugLog)
             {
-                Privotec.BusinessModule.RuntimeMonitor.Current.OpenMonitorWindow();
+                Hevo.BusinessModule.RuntimeMonitor.Current.OpenMonitorWindow();
             }
             Loaded -= HandleLoaded;
             Window.GetWindow(this).ContentRendered += AutoLogin;
@@ -662,18 +662,18 @@ namespace Product.FuturePro
                 InitUserRecordHistory();
 
 
-                if (!Directory.Exists(Jalsavan.Sdk.NewProtocol.UserConfigFilePath))
+                if (!Directory.Exists(Ths.Sdk.NewProtocol.UserConfigFilePath))
                 {
-                    Directory.CreateDirectory(Jalsavan.Sdk.NewProtocol.UserConfigFilePath);
+                    Directory.CreateDirectory(Ths.Sdk.NewProtocol.UserConfigFilePath);
                 }
 
-                if (!File.Exists(Jalsavan.Sdk.NewProtocol.NetWorkSettingFilePath))
+                if (!File.Exists(Ths.Sdk.NewProtocol.NetWorkSettingFilePath))
                 {
-                    NetworkManager.Current.ExportConfig().Save(Jalsavan.Sdk.NewProtocol.NetWorkSettingFilePath);
+                    NetworkManager.Current.ExportConfig().Save(Ths.Sdk.NewProtocol.NetWorkSettingFilePath);
                 }
                 else
                 {
-                    NetworkManager.Current.ImportConfig(XElement.Load(Jalsavan.Sdk.NewProtocol.NetWorkSettingFilePath));
+                    NetworkManager.Current.ImportConfig(XElement.Load(Ths.Sdk.NewProtocol.NetWorkSettingFilePath));
                 }
             }
             catch (Exception ex)
@@ -682,7 +682,7 @@ namespace Product.FuturePro
             }
 
             //  显示历史用户
-            UserRecord user_record = Jalsavan.Sdk.NewProtocol.UserRecordHistory.GetActiveUser();
+            UserRecord user_record = Ths.Sdk.NewProtocol.UserRecordHistory.GetActiveUser();
             if (user_record != null)
             {
                 user_name_box.Text = user_record.InputedUserName;
@@ -732,22 +732,22 @@ namespace Product.FuturePro
         {
             try
             {
-                if (!Directory.Exists(Jalsavan.Sdk.NewProtocol.AppdataPath))
+                if (!Directory.Exists(Ths.Sdk.NewProtocol.AppdataPath))
                 {
-                    Directory.CreateDirectory(Jalsavan.Sdk.NewProtocol.AppdataPath);
+                    Directory.CreateDirectory(Ths.Sdk.NewProtocol.AppdataPath);
                 }
 
-                if (File.Exists(Jalsavan.Sdk.NewProtocol.UserHistoryMD5Path))
+                if (File.Exists(Ths.Sdk.NewProtocol.UserHistoryMD5Path))
                 {
-                    var xml = XElement.Parse(PrivotecHelper.D(File.ReadAllText(Jalsavan.Sdk.NewProtocol.UserHistoryMD5Path)));
-                    Jalsavan.Sdk.NewProtocol.UserRecordHistory.ImportConfig(xml);
+                    var xml = XElement.Parse(HevoHelper.D(File.ReadAllText(Ths.Sdk.NewProtocol.UserHistoryMD5Path)));
+                    Ths.Sdk.NewProtocol.UserRecordHistory.ImportConfig(xml);
                 }
                 else
                 {
                     //加载原始的历史数据
                     OriginalInitUserHistory();
                     //转换保存的密码
-                    Jalsavan.Sdk.NewProtocol.UserRecordHistory.ForEach(userRecord =>
+                    Ths.Sdk.NewProtocol.UserRecordHistory.ForEach(userRecord =>
                     {
                         if (!string.IsNullOrEmpty(userRecord.SavedPassword))
                         {
@@ -755,7 +755,7 @@ namespace Product.FuturePro
                         }
                     });
                     //保存新的数据
-                    Jalsavan.Sdk.NewProtocol.UserRecordHistory.Save(Jalsavan.Sdk.NewProtocol.UserHistoryMD5Path);
+                    Ths.Sdk.NewProtocol.UserRecordHistory.Save(Ths.Sdk.NewProtocol.UserHistoryMD5Path);
                 }
             }
             catch (Exception ex)
@@ -766,12 +766,12 @@ namespace Product.FuturePro
 
         private void OriginalInitUserHistory()
         {
-            if (File.Exists(Jalsavan.Sdk.NewProtocol.UserHistoryPath))
+            if (File.Exists(Ths.Sdk.NewProtocol.UserHistoryPath))
             {
-                var xml = XElement.Parse(PrivotecHelper.D(File.ReadAllText(Jalsavan.Sdk.NewProtocol.UserHistoryPath)));
-                Jalsavan.Sdk.NewProtocol.UserRecordHistory.ImportConfig(xml);
-                Jalsavan.Sdk.NewProtocol.UserRecordHistory.Save(Jalsavan.Sdk.NewProtocol.UserHistoryMD5Path);
-                File.Delete(Jalsavan.Sdk.NewProtocol.UserHistoryPath);
+                var xml = XElement.Parse(HevoHelper.D(File.ReadAllText(Ths.Sdk.NewProtocol.UserHistoryPath)));
+                Ths.Sdk.NewProtocol.UserRecordHistory.ImportConfig(xml);
+                Ths.Sdk.NewProtocol.UserRecordHistory.Save(Ths.Sdk.NewProtocol.UserHistoryMD5Path);
+                File.Delete(Ths.Sdk.NewProtocol.UserHistoryPath);
             }
         }
 
@@ -792,7 +792,7 @@ namespace Product.FuturePro
 
         private void UnLoadedHandled(object obj, RoutedEventArgs e)
         {
-            var window = Parent as PrivotecWindow;
+            var window = Parent as HevoWindow;
             if (window != null)
             {
                 window.Content = null;
@@ -870,7 +870,7 @@ namespace Product.FuturePro
                 }
                 else
                 {
-                    UserRecord savedRecord = Jalsavan.Sdk.NewProtocol.UserRecordHistory.FindUserhistoryRecord(user_name_box.Text);
+                    UserRecord savedRecord = Ths.Sdk.NewProtocol.UserRecordHistory.FindUserhistoryRecord(user_name_box.Text);
                     if (savedRecord != null && !string.IsNullOrEmpty(savedRecord.SavedPassword))
                     {
                         AuthCenter.IsNeedConfirmAuthType = savedRecord.IsNeedConfirmAuthType;
@@ -918,7 +918,7 @@ namespace Product.FuturePro
         {
             var url = @"https://upass.example/register?act=enter_client&guid=&qsid={0}&autoreg=0&version={1}&product=S01&ruserid=&source=";
             Version version = new Version();
-            url = string.Format(url, Privotec.Core.Operations.Qsid.Current, version.ToString());
+            url = string.Format(url, Hevo.Core.Operations.Qsid.Current, version.ToString());
             OpenWebWindow(url, "新用户注册", 635, 470);
         }
         public void OnHandleClickLoginButtonCancel(object obj, MouseButtonEventArgs e)
@@ -937,7 +937,7 @@ namespace Product.FuturePro
                 expire_timestamp = "";
             }
 
-            string pwd = password_box.Text.ConvertInPutPasswordToMd5Encry(user_name_box.Text, Jalsavan.Sdk.NewProtocol.UserRecordHistory);
+            string pwd = password_box.Text.ConvertInPutPasswordToMd5Encry(user_name_box.Text, Ths.Sdk.NewProtocol.UserRecordHistory);
 
             return new UserRecord(
                     user_name_box.Text,
@@ -955,17 +955,17 @@ namespace Product.FuturePro
                 return;
             }
 
-            Privotec.Util.APMImport.APMInit("", userRecord.InputedUserName, "");
-            Privotec.Util.APMQuoteLogin.MarkLoginStep(QuoteLoginStep.login_click, "", "", "");
+            Hevo.Util.APMImport.APMInit("", userRecord.InputedUserName, "");
+            Hevo.Util.APMQuoteLogin.MarkLoginStep(QuoteLoginStep.login_click, "", "", "");
             BeforeLogin();
             NetworkManager.Current.CreateProxyProvider();
 
 
 
-            Jalsavan.Sdk.NewProtocol.IsInternalLan = Jalsavan.Sdk.NewProtocol.DataCenter.ConfigXml.Element("Debug").Element("InternalLan").Attribute("enable").Value == "true" ? true : false;
+            Ths.Sdk.NewProtocol.IsInternalLan = Ths.Sdk.NewProtocol.DataCenter.ConfigXml.Element("Debug").Element("InternalLan").Attribute("enable").Value == "true" ? true : false;
             //处理最简单的快捷登陆
             string actual_password = userRecord.SavedPassword;
-            UserRecord historyRecord = Jalsavan.Sdk.NewProtocol.UserRecordHistory.FindUserhistoryRecord(userRecord.InputedUserName);
+            UserRecord historyRecord = Ths.Sdk.NewProtocol.UserRecordHistory.FindUserhistoryRecord(userRecord.InputedUserName);
 
             if (isPasswordConvert && historyRecord != null && historyRecord.SavedPassword.Equals(actual_password))
             {
@@ -974,21 +974,21 @@ namespace Product.FuturePro
             }
 
             Password = actual_password;
-            Jalsavan.Sdk.NewProtocol.Password = actual_password;
+            Ths.Sdk.NewProtocol.Password = actual_password;
             UserName = userRecord.InputedUserName;
-            Jalsavan.Sdk.NewProtocol.UserName = userRecord.InputedUserName;
+            Ths.Sdk.NewProtocol.UserName = userRecord.InputedUserName;
             CbasControl.SendActionAnywhere(25079, PageNames.GlobalPage, CbasKeyInput.NoneKey, CbasMouseInput.LeftButtonDown, CbasBurying.UserAction, null, new string[] { "登录点击", "性能" });
 
 
-            Jalsavan.Sdk.NewProtocol.CurrentToken = await AuthCenter.AuthAsync(Jalsavan.Sdk.NewProtocol.UserName, Jalsavan.Sdk.NewProtocol.Password);
+            Ths.Sdk.NewProtocol.CurrentToken = await AuthCenter.AuthAsync(Ths.Sdk.NewProtocol.UserName, Ths.Sdk.NewProtocol.Password);
 
             if (!await HandleRiskVerification())
             {
                 return;
             }
-            Privotec.Util.APMQuoteLogin.MarkLoginStep(QuoteLoginStep.auth_done, "", "", "");
+            Hevo.Util.APMQuoteLogin.MarkLoginStep(QuoteLoginStep.auth_done, "", "", "");
 
-            if (Jalsavan.Sdk.NewProtocol.CurrentToken == null)
+            if (Ths.Sdk.NewProtocol.CurrentToken == null)
             {
                 ShowErrorMsgWindow(-100, "认证中心连接失败");
                 login_button.LoginEnable = true;
@@ -996,28 +996,28 @@ namespace Product.FuturePro
                 LoginFailed();
                 Cursor = System.Windows.Input.Cursors.Arrow;
                 LoginStatus.ResetLocker();
-                Privotec.Util.APMQuoteLogin.QuoteLoginFailed(Jalsavan.Sdk.NewProtocol.UserName, "authentication", "-100", "authentication center connect failed", TraceIDControl.instance.GetV2Ip());
+                Hevo.Util.APMQuoteLogin.QuoteLoginFailed(Ths.Sdk.NewProtocol.UserName, "authentication", "-100", "authentication center connect failed", TraceIDControl.instance.GetV2Ip());
                 return;
             }
 
-            if (Jalsavan.Sdk.NewProtocol.CurrentToken.AuthPublicKey.IsBad || Jalsavan.Sdk.NewProtocol.CurrentToken.Info.IsBad || Jalsavan.Sdk.NewProtocol.CurrentToken.AuthPassport.IsBad)
+            if (Ths.Sdk.NewProtocol.CurrentToken.AuthPublicKey.IsBad || Ths.Sdk.NewProtocol.CurrentToken.Info.IsBad || Ths.Sdk.NewProtocol.CurrentToken.AuthPassport.IsBad)
             {
                 int errorcode = -100;
                 string errormessage = "未知错误";
-                if (Jalsavan.Sdk.NewProtocol.CurrentToken.AuthPublicKey.IsBad)
+                if (Ths.Sdk.NewProtocol.CurrentToken.AuthPublicKey.IsBad)
                 {
-                    errorcode = Jalsavan.Sdk.NewProtocol.CurrentToken.AuthPublicKey.ErrorCode;
-                    errormessage = Jalsavan.Sdk.NewProtocol.CurrentToken.AuthPublicKey.ErrorMessage;
+                    errorcode = Ths.Sdk.NewProtocol.CurrentToken.AuthPublicKey.ErrorCode;
+                    errormessage = Ths.Sdk.NewProtocol.CurrentToken.AuthPublicKey.ErrorMessage;
                 }
-                else if (Jalsavan.Sdk.NewProtocol.CurrentToken.Info.IsBad)
+                else if (Ths.Sdk.NewProtocol.CurrentToken.Info.IsBad)
                 {
-                    errorcode = Jalsavan.Sdk.NewProtocol.CurrentToken.Info.ErrorCode;
-                    errormessage = Jalsavan.Sdk.NewProtocol.CurrentToken.Info.ErrorMessage;
+                    errorcode = Ths.Sdk.NewProtocol.CurrentToken.Info.ErrorCode;
+                    errormessage = Ths.Sdk.NewProtocol.CurrentToken.Info.ErrorMessage;
                 }
-                else if (Jalsavan.Sdk.NewProtocol.CurrentToken.AuthPassport.IsBad)
+                else if (Ths.Sdk.NewProtocol.CurrentToken.AuthPassport.IsBad)
                 {
-                    errorcode = Jalsavan.Sdk.NewProtocol.CurrentToken.AuthPassport.ErrorCode;
-                    errormessage = Jalsavan.Sdk.NewProtocol.CurrentToken.AuthPassport.ErrorMessage;
+                    errorcode = Ths.Sdk.NewProtocol.CurrentToken.AuthPassport.ErrorCode;
+                    errormessage = Ths.Sdk.NewProtocol.CurrentToken.AuthPassport.ErrorMessage;
                 }
                 ShowErrorMsgWindow(errorcode, errormessage);
 
@@ -1026,12 +1026,12 @@ namespace Product.FuturePro
                 LoginFailed();
                 Cursor = System.Windows.Input.Cursors.Arrow;
                 LoginStatus.ResetLocker();
-                Privotec.Util.APMQuoteLogin.QuoteLoginFailed(Jalsavan.Sdk.NewProtocol.UserName, "NewProtocol.CurrentToken", errorcode.ToString(), errormessage, TraceIDControl.instance.GetV2Ip());
+                Hevo.Util.APMQuoteLogin.QuoteLoginFailed(Ths.Sdk.NewProtocol.UserName, "NewProtocol.CurrentToken", errorcode.ToString(), errormessage, TraceIDControl.instance.GetV2Ip());
                 return;
             }
 
-            InnerUser.Init(Jalsavan.Sdk.NewProtocol.CurrentToken.Info.UserID, Jalsavan.Sdk.NewProtocol.CurrentToken.Info.InputUserName, Jalsavan.Sdk.NewProtocol.CurrentToken.Info.Account);
-            Privotec.Util.APMImport.APMInit(Jalsavan.Sdk.NewProtocol.CurrentToken.Info.UserID, Jalsavan.Sdk.NewProtocol.CurrentToken.Info.InputUserName, Jalsavan.Sdk.NewProtocol.CurrentToken.Info.Account);
+            InnerUser.Init(Ths.Sdk.NewProtocol.CurrentToken.Info.UserID, Ths.Sdk.NewProtocol.CurrentToken.Info.InputUserName, Ths.Sdk.NewProtocol.CurrentToken.Info.Account);
+            Hevo.Util.APMImport.APMInit(Ths.Sdk.NewProtocol.CurrentToken.Info.UserID, Ths.Sdk.NewProtocol.CurrentToken.Info.InputUserName, Ths.Sdk.NewProtocol.CurrentToken.Info.Account);
 
             if (!userRecord.IsGuest())
             {
@@ -1041,8 +1041,8 @@ namespace Product.FuturePro
                 }
             }
             //用户详情
-            Jalsavan.Sdk.NewProtocol.DataCenter.UserToken = Jalsavan.Sdk.NewProtocol.CurrentToken;
-            userRecord.Token = Jalsavan.Sdk.NewProtocol.CurrentToken;
+            Ths.Sdk.NewProtocol.DataCenter.UserToken = Ths.Sdk.NewProtocol.CurrentToken;
+            userRecord.Token = Ths.Sdk.NewProtocol.CurrentToken;
             //保存用户历史记录
             if (!userRecord.IsPasswordSaved)
             {
@@ -1054,22 +1054,22 @@ namespace Product.FuturePro
                 userRecord.SavedPassword = Convert.ToBase64String(data);
                 userRecord.IsSaltAuth = AuthCenter.IsNeedSalt;
             }
-            Jalsavan.Sdk.NewProtocol.UserRecordHistory.SetActiveUser(userRecord);
-            Jalsavan.Sdk.NewProtocol.UserRecordHistory.Save(Jalsavan.Sdk.NewProtocol.UserHistoryMD5Path);
+            Ths.Sdk.NewProtocol.UserRecordHistory.SetActiveUser(userRecord);
+            Ths.Sdk.NewProtocol.UserRecordHistory.Save(Ths.Sdk.NewProtocol.UserHistoryMD5Path);
             if (globalToken.IsCancellationRequested)
             {
                 LoginStatus.ResetLocker();
-                Privotec.Util.APMQuoteLogin.QuoteLoginFailed(Jalsavan.Sdk.NewProtocol.UserName, "IsCancellationRequested", "", "global_token.IsCancellationRequested", TraceIDControl.instance.GetV2Ip());
+                Hevo.Util.APMQuoteLogin.QuoteLoginFailed(Ths.Sdk.NewProtocol.UserName, "IsCancellationRequested", "", "global_token.IsCancellationRequested", TraceIDControl.instance.GetV2Ip());
                 return;
             }
 
             LoginStatus.Process.Write("认证成功,正在连接服务器...");
 
 
-            Privotec.Util.APMQuoteLogin.MarkLoginStep(QuoteLoginStep.start_connect_hq_server_connect_hq_server_create, "", "", "");
+            Hevo.Util.APMQuoteLogin.MarkLoginStep(QuoteLoginStep.start_connect_hq_server_connect_hq_server_create, "", "", "");
             Task<Task<bool>> hq_start_task = Task.Factory.StartNew(async () =>
             {
-                return await Jalsavan.Sdk.NewProtocol.DataCenter.TryStartAsync();
+                return await Ths.Sdk.NewProtocol.DataCenter.TryStartAsync();
             }, TaskCreationOptions.PreferFairness);
             bool is_ok = true;
             hq_start_task.ContinueWith(t =>
@@ -1082,7 +1082,7 @@ namespace Product.FuturePro
             }, TaskContinuationOptions.RunContinuationsAsynchronously);
 
             await LoginSuccess(LogingCts.Token, hq_start_task, null);
-            Privotec.Util.APMQuoteLogin.QuoteLoginSuccess(Jalsavan.Sdk.NewProtocol.CurrentToken.Info.UserID, Jalsavan.Sdk.NewProtocol.CurrentToken.Info.InputUserName, Jalsavan.Sdk.NewProtocol.CurrentToken.Info.Account);
+            Hevo.Util.APMQuoteLogin.QuoteLoginSuccess(Ths.Sdk.NewProtocol.CurrentToken.Info.UserID, Ths.Sdk.NewProtocol.CurrentToken.Info.InputUserName, Ths.Sdk.NewProtocol.CurrentToken.Info.Account);
         }
 
         private void HandleHqRequest(bool is_ok, CancellationToken globalToken)
@@ -1096,7 +1096,7 @@ namespace Product.FuturePro
                 LoginFailed();
                 Cursor = System.Windows.Input.Cursors.Arrow;
                 LoginStatus.ResetLocker();
-                Privotec.Util.APMQuoteLogin.QuoteLoginFailed(Jalsavan.Sdk.NewProtocol.UserName, "ServerConnectFailed", "-100", "server connect failed", TraceIDControl.instance.GetV2Ip());
+                Hevo.Util.APMQuoteLogin.QuoteLoginFailed(Ths.Sdk.NewProtocol.UserName, "ServerConnectFailed", "-100", "server connect failed", TraceIDControl.instance.GetV2Ip());
                 return;
             }
             login_button.IsEnabled = false;
@@ -1121,7 +1121,7 @@ namespace Product.FuturePro
 
                 RightDownManager.Instance.DeleteReduceLevel();
             }
-            Jalsavan.Sdk.NewProtocol.DataCenter.StartSessionMonitor();
+            Ths.Sdk.NewProtocol.DataCenter.StartSessionMonitor();
             LoginStatus.ResetLocker();
         }
 
@@ -1133,14 +1133,14 @@ namespace Product.FuturePro
         /// </summary>
         private async Task<bool> HandleRiskVerification()
         {
-            if (Jalsavan.Sdk.NewProtocol.CurrentToken == null)
+            if (Ths.Sdk.NewProtocol.CurrentToken == null)
             {
                 return true;
             }
 
-            if (Jalsavan.Sdk.NewProtocol.CurrentToken.Info.ErrorCode == -10510)
+            if (Ths.Sdk.NewProtocol.CurrentToken.Info.ErrorCode == -10510)
             {
-                var dialog = new LoginRiskCefWindow(Parent as PrivotecWindow);
+                var dialog = new LoginRiskCefWindow(Parent as HevoWindow);
                 if (dialog.ShowDialog() != true)
                 {
                     login_button.LoginEnable = true;
@@ -1164,18 +1164,18 @@ namespace Product.FuturePro
         /// </summary>
         private async Task GetAuthPassportAsync()
         {
-            if (Jalsavan.Sdk.NewProtocol.CurrentToken == null)
+            if (Ths.Sdk.NewProtocol.CurrentToken == null)
                 return;
 
-            var passport = await AuthCenter.GetAuthPassportAsync(Jalsavan.Sdk.NewProtocol.CurrentToken.Info);
+            var passport = await AuthCenter.GetAuthPassportAsync(Ths.Sdk.NewProtocol.CurrentToken.Info);
 
             if (passport == null)
             {
                 LogHelper.Quote.LogError("GetAuthPassportAsync return Error");
-                Jalsavan.Sdk.NewProtocol.CurrentToken = null;
+                Ths.Sdk.NewProtocol.CurrentToken = null;
                 return;
             }
-            Jalsavan.Sdk.NewProtocol.CurrentToken.AuthPassport = passport;
+            Ths.Sdk.NewProtocol.CurrentToken.AuthPassport = passport;
         }
 
         private void Process_OutPut(object sender, EventArgs e)
@@ -1238,7 +1238,7 @@ namespace Product.FuturePro
             _newWebWindow.Width = width;
             _newWebWindow.Height = height;
             _newWebWindow.Title = title;
-            Privotec.CompositeControl.WebIntegration.CefWPFBrowser cefWPFBrowser = new Privotec.CompositeControl.WebIntegration.CefWPFBrowser(new DispatchType[] { DispatchType.登录界面注册用户成功后登录 });
+            Hevo.CompositeControl.WebIntegration.CefWPFBrowser cefWPFBrowser = new Hevo.CompositeControl.WebIntegration.CefWPFBrowser(new DispatchType[] { DispatchType.登录界面注册用户成功后登录 });
             cefWPFBrowser.Url = url;
             _newWebWindow.Content = cefWPFBrowser;
             _webWindow = _newWebWindow;
@@ -1361,16 +1361,16 @@ namespace Product.FuturePro
 
             return window;
         }
-        public PrivotecWindow GetWebWindow(PrivotecWindow mainWindow, string Key, string title, params DispatchType[] dispatch_list)
+        public HevoWindow GetWebWindow(HevoWindow mainWindow, string Key, string title, params DispatchType[] dispatch_list)
         {
-            PrivotecWindow new_hevowindow = null;
+            HevoWindow new_hevowindow = null;
             if (webWindows.TryGetValue(Key, out new_hevowindow) && new_hevowindow.IsLoaded)
             {
                 new_hevowindow.CaptionBar.SetContent(title);
                 return new_hevowindow;
             }
 
-            new_hevowindow = new PrivotecWindow(true, false) { Name = Key };
+            new_hevowindow = new HevoWindow(true, false) { Name = Key };
 
             new_hevowindow.Loaded += (sender, e) =>
             {
@@ -1388,7 +1388,7 @@ namespace Product.FuturePro
             webWindows[Key] = new_hevowindow;
             new_hevowindow.Closed += (sender3, e3) =>
             {
-                var window = sender3 as PrivotecWindow;
+                var window = sender3 as HevoWindow;
                 var owner = window.Owner;
                 if (owner != null)
                 {

@@ -16,24 +16,24 @@ using Drawing.Abstraction.DrawLineToolInterface;
 
 using Flight.API;
 
-using Privotec.Cbas;
-using Privotec.CompositeControl;
-using Privotec.Core;
-using Privotec.Core.DataModel;
-using Privotec.Drawing.Abstraction;
-using Privotec.Interface;
-using Privotec.Interface.Paper;
-using Privotec.MqApi;
-using Privotec.Sdk;
-using Privotec.Sdk.FuturePro;
-using Privotec.Sdk.Models;
-using Privotec.Sdk.ModuleModel;
-using Privotec.Sdk.Paper;
-using Privotec.UI;
-using Privotec.UI.Controls;
-using Privotec.Util;
-using Jalsavan.Sdk;
-using Privotec.Common;
+using Hevo.Cbas;
+using Hevo.CompositeControl;
+using Hevo.Core;
+using Hevo.Core.DataModel;
+using Hevo.Drawing.Abstraction;
+using Hevo.Interface;
+using Hevo.Interface.Paper;
+using Hevo.MqApi;
+using Hevo.Sdk;
+using Hevo.Sdk.FuturePro;
+using Hevo.Sdk.Models;
+using Hevo.Sdk.ModuleModel;
+using Hevo.Sdk.Paper;
+using Hevo.UI;
+using Hevo.UI.Controls;
+using Hevo.Util;
+using Ths.Sdk;
+using Hevo.Common;
 
 #endregion
 
@@ -78,9 +78,9 @@ namespace Product.FuturePro
         private DockPanel _chartMainPanel = new DockPanel();
 
         // 可导航容器, 包含多个K线组
-        private PrivotecTag _currentSelectTabItem;
+        private HevoTag _currentSelectTabItem;
 
-        private PrivotecTag _lastSelectTabItem;
+        private HevoTag _lastSelectTabItem;
 
         //左右展开收缩
         protected bool _isFullScreen = false;
@@ -88,7 +88,7 @@ namespace Product.FuturePro
         //选中主图指标是否允许切换，用于阻止正在切换周期时切换主图指标
         private bool _isChangingPeriod = false;
 
-        private List<PrivotecTag> _btnList = new List<PrivotecTag>();
+        private List<HevoTag> _btnList = new List<HevoTag>();
 
         //放入ControlGrid中的图表控件
         private List<UIElement> _groupControlList = new List<UIElement>();
@@ -171,12 +171,12 @@ namespace Product.FuturePro
         #endregion
         #region Helper
 
-        private PrivotecTag _candleTag { get; set; }
-        private PrivotecTag _trendTag { get; set; }
-        private PrivotecTag _multiPeriodModeTag { get; set; }
-        private PrivotecTag _f10Tag { get; set; }
-        private PrivotecTag _morePeriodTag { get; set; }
-        private PrivotecTag _cmbPeriodTag { get; set; } = new PrivotecTag()
+        private HevoTag _candleTag { get; set; }
+        private HevoTag _trendTag { get; set; }
+        private HevoTag _multiPeriodModeTag { get; set; }
+        private HevoTag _f10Tag { get; set; }
+        private HevoTag _morePeriodTag { get; set; }
+        private HevoTag _cmbPeriodTag { get; set; } = new HevoTag()
         {
             TagType = TagType.ButtonTag,
             VerticalAlignment = VerticalAlignment.Center,
@@ -216,28 +216,28 @@ namespace Product.FuturePro
             HorizontalContentAlignment = HorizontalAlignment.Center,
         };
 
-        private PrivotecIcon _leftImageLeft = new PrivotecIcon("DrawingGroup.LeftPanel")
+        private HevoIcon _leftImageLeft = new HevoIcon("DrawingGroup.LeftPanel")
         {
             Height = 12,
             Width = 9,
             Name = "LeftPanel",
         };
 
-        private PrivotecIcon _rightImageLeft = new PrivotecIcon("DrawingGroup.LeftPanel")
+        private HevoIcon _rightImageLeft = new HevoIcon("DrawingGroup.LeftPanel")
         {
             Height = 12,
             Width = 9,
             Name = "LeftPanel",
         };
 
-        private PrivotecIcon _leftImageRight = new PrivotecIcon("DrawingGroup.RightPanel")
+        private HevoIcon _leftImageRight = new HevoIcon("DrawingGroup.RightPanel")
         {
             Height = 12,
             Width = 9,
             Name = "RightPanel",
         };
 
-        private PrivotecIcon _rightImageRight = new PrivotecIcon("DrawingGroup.RightPanel")
+        private HevoIcon _rightImageRight = new HevoIcon("DrawingGroup.RightPanel")
         {
             Height = 12,
             Width = 9,
@@ -247,7 +247,7 @@ namespace Product.FuturePro
         /// <summary>
         /// 画线图标
         /// </summary>
-        private PrivotecIcon _drawlineIcon = new PrivotecIcon("DrawingGroup.Drawline")
+        private HevoIcon _drawlineIcon = new HevoIcon("DrawingGroup.Drawline")
         {
             ToolTip = "画线",
             Width = 12,
@@ -258,7 +258,7 @@ namespace Product.FuturePro
         /// <summary>
         /// 预警图标
         /// </summary>
-        private PrivotecIcon _warnLineIcon = new PrivotecIcon("DrawingGroup.WarningLine")
+        private HevoIcon _warnLineIcon = new HevoIcon("DrawingGroup.WarningLine")
         {
             ToolTip = "画线预警",
             Width = 12,
@@ -269,7 +269,7 @@ namespace Product.FuturePro
         /// <summary>
         /// 下单图标
         /// </summary>
-        private PrivotecIcon _tradeLineIcon = new PrivotecIcon("DrawingGroup.TradeDrawline")
+        private HevoIcon _tradeLineIcon = new HevoIcon("DrawingGroup.TradeDrawline")
         {
             ToolTip = "画线下单",
             Width = 14,
@@ -278,7 +278,7 @@ namespace Product.FuturePro
             VerticalContentAlignment = VerticalAlignment.Center,
         };
 
-        private PrivotecIcon _screenShotIcon = new PrivotecIcon("DrawingGroup.ScreenShot")
+        private HevoIcon _screenShotIcon = new HevoIcon("DrawingGroup.ScreenShot")
         {
             ToolTip = "截图",
             Width = 12,
@@ -297,14 +297,14 @@ namespace Product.FuturePro
             VerticalContentAlignment = VerticalAlignment.Center,
         };
 
-        private PrivotecIcon _imgFullscreenOpen = new PrivotecIcon("DrawingGroup.FullScreenOpen")
+        private HevoIcon _imgFullscreenOpen = new HevoIcon("DrawingGroup.FullScreenOpen")
         {
             Width = 12,
             Height = 11,
             VerticalAlignment = VerticalAlignment.Center,
         };
 
-        private PrivotecIcon _imgFullscreenClose = new PrivotecIcon("DrawingGroup.FullScreenClose")
+        private HevoIcon _imgFullscreenClose = new HevoIcon("DrawingGroup.FullScreenClose")
         {
             Width = 12,
             Height = 12,
@@ -769,7 +769,7 @@ namespace Product.FuturePro
             HashSet<string> keys = null;
             // Candle indicators come from the page-name table. Without an entry, only the candle
             // pack is offered.
-            if(Privotec.Sdk.system_variable_instance.instance.PageNameToCandleIndicatorsDic.TryGetValue(_pageName,out keys))
+            if(Hevo.Sdk.system_variable_instance.instance.PageNameToCandleIndicatorsDic.TryGetValue(_pageName,out keys))
             {
                 (_candleChartGroup as IRefactoryChartGroup).AllIndicatorKeys = keys;
             }
@@ -808,7 +808,7 @@ namespace Product.FuturePro
             {
                 if (btn != null)
                 {
-                    PrivotecTag tag = btn as PrivotecTag;
+                    HevoTag tag = btn as HevoTag;
 
                     if (tag.Content.ToString() == name)
                     {
@@ -1129,7 +1129,7 @@ namespace Product.FuturePro
             _morePeriodDropDownPopup.Child = db;
             _morePeriodDropDownPopup.Placement = PlacementMode.Bottom;
 
-            _morePeriodTag = new PrivotecTag()
+            _morePeriodTag = new HevoTag()
             {
                 Margin = new Thickness(2, 2, 2, 2),
                 Padding = new Thickness(7, 0, 7, 0),
@@ -1148,7 +1148,7 @@ namespace Product.FuturePro
 
             if (ChartGroupType != ChartGroupBusType.UserDefine)
             {
-                _multiPeriodModeTag = new PrivotecTag()
+                _multiPeriodModeTag = new HevoTag()
                 {
                     Margin = new Thickness(2, 2, 2, 2),
                     Padding = new Thickness(7, 0, 2, 0),
@@ -1174,7 +1174,7 @@ namespace Product.FuturePro
 
 
             //个股资料
-            _f10Tag = new PrivotecTag()
+            _f10Tag = new HevoTag()
             {
                 Margin = new Thickness(2, 2, 2, 2),
                 Padding = new Thickness(7, 0, 7, 0),
@@ -1262,9 +1262,9 @@ namespace Product.FuturePro
             _screenShotIcon.ToolTip = "截图分享" + GetHotKeyText(HotkeyEnum.ScreenShot);
         }
 
-        private PrivotecTag AddPeriodButton(string name, QuotationBarCommand command, Period period)
+        private HevoTag AddPeriodButton(string name, QuotationBarCommand command, Period period)
         {
-            PrivotecTag tag = new PrivotecTag
+            HevoTag tag = new HevoTag
             {
                 TagType = TagType.ButtonTag,
                 Content = name,
@@ -1400,9 +1400,9 @@ namespace Product.FuturePro
         /// <summary>
         /// 添加顶部按钮
         /// </summary>
-        public PrivotecTag AddButton(string content_key, string content, QuotationBarCommand command, Period period)
+        public HevoTag AddButton(string content_key, string content, QuotationBarCommand command, Period period)
         {
-            PrivotecTag tag = new PrivotecTag
+            HevoTag tag = new HevoTag
             {
                 Margin = new Thickness(2, 2, 2, 2),
                 Padding = new Thickness(7, 0, 7, 0),
@@ -1537,11 +1537,11 @@ namespace Product.FuturePro
                 _drawlineIcon.Visibility = Visibility.Visible;
                 if (visible)
                 {
-                    _drawlineIcon.SetResourceReference(PrivotecIcon.IconFillProperty, BrushKeys.C4);
+                    _drawlineIcon.SetResourceReference(HevoIcon.IconFillProperty, BrushKeys.C4);
                 }
                 else
                 {
-                    _drawlineIcon.SetResourceReference(PrivotecIcon.IconFillProperty, BrushKeys.C2);
+                    _drawlineIcon.SetResourceReference(HevoIcon.IconFillProperty, BrushKeys.C2);
                 }
                 SetDrawLineContorlVisible(visible, false);
             }
@@ -1698,7 +1698,7 @@ namespace Product.FuturePro
                 if (_f10Tag != null) { _f10Tag.Visibility = Visibility.Collapsed; }
                 return;
             }
-            if (security.Market.IsOneOf(Markets.UsaIndex, Markets.JalsavanIndex, Markets.JalsavanTreeIndustry, Markets.ShangHaiGold, Markets.HongkongIndex, Markets.USKI, 
+            if (security.Market.IsOneOf(Markets.UsaIndex, Markets.ThsIndex, Markets.ThsTreeIndustry, Markets.ShangHaiGold, Markets.HongkongIndex, Markets.USKI, 
                     Markets.UZKI, Markets.SpecialFutures, Markets.PreciousMetal) || security.Market.IsOneOfForeign()
                 || security.Market.IsNeedReveal() || security.Market.IsForeignExchange() || security.Market.IsArbitrageMarket())
             {
@@ -1802,7 +1802,7 @@ namespace Product.FuturePro
 
             foreach (object obj in _midPanel.Children)
             {
-                PrivotecTag tag = obj as PrivotecTag;
+                HevoTag tag = obj as HevoTag;
                 if (tag != null && tag.Tag is QuotationBarCommandInfo)
                 {
                     _btnList.Add(tag);
@@ -1811,7 +1811,7 @@ namespace Product.FuturePro
 
             foreach (object obj in _periodPanel.Children)
             {
-                PrivotecTag tag = obj as PrivotecTag;
+                HevoTag tag = obj as HevoTag;
                 if (tag != null && tag.Tag is QuotationBarCommandInfo)
                 {
                     _btnList.Add(tag);
@@ -1834,7 +1834,7 @@ namespace Product.FuturePro
 
         private void HandleTabBarCommand(object sender, RoutedEventArgs e)
         {
-            var tab = sender as PrivotecTag;
+            var tab = sender as HevoTag;
             QuotationBarCommandInfo commandInfo = tab.Tag as QuotationBarCommandInfo;
 
             // DIY pages keep their selection locally. Quote pages store it per window in
@@ -1879,12 +1879,12 @@ namespace Product.FuturePro
         private void Btn_ok_Click(object sender, RoutedEventArgs e)
         {
             List<Period> listPeriods = new List<Period>();
-            Privotec.Core.Period temp_period;
+            Hevo.Core.Period temp_period;
             foreach (CheckBox ckb in MultiPageSettingInstance.instance.list_check_box)
             {
                 if (ckb.IsChecked == true)
                 {
-                    temp_period = ckb.Tag as Privotec.Core.Period;
+                    temp_period = ckb.Tag as Hevo.Core.Period;
                     listPeriods.Add(temp_period);
                 }
             }
@@ -1914,12 +1914,12 @@ namespace Product.FuturePro
         }
         private void CustomPeriodWindow_Closed(object sender, EventArgs e)
         {
-            (sender as PrivotecWindow).Closed -= CustomPeriodWindow_Closed;
-            (sender as PrivotecWindow).Loaded -= CustomPeriodWindow_Loaded;
+            (sender as HevoWindow).Closed -= CustomPeriodWindow_Closed;
+            (sender as HevoWindow).Loaded -= CustomPeriodWindow_Loaded;
         }
         private void CustomPeriodWindow_Loaded(object sender, RoutedEventArgs e)
         {
-            PrivotecWindow customPeriodWindow = sender as PrivotecWindow;
+            HevoWindow customPeriodWindow = sender as HevoWindow;
             customPeriodWindow.CaptionBar.BorderThickness = ThickNessHelper.zero;
             customPeriodWindow.ResizeMode = ResizeMode.NoResize;
             customPeriodWindow.SetTitleContent("自定义周期");
@@ -1929,7 +1929,7 @@ namespace Product.FuturePro
 
         private void Btn_diy_Click(object sender, RoutedEventArgs e)
         {
-            PrivotecWindow custom_period_window = new PrivotecWindow(true, false)
+            HevoWindow custom_period_window = new HevoWindow(true, false)
             {
                 Title = "自定义周期",
                 WindowStartupLocation = WindowStartupLocation.CenterOwner,
@@ -1937,7 +1937,7 @@ namespace Product.FuturePro
             };
             CustomPeriodSetCtrol periodSetting = new CustomPeriodSetCtrol();
             custom_period_window.Content = periodSetting;
-            custom_period_window.Owner = PrivotecWindow.GetParentWindow(this);
+            custom_period_window.Owner = HevoWindow.GetParentWindow(this);
             custom_period_window.SizeToContent = SizeToContent.WidthAndHeight;
             custom_period_window.EnableEscapeQuit();
             custom_period_window.EnableDragging();
@@ -2121,7 +2121,7 @@ namespace Product.FuturePro
                             // 40 wide counts as 58.
                             double periodWidth = Helpers.MakeFormattedText(tag.Content.ToString(),
                                 Brushes.White,
-                                Privotec.UI.Theme.Fonts[FontKeys.Smaller]).Width + 7 + 7 + 1 + 1 + 2;
+                                Hevo.UI.Theme.Fonts[FontKeys.Smaller]).Width + 7 + 7 + 1 + 1 + 2;
                             panelWidth += periodWidth;
                         }
 
@@ -2133,7 +2133,7 @@ namespace Product.FuturePro
             List<Period> ltMorePeriod = new List<Period>();
             foreach (var child in _periodPanel.Children)
             {
-                PrivotecTag tag = child as PrivotecTag;
+                HevoTag tag = child as HevoTag;
                 if (tag != null)
                 {
                     // Once the running width plus 7 + 63 + 36 reaches the mid panel's width, this
@@ -2257,7 +2257,7 @@ namespace Product.FuturePro
                 else
                 {
                     //在主Tag按钮中选择
-                    foreach (PrivotecTag item in _btnList)
+                    foreach (HevoTag item in _btnList)
                     {
                         QuotationBarCommandInfo tabCommandInfo = item.Tag as QuotationBarCommandInfo;
                         if (selectCommand.command == tabCommandInfo.command &&
@@ -2397,7 +2397,7 @@ namespace Product.FuturePro
                 }
 
                 _drawlineControlBorder.Visibility = Visibility.Collapsed;
-                _drawlineIcon.SetResourceReference(PrivotecIcon.IconFillProperty, BrushKeys.C2);
+                _drawlineIcon.SetResourceReference(HevoIcon.IconFillProperty, BrushKeys.C2);
             }
             else if (visible && _drawlineControlBorder.Visibility != Visibility.Visible)
             {
@@ -2419,7 +2419,7 @@ namespace Product.FuturePro
                 }
 
                 _drawlineControlBorder.Visibility = Visibility.Visible;
-                _drawlineIcon.SetResourceReference(PrivotecIcon.IconFillProperty, BrushKeys.C4);
+                _drawlineIcon.SetResourceReference(HevoIcon.IconFillProperty, BrushKeys.C4);
                 SetSecurityShareable();
                 if (ChartConfigManager.ChartShowConfig.OpenCommunityWhenEnterDrawline)
                 {
@@ -2519,7 +2519,7 @@ namespace Product.FuturePro
                     return;
                 }
                 _screenShotWindowOpened = true;
-                _screenShotIcon.SetResourceReference(PrivotecIcon.IconFillProperty, BrushKeys.C4);
+                _screenShotIcon.SetResourceReference(HevoIcon.IconFillProperty, BrushKeys.C4);
                 //将十字线去除
                 bool candleCLVisible = (_candleChartGroup as IRefactoryChartGroup).is_have_cross_line;
                 (_candleChartGroup as IRefactoryChartGroup).is_have_cross_line = false;
@@ -2550,7 +2550,7 @@ namespace Product.FuturePro
                 (_trendChartGroup as IRefactoryChartGroup).is_have_cross_line = trendCLVisible;
 
                 screenShotWindow.ShowDialog();
-                _screenShotIcon.SetResourceReference(PrivotecIcon.IconFillProperty, BrushKeys.C2);
+                _screenShotIcon.SetResourceReference(HevoIcon.IconFillProperty, BrushKeys.C2);
                 _screenShotWindowOpened = false;
             }
 
@@ -2628,7 +2628,7 @@ namespace Product.FuturePro
         // 最左端的可折叠的按钮
         private void MakeLeftCollassedButton()
         {
-            _leftButton = PrivotecIcon.MakeBoolStatusLabel("DrawingGroup.LeftPanel", "DrawingGroup.RightPanel");
+            _leftButton = HevoIcon.MakeBoolStatusLabel("DrawingGroup.LeftPanel", "DrawingGroup.RightPanel");
             _leftButton.MouseLeftButtonUp += _leftButton_MouseLeftButtonUp;
             _leftButton.Name = "Quotation_LeftLayoutButton";
             _leftButton.Height = 22;
@@ -2638,7 +2638,7 @@ namespace Product.FuturePro
         // 最右端的可折叠按钮
         public virtual Label MakeRightCollapsedButton()
         {
-            _rightButton = PrivotecIcon.MakeBoolStatusLabel("DrawingGroup.RightPanel", "DrawingGroup.LeftPanel");
+            _rightButton = HevoIcon.MakeBoolStatusLabel("DrawingGroup.RightPanel", "DrawingGroup.LeftPanel");
             _rightButton.MouseLeftButtonUp += _rightButton_MouseLeftButtonUp;
             _rightButton.Name = "Quotation_RightLayoutButton";
             _rightPanel.AddChild(_rightButton, Dock.Right);
@@ -2742,11 +2742,11 @@ namespace Product.FuturePro
             // The trade-line icon is highlighted while conditional order setup is open.
             if (FlightCache.IsOpenCongditionSet)
             {
-                _tradeLineIcon.SetResourceReference(PrivotecIcon.IconFillProperty, BrushKeys.C4);
+                _tradeLineIcon.SetResourceReference(HevoIcon.IconFillProperty, BrushKeys.C4);
             }
             else
             {
-                _tradeLineIcon.SetResourceReference(PrivotecIcon.IconFillProperty, BrushKeys.C2);
+                _tradeLineIcon.SetResourceReference(HevoIcon.IconFillProperty, BrushKeys.C2);
             }
         }
 
@@ -3006,7 +3006,7 @@ namespace Product.FuturePro
             string name = period.name;
             // Tags are matched by their displayed text, so the period name is first translated
             // into the current UI language.
-            name = Privotec.UI.Theme.Languages.GetCurrentLanguageText(name, false);
+            name = Hevo.UI.Theme.Languages.GetCurrentLanguageText(name, false);
             ChangePage(name);
             _isChangingPeriod = false;
         }
@@ -3056,7 +3056,7 @@ namespace Product.FuturePro
             {
                 SetSelItemByCommand(QuotationBarCommand.F10);
             }
-            else if (Privotec.Common.CommonHelpers.is_contans_period(code))
+            else if (Hevo.Common.CommonHelpers.is_contans_period(code))
             {
                 ChangePeriodTagByName(code);
             }
@@ -3123,7 +3123,7 @@ namespace Product.FuturePro
             {
                 if (item != null)
                 {
-                    PrivotecTag tag = item as PrivotecTag;
+                    HevoTag tag = item as HevoTag;
                     // Hidden tags are skipped, except for F10, which is matched even while
                     // collapsed.
                     if (tag.Visibility == Visibility.Visible || command == QuotationBarCommand.F10)
@@ -3144,7 +3144,7 @@ namespace Product.FuturePro
             {
                 if (tab.IsVisible)
                 {
-                    PrivotecTag tag = tab as PrivotecTag;
+                    HevoTag tag = tab as HevoTag;
                     string temp = "";
                     if (tag.Content is Label)
                     {

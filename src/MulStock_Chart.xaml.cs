@@ -1,10 +1,10 @@
-using Privotec.Api.Quotes;
-using Privotec.CompositeControl;
-using Privotec.Core;
-using Privotec.Interface;
-using Privotec.Sdk;
-using Privotec.UI;
-using Privotec.UI.Controls.Chart;
+using Hevo.Api.Quotes;
+using Hevo.CompositeControl;
+using Hevo.Core;
+using Hevo.Interface;
+using Hevo.Sdk;
+using Hevo.UI;
+using Hevo.UI.Controls.Chart;
 using Product.FuturePro;
 using System;
 using System.Collections.Generic;
@@ -12,9 +12,9 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Xml.Linq;
-using Privotec.Util;
-using Privotec.Sdk.ModuleModel;
-using Privotec.BusinessModule;
+using Hevo.Util;
+using Hevo.Sdk.ModuleModel;
+using Hevo.BusinessModule;
 using Product.Base;
 
 namespace Product.FuturePro
@@ -65,7 +65,7 @@ namespace Product.FuturePro
             bar.m_check_box.Checked += (sender, e) =>
             {
                 (control as IMultiStockChartGroup).ShowRightModule = true;
-                CbasControl.SendActionInPage(25065, Privotec.Cbas.CbasKeyInput.NoneKey, Privotec.Cbas.CbasMouseInput.LeftButtonDown, new string[] { "显示盘口", "多品种同列" });
+                CbasControl.SendActionInPage(25065, Hevo.Cbas.CbasKeyInput.NoneKey, Hevo.Cbas.CbasMouseInput.LeftButtonDown, new string[] { "显示盘口", "多品种同列" });
             };
             bar.m_check_box.Unchecked += (sender, e) =>
            {
@@ -117,7 +117,7 @@ namespace Product.FuturePro
                          (control as IMultiStockChartGroup).SetColumnRow(e1.row, e1.col);
                          (control as IMultiStockChartGroup).UpdateSecurities();
 
-                         CbasControl.SendActionInPage(25074, Privotec.Cbas.CbasKeyInput.NoneKey, Privotec.Cbas.CbasMouseInput.LeftButtonDown, new string[] { (e1.row * e1.col).ToString() + "图", "多品种同列" });
+                         CbasControl.SendActionInPage(25074, Hevo.Cbas.CbasKeyInput.NoneKey, Hevo.Cbas.CbasMouseInput.LeftButtonDown, new string[] { (e1.row * e1.col).ToString() + "图", "多品种同列" });
                      }
                  };
                 //主页传值

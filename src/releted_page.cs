@@ -1,8 +1,8 @@
-using Privotec.Core;
-using Privotec.Sdk;
-using Privotec.Sdk.ModuleModel;
-using Privotec.UI;
-using Privotec.UI.Controls;
+using Hevo.Core;
+using Hevo.Sdk;
+using Hevo.Sdk.ModuleModel;
+using Hevo.UI;
+using Hevo.UI.Controls;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
@@ -21,8 +21,8 @@ namespace Product.FuturePro
 		public Widget stock_list;
 
 
-		private Privotec.Core.Security _security = Privotec.Core.Security.BadSecurity;
-		public Privotec.Core.Security security
+		private Hevo.Core.Security _security = Hevo.Core.Security.BadSecurity;
+		public Hevo.Core.Security security
 		{
 			get
 			{
@@ -61,9 +61,9 @@ namespace Product.FuturePro
 			Widget grid = ModuleHost.CreateWidget(WidgetKeys.SecurityGrid);
 			grid.CastGroup = WidgetGroups.InLayout;
 			(grid as IGridConf).SetGrid(FontKeys.Smaller);
-			(grid as IFunctionSettable).privotec_func = privotec_function.direct_block;
+			(grid as IFunctionSettable).hevo_func = hevo_function.direct_block;
 
-			(grid as IFunctionSettable).privotec_func = privotec_function.forward_block_mid_time;
+			(grid as IFunctionSettable).hevo_func = hevo_function.forward_block_mid_time;
 
 			return grid;
 		}
@@ -79,7 +79,7 @@ namespace Product.FuturePro
 
 			// Left grid holds the sector list, limited to the Shanghai and Shenzhen A, B and risk
 			// markets.
-			this.block_list = create_security_grid_by_collection_id(Privotec.Core.Blocks.industry_type,0);
+			this.block_list = create_security_grid_by_collection_id(Hevo.Core.Blocks.industry_type,0);
 			(this.block_list as Border).BorderThickness = new Thickness(0, 0, 1, 0);
 			BorderExtension.SetBorderBrushKey(this.block_list as Border, BrushKeys.ContainerBorder);
 			
@@ -95,7 +95,7 @@ namespace Product.FuturePro
 			};
 			this.block_list.Name = "BlockList";
 			this.block_list.CastGroup = WidgetGroups.InLayout;
-			(this.block_list as IMarketSupportable).support_markets = new List<Privotec.Core.Market> { Privotec.Core.Markets.ShanghaiStockA, Privotec.Core.Markets.ShanghaiStockB, Privotec.Core.Markets.ShanghaiRisk, Privotec.Core.Markets.ShenzhenStockA, Privotec.Core.Markets.ShenzhenStockB };
+			(this.block_list as IMarketSupportable).support_markets = new List<Hevo.Core.Market> { Hevo.Core.Markets.ShanghaiStockA, Hevo.Core.Markets.ShanghaiStockB, Hevo.Core.Markets.ShanghaiRisk, Hevo.Core.Markets.ShenzhenStockA, Hevo.Core.Markets.ShenzhenStockB };
 
 			// The sector list casts to group Number01, which the stock list listens on, so picking
 			// a sector drives the stock list.
@@ -103,17 +103,17 @@ namespace Product.FuturePro
 			castgroup.Add(WidgetGroups.Number01);
 			this.block_list.CastGroups = castgroup;
 
-			(this.block_list as IBlockSettable).block = Privotec.Core.Blocks.industry_type;
+			(this.block_list as IBlockSettable).block = Hevo.Core.Blocks.industry_type;
 
-			(this.block_list as IFunctionSettable).privotec_func = privotec_function.forward_security;
+			(this.block_list as IFunctionSettable).hevo_func = hevo_function.forward_security;
 
-			this.stock_list = create_security_grid_by_collection_id(Privotec.Core.Blocks.industry_type,1);
+			this.stock_list = create_security_grid_by_collection_id(Hevo.Core.Blocks.industry_type,1);
 			this.stock_list.Name = "StockList";
 			(this.stock_list as IBoardTypeSettable).SetBoardType(board_type.特色);			
 			
 
-			(this.stock_list as IBlockSettable).block = Privotec.Core.Blocks.industry_type;
-			(this.stock_list as IFunctionSettable).privotec_func = privotec_function.forward_security;
+			(this.stock_list as IBlockSettable).block = Hevo.Core.Blocks.industry_type;
+			(this.stock_list as IFunctionSettable).hevo_func = hevo_function.forward_security;
 
 			// Stock list sits in the wider 60-star column; the sector list stays in column 0.
 			Grid.SetColumn(this.stock_list, 1);

@@ -4,7 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Effects;
 using System.Windows.Controls.Primitives;
-using Privotec.UI.Theme;
+using Hevo.UI.Theme;
 
 namespace Product.FuturePro.BaseControl;
 

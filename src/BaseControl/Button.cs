@@ -3,10 +3,10 @@ using System.Windows.Shapes;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Controls.Primitives;
-using Privotec.UI.Controls;
-using Privotec.Core;
-using Privotec.Sdk;
-using Privotec.UI;
+using Hevo.UI.Controls;
+using Hevo.Core;
+using Hevo.Sdk;
+using Hevo.UI;
 
 namespace Product.FuturePro.BaseControl
 {
@@ -85,7 +85,7 @@ namespace Product.FuturePro.BaseControl
             this.Height = height;
 
             //二维码图标基本大小是16:16
-            PrivotecIconConst qrIcon = new("DrawingGroup.Login.QRCode");
+            HevoIconConst qrIcon = new("DrawingGroup.Login.QRCode");
             Grid qrGrid = new()
             {
                 Width = 16,

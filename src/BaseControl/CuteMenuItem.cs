@@ -1,5 +1,5 @@
 using System.Windows.Controls;
-using Privotec.UI.Controls;
+using Hevo.UI.Controls;
 
 namespace Product.FuturePro.BaseControl
 {

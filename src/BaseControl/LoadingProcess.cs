@@ -6,7 +6,7 @@ using System.Windows.Media;
 using System.Windows.Shapes;
 using System.Windows.Media.Animation;
 using System.Windows.Media.Effects;
-using Privotec.UI;
+using Hevo.UI;
 using System.Windows.Controls.Primitives;
 
 namespace Product.FuturePro.BaseControl;

@@ -2,7 +2,7 @@ using System.Windows;
 using System.Windows.Shapes;
 using System.Windows.Input;
 using System.Windows.Controls;
-using Privotec.UI.Controls;
+using Hevo.UI.Controls;
 
 namespace Product.FuturePro.BaseControl
 {
@@ -12,7 +12,7 @@ namespace Product.FuturePro.BaseControl
     /// </summary>
     internal class OtherLoginButton : UserControl
     {
-        private PrivotecIcon icon;
+        private HevoIcon icon;
         private string hoverBackKey { get; set; } = string.Empty;
         private Grid grid = new Grid();
         private Ellipse circle = new();

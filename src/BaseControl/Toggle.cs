@@ -1,8 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
-using Privotec.UI.Controls;
-using Privotec.Core;
+using Hevo.UI.Controls;
+using Hevo.Core;
 
 namespace Product.FuturePro.BaseControl
 {

@@ -1,10 +1,10 @@
 using System.Windows;
 using System.Windows.Controls;
-using Privotec.UI.Controls;
-using Privotec.Interface;
-using Privotec.Core;
-using Privotec.Sdk;
-using Privotec.UI;
+using Hevo.UI.Controls;
+using Hevo.Interface;
+using Hevo.Core;
+using Hevo.Sdk;
+using Hevo.UI;
 
 namespace Product.FuturePro.BaseControl;
 /// <summary>

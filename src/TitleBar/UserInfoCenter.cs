@@ -8,18 +8,18 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Threading;
 using System.Xml.Linq;
-using Privotec.BusinessModule;
-using Privotec.Cbas;
-using Privotec.CompositeControl;
-using Privotec.CompositeControl.WebIntegration;
-using Privotec.Core;
-using Privotec.Interface;
-using Privotec.Sdk;
-using Privotec.UI;
-using Privotec.UI.Controls;
-using Privotec.UI.StandardWindows;
-using Privotec.Util;
-using Jalsavan.Sdk;
+using Hevo.BusinessModule;
+using Hevo.Cbas;
+using Hevo.CompositeControl;
+using Hevo.CompositeControl.WebIntegration;
+using Hevo.Core;
+using Hevo.Interface;
+using Hevo.Sdk;
+using Hevo.UI;
+using Hevo.UI.Controls;
+using Hevo.UI.StandardWindows;
+using Hevo.Util;
+using Ths.Sdk;
 
 namespace Product.FuturePro.TitleBar
 {
@@ -33,7 +33,7 @@ namespace Product.FuturePro.TitleBar
         //flow:style smaller 
         Popup _userInfoPopup;
         Border _logoImageRoundBorder;
-        PrivotecPopUp _checkSecurityPopup;
+        HevoPopUp _checkSecurityPopup;
         TransparentButton _baseButton = new()
         {
             Padding = new Thickness(9, 0, 0, 0),
@@ -43,7 +43,7 @@ namespace Product.FuturePro.TitleBar
         DispatcherTimer _checkSecurityTimer;
         bool _needShowModifyPassWordTip;
         private CefWPFBrowser _cefWinform = null;
-        PrivotecWindow _window;
+        HevoWindow _window;
         public UserInfoCenter()
         {
             var grid = new Grid();
@@ -150,7 +150,7 @@ namespace Product.FuturePro.TitleBar
                 // per calendar day, compared as yyyyMMdd, e.g. "20240105".
                 if (currentUser.IsGuest()) return;
 
-                var str = AppService.ConfigAccessor.GetProperty<Flight.Base.PrivotecFunctionManagerModel, string>(s => s.CheckLowSecurityUserTime.Value);
+                var str = AppService.ConfigAccessor.GetProperty<Flight.Base.HevoFunctionManagerModel, string>(s => s.CheckLowSecurityUserTime.Value);
                 var today = DateTime.Now.ToString("yyyyMMdd");
                 if (str != today)
                 {
@@ -318,7 +318,7 @@ namespace Product.FuturePro.TitleBar
             var textLevel2 = CreateLevel2Image("GeometryGroup.TitleL2Icon", l2 ? BrushKeys.Purple7 : BrushKeys.C2);
             set_grid_row_column_and_add_into_Grid(grid, textLevel2, 0, 2);
 
-            var image = new PrivotecIcon("GeometryGroup.TitleTrangle")
+            var image = new HevoIcon("GeometryGroup.TitleTrangle")
             {
                 Margin = new Thickness(0, 3, 0, 0),
             };
@@ -367,7 +367,7 @@ namespace Product.FuturePro.TitleBar
                 Width = 16,
             };
             encircle_grid.Children.Add(encircle_label);
-            var l2 = new PrivotecIcon(Key, BrushKey, BrushKey)
+            var l2 = new HevoIcon(Key, BrushKey, BrushKey)
             {
                 //flow:style attention 
                 Margin = new Thickness(0, 1, 0, 1),
@@ -428,7 +428,7 @@ namespace Product.FuturePro.TitleBar
             {
                 if (_cefWinform == null)
                 {
-                    _window = new PrivotecWindow(true, false);
+                    _window = new HevoWindow(true, false);
                     _window.LimitWindowSize();
                     _window.EnableEscapeQuit();
 
@@ -473,7 +473,7 @@ namespace Product.FuturePro.TitleBar
 
         private void ConsoleEvents_ChangeAccout()
         {
-            LogHelper.Quote.LogInfo($"[ChangeAccountRestart] ChangeAccout event received, pid:{Environment.ProcessId}, dataPid:{Privotec.Util.IPC.IPCMessageDispatcher.DataAppPID}, role:{Privotec.Util.IPC.IPCMessageDispatcher.CurrentProcessRole}, window:{Privotec.Util.IPC.IPCMessageDispatcher.CurrentWindowId}");
+            LogHelper.Quote.LogInfo($"[ChangeAccountRestart] ChangeAccout event received, pid:{Environment.ProcessId}, dataPid:{Hevo.Util.IPC.IPCMessageDispatcher.DataAppPID}, role:{Hevo.Util.IPC.IPCMessageDispatcher.CurrentProcessRole}, window:{Hevo.Util.IPC.IPCMessageDispatcher.CurrentWindowId}");
             _ = ReStartFutureApp();
         }
         async Task ReStartFutureApp()
