@@ -184,14 +184,6 @@ namespace Flight.API
         }
     }
 
-    /// <summary>The application performance monitor.</summary>
-    public static class APMImport
-    {
-        public static bool Running { get; private set; } = true;
-
-        public static void ApmStop() => Running = false;
-    }
-
     /// <summary>A held position, as the trade side reports it.</summary>
     public class FuturePosition
     {

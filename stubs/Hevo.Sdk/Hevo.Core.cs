@@ -140,31 +140,6 @@ namespace Hevo.Core
         public bool IsOnline { get; set; }
     }
 
-    /// <summary>Events between the product's parts, by the argument's type.</summary>
-    public partial class DistributedEventBus
-    {
-        public static DistributedEventBus Instance { get; } = new DistributedEventBus();
-
-        private readonly Dictionary<Type, Delegate> _handlers = new Dictionary<Type, Delegate>();
-
-        public void Subscribe<T>(Action<T> handler)
-        {
-            lock (_handlers)
-            {
-                _handlers.TryGetValue(typeof(T), out var current);
-                _handlers[typeof(T)] = Delegate.Combine(current, handler);
-            }
-        }
-
-        public void Publish<T>(T arg)
-        {
-            Delegate handler;
-            lock (_handlers)
-                _handlers.TryGetValue(typeof(T), out handler);
-            (handler as Action<T>)?.Invoke(arg);
-        }
-    }
-
     /// <summary>Price decimals that differ from the default: per market, and per code within a market.</summary>
     public static class defaults_special_decimal
     {

@@ -200,3 +200,14 @@ namespace Hevo.Util
         }
     }
 }
+
+namespace Hevo.Util
+{
+    /// <summary>The application performance monitor.</summary>
+    public static class APMImport
+    {
+        public static bool Running { get; private set; } = true;
+
+        public static void ApmStop() => Running = false;
+    }
+}

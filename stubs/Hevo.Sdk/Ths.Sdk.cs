@@ -7,6 +7,7 @@ using Hevo.Core.Auth.V1;
 using Hevo.Core.Protocols;
 using Hevo.Interface;
 using Hevo.Interface.Rpc;
+using Hevo.Cbas;
 
 namespace Ths.Sdk
 {
@@ -161,5 +162,85 @@ namespace Hevo.Interface
     public partial interface IQuoteRequestHandler
     {
         void RaisePushJob(string pushID, DataResponse dataResponse);
+    }
+}
+
+namespace Ths.Sdk
+{
+    /// <summary>The console's events between the product's parts.</summary>
+    public static partial class ConsoleEvents
+    {
+        public static event Action<FutureHelperCommandArg> FutureHelper;
+        public static event Action<object> FuturesTradeOpened;
+        public static event Action<Flight.API.StartType> ShowFuturesMainWindow;
+        public static event Action<string> SmallWindowPosition;
+        public static event Action FutureConditionEnable;
+        public static event Action NotifyTradeLine;
+        public static event Action ChangeAccout;
+
+        public static void InvokeFutureHelper(FutureHelperCommandArg arg) => FutureHelper?.Invoke(arg);
+        public static void InvokeFuturesTradeOpened(object startType) => FuturesTradeOpened?.Invoke(startType);
+        public static void InvokeShowFuturesMainWindow(Flight.API.StartType startType) => ShowFuturesMainWindow?.Invoke(startType);
+        public static void InvokeSmallWindowPosition(string msg) => SmallWindowPosition?.Invoke(msg);
+        public static void InvokeFutureConditionEnable() => FutureConditionEnable?.Invoke();
+        public static void InvokeNotifyTradeLine() => NotifyTradeLine?.Invoke();
+        public static void InvokeChangeAccout() => ChangeAccout?.Invoke();
+    }
+
+    /// <summary>Sends usage actions. Here they are dropped; only the page path is kept.</summary>
+    public partial class CbasControl
+    {
+        private static readonly Dictionary<int, string> _path = new Dictionary<int, string>();
+
+        public static void SendActionAnywhere(int id, string page, CbasKeyInput key, CbasMouseInput mouse, CbasBurying burying, object extra, params string[] labels) { }
+
+        public static void SendActionInPage(int id, CbasKeyInput key, CbasMouseInput mouse, params string[] labels) { }
+
+        public static void SendActionInPage(int id, CbasBurying burying, params string[] labels) { }
+
+        public static void SendActionOnce(int id, string page, string name, CbasKeyInput key, CbasMouseInput mouse, CbasBurying burying, params string[] labels) { }
+
+        public static void SendReplayCbasLogAnywhere(int id, string page, CbasKeyInput key, CbasMouseInput mouse, CbasBurying burying, object extra, params string[] labels) { }
+
+        public static void SendQuoteExceptionLog(long id, object extra, string page, QuoteExceptionBurying burying, params string[] labels) { }
+
+        public static void CBASSendNavigation(object selectedItem, bool isClick = false) { }
+
+        public static void SetCurPath(int level, string name, bool send = true)
+        {
+            lock (_path)
+                _path[level] = name;
+        }
+
+        public static string GetCurPath(int level)
+        {
+            lock (_path)
+                return _path.TryGetValue(level, out var name) ? name : string.Empty;
+        }
+    }
+
+    /// <summary>Events between the product's parts, by the argument's type.</summary>
+    public partial class DistributedEventBus
+    {
+        public static DistributedEventBus Instance { get; } = new DistributedEventBus();
+
+        private readonly Dictionary<Type, Delegate> _handlers = new Dictionary<Type, Delegate>();
+
+        public void Subscribe<T>(Action<T> handler)
+        {
+            lock (_handlers)
+            {
+                _handlers.TryGetValue(typeof(T), out var current);
+                _handlers[typeof(T)] = Delegate.Combine(current, handler);
+            }
+        }
+
+        public void Publish<T>(T arg)
+        {
+            Delegate handler;
+            lock (_handlers)
+                _handlers.TryGetValue(typeof(T), out handler);
+            (handler as Action<T>)?.Invoke(arg);
+        }
     }
 }

@@ -1,0 +1,4 @@
+// Platform types that the files of different versions of this module import from different
+// namespaces of the platform: each lives in one namespace of the stand-in, and every file
+// reaches it by its plain name through these aliases.
+global using HotkeyEnum = Flight.Base.HotkeyEnum;
