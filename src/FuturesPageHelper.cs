@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Drawing.Abstraction.Interface;
-using Hevo.Api.Quotes;
 using Hevo.Core.TypeExtensions;
 using Hevo.Interface;
 using Hevo.Sdk;

@@ -122,7 +122,7 @@ namespace Product.FuturePro
             this.AddSecurityNavitoGrid(Blocks.GolbalBigChina, grid, 1, 1);
             this.AddSecurityNavitoGrid(Blocks.GolbalShangping, grid, 2, 0);
             this.AddSecurityNavitoGrid(Blocks.GolbalExrate, grid, 2, 1);
-            this.futureLayouter = Base.FuturesPageHelper.MakeLayouter(grid, Base.MainChartGroup.CreateMainChartGroup(this._ownerWindow, WidgetGroups.InLayout, CustomChartDisplaySettings.SmallChart1, "", Flight.Base.ChartGroupBusType.Global), Base.MainChartGroup.CreateMainChartGroup(this._ownerWindow, WidgetGroups.InLayout, CustomChartDisplaySettings.SmallChart2, "", Flight.Base.ChartGroupBusType.Global), this.GetDefualtValue("GlobalMarketWidth"));
+            this.futureLayouter = FuturesPageHelper.MakeLayouter(grid, MainChartGroup.CreateMainChartGroup(this._ownerWindow, WidgetGroups.InLayout, CustomChartDisplaySettings.SmallChart1, "", Flight.Base.ChartGroupBusType.Global), MainChartGroup.CreateMainChartGroup(this._ownerWindow, WidgetGroups.InLayout, CustomChartDisplaySettings.SmallChart2, "", Flight.Base.ChartGroupBusType.Global), this.GetDefualtValue("GlobalMarketWidth"));
             // The width is saved only when the splitter is released, not on every resize, so
             // window resizes do not overwrite the user's choice.
             this.futureLayouter.Splitter.PreviewMouseLeftButtonUp += (sender, e) =>

@@ -10,25 +10,17 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Media;
 
-using Drawing.Abstraction;
 using Drawing.Abstraction.Interface;
-using Drawing.Abstraction.DrawLineToolInterface;
 
 using Flight.API;
 
 using Hevo.Cbas;
 using Hevo.CompositeControl;
 using Hevo.Core;
-using Hevo.Core.DataModel;
-using Hevo.Drawing.Abstraction;
 using Hevo.Interface;
-using Hevo.Interface.Paper;
-using Hevo.MqApi;
 using Hevo.Sdk;
 using Hevo.Sdk.FuturePro;
-using Hevo.Sdk.Models;
 using Hevo.Sdk.ModuleModel;
-using Hevo.Sdk.Paper;
 using Hevo.UI;
 using Hevo.UI.Controls;
 using Hevo.Util;
@@ -146,6 +138,105 @@ namespace Product.FuturePro
             ConsoleCommands.SetChartGroupFocus.GetCommandBinding(_ownerWindow).Executed += SetChartFocusExcuted;
             ConsoleEvents.NotifyTradeLine += ConsoleEvents_NotifyTradeLine;
             ConsoleEvents.OpenCommunityTabEvent += ConsoleEvents_OpenCommunityTabEvent;
+        }
+
+        /// <summary>
+        /// 市场页面的小图：settings 决定其无记录时打开的标签，为 null 时与单参数构造相同
+        /// </summary>
+        public MainChartGroup(LayoutWindow window, CustomChartDisplaySettings settings) : this(window)
+        {
+            _displaySettings = settings;
+        }
+
+        /// <summary>
+        /// 为窗口创建一个已初始化的图表组，加入给定的联动组
+        /// </summary>
+        public static MainChartGroup CreateMainChartGroup(LayoutWindow window, WidgetGroup castGroup, CustomChartDisplaySettings settings, string pageName, ChartGroupBusType busType)
+        {
+            var chartGroup = new MainChartGroup(window, settings) { ChartGroupType = busType };
+            chartGroup.TrendFuncList = new List<ComponentType>();
+            chartGroup.CandleFuncList = new List<ComponentType>();
+            chartGroup.InitView(pageName);
+            chartGroup.AdjustCastGroup(castGroup);
+            return chartGroup;
+        }
+
+        #endregion
+
+        #region Period key and cast group
+
+        private CustomChartDisplaySettings _displaySettings;
+
+        private string _periodKeyNow;
+
+        private bool _candleDefaultBlocked;
+
+        /// <summary>
+        /// 记录所选标签的键：设置了周期键时为该键，小图为窗口ID加小图名，否则为窗口ID
+        /// </summary>
+        private string SelectionKey => _periodKeyNow ?? (_displaySettings == null ? _ownerWindow.ID : _ownerWindow.ID + "/" + _displaySettings.Name);
+
+        /// <summary>
+        /// 无记录时是否打开日线：小图设置为日线且未被阻止
+        /// </summary>
+        private bool IsCandleDefault => _displaySettings?.DefaultCommand == QuotationBarCommand.Candle && !_candleDefaultBlocked;
+
+        /// <summary>
+        /// 将本图表组及其分时、K线、分笔图移入给定的联动组
+        /// </summary>
+        public void AdjustCastGroup(WidgetGroup castGroup)
+        {
+            CastGroup = castGroup;
+            foreach (var chartGroup in new[] { _trendChartGroup, _candleChartGroup, _tickChartGroup })
+            {
+                if (chartGroup != null)
+                {
+                    chartGroup.CastGroup = castGroup;
+                }
+            }
+        }
+
+        /// <summary>
+        /// 之后所选标签记在给定的周期键下，并恢复该键下的标签
+        /// </summary>
+        public void SetPeriodKeyNow(string periodKey)
+        {
+            _periodKeyNow = periodKey;
+            ReapplySelection();
+        }
+
+        /// <summary>
+        /// 清除周期键，恢复默认键下的标签
+        /// </summary>
+        public void ClearPeriodKeyNow()
+        {
+            _periodKeyNow = null;
+            ReapplySelection();
+        }
+
+        /// <summary>
+        /// 无记录时不再打开日线，改为分时
+        /// </summary>
+        public void BlockCandleDefault()
+        {
+            _candleDefaultBlocked = true;
+        }
+
+        /// <summary>
+        /// 无记录时恢复按小图设置打开日线
+        /// </summary>
+        public void AllowCandleDefault()
+        {
+            _candleDefaultBlocked = false;
+        }
+
+        private void ReapplySelection()
+        {
+            // The tab bar exists only after InitView.
+            if (_trendTag != null)
+            {
+                ResetPeriodChecked();
+            }
         }
 
         #endregion
@@ -1562,7 +1653,7 @@ namespace Product.FuturePro
                 return;
             }
             ChartTabBarSelectionChanged(commandInfo);
-            QuotationInstance.instance.SetSelectedCommand(_ownerWindow.ID, commandInfo);
+            QuotationInstance.instance.SetSelectedCommand(SelectionKey, commandInfo);
 
             ResetPeriodChecked();
         }
@@ -1845,7 +1936,7 @@ namespace Product.FuturePro
             }
             else
             {
-                QuotationInstance.instance.SetSelectedCommand(_ownerWindow.ID, commandInfo);
+                QuotationInstance.instance.SetSelectedCommand(SelectionKey, commandInfo);
             }
 
             _currentSelectTabItem = tab;
@@ -2044,7 +2135,7 @@ namespace Product.FuturePro
                 }
                 else
                 {
-                    QuotationInstance.instance.SetSelectedCommand(_ownerWindow.ID, commandInfo);
+                    QuotationInstance.instance.SetSelectedCommand(SelectionKey, commandInfo);
                 }
 
                 _currentSelectTabItem = _cmbPeriodTag;
@@ -2082,7 +2173,7 @@ namespace Product.FuturePro
                 }
                 else
                 {
-                    QuotationInstance.instance.SetSelectedCommand(_ownerWindow.ID, commandInfo);
+                    QuotationInstance.instance.SetSelectedCommand(SelectionKey, commandInfo);
                 }
 
                 _currentSelectTabItem = _cmbPeriodTag;
@@ -2199,7 +2290,7 @@ namespace Product.FuturePro
             }
             else
             {
-                selectCommandObj = QuotationInstance.instance.GetSelectCommand(_ownerWindow.ID);
+                selectCommandObj = QuotationInstance.instance.GetSelectCommand(SelectionKey);
             }
 
             QuotationBarCommandInfo selectCommand = selectCommandObj as QuotationBarCommandInfo;
@@ -2208,7 +2299,7 @@ namespace Product.FuturePro
             if (selectCommand == null)
             {
                 _cmbPeriodTag.IsChecked = false;
-                _trendTag.IsChecked = true;
+                (IsCandleDefault ? _candleTag : _trendTag).IsChecked = true;
                 return;
             }
             //多周期模式
@@ -2235,7 +2326,7 @@ namespace Product.FuturePro
                     // command, so later restores no longer ask for F10.
                     _cmbPeriodTag.IsChecked = false;
                     _trendTag.IsChecked = true;
-                    QuotationInstance.instance.SetSelectedCommand(_ownerWindow.ID, (_trendTag.Tag as QuotationBarCommandInfo));
+                    QuotationInstance.instance.SetSelectedCommand(SelectionKey, (_trendTag.Tag as QuotationBarCommandInfo));
                     F10PageVisibleChanged?.Invoke(Visibility.Collapsed);
                     return;
                 }
@@ -2317,8 +2408,8 @@ namespace Product.FuturePro
                 _trendTag.IsChecked = true;
                 // If nothing matched, the intraday tag is checked and the stored command is read
                 // and written back unchanged.
-                var commandInfo = QuotationInstance.instance.GetSelectCommand(_ownerWindow.ID);
-                QuotationInstance.instance.SetSelectedCommand(_ownerWindow.ID, commandInfo);
+                var commandInfo = QuotationInstance.instance.GetSelectCommand(SelectionKey);
+                QuotationInstance.instance.SetSelectedCommand(SelectionKey, commandInfo);
             }
 
             IsCheckSetFocus = true; //重新恢复允许将K线设置焦点

@@ -110,9 +110,9 @@ namespace Product.FuturePro
             // Two equal rows, one chart on top of the other.
             this._rightChartGrid.AddRow(new GridLength(10, GridUnitType.Star));
             this._rightChartGrid.AddRow(new GridLength(10, GridUnitType.Star));
-            var firstChart = Base.MainChartGroup.CreateMainChartGroup(this._ownerWindow, WidgetGroups.InLayout, CustomChartDisplaySettings.SmallChart1, string.Empty, Flight.Base.ChartGroupBusType.Global);
+            var firstChart = MainChartGroup.CreateMainChartGroup(this._ownerWindow, WidgetGroups.InLayout, CustomChartDisplaySettings.SmallChart1, string.Empty, Flight.Base.ChartGroupBusType.Global);
 
-            var secondChart = Base.MainChartGroup.CreateMainChartGroup(this._ownerWindow, WidgetGroups.InLayout, CustomChartDisplaySettings.SmallChart2, string.Empty, Flight.Base.ChartGroupBusType.Global);
+            var secondChart = MainChartGroup.CreateMainChartGroup(this._ownerWindow, WidgetGroups.InLayout, CustomChartDisplaySettings.SmallChart2, string.Empty, Flight.Base.ChartGroupBusType.Global);
 
             this._rightChartGrid.AddChild(firstChart, 0, 0);
             this._rightChartGrid.AddChild(secondChart, 0, 1);

@@ -4,7 +4,6 @@ using Hevo.Core.Extension;
 using Hevo.Interface;
 using Hevo.Interface.ChartEx;
 using Hevo.Sdk;
-using Hevo.Sdk.DrawLineTool;
 using Hevo.Sdk.ModuleModel;
 using Hevo.UI;
 using Hevo.UI.Controls;

@@ -72,9 +72,7 @@ namespace Ths.Sdk
     /// <summary>Loads the tradable contracts and the futures companies.</summary>
     public static partial class QuerySupport
     {
-        public static bool DataInited { get; private set; }
-
-        public static void InitTradeContractInfos(bool isMerge, bool isOnlyShowPrimaryContract, bool askOnLineDate) => DataInited = true;
+        public static void InitTradeContractInfos(bool isMerge, bool isOnlyShowPrimaryContract, bool askOnLineDate) { }
 
         public static void InitCompany() { }
     }
