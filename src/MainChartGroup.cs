@@ -172,9 +172,9 @@ namespace Product.FuturePro
         private bool _candleDefaultBlocked;
 
         /// <summary>
-        /// 记录所选标签的键：设置了周期键时为该键，小图为窗口ID加小图名，否则为窗口ID
+        /// 记录所选标签的键：窗口ID，加上周期键，无周期键时加上小图名
         /// </summary>
-        private string SelectionKey => _periodKeyNow ?? (_displaySettings == null ? _ownerWindow.ID : _ownerWindow.ID + "/" + _displaySettings.Name);
+        private string SelectionKey => _ownerWindow.ID + (_periodKeyNow != null ? "/" + _periodKeyNow : _displaySettings != null ? "/" + _displaySettings.Name : "");
 
         /// <summary>
         /// 无记录时是否打开日线：小图设置为日线且未被阻止
@@ -197,21 +197,19 @@ namespace Product.FuturePro
         }
 
         /// <summary>
-        /// 之后所选标签记在给定的周期键下，并恢复该键下的标签
+        /// 之后所选标签记在给定的周期键下；显示或切换证券时恢复该键下的标签
         /// </summary>
         public void SetPeriodKeyNow(string periodKey)
         {
             _periodKeyNow = periodKey;
-            ReapplySelection();
         }
 
         /// <summary>
-        /// 清除周期键，恢复默认键下的标签
+        /// 清除周期键，之后恢复默认键下的标签
         /// </summary>
         public void ClearPeriodKeyNow()
         {
             _periodKeyNow = null;
-            ReapplySelection();
         }
 
         /// <summary>
@@ -228,15 +226,6 @@ namespace Product.FuturePro
         public void AllowCandleDefault()
         {
             _candleDefaultBlocked = false;
-        }
-
-        private void ReapplySelection()
-        {
-            // The tab bar exists only after InitView.
-            if (_trendTag != null)
-            {
-                ResetPeriodChecked();
-            }
         }
 
         #endregion

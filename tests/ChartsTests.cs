@@ -1,3 +1,4 @@
+using Newtonsoft.Json;
 using Product.FuturePro.ScreenShotSharing;
 using Xunit;
 
@@ -26,6 +27,15 @@ namespace Product.FuturePro.Tests
                 new[] { info, name, time, price, riseFall, timeY, priceY, riseFallY, qrY, markWidth, markHeight },
                 new[] { config.InfoAreaHeight, config.NameFontSize, config.TimeFontSize, config.PriceFontSize, config.RiseFallFontSize,
                     config.TimePointY, config.PricePointY, config.RiseFallPointY, config.QRCodePointY, config.WaterMarkWidth, config.WaterMarkHeight });
+        }
+
+        [Fact]
+        public void Upload_reply_gives_the_image_link_from_its_nested_data()
+        {
+            var reply = JsonConvert.DeserializeObject<UploadImgResponseModel>(
+                "{\"code\":0,\"msg\":\"ok\",\"data\":{\"thumbUrl\":\"t.png\",\"url\":\"u.png\"}}");
+
+            Assert.Equal("u.png", reply.data.url);
         }
     }
 }
