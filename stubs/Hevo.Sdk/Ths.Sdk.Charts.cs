@@ -211,6 +211,14 @@ namespace Drawing.Abstraction.Interface
         CASHFLOW_SHIXIN_DADAN,
         Chip,
         ChipsDistibution,
+        LATEST,
+        CHANGE_DIFF,
+        CHANGE_DIFF_PERCENT,
+        HIGH,
+        LOW,
+        VOLUME,
+        AMOUNT,
+        OTHER_INFO,
     }
 }
 
