@@ -2,16 +2,13 @@ using System.Collections.Concurrent;
 using Flight.Base;
 using Ths.Sdk;
 using System;
-using Hevo.Abstract;
 using Hevo.Core;
 using Hevo.Interface;
 using Hevo.Interface.Rpc;
 using System.Threading.Tasks;
-using Flight.Net.Protocol;
 using System.Collections.Generic;
 using System.Linq;
 using Hevo.Util;
-using Hevo.Core.Binary;
 
 
 namespace Product.FuturePro
@@ -139,7 +136,7 @@ namespace Product.FuturePro
                 _cachedSecurities[id] = securities;
             }
 
-            return securities;
+            return securities.ToList();
         }
         public bool IsBlockExsis(int id)
         {

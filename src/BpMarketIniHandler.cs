@@ -1,8 +1,6 @@
 using System.Threading.Tasks;
 using Hevo.Core;
-using Hevo.Core.Util;
 using Hevo.Interface.Rpc;
-using Hevo.Comm;
 using Hevo.Interface;
 using Hevo.Util;
 using Hevo.Util.IPC;

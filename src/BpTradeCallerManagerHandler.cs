@@ -127,6 +127,35 @@ namespace Product.FuturePro
             return Get(account)?.BrokerAccount;
         }
 
+        /// <summary>
+        /// The caller signed in for <paramref name="account"/> (all members). A cached "does not
+        /// exist" answer returns null without asking the service; a caller is cached and returned
+        /// as the same instance.
+        /// </summary>
+        public ITradeCaller Get(BrokerAccount account)
+        {
+            var key = new CallerCacheKey(account, UseTraderMember.All);
+            lock (_sync)
+            {
+                if (_existCache.TryGetValue(key, out var exists) && !exists)
+                    return null;
+                if (_callerCache.TryGetValue(key, out var cached))
+                    return cached;
+            }
+
+            var caller = _rpc.Get(account);
+            lock (_sync)
+            {
+                _existCache[key] = caller != null;
+                if (caller != null)
+                    _callerCache[key] = caller;
+                else
+                    _callerCache.Remove(key);
+            }
+
+            return caller;
+        }
+
         public void SetMainAccount(BrokerAccount account, bool isRefreshData = false)
         {
             _rpc.SetMainAccount(account, isRefreshData);

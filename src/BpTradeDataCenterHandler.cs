@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using Flight.Base;
-using Flight.Quote;
 using Hevo.Interface;
 using Hevo.Util;
 using ProductClass = Flight.Base.ProductClass;

@@ -2,7 +2,6 @@ using Flight.API;
 using Flight.Base;
 using Hevo.Interface;
 using Hevo.Interface.Rpc;
-using Hevo.IPC;
 using Hevo.Util.IPC;
 using Ths.Sdk;
 using System;

@@ -21,6 +21,7 @@ using System.Windows.Interop;
 using System.Windows.Threading;
 using Ths.Sdk;
 using Hevo.Interface.Rpc;
+using Hevo.Interface;
 
 namespace Product.FuturePro
 {
@@ -76,6 +77,23 @@ namespace Product.FuturePro
             // Registered after the connection exists so that OnDataProcessExit always has
             // connections to release.
             ProcessHelper.MonitorProcess(_startupInfo.DataAppPId, OnDataProcessExit);
+            // The window side of the data process's services, registered before anything asks
+            // AppService for them. Trade callers and trade data come before the positions, which
+            // read them when made.
+            AppService.AddService<IQuoteRequestHandler>(new BpQuoteHandler());
+            AppService.AddService<ICodeDBAccessorService>(new BpCodeDBAccessorHandler());
+            AppService.AddService<IMarketIniService>(new BpMarketIniHandler());
+            AppService.AddService<IStockLinkService>(new BpStockLinkHandler());
+            AppService.AddService<ITradeCallerManagerService>(new BpTradeCallerManagerHandler());
+            AppService.AddService<IStockOptionTradeCallerManagerService>(new BpStockOptionTradeCallerManagerHandler());
+            AppService.AddService<ITradeAccountService>(new BpTradeAccountManagerHandler());
+            AppService.AddService<ITradeDataCenterService>(new BpTradeDataCenterHandler());
+            AppService.AddService<IPositionStock>(new BpPositionStockHandler());
+            AppService.AddService<ISelfStockFun>(new BpSelfStockFunHandler());
+            AppService.AddService<IBlockStockFun>(new BpBlockStockFunHandler());
+            AppService.AddService<ITradeEntryService>(new BpTradeEntryServiceHandler());
+            AppService.AddService<IWarnManagerService>(new BpWarnManagerServiceHandler());
+            AppService.ConfigAccessor = new ConfigCacheManager();
             var app = new FutureProBuApplication();
             app.ShutdownMode = System.Windows.ShutdownMode.OnMainWindowClose;
             Application.Current.DispatcherUnhandledException += ExceptionHelper.FinalHandler;

@@ -1,8 +1,10 @@
+using Hevo.Interface;
 using Hevo.Util;
 using System;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
+using Ths.Sdk;
 
 namespace Product.FuturePro
 {
@@ -31,6 +33,9 @@ namespace Product.FuturePro
                 return false;
             }
             LogHelper.Quote.LogInfo("begin StartMainInstance");
+            // What the data process itself uses: the in-process trade entry and the settings.
+            AppService.AddService<ITradeEntryService>(new TradeEntryServiceHandler());
+            AppService.ConfigAccessor = new ConfigCacheManager();
             app.Run();
             return true;
         }

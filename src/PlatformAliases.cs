@@ -2,3 +2,6 @@
 // namespaces of the platform: each lives in one namespace of the stand-in, and every file
 // reaches it by its plain name through these aliases.
 global using HotkeyEnum = Flight.Base.HotkeyEnum;
+global using HevoCbas = Hevo.Cbas.HevoCbas;
+global using CbasBurying = Hevo.Cbas.CbasBurying;
+global using PageNames = Ths.Sdk.PageNames;

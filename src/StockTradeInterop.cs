@@ -20,15 +20,8 @@ using Hevo.UI.Theming;
 using Hevo.UI;
 using Hevo.Core;
 using Hevo.Interface;
-using Hevo.Interface.Business;
 using Hevo.Core.Protocols;
-using Hevo.Core.DataModel;
-using Hevo.Core.Extension;
-using Hevo.Core.Helpers;
-using Hevo.Api.Quotes;
 using Ths.Sdk;
-using Ths.Sdk.Config;
-using Hevo.Util.Xml;
 using Hevo.Util;
 
 

@@ -1,7 +1,5 @@
 using Flight.API;
 using Flight.Base;
-using Flight.Quote;
-using Hevo.Core.DataModel;
 using Hevo.Interface;
 using Hevo.Interface.Rpc;
 using Hevo.UI.StandardWindows;
@@ -9,16 +7,10 @@ using Ths.Sdk;
 using Hevo.Sdk;
 using Hevo.Sdk.FuturePro;
 using Hevo.CompositeControl;
-using Hevo.CompositeControl.ProcessMessage;
 using Hevo.Util;
-using Hevo.CompositeControl.TradingInterface.Controls;
 using System.Windows;
 using System.Xml.XPath;
-using Hevo.CompositeControl.DiyArbitrage;
-using Flight.BusinessModule;
 using Hevo.Core;
-using Hevo.Sdk.Flight;
-using Flight.Sdk;
 using System.Windows.Interop;
 
 namespace Product.FuturePro

@@ -13,14 +13,14 @@ namespace Hevo.Core
 
         public Security(string market, string code)
         {
-            Market = market ?? string.Empty;
+            Market = new Market(market);
             Code = code ?? string.Empty;
         }
 
-        public string Market { get; set; }
+        public Market Market { get; set; }
         public string Code { get; set; }
 
-        public bool IsBad => string.IsNullOrEmpty(Market) || string.IsNullOrEmpty(Code);
+        public bool IsBad => string.IsNullOrEmpty(Market?.ToString()) || string.IsNullOrEmpty(Code);
         public bool IsGood => !IsBad;
 
         public static bool IsNullOrBad(Security security) => security == null || security.IsBad;

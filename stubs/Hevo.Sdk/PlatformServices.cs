@@ -16,11 +16,12 @@ namespace Ths.Sdk
             var project = new MultiScreenProjectService();
             AppService.AddService<IMultiScreenProjectConfigService>(project);
             AppService.AddService<IProcessManageService>(project);
+            DataSideServices.Register();
         }
     }
 
     /// <summary>The console's events; the console (the data process) raises them.</summary>
-    public class ConsoleEventService : IConsoleEventService
+    public partial class ConsoleEventService : IConsoleEventService
     {
         public event Action NotifyBuAppShutDown;
 
@@ -42,7 +43,9 @@ namespace Ths.Sdk
     /// <summary>The current multi-screen project: the saved data of its windows, by id.</summary>
     public class MultiScreenProjectService : IMultiScreenProjectConfigService, IProcessManageService
     {
-        private readonly MultiScreenProjectModel _project = new MultiScreenProjectModel();
+        // Made on first use: a saved window holds a WPF type, which loads only where WPF runs.
+        private readonly Lazy<MultiScreenProjectModel> _lazyProject = new Lazy<MultiScreenProjectModel>(() => new MultiScreenProjectModel());
+        private MultiScreenProjectModel _project => _lazyProject.Value;
 
         public MultiScreenProjectModel GetCurrentProject() => _project;
 
