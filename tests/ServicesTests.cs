@@ -189,10 +189,10 @@ namespace Product.FuturePro.Tests
             Assert.Equal(new[] { a }, await list.Query());
             Assert.Equal(1, fake.Queries);
 
-            var seen = new List<Security>();
-            list.SelfStockChanged += (s, e) => seen.AddRange(e.Added);
+            var pushed = new TaskCompletionSource<List<Security>>();
+            list.SelfStockChanged += (s, e) => pushed.TrySetResult(e.Added);
             fake.AddRange(new List<SecurityDto> { b.ToDto() }, true);
-            Assert.Equal(new[] { b }, seen);
+            Assert.Equal(new[] { b }, await pushed.Task.WaitAsync(TimeSpan.FromSeconds(5)));
             Assert.Equal(new[] { b }, await list.Query());
             Assert.Equal(2, fake.Queries);
         }

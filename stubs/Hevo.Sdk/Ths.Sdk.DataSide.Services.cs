@@ -366,7 +366,10 @@ namespace Ths.Sdk
         public List<CodeModel> GetCodeModelsByProductClass(Flight.Base.ProductClass productClass) => new List<CodeModel>();
     }
 
-    /// <summary>The watch list: the securities handed to it, in order.</summary>
+    /// <summary>
+    /// The watch list: the securities handed to it, in order. Its change events arrive after the
+    /// write has returned, as the channel delivers them to a window process.
+    /// </summary>
     public partial class SelfStockDataService : ISelfStockRpcService
     {
         private readonly List<Security> _list = new List<Security>();
@@ -395,7 +398,7 @@ namespace Ths.Sdk
                 _list.InsertRange(addToBegin ? 0 : _list.Count, added);
                 _changed = true;
             }
-            SelfStockChanged?.Invoke(new SelfStockChangedEventArgsDto { Added = securities, Removed = new List<SecurityDto>() });
+            Deliver(new SelfStockChangedEventArgsDto { Added = securities, Removed = new List<SecurityDto>() });
         }
 
         public void RemoveRange(List<SecurityDto> securities)
@@ -405,8 +408,10 @@ namespace Ths.Sdk
                 _list.RemoveAll(securities.Select(d => d.ToModel()).ToList().Contains);
                 _changed = true;
             }
-            SelfStockChanged?.Invoke(new SelfStockChangedEventArgsDto { Added = new List<SecurityDto>(), Removed = securities });
+            Deliver(new SelfStockChangedEventArgsDto { Added = new List<SecurityDto>(), Removed = securities });
         }
+
+        private void Deliver(SelfStockChangedEventArgsDto change) => Task.Run(() => SelfStockChanged?.Invoke(change));
 
         private void Move(List<SecurityDto> securities, Func<List<Security>, int> position)
         {
@@ -417,7 +422,7 @@ namespace Ths.Sdk
                 _list.InsertRange(Math.Min(position(_list), _list.Count), moved);
                 _changed = true;
             }
-            SelfStockChanged?.Invoke(new SelfStockChangedEventArgsDto { Added = new List<SecurityDto>(), Removed = new List<SecurityDto>() });
+            Deliver(new SelfStockChangedEventArgsDto { Added = new List<SecurityDto>(), Removed = new List<SecurityDto>() });
         }
     }
 
