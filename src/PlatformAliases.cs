@@ -12,3 +12,5 @@ global using Markets = Hevo.Core.Markets;
 global using PageNames = Ths.Sdk.PageNames;
 global using UrlType = Ths.Sdk.UrlType;
 global using CbasControl = Ths.Sdk.CbasControl;
+global using HevoCbas = Hevo.Cbas.HevoCbas;
+global using CbasBurying = Hevo.Cbas.CbasBurying;

@@ -344,17 +344,6 @@ namespace Hevo.Core
 
 namespace Hevo.Core.Extension
 {
-    /// <summary>Reads the values of quote fields; a missing or non-numeric value is bad.</summary>
-    public static partial class FieldValueExtension
-    {
-        public static bool IsBad(this object value) => value == null || (value is double d && double.IsNaN(d));
-
-        public static string ValueAsString(this object value) => value.IsBad() ? "--" : value.ToString();
-
-        public static double ValueAsDouble(this object value) =>
-            !value.IsBad() && double.TryParse(value.ToString(), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var d) ? d : double.NaN;
-    }
-
     public static partial class CoreExtension
     {
         /// <summary>The price decimals of the security: its code's, else its market's, else 2.</summary>
@@ -376,5 +365,25 @@ namespace Hevo.Core.TypeExtensions
     {
         /// <summary>The object as a T; throws when it is not one.</summary>
         public static T To<T>(this object value) => (T)value;
+    }
+}
+
+namespace Hevo.Core
+{
+    /// <summary>Reads the values of quote fields; a missing or non-numeric value is bad.</summary>
+    public static partial class FieldValueExtension
+    {
+        public static bool IsBad(this object value) => value == null || (value is double d && double.IsNaN(d));
+
+        public static string ValueAsString(this object value) => value.IsBad() ? "--" : value.ToString();
+
+        public static bool TryValueAsDouble(this object value, out double result)
+        {
+            result = value.ValueAsDouble();
+            return !double.IsNaN(result);
+        }
+
+        public static double ValueAsDouble(this object value) =>
+            !value.IsBad() && double.TryParse(value.ToString(), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var d) ? d : double.NaN;
     }
 }
