@@ -1,9 +1,12 @@
 using Hevo.Interface;
+using Hevo.UI.Controls;
 using Hevo.Util;
+using Newtonsoft.Json;
 using System;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
+using System.Windows.Threading;
 using Ths.Sdk;
 
 namespace Product.FuturePro
@@ -36,8 +39,75 @@ namespace Product.FuturePro
             // What the data process itself uses: the in-process trade entry and the settings.
             AppService.AddService<ITradeEntryService>(new TradeEntryServiceHandler());
             AppService.ConfigAccessor = new ConfigCacheManager();
+            app.Dispatcher.InvokeAsync(() => ShowLoginBoxAsync(app, adInitTask));
             app.Run();
             return true;
+        }
+
+        /// <summary>
+        /// Shows the login box once the ad client has started (the box shows its banner); a
+        /// sign-in goes on to the windows.
+        /// </summary>
+        private async Task ShowLoginBoxAsync(Application app, Task adInitTask)
+        {
+            try
+            {
+                await adInitTask;
+            }
+            catch (Exception ex)
+            {
+                LogHelper.Quote.LogError("ad init failed: " + ex);
+            }
+            var loginBox = new LoginBoxWidget();
+            var loginWindow = new HevoWindow(false, true)
+            {
+                Title = FutureProApplication.ProductName,
+                Content = loginBox,
+                SizeToContent = SizeToContent.WidthAndHeight,
+                ResizeMode = ResizeMode.NoResize,
+                WindowStartupLocation = WindowStartupLocation.CenterScreen,
+            };
+            loginBox.LoginSuccess += (cancel, hqStartTask, arg) => OnLoginSuccessAsync(app, loginWindow, hqStartTask);
+            app.MainWindow = loginWindow;
+            loginWindow.Show();
+        }
+
+        /// <summary>
+        /// Waits for the quote server (when it cannot be reached, the login box says so and stays),
+        /// stores the session for the window processes, then shows the primary window in place of
+        /// the login box.
+        /// </summary>
+        private async Task OnLoginSuccessAsync(Application app, Window loginWindow, Task<Task<bool>> hqStartTask)
+        {
+            if (!await await hqStartTask)
+            {
+                return;
+            }
+            StoreSignIn();
+            var window = MultiScreenWindowMaker.MakePrimaryWindow(Guid.NewGuid().ToString("N"));
+            app.MainWindow = window;
+            window.Show();
+            // Closed after the login box has finished with the server's answer.
+            loginWindow.Dispatcher.BeginInvoke(DispatcherPriority.Background, new Action(loginWindow.Close));
+        }
+
+        /// <summary>
+        /// Keeps the signed-in session where a window process reads it: the auth centre's three
+        /// answers (as JSON), the account and its password.
+        /// </summary>
+        internal static void StoreSignIn()
+        {
+            var token = NewProtocol.CurrentToken;
+            var history = AppService.GetService<IUserRecordHistoryService>();
+            history.SetAuthToken(new UserAuthTokenRecord
+            {
+                AuthPublicKey = JsonConvert.SerializeObject(token.AuthPublicKey),
+                AuthSessionInfo = JsonConvert.SerializeObject(token.Info),
+                AuthPassport = JsonConvert.SerializeObject(token.AuthPassport),
+                InputedUserName = NewProtocol.UserName,
+                Password = NewProtocol.Password,
+            });
+            history.SetAccountInfo(NewProtocol.UserName, NewProtocol.Password);
         }
     }
 }

@@ -6,7 +6,6 @@ using System.Windows.Threading;
 using System.Threading.Tasks;
 using System.Windows.Markup;
 using System.Linq;
-using HevoDataConverter = Hevo.UI.Data.Converter;
 using System.Diagnostics;
 using System.Threading;
 using System.Text;
@@ -14,25 +13,11 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using Line = System.Windows.Shapes.Line;
-using CefSharp;
 using Hevo.UI;
 using Hevo.Cbas;
 using Hevo.Core;
-using Hevo.Core.Auth;
-using Hevo.Core.Auth.V2;
-using Hevo.Core.Auth.Data;
-using Hevo.Core.DataModel;
-using Hevo.Core.Extension;
-using Hevo.Core.Logs;
-using Hevo.Core.Ops.Data.Message;
-using Hevo.Core.Ops.MsgType;
-using Hevo.Core.Operations.V2;
 using Hevo.Core.Operations;
 using Hevo.Core.Protocols;
-using Hevo.Core.Proxy;
-using Hevo.Core.Tools;
-using Hevo.Api.Trade;
-using Hevo.UI.Theme;
 using Hevo.UI.Controls;
 using Hevo.Interface;
 using Hevo.Sdk;
@@ -40,26 +25,11 @@ using Hevo.Sdk.FuturePro;
 using Hevo.CompositeControl;
 using Hevo.CompositeControl.WebIntegration;
 using Ths.Sdk;
-using Ths.Sdk.V2.Protocol;
-using Ths.Sdk.V2.Protocol.DataCenter;
-using Ths.Sdk.V2.Services;
-using Hevo.Cbas.Info;
-using Hevo.Cbas.Info.CustomInfo;
-using Hevo.Cbas.Core;
-using Hevo.Cbas.Scene;
-using Hevo.Trace;
 using Hevo.Util;
-using Product.Base;
-using Hevo.Core.AuthCenter;
 using System.Windows;
 using Product.FuturePro.BaseControl;
+using OkButton = Product.FuturePro.BaseControl.OkButton;
 using Flight.API;
-using Flight.API.Extension;
-using Flight.Sdk.Business;
-using Hevo.Core.Msg;
-using Flight.TradeCenter.PureOpen;
-using static Flight.API.PoP;
-using Flight.TradeCenter;
 
 namespace Product.FuturePro
 {
@@ -85,7 +55,7 @@ namespace Product.FuturePro
         private static readonly string login_key = "other_login_key";
         private readonly static string ScanLoginStr = "扫码登录";
         private readonly static string SmsLoginStr = "短信登录";
-        private static SolidColorBrush text_brush = SolidColorBrushes.CreateFrozenSolidColorBrush(System.Windows.Media.Color.FromRgb(0xAE, 0xAF, 0xB4));
+        private static SolidColorBrush text_brush = Theme.SolidColorBrushes.CreateFrozenSolidColorBrush(System.Windows.Media.Color.FromRgb(0xAE, 0xAF, 0xB4));
         private DockPanel title_bar_panel;
 
         public Action<HotkeyEnum, object, KeyEventArgs> PreviewKeyDownAction
@@ -113,6 +83,36 @@ namespace Product.FuturePro
 
         private Window _newWebWindow;
         public Window _webWindow;
+
+        /// <summary>
+        /// Makes the parts of the login box (input boxes, check boxes, buttons, the other ways
+        /// to log in) and lays them out.
+        /// </summary>
+        public LoginBoxWidget()
+        {
+            loginStatusLabel = new TextBlock { HorizontalAlignment = HorizontalAlignment.Center };
+            dock_input_area = new DockPanel { LastChildFill = false };
+            dock_loading_area = new DockPanel { LastChildFill = false, Visibility = Visibility.Collapsed };
+            tool_dock = new DockPanel { LastChildFill = false, Margin = new Thickness(0, 12, 0, 0) };
+            other_login_ways_grid = new Grid { Margin = new Thickness(0, 24, 0, 0) };
+            error_dock = new DockPanel { Visibility = Visibility.Hidden };
+            error_message = new TextBlock { TextWrapping = TextWrapping.Wrap };
+            process = new LoadingProcess();
+            free_register_link = new Label { Content = "免费注册", Padding = ThickNessHelper.zero };
+            forget_password_label = new Label { Content = "忘记密码", Padding = ThickNessHelper.zero };
+            _qqLoginButton = new OtherLoginButton("GeometryGroup.Login.LogoQQ", "BaseBrush.OtherLoginButton", "BaseBrush.Background", "BaseBrush.QQ", "QQ登录");
+            _wechatLoginButton = new OtherLoginButton("GeometryGroup.Login.LogoWechat", "BaseBrush.OtherLoginButton", "BaseBrush.Background", "BaseBrush.Wechat", "微信登录");
+            _weiboLoginButton = new OtherLoginButton("GeometryGroup.Login.LogoWeibo", "BaseBrush.OtherLoginButton", "BaseBrush.Background", "BaseBrush.Weibo", "微博登录");
+            _guestLoginButton = new OtherLoginButton("GeometryGroup.Login.LogoGuest", "BaseBrush.OtherLoginButton", "BaseBrush.Background", "BaseBrush.Guest", "游客登录");
+            title_bar_panel = new DockPanel { LastChildFill = false };
+            sbg = new SystemButtonGroup();
+            user_name_box = new UserNameTextBox();
+            password_box = new PasswordTextBox();
+            save_password_checkbox = new CuteCheckBox { Content = "记住密码" };
+            auto_login_checkbox = new CuteCheckBox { Content = "自动登录" };
+            login_button = new LoginButton { Margin = new Thickness(0, 16, 0, 0) };
+            Init();
+        }
 
         private void pp(string type, object params1, object params2)
         {
@@ -1361,6 +1361,20 @@ namespace Product.FuturePro
 
             return window;
         }
+        /// <summary>
+        /// The web window of <paramref name="key"/> (one at a time) showing <paramref name="url"/>;
+        /// what the page reports back reaches <see cref="OnWebCall"/>. The caller sizes and shows it.
+        /// </summary>
+        public HevoWindow show_web_window(string key, string title, string url)
+        {
+            var window = GetWebWindow(Window.GetWindow(this) as HevoWindow, key, title, DispatchType.登录界面注册用户成功后登录);
+            var browser = (CefWPFBrowser)window.Content;
+            browser.WebControlCallEvent -= pp;
+            browser.WebControlCallEvent += pp;
+            browser.Url = url;
+            return window;
+        }
+
         public HevoWindow GetWebWindow(HevoWindow mainWindow, string Key, string title, params DispatchType[] dispatch_list)
         {
             HevoWindow new_hevowindow = null;

@@ -1,13 +1,13 @@
 namespace Product.FuturePro
 {
     using Hevo.Sdk;
-    using Hevo.Sdk.Controls;
     using Hevo.UI;
     using Hevo.UI.Controls;
     using System.Windows;
     using System.Windows.Controls;
     using System.Windows.Controls.Primitives;
     using System.Windows.Documents;
+    using Product.FuturePro.TitleBar;
 
     /// <summary>
     /// Renewal reminder shown in UserInfoCenter's LeftDaysPopup. Its text is built once from

@@ -1,4 +1,3 @@
-using Product.FuturePro.Locations;
 using Hevo.UI.Controls;
 using Hevo.UI;
 using System.Windows;

@@ -14,15 +14,12 @@ using Hevo.Sdk.ModuleModel;
 using Hevo.Util;
 using Hevo.Core.Protocols;
 using Hevo.UI;
-using Hevo.UI.Utils;
 using Hevo.Cbas;
 using Hevo.BusinessModule;
-using Hevo.Api.Quotes;
 using System.Windows.Media;
 using static System.Net.WebRequestMethods;
 using System.Windows.Controls;
 using Hevo.Interface;
-using Flight.Sdk.Business;
 
 namespace Product.FuturePro.TitleBar
 {

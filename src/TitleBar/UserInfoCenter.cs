@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Net.Http;
 using System.Threading.Tasks;
 using System.Windows;
@@ -19,6 +20,7 @@ using Hevo.UI;
 using Hevo.UI.Controls;
 using Hevo.UI.StandardWindows;
 using Hevo.Util;
+using Newtonsoft.Json.Linq;
 using Ths.Sdk;
 
 namespace Product.FuturePro.TitleBar
@@ -44,6 +46,14 @@ namespace Product.FuturePro.TitleBar
         bool _needShowModifyPassWordTip;
         private CefWPFBrowser _cefWinform = null;
         HevoWindow _window;
+        /// <summary>
+        /// Shared by every instance and read by UserLevel2DaysIsNotSupplyTip. NaN means the
+        /// days-left request has not succeeded yet, so it is fetched at most once per process.
+        /// </summary>
+        public static double leftDays = double.NaN;
+        public static DateTime EndTime;
+        DispatcherTimer _tipTimer = new DispatcherTimer();
+        Popup _leftDaysPopup = new Popup { StaysOpen = false };
         public UserInfoCenter()
         {
             var grid = new Grid();
@@ -56,6 +66,12 @@ namespace Product.FuturePro.TitleBar
 
             AppService.ConsoleEvent.OpenUserCenter += ConsoleEvents_OpenUserCenter;
 
+            // Only Level2 users get the days-left check, which starts the first time the widget
+            // becomes visible.
+            if (NewProtocol.CurrentToken.AuthPassport.IsLevel2)
+            {
+                IsVisibleChanged += OnVisibleChanged;
+            }
             // 显示变更密码弹窗
             ShowPasswordToChange();
 
@@ -283,6 +299,132 @@ namespace Product.FuturePro.TitleBar
 
 
         /// <summary>
+        /// Shows the weak-password reminder under the user centre once the window is in front
+        /// and not minimized; until then each tick tries again. It is shown once.
+        /// </summary>
+        void OnCheckUserSecurity(object sender, EventArgs e)
+        {
+            var window = Window.GetWindow(this);
+            if (!_needShowModifyPassWordTip || window == null || !window.IsActive || window.WindowState == WindowState.Minimized)
+            {
+                return;
+            }
+            _needShowModifyPassWordTip = false;
+            _checkSecurityTimer.Stop();
+            _checkSecurityTimer.Tick -= OnCheckUserSecurity;
+            var tipBorder = new Border { Padding = new Thickness(12, 5, 12, 5), Child = new TextBlock { Text = "您的密码过于简单，为了您的账号安全，请及时修改密码" } };
+            tipBorder.SetBackgroundKey(BrushKeys.F2);
+            _checkSecurityPopup ??= new HevoPopUp { StaysOpen = false, PlacementTarget = this, Placement = PlacementMode.Bottom, Child = tipBorder };
+            _checkSecurityPopup.IsOpen = true;
+        }
+
+        /// <summary>
+        /// One-shot setup. It unsubscribes itself after the first time the widget becomes visible.
+        /// </summary>
+        void OnVisibleChanged(object obj, DependencyPropertyChangedEventArgs e)
+        {
+            if ((bool)e.NewValue)
+            {
+                // Evaluates the days-left reminder once a minute until it runs once (see
+                // OnCheckLeftdays).
+                _tipTimer.Interval = new TimeSpan(0, 1, 0);
+                _tipTimer.Tick += OnCheckLeftdays;
+                _tipTimer.Start();
+                // Skips the request when another instance has already filled the static value.
+                if (double.IsNaN(leftDays))
+                {
+                    doRequest();
+                }
+                IsVisibleChanged -= OnVisibleChanged;
+            }
+        }
+
+        /// <summary>
+        /// Fetches the remaining subscription days. It fills leftDays, Level2SettinHome.LeftDays
+        /// and EndTime only when both leftDays and leftDate are present.
+        /// </summary>
+        async void doRequest()
+        {
+            string cookies = CookieManager.GetOfficialSiteCookie();
+            if (string.IsNullOrEmpty(cookies))
+            {
+                cookies = CookieManager.GetOfficialSiteCookie();
+            }
+            string resp = await Globals.HttpGetStringAsync("https://service.vendor.example/ca/userpro/getleftdays/sid/36/", cookies);
+            try
+            {
+                JToken token = JObject.Parse(resp)["result"];
+                JToken leftdays = token["leftDays"];
+                JToken endDate = token["leftDate"];
+                if ((leftdays != null) && (endDate != null))
+                {
+                    // When the text does not parse, TryParse writes 0 into leftDays rather than
+                    // leaving NaN.
+                    double.TryParse(leftdays.Value<string>(), out leftDays);
+                    Level2SettinHome.LeftDays = leftDays;
+                    // The end date must be exactly in yyyy-MM-dd form. Anything else throws, and
+                    // the catch below swallows it.
+                    EndTime = DateTime.ParseExact(endDate.Value<string>(), "yyyy-MM-dd", CultureInfo.CurrentCulture);
+                }
+            }
+            catch (Exception)
+            {
+            }
+        }
+
+        /// <summary>
+        /// Runs only while the window is active and not minimized, so the reminder is not shown to
+        /// an absent user. Otherwise it retries on the next minute tick.
+        /// </summary>
+        void OnCheckLeftdays(object sender, EventArgs e)
+        {
+            var window = HevoWindow.GetParentWindow(this);
+            if ((window != null) && window.IsActive && (window.WindowState != WindowState.Minimized))
+            {
+                // Data not arrived yet; keeps ticking each minute.
+                if (double.IsNaN(leftDays))
+                {
+                    return;
+                }
+                else if (leftDays <= 7.0)
+                {
+                    _leftDaysPopup.Child = new UserLevel2DaysIsNotSupplyTip();
+                    _leftDaysPopup.PlacementTarget = this;
+                    _leftDaysPopup.Placement = PlacementMode.Bottom;
+                    _leftDaysPopup.HorizontalOffset = 2.0;
+                    _leftDaysPopup.IsOpen = true;
+                }
+                // After one evaluation the timer is repurposed to close the reminder 10 s later,
+                // so the reminder shows at most once per widget.
+                _tipTimer.Stop();
+                _tipTimer.Tick -= OnCheckLeftdays;
+                _tipTimer.Interval = new TimeSpan(0, 0, 10);
+                _tipTimer.Tick += CloseTipPopup;
+                _tipTimer.Start();
+            }
+        }
+
+        void CloseTipPopup(object sender, EventArgs e)
+        {
+            _leftDaysPopup.IsOpen = false;
+        }
+
+        public static void GotoLevel2Page(object obj, MouseButtonEventArgs e)
+        {
+            ExplorerHelper.OpenHttp("http://www.vendor.example/l2/index.html");
+        }
+
+        /// <summary>
+        /// Pushes the current days-left value into Level2SettinHome before opening the service
+        /// dialog.
+        /// </summary>
+        public static void ShowLevel2ServiceDialog()
+        {
+            Level2SettinHome.LeftDays = leftDays;
+            TitleBarWidget.ShowLevel2ServieceDialog(true);
+        }
+
+        /// <summary>
         /// Columns: avatar 22 px, name auto-sized, Level-2 badge 18 px, dropdown arrow 16 px. The
         /// method is async void with no awaits, so it runs synchronously.
         /// </summary>
@@ -327,7 +469,7 @@ namespace Product.FuturePro.TitleBar
 
         async Task LoadUserHeadImageAsync()
         {
-            var image = await Level2SettinHome.MakeCurrentUserAvatarImage(22);
+            var image = Level2SettinHome.MakeCurrentUserAvatarImage(22);
             _logoImageRoundBorder.Child = image;
         }
 

@@ -8,7 +8,6 @@ using Ths.Sdk;
 using Hevo.UI;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media.Imaging;
-using Hevo.Sdk.WebIntegration;
 using System.Windows.Input;
 using Hevo.Sdk.ModuleModel;
 using Hevo.Sdk.MultiScreen;

@@ -127,6 +127,12 @@ namespace Product.FuturePro.UpdateHistory
             get;set;
         }
     }
+    /// <summary>
+    /// How often the announcement may be shown (its fatigue setting); the module reads none of it.
+    /// </summary>
+    public class Fatiguedegree
+    {
+    }
     public class Link
     {
         public string Url

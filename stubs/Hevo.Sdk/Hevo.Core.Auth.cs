@@ -17,12 +17,12 @@ namespace Hevo.Core.Auth.V1
         }
     }
 
-    public class AuthPublicKeyV1 : AuthCenterPart<AuthPublicKeyV1>
+    public partial class AuthPublicKeyV1 : AuthCenterPart<AuthPublicKeyV1>
     {
         public string PublicKey { get; set; }
     }
 
-    public class AuthSessionV1 : AuthCenterPart<AuthSessionV1>
+    public partial class AuthSessionV1 : AuthCenterPart<AuthSessionV1>
     {
         public string UserID { get; set; }
         public string SessionID { get; set; }
@@ -32,7 +32,7 @@ namespace Hevo.Core.Auth.V1
     }
 
     /// <summary>What the user is entitled to. Every entitlement is off unless the auth centre says so.</summary>
-    public class AuthPassportV1 : AuthCenterPart<AuthPassportV1>
+    public partial class AuthPassportV1 : AuthCenterPart<AuthPassportV1>
     {
         public bool IsLevel2 { get; set; }
         public bool IsIndexFutureLevel2 { get; set; }

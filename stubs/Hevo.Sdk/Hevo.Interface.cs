@@ -81,7 +81,7 @@ namespace Hevo.Interface
         public string Password { get; set; }
     }
 
-    public interface IUserRecordHistoryService
+    public partial interface IUserRecordHistoryService
     {
         UserAuthTokenRecord GetAuthToken();
         Tuple<string, string> GetAccountInfo();

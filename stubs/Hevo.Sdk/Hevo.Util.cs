@@ -37,7 +37,7 @@ namespace Hevo.Util
     }
 
     /// <summary>Reports exceptions to the performance monitor; here they go to the quote log.</summary>
-    public static class APMLogger
+    public static partial class APMLogger
     {
         public static void AddQuoteExceptionAndLocal(Exception ex, string where) =>
             LogHelper.Quote.LogError($"{where}: {ex}");
@@ -146,7 +146,7 @@ namespace Hevo.Util
     }
 
     /// <summary>One operation (a feature switched on by the operations server).</summary>
-    public class OperationConfig
+    public partial class OperationConfig
     {
         public int IsAvailable { get; set; }
         public string Url { get; set; }
@@ -196,6 +196,7 @@ namespace Hevo.Util
         {
             var window = new Hevo.Sdk.LayoutWindow { ID = id, IsPrimary = primary };
             Hevo.Sdk.LayoutWindowManager.Add(window);
+            LoadDeclaredWidgets(window);
             return window;
         }
     }
@@ -204,7 +205,7 @@ namespace Hevo.Util
 namespace Hevo.Util
 {
     /// <summary>The application performance monitor.</summary>
-    public static class APMImport
+    public static partial class APMImport
     {
         public static bool Running { get; private set; } = true;
 

@@ -29,7 +29,7 @@ namespace Ths.Sdk
     }
 
     /// <summary>Keeps the sign-in record of the session: none until a sign-in stores one.</summary>
-    public class UserRecordHistoryService : IUserRecordHistoryService
+    public partial class UserRecordHistoryService : IUserRecordHistoryService
     {
         private UserAuthTokenRecord _token;
         private Tuple<string, string> _account;
