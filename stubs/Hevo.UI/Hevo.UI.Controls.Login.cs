@@ -5,6 +5,8 @@
 // platform's code: only the members the module calls.
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Data;
+using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
 
@@ -89,6 +91,23 @@ namespace Hevo.UI.Controls
 
     public partial class HevoWindow
     {
+        /// <summary>The window draws its caption bar (<see cref="CaptionBar"/>) above its content.</summary>
+        static HevoWindow()
+        {
+            var caption = new FrameworkElementFactory(typeof(ContentControl));
+            caption.SetValue(DockPanel.DockProperty, Dock.Top);
+            caption.SetBinding(ContentControl.ContentProperty, new Binding(nameof(CaptionBar)) { RelativeSource = RelativeSource.TemplatedParent });
+            var panel = new FrameworkElementFactory(typeof(DockPanel));
+            panel.AppendChild(caption);
+            panel.AppendChild(new FrameworkElementFactory(typeof(ContentPresenter)));
+            var adorner = new FrameworkElementFactory(typeof(AdornerDecorator));
+            adorner.AppendChild(panel);
+            var border = new FrameworkElementFactory(typeof(Border));
+            border.SetBinding(Border.BackgroundProperty, new Binding(nameof(Background)) { RelativeSource = RelativeSource.TemplatedParent });
+            border.AppendChild(adorner);
+            TemplateProperty.OverrideMetadata(typeof(HevoWindow), new FrameworkPropertyMetadata(new ControlTemplate(typeof(HevoWindow)) { VisualTree = border }));
+        }
+
         public void HideCaptionBar() => CaptionBar.Visibility = Visibility.Collapsed;
 
         public void HideMInBtn() => MinimizeButton.Visibility = Visibility.Collapsed;
