@@ -1,7 +1,4 @@
 using Flight.API;
-using Flight.API.IDL;
-using Flight.API.ServiceRole;
-using Hevo.Cbas.GeneratedProtocols;
 using Hevo.Core;
 using Hevo.Interface;
 using Hevo.Sdk;

@@ -7,7 +7,6 @@ using Hevo.Sdk;
 using Hevo.Sdk.ModuleModel;
 using Hevo.UI;
 using Hevo.UI.Controls;
-using Hevo.Math;
 using Hevo.Core;
 using Hevo.Interface;
 using Hevo.BusinessModule;

@@ -1,7 +1,6 @@
 using Hevo;
 using Hevo.Cbas;
 using Hevo.Core;
-using Hevo.Core.DataModel;
 using Hevo.Interface;
 using Hevo.Sdk;
 using Hevo.Sdk.ModuleModel;

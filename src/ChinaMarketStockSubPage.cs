@@ -6,16 +6,13 @@ using System.Windows.Input;
 using Hevo.BusinessModule;
 using Hevo.Cbas;
 using Hevo.Core;
-using Hevo.Core.DataModel;
 using Hevo.Interface;
 using Hevo.Interface.Rpc;
 using Hevo.Sdk;
-using Hevo.Sdk.Misc;
 using Hevo.Sdk.ModuleModel;
 using Hevo.UI.Controls;
 using Hevo.Util;
 using Ths.Sdk;
-using WidgetGroups = Hevo.Interface.WidgetGroups;
 
 namespace Product.FuturePro
 {

@@ -1,26 +1,17 @@
-using Board;
 using Flight.API;
 using Hevo.Cbas;
 using Hevo.Common;
 using Hevo.CompositeControl;
 using Hevo.Core;
 using Hevo.Core.Extension;
-using Hevo.Core.KLineCore;
 using Hevo.Interface;
 using Hevo.Sdk;
-using Hevo.Sdk.Client;
-using Hevo.Sdk.ExtLib.Layout;
 using Hevo.Sdk.FuturePro;
 using Hevo.Sdk.ModuleModel;
-using Hevo.Sdk.Skin;
-using Hevo.Sdk.WebIntegration;
 using Hevo.UI;
 using Hevo.UI.Controls;
 using Hevo.Util;
 using Newtonsoft.Json.Linq;
-using Product.Base;
-using Product.FuturePro.Data;
-using Project.Common;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -33,7 +24,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Shapes;
 using Ths.Sdk;
-using tcp_client;
 using Brushes = System.Windows.Media.Brushes;
 using IndustrySecurityClass = Hevo.Sdk.FuturePro.IndustrySecurityClass;
 using Style = System.Windows.Style;
@@ -69,6 +59,10 @@ namespace Product.FuturePro
         private System.Windows.Controls.Border _webBrowserBorderIntroduction = new System.Windows.Controls.Border();
 
         private KeyboardElfResultCastArgs pre_args = new KeyboardElfResultCastArgs();
+
+        private FuturesIndexContractSubPage()
+        {
+        }
 
         public FuturesIndexContractSubPage(string Key, LayoutWindow ownerWindow) : this()
         {
@@ -231,6 +225,39 @@ namespace Product.FuturePro
                 _currentHevoTabControl._headerBorder.Visibility = Visibility.Visible;
             }
             RefreshSelectedTabControl();
+        }
+
+        /// <summary>
+        /// Fills the selected right tab for the current security: the detail tab lists the
+        /// contracts (the kinds' main contracts for a commodity index, else the contracts of the
+        /// security's kind); the introduction tab makes its browser on first use and loads the page.
+        /// </summary>
+        private async void RefreshSelectedTabControl()
+        {
+            if (Security.IsNullOrBad(security))
+            {
+                return;
+            }
+            if (_currentHevoTabControl.SelectedIndex == 0)
+            {
+                if (security.Market.Equals(Markets.CommodityIndex))
+                {
+                    await SetSecurityList(security.Code.ToString());
+                }
+                else
+                {
+                    SetSecurities();
+                }
+            }
+            else if (_currentHevoTabControl.SelectedIndex == 1)
+            {
+                if (_introductionWebBrowser == null)
+                {
+                    _introductionWebBrowser = new CefWinformBrowser();
+                    _webBrowserBorderIntroduction.Child = _introductionWebBrowser;
+                }
+                NavigateToIntroductionWeb(security.Code.ToString());
+            }
         }
 
         private void NavigateToIntroductionWeb(string code)
@@ -599,14 +626,14 @@ namespace Product.FuturePro
 
 
 
-        public void handled_keyboard_event(object sender, System.Windows.Input.ExecutedRoutedEventArgs e)
+        public void handled_keyboard_event(object sender, KeyboardElfResultCastArgs e)
         {
-            Security resSecu = (e.Parameter as KeyboardElfResultCastArgs).new_security;
+            Security resSecu = e.new_security;
             if (Security.IsNullOrBad(resSecu))
             {
                 return;
             }
-            pre_args = (e.Parameter as KeyboardElfResultCastArgs);
+            pre_args = e;
             security = resSecu;
             Hevo.CompositeControl.StockWarn.GetInstance.security = resSecu;
             // After a security change with no bottom tab selected, the first visible tab is

@@ -1,18 +1,10 @@
 using Flight.API;
-using Flight.API.IDL;
-using Flight.API.ServiceRole;
-using Flight.Dao;
-using Flight.LogInOut;
-using Flight.Sdk.Business;
 using Hevo.Common;
 using Hevo.CompositeControl;
 using Hevo.Core;
-using Hevo.Core.Helpers;
-using Hevo.Cbas.GeneratedProtocols;
 using Hevo.Interface;
 using Hevo.Sdk;
 using Hevo.Sdk.ModuleModel;
-using Hevo.Sdk.TranslationModel.Security;
 using Hevo.UI;
 using System;
 using System.Windows;
@@ -103,16 +95,16 @@ namespace Product.FuturePro
         /// Handles a security chosen through the keyboard cast command. Invalid securities are
         /// ignored before any state changes.
         /// </summary>
-        public void handled_keyboard_event(object sender, ExecutedRoutedEventArgs e)
+        public void handled_keyboard_event(object sender, KeyboardElfResultCastArgs e)
         {
-            Security security = (e.Parameter as Hevo.Interface.KeyboardElfResultCastArgs).new_security;
+            Security security = e.new_security;
             if (Security.IsNullOrBad(security))
             {
                 return;
             }
             // pre_args is stored only after validation, so it always holds the last valid
             // selection.
-            pre_args = e.Parameter as Hevo.Interface.KeyboardElfResultCastArgs;
+            pre_args = e;
 
             this.security = security;
 

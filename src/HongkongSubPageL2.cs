@@ -10,10 +10,7 @@ using Hevo.Core;
 using Hevo.Common;
 using Hevo.Interface;
 using Hevo.Sdk.ModuleModel;
-using Hevo.Sdk.Metadata;
-using Hevo.Sdk.RecyclableItem;
 using Hevo.CompositeControl;
-using Flight.Api.Moduleexchange;
 using Hevo.Cbas;
 
 namespace Product.FuturePro
@@ -21,7 +18,7 @@ namespace Product.FuturePro
     /// <summary>
     /// 港股页面L2
     /// </summary>
-    public class HongkongSubPageL2 : QuotationSubPage, Hevo.Interface.ISubPageHandlers
+    public class HongkongSubPageL2 : QuotationSubPage, ISubPageHandlers
     {
         #region 窗体
         //右边上侧的layouter的子
@@ -338,13 +335,13 @@ namespace Product.FuturePro
             // tab also refreshes its content visibility.
             test1.PreviewMouseDown += (sender, e) =>
             {
-                set_tag_height(appendix_tab);
+                SetTagHeight(appendix_tab);
                 this.SetTagContentVisibility();
             };
 
             TempSystemBoard.PreviewMouseDown += (sender, e) =>
             {
-                set_tag_height(appendix_tab);
+                SetTagHeight(appendix_tab);
             };
 
             // When a tab is hidden, TabIndex is reset to 0; this is the page's own TabIndex, not
@@ -357,7 +354,7 @@ namespace Product.FuturePro
                 }
                 else
                 {
-                    TabIndex = 0;
+                    System.Windows.Input.KeyboardNavigation.SetTabIndex(this, 0);
                 }
             };
 
@@ -370,7 +367,7 @@ namespace Product.FuturePro
                 }
                 else
                 {
-                    TabIndex = 0;
+                    System.Windows.Input.KeyboardNavigation.SetTabIndex(this, 0);
                 }
             };
 
@@ -507,9 +504,9 @@ namespace Product.FuturePro
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        public void handled_keyboard_event(object sender, System.Windows.Input.ExecutedRoutedEventArgs e)
+        public void handled_keyboard_event(object sender, KeyboardElfResultCastArgs e)
         {
-            var _args = e.Parameter as KeyboardElfResultCastArgs;
+            var _args = e;
             Hevo.Core.Security new_sec = _args.new_security;
             // A null or bad security is dropped before any state changes, so the page keeps
             // showing the previous stock.
@@ -518,7 +515,7 @@ namespace Product.FuturePro
                 return;
             }
             // Saved only after the check, so pre_args always refers to an accepted search.
-            pre_args = e.Parameter as KeyboardElfResultCastArgs;
+            pre_args = e;
             security = new_sec;
             StockWarn.GetInstance.security = new_sec;
             // A negative index means no bottom tab is selected; the first visible tab is chosen,

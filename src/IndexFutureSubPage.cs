@@ -1,21 +1,13 @@
-using Flight.Api;
 using Hevo.Cbas;
 using Hevo.CompositeControl;
 using Hevo.Core;
-using Hevo.Core.DataContract;
-using Hevo.Core.DataContract.Protocol.BasicDataPackage;
 using Hevo.Core.Extension;
-using Hevo.Drawing.Extension;
 using Hevo.Interface;
-using Hevo.MqApi;
 using Hevo.Sdk;
 using Hevo.Sdk.ModuleModel;
-using Hevo.Sdk.WF;
-using Hevo.Sdk.WebIntegration;
 using Hevo.UI;
 using Hevo.UI.Controls;
 using Hevo.Util;
-using Hevo.Common.Helpers;
 using Hevo.Common;
 using Ths.Sdk;
 using System;
@@ -31,7 +23,7 @@ using static Ths.Sdk.QuerySupport;
 
 namespace Product.FuturePro
 {
-    public partial class IndexFutureSubPage : Hevo.Sdk.QuotationSubPage, ISubPageHandlers
+    public partial class IndexFutureSubPage : QuotationSubPage, ISubPageHandlers
     {
         #region 字段区
         //第一次进入社区如果是画线时，显示引导提示框
@@ -389,6 +381,79 @@ namespace Product.FuturePro
             return box;
         }
         #endregion
+
+        /// <summary>
+        /// Fills the right tab that was chosen: the order books, the position and the trade
+        /// history are shared by the detail (0) and big-trade (1) tabs, so they move into the
+        /// chosen tab's grid, whose rows are then rebuilt; the basis (3) and community (4) tabs
+        /// make their browser on first use. SelectionChanged also bubbles up from the lists inside
+        /// the tabs: only the tab control's own change counts. Until a security is set, only the
+        /// widgets are placed.
+        /// </summary>
+        private void IndexRightTopBoard_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            if (e.OriginalSource != _currentHevoTabControl)
+            {
+                return;
+            }
+            void Place(Grid grid, UIElement element, int row)
+            {
+                ((element as FrameworkElement)?.Parent as Panel)?.Children.Remove(element);
+                Grid.SetRow(element, row);
+                grid.Children.Add(element);
+            }
+
+            bool hasSecurity = !Security.IsNullOrBad(security);
+            switch (_currentHevoTabControl.SelectedIndex)
+            {
+                case 0:
+                    Place(_detailGrid, bidAskGrid, 0);
+                    Place(_detailGrid, bidAskSplitter, 0);
+                    Place(_detailGrid, positionWidget, 1);
+                    Place(_detailGrid, positionSplitter, 1);
+                    Place(_detailGrid, _bigTransactionWidget, 2);
+                    break;
+                case 1:
+                    if (transactionPie == null)
+                    {
+                        transactionPie = ModuleHost.CreateWidget(WidgetKeys.FuturesTradeHistoryPie);
+                        transactionPie.CastGroup = WidgetGroups.InLayout;
+                        needSaveSizeDic.Add(transactionPie, false);
+                        transactionPie.SizeChanged += TransactionPie_SizeChanged;
+                        _bigTransactionSplitter = new GridSplitter() { Height = 1, HorizontalAlignment = HorizontalAlignment.Stretch, VerticalAlignment = VerticalAlignment.Bottom, ShowsPreview = true, PreviewStyle = _splitterStyle };
+                        Panel.SetZIndex(_bigTransactionSplitter, 100);
+                        _bigTransactionSplitter.PreviewMouseLeftButtonUp += TransactionPieSplitter_PreviewMouseLeftButtonUp;
+                    }
+                    Place(_bigGrid, bidAskGrid, 0);
+                    Place(_bigGrid, bidAskSplitter, 0);
+                    Place(_bigGrid, _bigTransactionWidget, 1);
+                    Place(_bigGrid, _bigTransactionSplitter, 1);
+                    Place(_bigGrid, transactionPie, 2);
+                    break;
+                case 3:
+                    if (_basisWebBrowser == null)
+                    {
+                        _basisWebBrowser = new CefWinformBrowser();
+                        _webBrowserBorderBasis.Child = _basisWebBrowser;
+                    }
+                    break;
+                case 4:
+                    if (_communityWebBrowser == null)
+                    {
+                        _communityWebBrowser = new CefWinformBrowser();
+                        _webBrowserBorderCommunity.Child = _communityWebBrowser;
+                    }
+                    break;
+            }
+            if (!hasSecurity)
+            {
+                return;
+            }
+            SetRowDefinitionHeight();
+            _lastSelectedIndex = _currentHevoTabControl.SelectedIndex;
+            NavigateToBasisWeb(security);
+            NavigateToCommunityWeb();
+        }
 
         #region 打开社区入口
         /// <summary>
@@ -1137,9 +1202,9 @@ namespace Product.FuturePro
         #endregion
 
         #region 代码精灵改变代码
-        public void handled_keyboard_event(object sender, System.Windows.Input.ExecutedRoutedEventArgs e)
+        public void handled_keyboard_event(object sender, KeyboardElfResultCastArgs e)
         {
-            Security new_security = (e.Parameter as KeyboardElfResultCastArgs).new_security;
+            Security new_security = e.new_security;
             if (Security.IsNullOrBad(new_security))
             {
                 return;
@@ -1276,7 +1341,7 @@ namespace Product.FuturePro
                 HorizontalContentAlignment = HorizontalAlignment.Center,
                 Margin = new Thickness(0, 0, 8, 0)
             };
-            ContentControl.SetContentKey(_btnPositionAnalysis, "Product.PositionAnalysis");
+            _btnPositionAnalysis.SetContentKey("Product.PositionAnalysis");
             _btnPositionAnalysis.Click += OnPositionAnalysisClick;
             RefreshPositionButtonVisibility();
             return _btnPositionAnalysis;

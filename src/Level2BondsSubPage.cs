@@ -10,15 +10,11 @@ using Hevo.Sdk;
 using Hevo.Sdk.ModuleModel;
 using Hevo.UI;
 using Hevo.UI.Controls;
-using Hevo.Math;
 using Hevo.Core;
 using Hevo.Interface;
 using Hevo.BusinessModule;
 using Hevo.Cbas;
-using Hevo.Core.DataModel;
 using Hevo.Util;
-using Hevo.Api.Quotes;
-using Hevo.Api.Quotes.Querys;
 
 namespace Product.FuturePro
 {

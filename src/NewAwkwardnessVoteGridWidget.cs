@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using Hevo.Core;
-using Hevo.Core.DataModel;
 using Hevo.Interface;
 using Hevo.Sdk;
 using Hevo.Sdk.ModuleModel;

@@ -1,6 +1,5 @@
 using Hevo;
 using Hevo.Core;
-using Hevo.Core.DataModel;
 using Hevo.Interface;
 using Hevo.Sdk;
 using Hevo.Sdk.ModuleModel;

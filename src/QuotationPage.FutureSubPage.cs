@@ -1,9 +1,6 @@
 #region using
 
-using CefSharp.Wpf.HwndHost;
 using Flight.Base;
-using Flight.Sdk;
-using Flight.Sdk.Business;
 using Hevo.BusinessModule;
 using Hevo.CompositeControl;
 using Hevo.CompositeControl.WebIntegration;
@@ -14,8 +11,6 @@ using Hevo.Interface.Rpc;
 using Hevo.Sdk;
 using Hevo.Sdk.FuturePro;
 using Hevo.Sdk.ModuleModel;
-using Hevo.Sdk.QuoteReplay;
-using Hevo.Sdk.QuoteReplay.OperationRecord;
 using Hevo.UI;
 using Hevo.UI.Controls;
 using Hevo.Util;
@@ -30,15 +25,9 @@ using System.Windows.Media;
 using System.Windows.Shapes;
 using System.Windows.Threading;
 using System.Threading.Tasks;
-using Ths.Sdk.LocalDataCacher;
-using Flight.Quote;
-using Hevo.CompositeControl.OptionControl;
 using Hevo.Cbas;
-using Ths.Sdk.DiyArbitrage;
 using Ths.Sdk;
-using HttpController.HttpControllers.QuoteControllers;
 using System.Text.Json.Nodes;
-using Hevo.BusinessModule.EdgeComputing.AIDailyReport;
 
 #endregion
 
@@ -606,6 +595,120 @@ namespace Product.FuturePro
 
             AppService.ConsoleEvent.ActivateIndexL2Event += ConsoleEvents_ActivateIndexL2Event;
             return widgetContainer;
+        }
+
+        /// <summary>
+        /// Fills the right tab that was chosen and keeps the choice for the security's kind. The
+        /// order books, the position and the trade history are shared by the index, detail and
+        /// big-trade tabs, so they move into the chosen tab's grid; the web tabs make their
+        /// browser on first use. SelectionChanged also bubbles up from the lists inside the tabs:
+        /// only the tab control's own change counts. Until a security is set, only the widgets
+        /// are placed.
+        /// </summary>
+        private void RightBottomTabControl_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            if (e.OriginalSource != _currentHevoTabControl)
+            {
+                return;
+            }
+            void Place(Grid grid, UIElement element, int row)
+            {
+                ((element as FrameworkElement)?.Parent as Panel)?.Children.Remove(element);
+                Grid.SetRow(element, row);
+                grid.Children.Add(element);
+            }
+
+            int index = _currentHevoTabControl.SelectedIndex;
+            bool hasSecurity = !Security.IsNullOrBad(security);
+            if (hasSecurity)
+            {
+                SetTabDisplayTypeLastIndex(index);
+            }
+            if (index == _contractGridIndex)
+            {
+                CreatePositionWidget();
+                if (_indexSecuritiesWidget == null)
+                {
+                    MakeIndexBottomSecurityGrid();
+                }
+                Place(_contractIndexGrid, _positionWidget, 0);
+                Place(_contractIndexGrid, _positionSplitter, 0);
+                Place(_contractIndexGrid, _indexSecuritiesWidget, 1);
+                if (hasSecurity)
+                {
+                    SetIndexGridSecurities();
+                }
+            }
+            else if (index == _detailIndex || index == _bigTransactionIndex)
+            {
+                Grid grid = index == _detailIndex ? _detailGrid : _bigGrid;
+                CreateBidAskWidget();
+                CreateTransactionHistory();
+                Place(grid, _bidAskGrid, 0);
+                Place(grid, _bidAskSplitter, 0);
+                if (index == _detailIndex)
+                {
+                    CreatePositionWidget();
+                    Place(grid, _positionWidget, 1);
+                    Place(grid, _positionSplitter, 1);
+                    Place(grid, _bigTransactionWidget, 2);
+                }
+                else
+                {
+                    if (_transactionPie == null)
+                    {
+                        _transactionPie = ModuleHost.CreateWidget(WidgetKeys.FuturesTradeHistoryPie);
+                        _transactionPie.CastGroup = WidgetGroups.InLayout;
+                        needSaveSizeDic.Add(_transactionPie, false);
+                        _transactionPie.SizeChanged += TransactionPie_SizeChanged;
+                        (_transactionPie as ISecuritySettable).security = _security;
+                    }
+                    Place(grid, _bigTransactionWidget, 1);
+                    Place(grid, _bigTransactionSplitter, 1);
+                    Place(grid, _transactionPie, 2);
+                }
+                if (hasSecurity)
+                {
+                    ResetRightRowDefinitionHeight(true);
+                }
+            }
+            else if (index == _introductionIndex)
+            {
+                if (_introductionWebBrowser == null)
+                {
+                    _introductionWebBrowser = new CefWPFBrowser();
+                    _webBrowserBorderIntroduction.Child = _introductionWebBrowser;
+                }
+                if (hasSecurity)
+                {
+                    NavigateToIntroductionWeb(security.Code.ToString());
+                }
+            }
+            else if (index == _basisIndex)
+            {
+                if (_basisWebBrowser == null)
+                {
+                    _basisWebBrowser = new BasisCefBrowser();
+                    _webBrowserBorderBasis.Child = _basisWebBrowser;
+                }
+                if (hasSecurity)
+                {
+                    NavigateToBasisWeb(security);
+                }
+            }
+            else if (index == _communityIndex)
+            {
+                if (_webBrowserBorderCommunity == null)
+                {
+                    // A community tab asked for before the panel existed opens on the tab it asked for.
+                    _webBrowserBorderCommunity = new WebBrowserBorderCommunity { DrawLineIsSelected = _isOpenDrawlineTab, CommunityIsSelected = !_isOpenDrawlineTab };
+                    ((TabItem)_currentHevoTabControl.Items[_communityIndex]).Content = _webBrowserBorderCommunity;
+                }
+                if (hasSecurity)
+                {
+                    NavigateToCommunityWeb();
+                }
+            }
         }
 
         private void OpenCommunityTab(bool isOpenDrawlineTab, string market, string code)

@@ -14,12 +14,9 @@ using Hevo.Sdk;
 using Hevo.Sdk.ModuleModel;
 using Hevo.UI.Controls;
 using Hevo.UI;
-using Hevo.Sdk.Pdata;
 using Hevo.Cbas;
 using Hevo.BusinessModule;
-using Product.Base;
 using System.Windows.Threading;
-using Product.StockBaseInfo.Dto;
 using Flight.Base;
 using Hevo.Util;
 using Ths.Sdk;
@@ -90,6 +87,18 @@ namespace Product.FuturePro
 
         protected LayoutWindow OwnerWindow { get; set; }
 
+        public QuotationSubPage()
+        {
+            InitializeComponent();
+            HeaderDoc = new DockPanel();
+            SolidBrush = new SolidColorBrush();
+            Bellstoryboard = new Storyboard();
+            Bell = new AnimatableBell();
+            Loaded += QuotationSubPage_Loaded;
+            SizeChanged += QuotationSubPage_SizeChanged;
+            RightLayout.IsVisibleChanged += RightLayout_IsVisibleChanged;
+        }
+
         static QuotationSubPage()
         {
             SubPageTypes = new Dictionary<string, Type>
@@ -111,6 +120,7 @@ namespace Product.FuturePro
                 [QuotationLayoutKeys.NewThreeBoardIndex] = typeof(NewThreeBoardSubPage),
                 [QuotationLayoutKeys.NewThreeBoardT] = typeof(NewThreeBoardSubPage),
                 [QuotationLayoutKeys.LondonGold] = typeof(LondonGoldSubPage),
+                [QuotationLayoutKeys.FuturesIndex] = typeof(FuturesIndexSubPage),
             };
 
             // 这里有一个潜规则： SubPages Key的形式为： window id + key

@@ -14,16 +14,16 @@ namespace Hevo.Core
         public Security(string market, string code)
         {
             Market = new Market(market);
-            Code = code ?? string.Empty;
+            Code = new Code(code);
         }
 
         public Market Market { get; set; }
-        public string Code { get; set; }
+        public Code Code { get; set; }
 
-        public bool IsBad => string.IsNullOrEmpty(Market?.ToString()) || string.IsNullOrEmpty(Code);
-        public bool IsGood => !IsBad;
+        public bool IsBad() => string.IsNullOrEmpty(Market?.ToString()) || string.IsNullOrEmpty(Code);
+        public bool IsGood => !IsBad();
 
-        public static bool IsNullOrBad(Security security) => security == null || security.IsBad;
+        public static bool IsNullOrBad(Security security) => security == null || security.IsBad();
 
         public bool Equals(Security other) => other is not null && Market == other.Market && Code == other.Code;
         public override bool Equals(object obj) => Equals(obj as Security);

@@ -20,7 +20,7 @@ namespace Hevo.Interface.Rpc
     }
 
     /// <summary>Events of the console (the data process) that a window process listens to.</summary>
-    public interface IConsoleEventService
+    public partial interface IConsoleEventService
     {
         event Action NotifyBuAppShutDown;
     }

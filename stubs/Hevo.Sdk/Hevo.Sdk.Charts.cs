@@ -415,10 +415,10 @@ namespace Hevo.Sdk
                 _selected[windowId ?? string.Empty] = commandInfo;
         }
 
-        public object GetSelectCommand(string windowId)
+        public QuotationBarCommandInfo GetSelectCommand(string windowId)
         {
             lock (_selected)
-                return _selected.TryGetValue(windowId ?? string.Empty, out var commandInfo) ? commandInfo : null;
+                return _selected.TryGetValue(windowId ?? string.Empty, out var commandInfo) ? commandInfo as QuotationBarCommandInfo : null;
         }
     }
 

@@ -20,7 +20,7 @@ namespace Ths.Sdk
     }
 
     /// <summary>The console's events; the console (the data process) raises them.</summary>
-    public class ConsoleEventService : IConsoleEventService
+    public partial class ConsoleEventService : IConsoleEventService
     {
         public event Action NotifyBuAppShutDown;
 

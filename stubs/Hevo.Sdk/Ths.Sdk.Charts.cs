@@ -161,7 +161,7 @@ namespace Ths.Sdk.StockNameQuery
         public static StockNameCache Instance { get; } = new StockNameCache();
 
         /// <summary>The option code of the security; with no code mapped, its own code.</summary>
-        public Task<string> AsyncGetOptionCodeByKey(Security security) => Task.FromResult(security?.Code ?? string.Empty);
+        public Task<string> AsyncGetOptionCodeByKey(Security security) => Task.FromResult((string)security?.Code ?? string.Empty);
 
         public string GetSecurityName(string code) => string.Empty;
     }

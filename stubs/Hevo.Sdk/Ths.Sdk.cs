@@ -190,7 +190,7 @@ namespace Ths.Sdk
     {
         private static readonly Dictionary<int, string> _path = new Dictionary<int, string>();
 
-        public static void SendActionAnywhere(int id, string page, CbasKeyInput key, CbasMouseInput mouse, CbasBurying burying, object extra, params string[] labels) { }
+        public static void SendActionAnywhere(int id, string page, CbasKeyInput key, CbasMouseInput mouse, CbasBurying burying, object extra = null, params string[] argues) { }
 
         public static void SendActionInPage(int id, CbasKeyInput key, CbasMouseInput mouse, params string[] labels) { }
 

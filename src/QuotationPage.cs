@@ -1,0 +1,52 @@
+using System.Windows.Controls;
+using System.Windows.Input;
+using Hevo.Core;
+using Hevo.Interface;
+using Hevo.Sdk;
+
+namespace Product.FuturePro
+{
+    /// <summary>
+    /// The quote-detail page of a window. It shows the sub-page of the market of the security the
+    /// window casts, made by <see cref="QuotationSubPage.CreateSubPage"/> with the market's layout
+    /// key, and hands each cast security to that sub-page. A market the key map does not name (the
+    /// Shanghai and Shenzhen stocks) takes the SHSZ layout.
+    /// </summary>
+    public class QuotationPage : Border
+    {
+        private readonly LayoutWindow _ownerWindow;
+
+        /// <param name="isPreload">
+        /// Whether the page is made ahead of its first visit; either way it shows the next
+        /// security the window casts.
+        /// </param>
+        public QuotationPage(LayoutWindow ownerWindow, bool isPreload)
+        {
+            _ownerWindow = ownerWindow;
+            ConsoleCommands.keyboard_elf_result_cast.GetCommandBinding(ownerWindow).Executed += OnKeyboardElfResultCast;
+        }
+
+        /// <summary>The sub-page shown; null until the window casts a security.</summary>
+        public QuotationSubPage SubPage { get; private set; }
+
+        private void OnKeyboardElfResultCast(object sender, ExecutedRoutedEventArgs e)
+        {
+            var args = e.Parameter as KeyboardElfResultCastArgs;
+            if (args == null || Security.IsNullOrBad(args.NewSecurity))
+            {
+                return;
+            }
+            if (!FuturesProDataHelper.MarketToQuotationLayoutKey.TryGetValue(args.NewSecurity.Market, out string key))
+            {
+                key = QuotationLayoutKeys.SHSZ;
+            }
+            var subPage = QuotationSubPage.CreateSubPage(key, _ownerWindow.ID, _ownerWindow);
+            if (SubPage != subPage)
+            {
+                SubPage = subPage;
+                Child = subPage;
+            }
+            (subPage as ISubPageHandlers)?.handled_keyboard_event(this, args);
+        }
+    }
+}
