@@ -573,5 +573,6 @@ namespace Ths.Sdk
         public void ExcuteOnTradeToolBarVisibleChanged() { }
         public void LoginFuture(StartType startType, string otherMsg) { }
         public void LoginStockOption(StartType startType, string otherMsg) { }
+        public void ClosePriceOrder() => SendHevoMsgAsync(MsgType.ParentMsg_SimulatedAccountChanged, ((int)TradeClosePriceOrderType.Default).ToString());
     }
 }
