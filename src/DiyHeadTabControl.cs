@@ -8,6 +8,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Timers;
+using Timer = System.Timers.Timer;
 using System.ComponentModel;
 using Hevo.UI.Controls;
 using Hevo.UI.Theming;
@@ -534,7 +535,7 @@ namespace Product.FuturePro
                 }
                 // If the tab's containers cannot be cleared, the tab is shown again and the drop
                 // does nothing.
-                if (!tabItem.IsCanClearContainers(tabItem.GetMainPanel()))
+                if (!DiyHeadTabItem.IsCanClearContainers(tabItem.GetMainPanel()))
                 {
                     if (_windowItemCut != null)
                     {

@@ -5,7 +5,6 @@ using Hevo.Interface;
 using Hevo.Interface.Rpc;
 using Hevo.Sdk;
 using Hevo.Sdk.ModuleModel;
-using Hevo.Sdk.Xml;
 using Hevo.UI.Controls;
 using System;
 using System.Collections.Generic;

@@ -1,17 +1,13 @@
-using Hevo.BusinessModule.DiyArbitrage;
 using Hevo.Cbas;
 using Hevo.Core;
 using Hevo.Interface;
 using Hevo.Interface.Rpc;
-using Hevo.Quote;
 using Hevo.Sdk;
-using Hevo.Sdk.Xml;
 using Hevo.UI.Controls;
 using System;
 using System.Windows;
 using System.Windows.Controls;
 using Ths.Sdk;
-using Ths.Sdk.DiyArbitrage;
 using Hevo.BusinessModule;
 
 namespace Product.FuturePro
@@ -58,7 +54,7 @@ namespace Product.FuturePro
             // button captions exactly.
             foreach (var tag in _favouriteBar.LayoutButton)
             {
-                if ("同花顺自选".Equals(tag.Content))
+                if ("平台自选".Equals(tag.Content))
                 {
                     tag.Click += StockHevoTagSelected;
                 }
@@ -101,7 +97,7 @@ namespace Product.FuturePro
                 if (args.BlockID.name.Equals(tag.Content))
                 {
                     tag.IsChecked = true;
-                    if (args.BlockID.name.Equals("同花顺自选"))
+                    if (args.BlockID.name.Equals("平台自选"))
                     {
                         StockHevoTagSelected(null, null);
                     }
@@ -138,7 +134,7 @@ namespace Product.FuturePro
             SetGridVisible(_stockFavoriteGrid);
             _stockFavoriteGrid.BlockStockId = Blocks.my_favourite;
             _ownerWindow.WindowConfig.SetSelectedTitle(PageNames.GetPageIndex(PageNames.FavouritesPage), "0", "1");
-            CbasControl.SendActionInPage(25050, CbasKeyInput.NoneKey, CbasMouseInput.LeftButtonDown, "同花顺自选");
+            CbasControl.SendActionInPage(25050, CbasKeyInput.NoneKey, CbasMouseInput.LeftButtonDown, "平台自选");
         }
 
         private void DiyArbitrageTagSelected(object sender, RoutedEventArgs e)

@@ -105,7 +105,7 @@ namespace Product.FuturePro
 
         public void OnBarEventHander(object sender, FavoriteEventArgs e)
         {
-            if (e.type == FavoriteEventType.block)
+            if (e.type == FavoriteCommand.BlockChanged)
             {
                 this.ChangeBlock(e.block);
             }

@@ -1384,7 +1384,7 @@ public class FutureProBuMainWidget : ProductWidget,
             {
                 new IndependentMenuItem()
             };
-            var page = new Product.Base.FuturesDiyPage(_ownerWindow, menuItems);
+            var page = new FuturesDiyPage(_ownerWindow, menuItems);
             page.RegisterFunction(new List<Product.Base.IDiyFunction>() { new IndependentFunction() });
             widgetLayoutByName = page;
         }

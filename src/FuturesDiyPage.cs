@@ -9,7 +9,6 @@ using Hevo.Common;
 using System.Windows.Controls.Primitives;
 using Hevo.CompositeControl;
 using System.Windows.Interop;
-using static Hevo.Sdk.MultiScreen.MonitorHelper;
 using Newtonsoft.Json;
 
 namespace Product.FuturePro
@@ -64,6 +63,48 @@ namespace Product.FuturePro
             InitLayout();
 
             this.Content = _mainTab;
+        }
+
+        private List<MenuItem> _menuItems = new List<MenuItem>();
+        private List<Product.Base.IDiyFunction> _functions = new List<Product.Base.IDiyFunction>();
+
+        /// <summary>
+        /// 期货自定义页面, with the menu that a right click on a layout tab opens.
+        /// </summary>
+        public FuturesDiyPage(LayoutWindow ownerWindow, List<MenuItem> menuItems) : this(ownerWindow)
+        {
+            _menuItems = menuItems;
+            var menu = new ContextMenu();
+            menuItems.ForEach(item => menu.Items.Add(item));
+            _mainTab.ContextMenu = menu;
+            _mainTab.ContextMenuOpening += OnTabContextMenuOpening;
+        }
+
+        /// <summary>
+        /// Keeps the page's functions. The tab control of this page pops a tab out into its own
+        /// window itself (OnItemDragged), so the page runs none of them.
+        /// </summary>
+        public void RegisterFunction(List<Product.Base.IDiyFunction> functions)
+        {
+            _functions.AddRange(functions);
+        }
+
+        /// <summary>
+        /// Only a tab header opens the tab menu; the menu items are handed the tab control and the
+        /// tab before they show.
+        /// </summary>
+        private void OnTabContextMenuOpening(object sender, ContextMenuEventArgs e)
+        {
+            var tab = ItemsControl.ContainerFromElement(_mainTab, e.OriginalSource as DependencyObject) as DiyHeadTabItem;
+            if (tab == null)
+            {
+                e.Handled = true;
+                return;
+            }
+            foreach (var item in _menuItems.OfType<IndependentMenuItem>())
+            {
+                item.OnNotifyContextMenuOpening(_mainTab, tab);
+            }
         }
 
         /// <summary>

@@ -8,7 +8,7 @@ namespace Product.FuturePro
     public enum FuturesTemplateCtrlType
     {
         [Description("新增")]
-        Add,
+        NormalAdd,
         [Description("重命名")]
         Rename,
         [Description("删除")]

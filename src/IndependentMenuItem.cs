@@ -32,10 +32,10 @@ namespace Product.FuturePro
                 if (!DiyHeadTabItem.IsCanClearContainers(_tabItem.GetMainPanel()))
                     return;
 
-                // The clone is awaited before the tab is removed, so the new window exists before
+                // The clone is made and shown before the tab is removed, so the new window exists before
                 // the original content is torn down; a failure here skips removal and is only
                 // logged.
-                await MultiScreenWindowMaker.CloneWindow(_tabItem.GetOwnerWindow(), ((_tabItem as HeaderedContentControl).Header).ToString());
+                MultiScreenWindowMaker.CloneWindow(_tabItem.GetOwnerWindow(), ((_tabItem as HeaderedContentControl).Header).ToString()).Show();
 
                 //清理tabContrl
                 _tabControl.Items.Remove(_tabItem);

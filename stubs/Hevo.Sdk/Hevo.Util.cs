@@ -39,8 +39,8 @@ namespace Hevo.Util
     /// <summary>Reports exceptions to the performance monitor; here they go to the quote log.</summary>
     public static class APMLogger
     {
-        public static void AddQuoteExceptionAndLocal(Exception ex, string where) =>
-            LogHelper.Quote.LogError($"{where}: {ex}");
+        public static void AddQuoteExceptionAndLocal(Exception ex, string where, string detail = null) =>
+            LogHelper.Quote.LogError($"{where}: {detail ?? ex.ToString()}");
     }
 
     /// <summary>The process-wide exception hooks: each one logs what reached it.</summary>
