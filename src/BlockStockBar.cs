@@ -54,7 +54,7 @@ namespace Product.FuturePro
 
         /// <summary>
         /// Shows the block as chosen without raising RadioChanged; a block without a tag is shown
-        /// in the drop-down of the user's blocks.
+        /// in the drop-down of the user's blocks, which is cleared when a tag is chosen.
         /// </summary>
         public void SelectItem(Block block)
         {
@@ -65,7 +65,9 @@ namespace Product.FuturePro
                 pair.Key.IsChecked = pair.Value.Equals(block);
                 hasTag |= pair.Value.Equals(block);
             }
-            if (!hasTag)
+            if (hasTag)
+                _blockSelected.reset();
+            else
                 _blockSelected.NotifyChangeToBlock(block);
         }
     }
