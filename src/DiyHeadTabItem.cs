@@ -6,6 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using Hevo.CompositeControl;
 using Hevo.Core;
+using Hevo.Interface;
 using Hevo.Sdk;
 using Hevo.Sdk.ModuleModel;
 using Hevo.Util;
@@ -120,7 +121,8 @@ namespace Product.FuturePro
 
         /// <summary>
         /// Places one container: position from Left and Top, size from Width and ContentHeight,
-        /// security from "Code|Market", and the widgets by the names they were saved under.
+        /// security from "Code|Market", and the widgets by the names they were saved under, each
+        /// given the settings it saved.
         /// </summary>
         private void AddContainer(FuturesDiyContainerJsonData data, Security security)
         {
@@ -139,8 +141,10 @@ namespace Product.FuturePro
             foreach (var widgetData in data.WidgetList ?? new List<FuturesDiyWidgetJsonData>())
             {
                 var widget = CreateWidget(widgetData.Name);
-                if (widget != null)
-                    container.AddItem(widget);
+                if (widget == null)
+                    continue;
+                (widget as IDiyConfig)?.SetConfig(widgetData.Config);
+                container.AddItem(widget);
             }
             Panel.SetZIndex(container, _mainPanel.Children.Count);
             _mainPanel.Children.Add(container);

@@ -32,9 +32,9 @@ namespace Product.FuturePro
                 if (!DiyHeadTabItem.IsCanClearContainers(_tabItem.GetMainPanel()))
                     return;
 
-                // The clone is made and shown before the tab is removed, so the new window exists before
-                // the original content is torn down; a failure here skips removal and is only
-                // logged.
+                // The clone is made and shown before the tab is removed, so the new window exists
+                // before the original content is torn down; a failure here skips removal and is
+                // only logged.
                 MultiScreenWindowMaker.CloneWindow(_tabItem.GetOwnerWindow(), ((_tabItem as HeaderedContentControl).Header).ToString()).Show();
 
                 //清理tabContrl
