@@ -22,3 +22,4 @@ global using BusinessModule = Hevo.BusinessModule;
 global using CompositeControl = Hevo.CompositeControl;
 global using ModuleModel = Hevo.Sdk.ModuleModel;
 global using StockNameQuery = Ths.Sdk.StockNameQuery;
+global using CommonHelpers = Hevo.Common.CommonHelpers;

@@ -17,7 +17,6 @@ namespace Hevo.Interface
         List<Security> DisplayedSecurities { get; }
         RealtimeReplyData ExtraRealtimeData { get; set; }
         bool IsSecurityRepeatable { get; set; }
-        bool DealLocation { get; set; }
         List<QuoteField> ForbidSortFields { get; set; }
         void RequestBlockSecurities(Block block);
         void OutSetLocalSecurities(List<Security> securities);

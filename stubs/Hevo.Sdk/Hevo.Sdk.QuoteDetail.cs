@@ -185,6 +185,7 @@ namespace Hevo.Sdk
         {
             var grid = new PlatformWidget(WidgetKeys.SecurityGrid)
             {
+                CurrentSecurityGridConfig = model,
                 GridBlock = model.ReqBlock,
                 DisplayName = model.GridDisplayName,
                 SortField = model.SortField,
@@ -216,7 +217,6 @@ namespace Hevo.Sdk
         public List<Security> DisplayedSecurities { get; } = new List<Security>();
         public RealtimeReplyData ExtraRealtimeData { get; set; }
         public bool IsSecurityRepeatable { get; set; }
-        public bool DealLocation { get; set; }
         public List<QuoteField> ForbidSortFields { get; set; } = new List<QuoteField>();
 
         public void RequestBlockSecurities(Block block) => GridBlock = block;
