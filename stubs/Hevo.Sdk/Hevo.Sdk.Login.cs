@@ -599,12 +599,6 @@ namespace Hevo.Sdk
 
         /// <summary>Registration of a guest through a messenger's page; the stand-in opens no page.</summary>
         public static void WeChartReg() { }
-
-        public static void LoopAction(int count, Action action)
-        {
-            for (int i = 0; i < count; i++)
-                action();
-        }
     }
 
     public static partial class HevoHelper
@@ -689,24 +683,16 @@ namespace Ths.Sdk
         public void StartSessionMonitor() => SessionMonitorStarted = true;
     }
 
-    /// <summary>A model that says when its properties change.</summary>
-    public partial class NotifyPropertyChanged : INotifyPropertyChanged
+    public partial class NotifyPropertyChanged
     {
-        public event PropertyChangedEventHandler PropertyChanged;
-
-        /// <summary>Sets the field and, when the value differs, says that the property changed.</summary>
-        protected void OnPropertyChanged<T>(T value, ref T field, [CallerMemberName] string propertyName = null)
+        /// <summary>Sets the field and, when the value differs, says that the property of the name changed.</summary>
+        protected void OnPropertyChanged<T>(T value, ref T field, string propertyName)
         {
             if (EqualityComparer<T>.Default.Equals(field, value))
                 return;
             field = value;
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
-    }
-
-    public partial class JsonHelper
-    {
-        public static JObject GetJObjectByString(string json) => JObject.Parse(json);
     }
 
     public partial class ConsoleEventService
@@ -778,12 +764,6 @@ namespace Hevo.Util
         public static void APMInit(string userId, string userName, string account) { }
     }
 
-    public static partial class APMLogger
-    {
-        public static void AddQuoteExceptionAndLocal(Exception ex, string where, string message) =>
-            LogHelper.Quote.LogError($"{where}: {message}");
-    }
-
     /// <summary>Web requests. The stand-in reaches no server (the module's addresses are the maker's): no answer.</summary>
     public partial class HttpHelper
     {
@@ -791,11 +771,6 @@ namespace Hevo.Util
             Task.FromResult<string>(null);
 
         public static Task<byte[]> HttpByteArrayAsync(string url, int timeout) => Task.FromResult<byte[]>(null);
-    }
-
-    public partial class JsonParser
-    {
-        public T DeserializeToStr<T>(string json) => JsonConvert.DeserializeObject<T>(json);
     }
 
     public partial class OperationConfig

@@ -51,12 +51,6 @@ namespace Hevo.UI.Controls
             grid.Children.Add(child);
         }
 
-        public static void AddColumns(this Grid grid, params GridLength[] widths)
-        {
-            foreach (var width in widths)
-                grid.ColumnDefinitions.Add(new ColumnDefinition { Width = width });
-        }
-
         public static void AddRows(this Grid grid, params GridLength[] heights)
         {
             foreach (var height in heights)
@@ -154,27 +148,10 @@ namespace Hevo.UI.Controls
         }
     }
 
-    public enum IconSizePattern
-    {
-        Normal,
-        Large,
-        Medium18,
-        Pattern_16,
-        S10S10,
-        S3S3,
-        Small,
-        Strict,
-        Tiny2,
-        WidthToMax,
-        _10x10,
-    }
-
     public partial class HevoIcon
     {
         /// <summary>Whether the icon changes to its hover look by itself when the mouse is over it.</summary>
         public bool IsEnableHoverChange { get; set; } = true;
-
-        public IconSizePattern SizePattern { get; set; }
 
         /// <summary>Shows the hover look whatever the mouse does (the icon's stroke key as its fill).</summary>
         public bool IsForceHover
@@ -204,16 +181,12 @@ namespace Hevo.UI.Controls
         登录界面注册用户成功后登录,
     }
 
-    /// <summary>
-    /// The embedded browser of the older kind. The browser engine is not rebuilt: this control
-    /// holds the address it is given and loads nothing, so no page calls back.
-    /// </summary>
-    public partial class CefWinformBrowser : ContentControl
+    public partial class CefWinformBrowser
     {
         public CefWinformBrowser(DispatchType[] dispatchTypes) => DispatchTypes = dispatchTypes;
 
+        /// <summary>What the page may ask of the program.</summary>
         public DispatchType[] DispatchTypes { get; }
-        public string Url { get; set; }
 
         /// <summary>Raised with what a page asks of the program (a kind and two values).</summary>
         public event Action<string, object, object> web_control_call_event;
@@ -221,32 +194,6 @@ namespace Hevo.UI.Controls
         public bool Disposed { get; private set; }
 
         public void CefDisposed() => Disposed = true;
-    }
-
-    /// <summary>A button with no background or border of its own.</summary>
-    public partial class TransparentButton : Button
-    {
-        public TransparentButton()
-        {
-            Background = Brushes.Transparent;
-            BorderThickness = new Thickness(0);
-        }
-    }
-
-    /// <summary>The confirming button of a dialog; its text is the content or the theme's text of a key.</summary>
-    public partial class OkButton : Button
-    {
-        public OkButton() { }
-
-        public OkButton(string contentKey) => this.SetContentKey(contentKey);
-    }
-
-    /// <summary>A dialog's other button; its text is the content or the theme's text of a key.</summary>
-    public partial class DialogButton : Button
-    {
-        public DialogButton() { }
-
-        public DialogButton(string contentKey) => this.SetContentKey(contentKey);
     }
 }
 
