@@ -1,6 +1,5 @@
 using Hevo.Core;
 using Hevo.Sdk;
-using Hevo.Sdk.Controls;
 using Hevo.Sdk.ModuleModel;
 using Hevo.UI;
 using Hevo.UI.Controls;

@@ -4,10 +4,7 @@ using Hevo.Sdk;
 using Hevo.Sdk.ModuleModel;
 using Hevo.Core;
 using System.Windows;
-using Hevo.Sdk.Modules.NationalBonds;
 using Hevo.UI.Controls;
-using Hevo.Sdk.Controls;
-using Hevo.Sdk.ModuleModel.Controls;
 
 namespace Product.FuturePro
 {

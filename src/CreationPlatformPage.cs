@@ -1,8 +1,3 @@
-using CefSharp;
-using CefSharp.WinForms;
-using Hevo.Sdk.Controls;
-using Hevo.Sdk.Views;
-using Hevo.Sdk.WebIntegration;
 using Hevo.UI.Controls;
 using System.Windows;
 using System.Windows.Controls;

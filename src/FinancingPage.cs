@@ -1,8 +1,3 @@
-using CefSharp;
-using CefSharp.WinForms;
-using Hevo.Sdk.Controls;
-using Hevo.Sdk.Views;
-using Hevo.Sdk.WebIntegration;
 using Hevo.UI.Controls;
 using System.Windows;
 using System.Windows.Controls;
@@ -21,6 +16,15 @@ namespace Product.FuturePro
         {
             IsVisibleChanged += new System.Windows.DependencyPropertyChangedEventHandler(WhenVisibleChanged);
             Content = boder;
+        }
+
+        private void WhenVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
+        {
+            if ((bool)e.NewValue && cefWinform == null)
+            {
+                cefWinform = new CefWinformBrowser() { Background = System.Windows.Media.Brushes.White };
+                boder.Child = cefWinform;
+            }
         }
     }
 }

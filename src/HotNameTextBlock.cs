@@ -1,7 +1,5 @@
 using Ths.Sdk;
-using CefSharp.Wpf;
 using Hevo.Core;
-using Hevo.Core.DataModel;
 using Hevo.Core.Extension;
 using Hevo.Interface;
 using Hevo.UI.Controls;

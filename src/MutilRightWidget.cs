@@ -2,7 +2,6 @@ using System.Windows.Controls;
 using System.Windows;
 using Hevo.Sdk.ModuleModel;
 using Hevo.Interface;
-using Hevo.Core.DataModel;
 using Ths.Sdk;
 using Hevo.Core;
 using Hevo.UI;

@@ -6,7 +6,6 @@ using Hevo.Sdk;
 using Hevo.Sdk.ModuleModel;
 using Hevo.UI.Controls;
 using System.Windows;
-using Hevo.Sdk.Controls;
 
 namespace Product.FuturePro
 {

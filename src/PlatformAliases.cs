@@ -12,3 +12,6 @@ global using Markets = Hevo.Core.Markets;
 global using PageNames = Ths.Sdk.PageNames;
 global using UrlType = Ths.Sdk.UrlType;
 global using CbasControl = Ths.Sdk.CbasControl;
+global using ISecuritySettable = Hevo.Interface.ISecuritySettable;
+global using NewProtocol = Ths.Sdk.NewProtocol;
+global using ModuleGroupContentControl = Hevo.CompositeControl.ModuleGroupContentControl;

@@ -7,6 +7,7 @@ using Hevo.UI;
 using Hevo.UI.Controls;
 using System;
 using System.Timers;
+using Timer = System.Timers.Timer;
 using System.Windows;
 using System.Windows.Controls;
 using System.Xml;
