@@ -1,10 +1,8 @@
-using Hevo.Api.Quotes;
 using Hevo.CompositeControl;
 using Hevo.Core;
 using Hevo.Interface;
 using Hevo.Sdk;
 using Hevo.UI;
-using Hevo.UI.Controls.Chart;
 using Product.FuturePro;
 using System;
 using System.Collections.Generic;
@@ -15,7 +13,6 @@ using System.Xml.Linq;
 using Hevo.Util;
 using Hevo.Sdk.ModuleModel;
 using Hevo.BusinessModule;
-using Product.Base;
 
 namespace Product.FuturePro
 {
@@ -374,7 +371,7 @@ namespace Product.FuturePro
         }
 
         #region IPreviewloaded
-        public void preview_loaded()
+        public void PreviewLoaded()
         {
             // This flag is shared with MultipleContractLoaded. Without it, both callbacks would
             // run BindEventHandler and every handler would be attached twice.

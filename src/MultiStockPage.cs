@@ -1,5 +1,4 @@
 using Flight.Base;
-using Flight.Sdk.Extensions;
 using Hevo.Core;
 using Hevo.Core.Protocols;
 using Hevo.CompositeControl;
@@ -16,7 +15,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Ths.Sdk;
-using Ths.Sdk.DiyArbitrage;
 using Product.FuturePro.ExpandChartGroup;
 using PeriodHelper = Hevo.Sdk.Helpers;
 using Hevo.Sdk.ModuleModel;
@@ -79,7 +77,7 @@ namespace Product.FuturePro
         {
             // These resource dictionaries are merged before the bar and chart group are built, so
             // their styles can be found when those controls are created.
-            Application.Current.Resources.MergedDictionaries.Add(new ResourceDictionary { Source = new Uri("pack://Application:,,,/Product.Base;component/FuturesDiyPage/Resource/FuturesDiyResourceDictionary.xaml") });
+            Application.Current.Resources.MergedDictionaries.Add(new ResourceDictionary { Source = new Uri("pack://Application:,,,/Product.FuturePro;component/FuturesDiyPage/Resource/FuturesDiyResourceDictionary.xaml") });
             Application.Current.Resources.MergedDictionaries.Add(new ResourceDictionary { Source = new Uri("pack://Application:,,,/Hevo.CompositeControl;component/FuturesDiy/Resource/FuturesDiyResourceDictionary.xaml") });
 
             _ownerWindow = ownerWindow;
@@ -474,7 +472,7 @@ namespace Product.FuturePro
                 var results = await DataCenterWrap.RequestSortedSecuritiesV2(securities, sortArgs).ConfigureAwait(false);
 
                 // On a timeout the charts keep their current contracts.
-                if (results.IsTimeOutResponse())
+                if (results.IsTimeOutResponse)
                 {
                     return;
                 }

@@ -1,6 +1,5 @@
 using Flight.API;
 using Flight.Base;
-using Flight.BusinessModule;
 using Hevo.BusinessModule;
 using Hevo.Cbas;
 using Hevo.CompositeControl;
@@ -99,6 +98,84 @@ namespace Product.FuturePro
                 }
                 return _indicatorSelectorPopup;
             }
+        }
+
+        public MultiStockPageBar(LayoutWindow ownerWindow, MultiStockConfig configManage)
+        {
+            _ownerWindow = ownerWindow;
+            _configManage = configManage;
+            _headName = "多品种同列 | ";
+            _isFirstLoaded = true;
+
+            _borderMain = new Border { BorderThickness = new Thickness(0, 1, 0, 1) };
+            _borderMain.SetBorderBrushKey(BrushKeys.L2);
+            _dpMain = new DockPanel();
+            _dpTools = new DockPanel { VerticalAlignment = VerticalAlignment.Center };
+            _dpTools.SetBackgroundKey(BrushKeys.F3);
+            _iconReturn = new HevoIcon("DrawingGroup.Quit");
+            _lblReturn = new Label { Margin = new Thickness(6, 0, 6, 0), VerticalAlignment = VerticalAlignment.Center, Padding = new Thickness(5, 0, 5, 0) };
+            _tbkCurrentPage = new ShowTipTextBlock { Width = 140, VerticalAlignment = VerticalAlignment.Center, Padding = new Thickness(6, 0, 6, 0) };
+            _btnLayoutChange = new Button { Margin = new Thickness(6, 2, 6, 2) };
+            _iconLayout = new HevoIcon("DrawingGroup.MuiltiStock") { SizePattern = IconSizePattern.Large };
+            _popLayout = new Popup { StaysOpen = false };
+            _btnIndexManager = new Button { Margin = new Thickness(6, 2, 6, 2) };
+            _iconIndex = new HevoIcon("DrawingGroup.TitleTrangle");
+            _spnTools = new StackPanel { Orientation = Orientation.Horizontal };
+            _spnKLineTools = new StackPanel { Orientation = Orientation.Horizontal };
+            _iconReSet = MakeToolIcon("DrawingGroup.Refresh", "复原");
+            _iconZoomOut = MakeToolIcon("DrawingGroup.ZoomOut", "缩小");
+            _iconZoomIn = MakeToolIcon("DrawingGroup.ZoomIn", "放大");
+            _iconPageUp = MakeToolIcon("DrawingGroup.PageUp", "上一页");
+            _iconPageDown = MakeToolIcon("DrawingGroup.PageDown", "下一页");
+            _spnDrawLineTools = new StackPanel { Orientation = Orientation.Horizontal };
+            _iconDrawLine = MakeToolIcon("DrawingGroup.Drawline", "画线");
+            _iconDrawLineWarn = MakeToolIcon("DrawingGroup.WarningLine", "画线预警");
+            _iconDrawLineOrder = MakeToolIcon("DrawingGroup.TradeDrawline", "画线下单");
+            _spnChartTools = new StackPanel { Orientation = Orientation.Horizontal };
+            _iconChartLink = MakeToolIcon("DrawingGroup.ChartLink", "图表联动");
+            _iconChartShow = MakeToolIcon("DrawingGroup.ChartShow", "显示设置");
+            _iconChartSetting = MakeToolIcon("GeometryGroup.SysSetting.Settings", "图表设置");
+            _optionContextMenu = new ContextMenu();
+            _borderDrawLine = new Border { Height = 22, BorderThickness = new Thickness(1, 2, 1, 0) };
+            _dpDrawLine = new DockPanel { LastChildFill = false, VerticalAlignment = VerticalAlignment.Center };
+
+            InitView();
+
+            _plPeriod.Period_SelectionChanged += OnPeriodChanged;
+            _lblReturn.MouseDown += LblReturn_MouseDown;
+            _btnLayoutChange.Click += BtnLayoutChange_Click;
+            _btnIndexManager.Click += BtnIndexManager_Click;
+            _iconReSet.MouseLeftButtonUp += IconRecover_MouseLeftButtonUp;
+            _iconZoomOut.MouseLeftButtonUp += IconZoomOut_MouseLeftButtonUp;
+            _iconZoomIn.MouseLeftButtonUp += IconZoomIn_MouseLeftButtonUp;
+            _iconPageUp.MouseLeftButtonUp += IconPageUp_MouseLeftButtonUp;
+            _iconPageDown.MouseLeftButtonUp += IconPageDown_MouseLeftButtonUp;
+            _iconDrawLine.MouseLeftButtonUp += IconDrawLine_MouseLeftButtonUp;
+            _iconDrawLineWarn.MouseLeftButtonUp += IconDrawLineWarn_MouseLeftButtonUp;
+            _iconDrawLineOrder.MouseLeftButtonUp += IconDrawLineOrder_MouseLeftButtonUp;
+            _iconChartLink.MouseLeftButtonUp += IconChartLink_MouseLeftButtonUp;
+            _iconChartShow.MouseLeftButtonUp += IconChartShow_MouseLeftButtonUp;
+            _iconChartSetting.MouseLeftButtonUp += IconChartSetting_MouseLeftButtonUp;
+            IsVisibleChanged += MultiStockPageBar_IsVisibleChanged;
+            Loaded += MultiStockPageBar_Loaded;
+
+            // Removed again in Dispose(bool).
+            AppService.ConsoleEvent.NotifyTradeLine += ConsoleEvents_NotifyTradeLine;
+            AppService.ConsoleEvent.ChangeHotKeyExplain += UpdateToolTipWhenChange;
+            AppService.ConfigAccessor.Subscribe<ChartShowConfig, CrossFloat>(s => s.CrossFloat, SetCrossFloatState);
+            AppService.ConsoleEvent.ShowCandleTimeDeltHandler += ShowCandleTimeDelt;
+        }
+
+        private static HevoIcon MakeToolIcon(string key, string toolTip)
+        {
+            return new HevoIcon(key)
+            {
+                ToolTip = toolTip,
+                Width = 14,
+                Height = 14,
+                Margin = new Thickness(5, 0, 5, 0),
+                VerticalContentAlignment = VerticalAlignment.Center
+            };
         }
 
         #region InitView
@@ -309,8 +386,7 @@ namespace Product.FuturePro
         /// <summary>
         /// Registers with period linkage only when _isFirstLoaded is true, and the flag is cleared
         /// on every load. A reload after the control was unloaded therefore never adds this bar a
-        /// second time. Nothing in the code shown sets the flag to true, so registration depends on
-        /// it being set elsewhere before the first load.
+        /// second time. The constructor sets the flag, so the first load registers the bar.
         /// </summary>
         private void MultiStockPageBar_Loaded(object sender, RoutedEventArgs e)
         {

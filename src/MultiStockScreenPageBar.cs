@@ -1,11 +1,7 @@
-using CefSharp;
-using Drawing.Abstraction.DrawLineToolInterface;
-using Hevo.Api.Quotes;
 using Hevo.BusinessModule;
 using Hevo.Cbas;
 using Hevo.CompositeControl;
 using Hevo.Core;
-using Hevo.Core.DataModel;
 using Hevo.Interface;
 using Hevo.Sdk;
 using Hevo.Sdk.FuturePro;
@@ -19,7 +15,6 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using Ths.Sdk;
 using System.Collections.Generic;
-using Hevo.UI.Controls.ViewText;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 

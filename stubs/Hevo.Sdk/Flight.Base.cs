@@ -11,7 +11,7 @@ namespace Flight.Base
         public bool IsTimeRangeLink { get; set; }
     }
 
-    public class CrossFloatConfig
+    public class CrossFloat
     {
         public bool CrossFloatStatus { get; set; }
     }
@@ -23,7 +23,7 @@ namespace Flight.Base
         public int TrendAxisType { get; set; }
         public bool KLineAxisOverTurn { get; set; }
         public ChartLinkageConfig ChartLinkage { get; set; } = new ChartLinkageConfig();
-        public CrossFloatConfig CrossFloat { get; set; } = new CrossFloatConfig();
+        public CrossFloat CrossFloat { get; set; } = new CrossFloat();
     }
 }
 

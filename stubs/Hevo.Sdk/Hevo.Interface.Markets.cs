@@ -159,3 +159,68 @@ namespace Hevo.Util
             AddQuoteExceptionAndLocal(ex, string.IsNullOrEmpty(extra) ? where : where + " " + extra);
     }
 }
+
+namespace Hevo.Interface
+{
+    /// <summary>Opens the trade windows; a message that needs a sign-in asks for one first.</summary>
+    public partial interface ITradeEntryService
+    {
+        void SendMessageWithLogin(Flight.API.StartType startType, Flight.API.MsgType msgType, string msg);
+    }
+}
+
+namespace Hevo.Sdk
+{
+    /// <summary>The futures trade's cached state, as a service of the data process.</summary>
+    public partial interface IFlightCacheService
+    {
+        bool GetIsOpenCongditionSet();
+    }
+
+    /// <summary>Sends a chosen contract on to the futures order helper.</summary>
+    public partial interface IFutureOrderHelperService
+    {
+        void SendFutureProcessStrMessage(SecurityDto security);
+    }
+
+    /// <summary>The sign-in states of the trade accounts: none is signed in until a sign-in says so.</summary>
+    public static partial class FlightCacheHelper
+    {
+        public static Flight.API.FlightState FuturesLoginState { get; set; } = Flight.API.FlightState.NotLoggedIn;
+    }
+}
+
+namespace Flight.Base
+{
+    public partial class ChartShowConfig
+    {
+        public bool IsShowCandleTimeBelt { get; set; }
+        public bool TimeAverageStatus { get; set; }
+    }
+}
+
+namespace Ths.Sdk
+{
+    public static partial class AppService
+    {
+        /// <summary>The events of the console that the window process raises and listens to.</summary>
+        public static AppConsoleEvent ConsoleEvent { get; } = new AppConsoleEvent();
+    }
+
+    /// <summary>Events between the parts of the product: each Invoke raises its event in this process.</summary>
+    public partial class AppConsoleEvent
+    {
+        public event Action<bool> NotifyTradeLine;
+        public event Action<Flight.Base.HotkeyEnum> ChangeHotKeyExplain;
+        public event Action ShowCandleTimeDeltHandler;
+        public event Action NotifyDrawWarnLine;
+
+        public void InvokeNotifyTradeLine(bool isOpen) => NotifyTradeLine?.Invoke(isOpen);
+
+        public void InvokeChangeHotKeyExplain(Flight.Base.HotkeyEnum hotkey) => ChangeHotKeyExplain?.Invoke(hotkey);
+
+        public void InvokeShowCandleTimeDelt() => ShowCandleTimeDeltHandler?.Invoke();
+
+        public void InvokeNotifyDrawWarnLine() => NotifyDrawWarnLine?.Invoke();
+    }
+}

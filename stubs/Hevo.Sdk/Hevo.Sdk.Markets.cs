@@ -7,10 +7,13 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using Hevo.UI.Controls;
 using Hevo.Core;
 using Hevo.Interface;
 using Hevo.Sdk.ModuleModel;
 using Flight.Base;
+using Hevo.Core.Protocols;
+using Ths.Sdk;
 using ISecuritySettable = Hevo.Interface.ISecuritySettable;
 
 namespace Hevo.Sdk.ModuleModel
@@ -873,5 +876,661 @@ namespace Hevo.Core.Data
                 return field;
             }
         }
+    }
+}
+
+namespace Hevo.Sdk
+{
+    /// <summary>The charts of several contracts side by side, a page of rows and columns at a time.</summary>
+    public partial interface IMultiStockChartGroup
+    {
+        List<Security> AllSecurities { get; set; }
+        Period GlobalPeriod { get; set; }
+        Period CurPeriod { get; set; }
+        string CandleMainIndicator { get; set; }
+        string CandleDeputyIndicator { get; set; }
+        bool ShowRightModule { get; set; }
+        bool ShowRiseFallInfo { get; set; }
+        bool ShowMainIndicatorInfor { get; set; }
+        double RightModuleWidth { get; set; }
+        IndicatorSelectorPopup SelectorPopManage { get; set; }
+
+        void GoToNextPage();
+        void GoToPreviousPage();
+        void SetColumnRow(int row, int col);
+        Task SetColumnRowAsync(int row, int col);
+        void SetLastSecurities(List<Security> securities, Security current);
+        void SetCandleMainIndicator(string indicatorId, bool isSelected);
+        void SetCandleDeputyIndicator(string indicatorId, bool isSelected);
+        void SetTrendIndicator(string indicatorId, bool isSelected);
+        void SetIndicatorKey(string indicatorKey);
+        void SetChartReset();
+        void ZoomInChart();
+        void ZoomOutChart();
+        void UpdateSecurities();
+        void ChangeSelectedCode(Security security);
+    }
+
+    /// <summary>
+    /// The platform's chart group of several contracts. Not rebuilt (it is part of the chart
+    /// engine): the stand-in keeps its contracts, layout, period and settings and draws nothing.
+    /// </summary>
+    public partial class MultiStockChartGroup : Widget, IMultiStockChartGroup, IChangeCodeNotify
+    {
+        private int _row = 2;
+        private int _col = 2;
+        private int _page;
+
+        public MultiStockChartGroup(LayoutWindow window)
+        {
+            Window = window;
+        }
+
+        public LayoutWindow Window { get; }
+        public List<Security> AllSecurities { get; set; } = new List<Security>();
+        public Period GlobalPeriod { get => CurPeriod; set => CurPeriod = value; }
+        public Period CurPeriod { get; set; } = Periods.day;
+        public string CandleMainIndicator { get; set; } = string.Empty;
+        public string CandleDeputyIndicator { get; set; } = string.Empty;
+        public bool ShowRightModule { get; set; }
+        public bool ShowRiseFallInfo { get; set; }
+        public bool ShowMainIndicatorInfor { get; set; }
+        public double RightModuleWidth { get; set; }
+        public IndicatorSelectorPopup SelectorPopManage { get; set; }
+        public HashSet<string> IndicatorKeys { get; } = new HashSet<string>();
+
+        /// <summary>The contracts on the page shown.</summary>
+        public List<Security> ShownSecurities { get; private set; } = new List<Security>();
+
+        /// <summary>Raised with the name and id of a period the user chose on a chart.</summary>
+        public event Action<string, int> PeriodChangedEvent;
+        public event Action<Security, KeyboardElfResultCastArgs> SendProcessMessage;
+
+        public void SetChartFocus() => Focus();
+
+        public void GoToNextPage()
+        {
+            if ((_page + 1) * _row * _col < AllSecurities.Count)
+                _page++;
+            UpdateSecurities();
+        }
+
+        public void GoToPreviousPage()
+        {
+            if (_page > 0)
+                _page--;
+            UpdateSecurities();
+        }
+
+        public void SetColumnRow(int row, int col)
+        {
+            _row = Math.Max(1, row);
+            _col = Math.Max(1, col);
+            _page = 0;
+        }
+
+        public Task SetColumnRowAsync(int row, int col)
+        {
+            SetColumnRow(row, col);
+            UpdateSecurities();
+            return Task.CompletedTask;
+        }
+
+        public void SetLastSecurities(List<Security> securities, Security current)
+        {
+            AllSecurities = securities ?? new List<Security>();
+            var index = current == null ? -1 : AllSecurities.IndexOf(current);
+            _page = index < 0 ? 0 : index / (_row * _col);
+            UpdateSecurities();
+        }
+
+        public void SetCandleMainIndicator(string indicatorId, bool isSelected) => CandleMainIndicator = isSelected ? indicatorId : string.Empty;
+
+        public void SetCandleDeputyIndicator(string indicatorId, bool isSelected) => CandleDeputyIndicator = isSelected ? indicatorId : string.Empty;
+
+        public void SetTrendIndicator(string indicatorId, bool isSelected)
+        {
+            if (isSelected)
+                IndicatorKeys.Add(indicatorId);
+            else
+                IndicatorKeys.Remove(indicatorId);
+        }
+
+        public void SetIndicatorKey(string indicatorKey) => IndicatorKeys.Add(indicatorKey);
+
+        /// <summary>The stand-in draws no chart, so there is no zoom to reset, widen or narrow.</summary>
+        public void SetChartReset() { }
+
+        public void ZoomInChart() { }
+
+        public void ZoomOutChart() { }
+
+        public void UpdateSecurities() => ShownSecurities = AllSecurities.Skip(_page * _row * _col).Take(_row * _col).ToList();
+
+        /// <summary>Shows the page of the contract when the group has it.</summary>
+        public void ChangeSelectedCode(Security security)
+        {
+            var index = security == null ? -1 : AllSecurities.IndexOf(security);
+            if (index < 0)
+                return;
+            _page = index / (_row * _col);
+            UpdateSecurities();
+            SendProcessMessage?.Invoke(security, null);
+        }
+    }
+
+    /// <summary>
+    /// The settings of a multi-contract page: values by key, per-cell values, and saved contract
+    /// lists. The stand-in keeps them in memory for the process; <see cref="InitSomeNodesValueHandle"/>
+    /// is raised when the settings are opened and hold nothing yet, so the page fills in defaults.
+    /// </summary>
+    public partial class MultiStockConfig
+    {
+        private readonly Dictionary<string, string> _values = new Dictionary<string, string>();
+        private string _configDirectoryName;
+
+        public event Action InitSomeNodesValueHandle;
+
+        /// <summary>Where the settings are kept; setting it opens them.</summary>
+        public string ConfigDirectoryName
+        {
+            get => _configDirectoryName;
+            set
+            {
+                _configDirectoryName = value;
+                if (_values.Count == 0)
+                    InitSomeNodesValueHandle?.Invoke();
+            }
+        }
+
+        public string GetValue(string key, string defaultValue) => _values.TryGetValue(key, out var value) ? value : defaultValue;
+
+        public void SetValue(string key, string value) => _values[key] = value;
+
+        public string GetLayoutConfigValue(int row, int col, string key) => GetValue($"{row}/{col}/{key}", null);
+
+        public void SetLayoutConfigValue(int row, int col, string key, string value) => SetValue($"{row}/{col}/{key}", value);
+
+        /// <summary>The rows and columns saved under "Layout"; 2 by 2 when none are.</summary>
+        public void GetLayoutInfo(out int row, out int col)
+        {
+            row = col = 2;
+            var layout = GetValue("Layout", null);
+            if (string.IsNullOrEmpty(layout))
+                return;
+            var values = Newtonsoft.Json.JsonConvert.DeserializeObject<int[]>(layout);
+            if (values != null && values.Length == 2)
+            {
+                row = values[0];
+                col = values[1];
+            }
+        }
+
+        public List<Security> GetSecurities(string key)
+        {
+            var text = GetValue(key, null);
+            var pairs = string.IsNullOrEmpty(text) ? null : Newtonsoft.Json.JsonConvert.DeserializeObject<List<string[]>>(text);
+            return pairs?.Where(p => p.Length == 2).Select(p => new Security(p[0], p[1])).ToList() ?? new List<Security>();
+        }
+
+        public void SaveSecurities(string key, List<Security> securities) =>
+            SetValue(key, Newtonsoft.Json.JsonConvert.SerializeObject((securities ?? new List<Security>()).Select(s => new[] { s.Market?.ToString(), s.Code })));
+    }
+
+    /// <summary>Where the contracts of a multi-contract page come from.</summary>
+    public enum MultiStockSourceType
+    {
+        None,
+        EsSelfStock,
+        EsBlockStock,
+        EsSystemBlockStock,
+        EsDiyArbitrage,
+        EsFuturesClassify,
+        EsAbroadFutures,
+    }
+
+    /// <summary>The contracts a list sends to the multi-contract page, with where they came from.</summary>
+    public partial class LastSecuritiesArgs : EventArgs
+    {
+        public const string FuturesSelf = nameof(FuturesSelf);
+        public const string StockSelf = nameof(StockSelf);
+
+        public Security CurrentSecurity { get; set; } = Security.BadSecurity;
+        public List<Security> LastSecurities { get; set; } = new List<Security>();
+        public MultiStockSourceType SourceType { get; set; }
+        public string SourceName { get; set; } = string.Empty;
+        public SortOrder SortOrder { get; set; }
+        public Field SortFiled { get; set; }
+        public Block Block { get; set; } = Blocks.bad;
+
+        /// <summary>The other spelling of <see cref="LastSecurities"/>.</summary>
+        public List<Security> lastSecurities { get => LastSecurities; set => LastSecurities = value; }
+
+        /// <summary>The other spelling of <see cref="Block"/>.</summary>
+        public Block block_id { get => Block; set => Block = value; }
+    }
+
+    public partial class MutiStockPeriodChangeArgs : EventArgs
+    {
+        public Period Period { get; set; }
+        public string IndicatorPackName { get; set; }
+        public string IndicatorPackId { get; set; }
+        public string IndicatorPackKey { get; set; }
+
+        /// <summary>The other spelling of <see cref="Period"/>.</summary>
+        public Period period { get => Period; set => Period = value; }
+
+        /// <summary>The other spelling of <see cref="IndicatorPackName"/>.</summary>
+        public string cur_show_pack_name { get => IndicatorPackName; set => IndicatorPackName = value; }
+    }
+
+    public partial class MutiStockCountChangeArgs : EventArgs
+    {
+        public int row { get; set; }
+        public int col { get; set; }
+    }
+
+    public partial class MutipleContractPeriodChangedArgs : EventArgs
+    {
+        public Period Period { get; set; }
+        public string CurrentShowPackName { get; set; }
+    }
+
+    /// <summary>A page that binds its window's events when the window has made it, before it is loaded.</summary>
+    public partial interface IPreviewloaded
+    {
+        void PreviewLoaded();
+    }
+
+    /// <summary>A page that binds its window's events when the window's pages are loaded.</summary>
+    public partial interface IMultipleContractLoaded
+    {
+        void MultipleContractLoaded();
+    }
+
+    /// <summary>A chart bar whose period follows the charts it is linked with.</summary>
+    public partial interface IChartPeriodLinkage
+    {
+        void SetPeriodLink(ChartLinkageRangeParam sourceRange, Period period);
+        ChartLinkageRangeParam GetLinkageRangeParam();
+    }
+
+    /// <summary>Who a chart linkage reaches: the window and the kind of chart group.</summary>
+    public partial class ChartLinkageRangeParam
+    {
+        public string MultiScreenWindowID { get; set; }
+        public ChartGroupBusType ChartGroupType { get; set; }
+        public string WidgetKey { get; set; }
+    }
+
+    /// <summary>
+    /// Links the periods of chart bars: a period chosen on one bar is set on the other bars of
+    /// the same window while the period linkage of the chart settings is on.
+    /// </summary>
+    public partial class LinkageManager
+    {
+        private static readonly LinkageManager _instance = new LinkageManager();
+        private readonly List<IChartPeriodLinkage> _periodCharts = new List<IChartPeriodLinkage>();
+
+        public static LinkageManager GetInstance() => _instance;
+
+        public void AddPeriodLinkChart(IChartPeriodLinkage chart)
+        {
+            if (chart != null && !_periodCharts.Contains(chart))
+                _periodCharts.Add(chart);
+        }
+
+        public void NotifyPeriodLinkage(ChartLinkageRangeParam source, Period period)
+        {
+            if (source == null || AppService.ConfigAccessor?.Get<ChartShowConfig>()?.ChartLinkage.IsPeriodLink != true)
+                return;
+            foreach (var chart in _periodCharts.ToList())
+            {
+                var range = chart.GetLinkageRangeParam();
+                if (range != null && range != source && range.MultiScreenWindowID == source.MultiScreenWindowID)
+                    chart.SetPeriodLink(source, period);
+            }
+        }
+    }
+
+    /// <summary>The popup that sets which kinds of charts link. The stand-in's popup is empty.</summary>
+    public partial class ChartLinkagePopup : System.Windows.Controls.Primitives.Popup
+    {
+        public ChartLinkagePopup(ChartGroupBusType chartGroupType)
+        {
+            ChartGroupType = chartGroupType;
+            StaysOpen = false;
+        }
+
+        public ChartGroupBusType ChartGroupType { get; }
+    }
+
+    /// <summary>An indicator as the indicator popup reports a choice of it.</summary>
+    public partial class IndicatorConfigModel
+    {
+        public string IndicatorId { get; set; }
+        public string IndicatorName { get; set; }
+        public string IndicatorKey { get; set; }
+        public bool IsMain { get; set; }
+        public bool IsSelected { get; set; }
+        public bool IsTrendChartgroup { get; set; }
+    }
+
+    /// <summary>
+    /// The popup that chooses the indicators of a multi-contract page's charts. The platform's
+    /// indicator list is not rebuilt: the stand-in's popup lists none; it keeps the keys shown.
+    /// </summary>
+    public partial class IndicatorSelectorPopup : System.Windows.Controls.Primitives.Popup, ISecuritySettable
+    {
+        private readonly HashSet<string> _candleKeys = new HashSet<string>();
+        private readonly HashSet<string> _trendKeys = new HashSet<string>();
+
+        public IndicatorSelectorPopup(MultiStockConfig config)
+        {
+            Config = config;
+            StaysOpen = false;
+        }
+
+        public MultiStockConfig Config { get; }
+        public ChartFamily ChartType { get; set; }
+        public Security security { get; set; } = Security.BadSecurity;
+
+        public event Action<IndicatorConfigModel> IndicatorSelectedChanged;
+        public event Action<string> CandleIndicatorKeysChanged;
+
+        public HashSet<string> GetAllShowCandleKeys() => new HashSet<string>(_candleKeys);
+
+        public HashSet<string> GetAllShowTrendKeys() => new HashSet<string>(_trendKeys);
+
+        /// <summary>Shows the given keys for the popup's kind of chart.</summary>
+        public void RestoreDefaultIndicators(HashSet<string> keys)
+        {
+            var shown = ChartType == ChartFamily.TrendGroup ? _trendKeys : _candleKeys;
+            shown.Clear();
+            shown.UnionWith(keys ?? new HashSet<string>());
+        }
+    }
+
+    /// <summary>The indicators each page shows by default; the stand-in knows none.</summary>
+    public partial class IndicatorConfigManager
+    {
+        public static IndicatorConfigManager Instance { get; } = new IndicatorConfigManager();
+
+        public HashSet<string> GetCandleIndicators(string pageName) => new HashSet<string>();
+    }
+
+    /// <summary>The keys of the indicator packs; each key is its member's name.</summary>
+    public partial class IndicatorKeys
+    {
+        public const string CandlePositionPack = nameof(CandlePositionPack);
+        public const string CandleAmountPack = nameof(CandleAmountPack);
+        public const string CandleBasisPack = nameof(CandleBasisPack);
+        public const string CandleMacdPack = nameof(CandleMacdPack);
+        public const string CandleKdjPack = nameof(CandleKdjPack);
+        public const string CandleRsiPack = nameof(CandleRsiPack);
+        public const string CandleBiasPack = nameof(CandleBiasPack);
+        public const string CandleWrPack = nameof(CandleWrPack);
+        public const string CandleAsiPack = nameof(CandleAsiPack);
+        public const string CandleVrPack = nameof(CandleVrPack);
+        public const string CandleCciPack = nameof(CandleCciPack);
+        public const string CandleDmiPack = nameof(CandleDmiPack);
+        public const string CandleKDPack = nameof(CandleKDPack);
+        public const string CandleMTMPack = nameof(CandleMTMPack);
+        public const string CandlePSYPack = nameof(CandlePSYPack);
+        public const string CandleARBRPack = nameof(CandleARBRPack);
+        public const string CandleROCPack = nameof(CandleROCPack);
+        public const string CandleADTMPack = nameof(CandleADTMPack);
+        public const string CandleATRPack = nameof(CandleATRPack);
+        public const string CandleB3612Pack = nameof(CandleB3612Pack);
+        public const string CandleCRPack = nameof(CandleCRPack);
+        public const string CandleDBCDPack = nameof(CandleDBCDPack);
+        public const string CandleDDIPack = nameof(CandleDDIPack);
+        public const string CandleMIPack = nameof(CandleMIPack);
+        public const string CandleMICDPack = nameof(CandleMICDPack);
+        public const string CandleQHLSRPack = nameof(CandleQHLSRPack);
+        public const string CandleRCPack = nameof(CandleRCPack);
+        public const string CandleRCCDPack = nameof(CandleRCCDPack);
+        public const string CandleSRDMPack = nameof(CandleSRDMPack);
+        public const string CandleZDZBPack = nameof(CandleZDZBPack);
+        public const string CandleShortLinePack = nameof(CandleShortLinePack);
+        public const string CandleLongLinePack = nameof(CandleLongLinePack);
+        public const string CandleMaPack = nameof(CandleMaPack);
+        public const string CandleBollPack = nameof(CandleBollPack);
+        public const string CandleBbiPack = nameof(CandleBbiPack);
+        public const string Candle9ZhuanPack = nameof(Candle9ZhuanPack);
+        public const string CandleDkxPack = nameof(CandleDkxPack);
+        public const string CandleExpmaPack = nameof(CandleExpmaPack);
+        public const string CandleEnePack = nameof(CandleEnePack);
+    }
+
+    public partial class IndicatorConfig
+    {
+        /// <summary>The name of each indicator pack by key; the stand-in names each pack by its key.</summary>
+        public Dictionary<string, string> IndicatorKeyToPackName { get; } = new[]
+        {
+            IndicatorKeys.CandlePositionPack, IndicatorKeys.CandleAmountPack, IndicatorKeys.CandleBasisPack, IndicatorKeys.CandleMacdPack, IndicatorKeys.CandleKdjPack, IndicatorKeys.CandleRsiPack, IndicatorKeys.CandleBiasPack, IndicatorKeys.CandleWrPack, IndicatorKeys.CandleAsiPack, IndicatorKeys.CandleVrPack, IndicatorKeys.CandleCciPack, IndicatorKeys.CandleDmiPack, IndicatorKeys.CandleKDPack, IndicatorKeys.CandleMTMPack, IndicatorKeys.CandlePSYPack, IndicatorKeys.CandleARBRPack, IndicatorKeys.CandleROCPack, IndicatorKeys.CandleADTMPack, IndicatorKeys.CandleATRPack, IndicatorKeys.CandleB3612Pack, IndicatorKeys.CandleCRPack, IndicatorKeys.CandleDBCDPack, IndicatorKeys.CandleDDIPack, IndicatorKeys.CandleMIPack, IndicatorKeys.CandleMICDPack, IndicatorKeys.CandleQHLSRPack, IndicatorKeys.CandleRCPack, IndicatorKeys.CandleRCCDPack, IndicatorKeys.CandleSRDMPack, IndicatorKeys.CandleZDZBPack, IndicatorKeys.CandleShortLinePack, IndicatorKeys.CandleLongLinePack, IndicatorKeys.CandleMaPack, IndicatorKeys.CandleBollPack, IndicatorKeys.CandleBbiPack, IndicatorKeys.Candle9ZhuanPack, IndicatorKeys.CandleDkxPack, IndicatorKeys.CandleExpmaPack, IndicatorKeys.CandleEnePack,
+        }.ToDictionary(k => k, k => k);
+    }
+
+    /// <summary>
+    /// The bar of chart periods: a button a period shown. Choosing another period (by a click or
+    /// by <see cref="SetPeriod"/>) raises <see cref="Period_SelectionChanged"/> with its command.
+    /// </summary>
+    public partial class PeriodPanel : UserControl
+    {
+        private readonly StackPanel _buttons = new StackPanel { Orientation = Orientation.Horizontal };
+
+        public PeriodPanel(LayoutWindow window)
+        {
+            Window = window;
+            foreach (var period in Helpers.GetShowPeriods(true))
+            {
+                var button = new Button { Content = period.name, Tag = period };
+                button.Click += (s, e) => SetPeriod(period);
+                _buttons.Children.Add(button);
+            }
+            Content = _buttons;
+            SelectCommand = MakeCommand(Periods.day);
+        }
+
+        public LayoutWindow Window { get; }
+
+        /// <summary>The command of the period chosen.</summary>
+        public QuotationBarCommandInfo SelectCommand { get; private set; }
+
+        public event Action<QuotationBarCommandInfo> Period_SelectionChanged;
+
+        /// <summary>Chooses the period; choosing the period already chosen changes nothing.</summary>
+        public void SetPeriod(Period period)
+        {
+            if (period == null || Equals(period, SelectCommand.period))
+                return;
+            SelectCommand = MakeCommand(period);
+            Period_SelectionChanged?.Invoke(SelectCommand);
+        }
+
+        private static QuotationBarCommandInfo MakeCommand(Period period) =>
+            new QuotationBarCommandInfo(period.name, period == Periods.trend ? QuotationBarCommand.TimeCommand : QuotationBarCommand.DayCommand, period);
+    }
+
+    /// <summary>A menu item that can be checked and stays a choice among several.</summary>
+    public partial class MultipleSelectMenuItem : MenuItem
+    {
+        public MultipleSelectMenuItem()
+        {
+            IsCheckable = true;
+        }
+    }
+
+    /// <summary>The period a chart page saved, as its text is written (the tab's name, command, period id and name).</summary>
+    public partial class QuotationChartGroupPeriodModel
+    {
+        [Newtonsoft.Json.JsonProperty("name")]
+        public string CommandName { get; set; }
+
+        [Newtonsoft.Json.JsonProperty("command")]
+        public QuotationBarCommand CommandInfo { get; set; }
+
+        [Newtonsoft.Json.JsonProperty("Id")]
+        public int CommandPeriod { get; set; }
+
+        public string PeriodName { get; set; }
+    }
+
+    /// <summary>A reply of the block service.</summary>
+    public partial class ReplyData
+    {
+    }
+
+    /// <summary>The securities of a user's block changed.</summary>
+    public partial class BlockSecuritiesChangedReplyData : ReplyData
+    {
+        public int blockid { get; set; }
+    }
+
+    /// <summary>
+    /// The user's own blocks. The stand-in holds none; it keeps who listens for changes of the
+    /// blocks and of their securities.
+    /// </summary>
+    public partial class BlockStockManager
+    {
+        private readonly List<Action<ReplyData>> _securityListeners = new List<Action<ReplyData>>();
+        private readonly List<Action<ReplyData>> _listListeners = new List<Action<ReplyData>>();
+
+        public static BlockStockManager current { get; } = new BlockStockManager();
+
+        public List<Security> GetBlockSecurities(int blockId) => new List<Security>();
+
+        public void RegistorBlockSecurities(Action<ReplyData> listener) => _securityListeners.Add(listener);
+
+        public void UnRegistorBlockSecurities(Action<ReplyData> listener) => _securityListeners.Remove(listener);
+
+        public void RegistorBlockList(Action<ReplyData> listener) => _listListeners.Add(listener);
+
+        public void UnRegistorBlockList(Action<ReplyData> listener) => _listListeners.Remove(listener);
+    }
+
+    /// <summary>The user's own arbitrage contracts. The stand-in holds none.</summary>
+    public partial class DiyArbitrageContractManager
+    {
+        public static event Action<List<Security>> DiyArbitrageListChanged;
+
+        public static Task<List<Security>> GetDiyArbitrageSecurityList() => Task.FromResult(new List<Security>());
+    }
+
+    /// <summary>Where a sorted request starts, how many it asks for, and its order and field.</summary>
+    public partial class SortArgs
+    {
+        public SortArgs(int begin, int count, SortOrder order, Field field)
+        {
+            Begin = begin;
+            Count = count;
+            Order = order;
+            Field = field;
+        }
+
+        public int Begin { get; }
+        public int Count { get; }
+        public SortOrder Order { get; }
+        public Field Field { get; }
+    }
+
+    /// <summary>The securities of a sorted reply; the stand-in's replies hold none.</summary>
+    public partial class SortedCollectionReplyData
+    {
+        public SortedCollectionReplyData(DataResponse response, SortArgs args, bool withFields) { }
+
+        public List<Security> securities { get; } = new List<Security>();
+    }
+
+    /// <summary>The securities of a market's list; the stand-in's replies hold none.</summary>
+    public partial class MarketListReplyData
+    {
+        public MarketListReplyData(DataResponse response) { }
+
+        public int total_count => securities.Count;
+        public List<Security> securities { get; } = new List<Security>();
+    }
+
+    /// <summary>The securities the user looked at last.</summary>
+    public partial class UserConfig
+    {
+        public static UserConfig Current { get; } = new UserConfig();
+
+        public List<Security> securities { get; } = new List<Security>();
+    }
+
+    /// <summary>The watch-list service's kinds of change.</summary>
+    public partial class SelfStockChangedEventArgs : EventArgs
+    {
+    }
+
+    public delegate void SelfStockChangedEventHandler(object sender, SelfStockChangedEventArgs args);
+}
+
+namespace Hevo.Sdk.FuturePro
+{
+    /// <summary>The foreign futures contracts; the stand-in has no quote server, so it finds none.</summary>
+    public partial class ForeignFutures
+    {
+        public static List<Security> ForeignSecuritiesList { get; set; } = new List<Security>();
+
+        public static Task<List<Security>> GetForeignFutures() => Task.FromResult(new List<Security>());
+    }
+}
+
+namespace Ths.Sdk
+{
+    public partial interface ISelfStockFun
+    {
+        event Hevo.Sdk.SelfStockChangedEventHandler SelfStockChanged;
+    }
+
+    public static partial class DataCenterWrap
+    {
+        public static Task<DataResponseV2> RequestSortedSecuritiesV2(List<Security> securities, Hevo.Sdk.SortArgs args) => EmptyReply();
+
+        public static Task<DataResponseV2> RequestSortedCollectionV2(int blockId, Hevo.Sdk.SortArgs args) => EmptyReply();
+
+        public static Task<DataResponseV2> RequestMarketSecurityListV2(Market market, int begin, int count, Field field, SortOrder order) => EmptyReply();
+    }
+}
+
+namespace Hevo.Sdk
+{
+    public partial class ProductWidget
+    {
+        /// <summary>Goes back from the page on top to the page below it.</summary>
+        public void CallReturnBack()
+        {
+            if (page_stack.Count > 1)
+                page_stack.RemoveAt(page_stack.Count - 1);
+        }
+    }
+}
+
+namespace Hevo.Sdk
+{
+    /// <summary>The kinds of settings projects a window's settings are saved under.</summary>
+    public enum ProjectType
+    {
+        Local,
+        ChangeAccount,
+        FuturesPro,
+    }
+
+    public partial class LayoutWindow
+    {
+        /// <summary>The settings of the window's multi-contract page, once the page has made them.</summary>
+        public MultiStockConfig MultiStockConfigInstance { get; set; }
+
+        /// <summary>Raised with <see cref="LastSecuritiesArgs"/> when a list sends its contracts to the multi-contract page.</summary>
+        public event HevoWindow.PageChangedEventHandler LastSecuritiesChanged;
+
+        /// <summary>Raised with <see cref="MutiStockPeriodChangeArgs"/> when the window's menu changes the multi-contract period.</summary>
+        public event HevoWindow.PageChangedEventHandler MultiStockPeriodChanged;
+
+        /// <summary>Raised with <see cref="MutiStockCountChangeArgs"/> when the window's menu changes the multi-contract layout.</summary>
+        public event HevoWindow.PageChangedEventHandler MultiStockCountChanged;
     }
 }

@@ -60,10 +60,10 @@ namespace Ths.Sdk
         public static MainContractClass Getinstance() => _instance;
 
         /// <summary>The main contracts known so far, by variety.</summary>
-        public Dictionary<string, Security> GetCacheMainContractSecutiry()
+        public Task<List<Security>> GetCacheMainContractSecutiry()
         {
             lock (_mainContracts)
-                return new Dictionary<string, Security>(_mainContracts);
+                return Task.FromResult(_mainContracts.Values.ToList());
         }
 
         public Task InitMainContractDetail() => Task.CompletedTask;

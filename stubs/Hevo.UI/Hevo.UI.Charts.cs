@@ -85,9 +85,11 @@ namespace Hevo.UI.Controls
                 element.SetResourceReference(TextElement.FontSizeProperty, key);
         }
 
-        /// <summary>Adds the child to the panel, docked to the given side.</summary>
+        /// <summary>Adds the child to the panel, docked to the given side; no child adds nothing.</summary>
         public static void AddChild(this Panel panel, UIElement child, Dock dock)
         {
+            if (child == null)
+                return;
             DockPanel.SetDock(child, dock);
             panel.Children.Add(child);
         }

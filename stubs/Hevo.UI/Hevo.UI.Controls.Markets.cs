@@ -68,6 +68,8 @@ namespace Hevo.UI.Controls
     public static partial class BorderExtension
     {
         public static void SetBorderBrushKey(Border border, string key) => border.SetResourceReference(Border.BorderBrushProperty, key);
+
+        public static void SetBackgroundKey(Border border, string key) => border.SetResourceReference(Border.BackgroundProperty, key);
     }
 
     public static partial class KeyExtension
@@ -128,7 +130,29 @@ namespace Hevo.UI.Controls
 
     public partial class HevoWindow
     {
+        public delegate void PageChangedEventHandler(object sender, EventArgs e);
+
         public void SetShowInTaskbar(bool show) => ShowInTaskbar = show;
+    }
+
+    public partial class HevoIcon
+    {
+        /// <summary>The resource key of the icon's fill; the fill follows the resource.</summary>
+        public string FillResouceKey
+        {
+            get => FillKey;
+            set
+            {
+                FillKey = value;
+                if (value != null)
+                    SetResourceReference(IconFillProperty, value);
+            }
+        }
+
+        /// <summary>The drawing of the icon, when the icon has one of its own; the stand-in's icons have none.</summary>
+        public HevoIcon Info => null;
+
+        public IconSizePattern SizePattern { get; set; }
     }
 
     public static partial class WindowExtension
