@@ -1,4 +1,3 @@
-using Ths.Sdk.DiyArbitrage;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,7 +10,6 @@ using System.Windows.Media;
 using System.Windows.Threading;
 
 using Hevo.Core;
-using Hevo.Core.DataModel;
 using Hevo.Interface;
 using Hevo.UI;
 using Hevo.Sdk;
@@ -21,7 +19,6 @@ using Ths.Sdk;
 using Hevo.UI.Controls;
 using Hevo.Sdk.ModuleModel;
 using Hevo.CompositeControl;
-using Product.Base;
 using Flight.Base;
 
 namespace Product.FuturePro

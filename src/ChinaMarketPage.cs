@@ -20,11 +20,9 @@ using Hevo.Interface;
 using Hevo.Util;
 using Hevo.CompositeControl;
 
-using Product.Base;
 
 using Ths.Sdk;
 using Flight.Base;
-using Flight.Sdk;
 
 namespace Product.FuturePro
 {
@@ -596,7 +594,7 @@ namespace Product.FuturePro
             // is selected instead.
             if (curThirdIndex >= 6)//没有左3板块，但上次如果关闭过该页面，上次STtring记录的可能是左3；  
                 curThirdIndex = 1;//处理临时异常的
-            thirdbar.SetTargetPrivotecThirdTag(curThirdIndex);
+            thirdbar.SetTargetHevoThirdTag(curThirdIndex);
         }
 
         private void MakeCSISectorContent()
@@ -737,7 +735,7 @@ namespace Product.FuturePro
 
             // ETF and REIT tabs always open on their first button and ignore any stored sub-index,
             // although changes are still saved by ThirdBarBarRadioChanged.
-            thirdbar.SetTargetPrivotecThirdTag("Product.ETFFund");
+            thirdbar.SetTargetHevoThirdTag("Product.ETFFund");
         }
 
         private void MakeREITsFundContent()
@@ -763,7 +761,7 @@ namespace Product.FuturePro
             this._containerMain.Items.Add(_contentDic[this._itemREITs]);
             thirdbar.TargetTabItem = this._itemREITs;
 
-            thirdbar.SetTargetPrivotecThirdTag("Product.REITsHS");
+            thirdbar.SetTargetHevoThirdTag("Product.REITsHS");
         }
 
         private void HideRightWidget()
@@ -786,7 +784,7 @@ namespace Product.FuturePro
             byte.TryParse(
                 _ownerWindow.WindowConfig.GetSelectedTitle(PageNames.GetPageIndex(PageNames.ChineseMarketPage), _headerMain.Items.IndexOf(bar.TargetTabItem)),
                 out curThirdIndex);
-            bar.SetTargetPrivotecThirdTag(curThirdIndex);
+            bar.SetTargetHevoThirdTag(curThirdIndex);
         }
 
         private void ThirdBarBarRadioChanged(object sender, BarEventArgs e)
@@ -2630,7 +2628,7 @@ namespace Product.FuturePro
             {
                 foreach (var item in _contentDic[with_a_share].FindLogicChildren<BlockThirdBar>())
                 {
-                    item?.SetTargetPrivotecThirdTag(thirdBarNamekey);
+                    item?.SetTargetHevoThirdTag(thirdBarNamekey);
                 }
             }
         }

@@ -1,12 +1,7 @@
-using CefSharp;
 using Flight.Base;
-using Flight.Sdk;
-using Flight.Sdk.Business;
-using Hevo.Api.Quotes;
 using Hevo.BusinessModule;
 using Hevo.CompositeControl;
 using Hevo.Core;
-using Hevo.Core.DataModel;
 using Hevo.Interface;
 using Hevo.Interface.Rpc;
 using Hevo.Sdk;
@@ -14,13 +9,11 @@ using Hevo.Sdk.ModuleModel;
 using Hevo.UI.Controls;
 using Hevo.UI.Theming;
 using Hevo.Util;
-using Product.Base;
 using System;
 using System.Collections.Generic;
 using System.Text.Json;
 using System.Windows;
 using System.Windows.Controls;
-using Thread = Hevo.Util.Thread;
 
 namespace Product.FuturePro
 {
@@ -63,6 +56,11 @@ namespace Product.FuturePro
         const string _rightImage = "GeometryGroup.RightPanel";
 
         #endregion
+
+        public ForeignExchangePage()
+            : this(LayoutWindowManager.PrimaryWindow)
+        {
+        }
 
         public ForeignExchangePage(LayoutWindow ownerWindow)
         {

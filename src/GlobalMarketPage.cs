@@ -1,7 +1,6 @@
 namespace Product.FuturePro
 {
     using Hevo.Core;
-    using Hevo.Core.DataModel;
     using Hevo.Interface;
     using Hevo.Sdk;
     using Hevo.Sdk.ModuleModel;

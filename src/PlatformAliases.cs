@@ -15,3 +15,4 @@ global using CbasControl = Ths.Sdk.CbasControl;
 global using ISecuritySettable = Hevo.Interface.ISecuritySettable;
 global using NewProtocol = Ths.Sdk.NewProtocol;
 global using ModuleGroupContentControl = Hevo.CompositeControl.ModuleGroupContentControl;
+global using Block = Hevo.Core.Block;

@@ -51,6 +51,11 @@ namespace Product.FuturePro
         /// InitTabItems must run before MakeLayouter, because it loads the stored width into
         /// _rightDefaultLength, which the layouter uses for its first split.
         /// </summary>
+        public ShangHaiGoldPage()
+            : this(LayoutWindowManager.PrimaryWindow)
+        {
+        }
+
         public ShangHaiGoldPage(LayoutWindow ownerWindow)
         {
             this._ownerWindow = ownerWindow;

@@ -27,6 +27,9 @@ namespace Hevo.Core
         /// <summary>A block with no valid id stands for "none".</summary>
         public bool IsBad => id <= 0;
 
+        /// <summary>The text resource key of the block's title; the stand-in's blocks are titled by their names.</summary>
+        public string ShowKey => name;
+
         public bool Equals(Block other) => other is not null && id == other.id;
         public override bool Equals(object obj) => Equals(obj as Block);
         public override int GetHashCode() => id;
@@ -87,7 +90,6 @@ namespace Hevo.Core
         public static readonly Block guo_bonds = Make(nameof(guo_bonds));
         public static readonly Block huigou_bonds = Make(nameof(huigou_bonds));
         public static readonly Block hy_index_bk = Make(nameof(hy_index_bk));
-        public static readonly Block index_stocks_list = Make(nameof(index_stocks_list));
         public static readonly Block industry_type = Make(nameof(industry_type));
         public static readonly Block jalsavan_hs_bk = Make(nameof(jalsavan_hs_bk));
         public static readonly Block jigouxiaogongmu_bonds = Make(nameof(jigouxiaogongmu_bonds));
@@ -126,6 +128,11 @@ namespace Hevo.Core
         public static readonly Block tie_bonds = Make(nameof(tie_bonds));
         public static readonly Block xiaogongmu_bonds = Make(nameof(xiaogongmu_bonds));
         public static readonly Block zzxl_index = Make(nameof(zzxl_index));
+        public static readonly Block shanghai_gold_exchange = Make(nameof(shanghai_gold_exchange));
+        public static readonly Block london_gold_exchange = Make(nameof(london_gold_exchange));
+
+        /// <summary>The blocks of the index stocks; the stand-in has no quote server, so it knows none.</summary>
+        public static readonly List<Block> index_stocks_list = new List<Block>();
     }
 
     /// <summary>A security's code within its market.</summary>

@@ -9,6 +9,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using Hevo.UI.Controls;
 using Hevo.Core;
+using Hevo.Core.Extension;
 using Hevo.Interface;
 using Hevo.Sdk.ModuleModel;
 using Flight.Base;
@@ -91,7 +92,9 @@ namespace Hevo.Sdk.ModuleModel
         public string FontKey { get; private set; }
 
         public event Action<int> AiSimilartyCollapsedEvent;
-        public event Action<Security> SecuritySelectionChanged;
+        public List<Security> SelectedSecurities { get; } = new List<Security>();
+
+        public event EventHandler SecuritySelectionChanged;
         public event Action<Security, KeyboardElfResultCastArgs> SendProcessMessage;
 
         public void SetBoardType(board_type type) => BoardType = type;
@@ -214,8 +217,11 @@ namespace Hevo.Sdk
     {
         bool AutoSelectedFirstSecurity { get; set; }
         bool AutoSelectedOnlyOnce { get; set; }
+        List<Security> SelectedSecurities { get; }
         void NeedAutoSelectWhenDataLoaded();
-        event Action<Security> SecuritySelectionChanged;
+
+        /// <summary>Raised by the list (the sender) when the rows chosen in it change.</summary>
+        event EventHandler SecuritySelectionChanged;
     }
 
     public partial interface IMarketSupportable
@@ -395,13 +401,19 @@ namespace Hevo.Sdk
             return tag;
         }
 
-        /// <summary>Adds a tag of the given text that opens the menu; choosing in the menu is the menu's own business.</summary>
+        /// <summary>Adds a tag that holds the menu box, titled with the text; the menu is the box's own business.</summary>
         public HevoTag AddPopupButton(BlockBarCommand command, string text, HevoCustomComboBox menu)
         {
             var tag = MakeTag(command, Blocks.bad);
-            tag.Content = text;
             if (menu != null)
-                tag.Click += (s, e) => menu.IsDropDownOpen = true;
+            {
+                menu.Text = text;
+                tag.Content = menu;
+            }
+            else
+            {
+                tag.Content = text;
+            }
             return tag;
         }
 
@@ -448,9 +460,29 @@ namespace Hevo.Sdk
         }
     }
 
-    /// <summary>A combo box whose title and drop-down button the module reaches.</summary>
-    public partial class HevoCustomComboBox : ComboBox
+    /// <summary>A combo box of a bar: a title the module sets and a button that opens its menu.</summary>
+    public partial class HevoCustomComboBox : UserControl
     {
+        public HevoCustomComboBox()
+        {
+            var panel = new DockPanel();
+            DockPanel.SetDock(DropDownButton, Dock.Right);
+            panel.Children.Add(DropDownButton);
+            panel.Children.Add(TitleBlock);
+            Content = panel;
+        }
+
+        public TextBlock TitleBlock { get; } = new TextBlock { VerticalAlignment = VerticalAlignment.Center };
+        public Button DropDownButton { get; } = new Button { Content = "▾", Padding = new Thickness(2, 0, 2, 0), BorderThickness = new Thickness(0) };
+
+        public string Text
+        {
+            get => TitleBlock.Text;
+            set => TitleBlock.Text = value;
+        }
+
+        /// <summary>The text resource key of the box's name.</summary>
+        public string NameKey { get; set; }
     }
 
     public enum BlockBarCommand
@@ -689,12 +721,12 @@ namespace Hevo.Sdk
     {
     }
 
-    /// <summary>A section of a window's settings, kept in memory by key.</summary>
+    /// <summary>A section of a window's settings, kept in memory by key; a key never set reads as empty.</summary>
     public partial class ConfigSection
     {
         private readonly Dictionary<string, string> _values = new Dictionary<string, string>();
 
-        public string GetValue(string key, string defaultValue = null) => _values.TryGetValue(key, out var value) ? value : defaultValue;
+        public string GetValue(string key, string defaultValue = "") => _values.TryGetValue(key, out var value) ? value : defaultValue;
 
         public void SetValue(string key, string value) => _values[key] = value;
     }
@@ -793,8 +825,6 @@ namespace Hevo.Sdk.ModuleModel
             if (_headerHidden)
                 item.Visibility = Visibility.Collapsed;
             InnerTab.Items.Add(item);
-            if (InnerTab.SelectedIndex < 0)
-                InnerTab.SelectedIndex = 0;
             return item;
         }
 
@@ -1534,3 +1564,225 @@ namespace Hevo.Sdk
         public event HevoWindow.PageChangedEventHandler MultiStockCountChanged;
     }
 }
+
+namespace Hevo.Sdk
+{
+    /// <summary>
+    /// A popup that hands each key pressed in it to <see cref="PreviewKeyDownAction"/>. The
+    /// platform's table of hot keys is not rebuilt: the hot key passed is None, with the key.
+    /// </summary>
+    public partial class HevoPopupHotKeyControl : HevoPopUp
+    {
+        public Action<HotkeyEnum, object, KeyEventArgs> PreviewKeyDownAction { get; set; }
+
+        protected override void OnPreviewKeyDown(KeyEventArgs e)
+        {
+            PreviewKeyDownAction?.Invoke(HotkeyEnum.None, this, e);
+            base.OnPreviewKeyDown(e);
+        }
+    }
+
+    /// <summary>A page whose infos area shows charts or the infos of unlisted stocks.</summary>
+    public partial interface SetSomeInfos
+    {
+        string InfosName { get; set; }
+    }
+
+    /// <summary>A page that shows the tab of what the keyboard sprite chose.</summary>
+    public partial interface IChangePageShowTab
+    {
+        void ChangePageShowTab(KeyboardElfResultCastArgs args);
+    }
+
+    /// <summary>A container of pages that shows the page of a name.</summary>
+    public partial interface SetExpandPage
+    {
+        string PageName { get; set; }
+    }
+
+    /// <summary>What the infos area of a page shows.</summary>
+    public partial class InfosNames
+    {
+        public const string DiyChartGroup = nameof(DiyChartGroup);
+        public const string UnlistedInfos = nameof(UnlistedInfos);
+    }
+
+    /// <summary>The kinds of sector blocks.</summary>
+    public enum Category
+    {
+        Idea,
+        Industry,
+        Region,
+    }
+
+    /// <summary>The tabs whose quotes may be delayed.</summary>
+    public enum ShowDelayTab
+    {
+        ShangHaiGold,
+        LonDonGold,
+    }
+
+    /// <summary>The kinds of quote values.</summary>
+    public enum FieldDataType
+    {
+        String,
+        PRICE,
+        int64,
+    }
+
+    /// <summary>A tab control that shows only the content of its chosen tab, not the tabs.</summary>
+    public partial class NoHeaderTabControl : TabControl
+    {
+        protected override void OnItemsChanged(System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
+        {
+            base.OnItemsChanged(e);
+            foreach (var item in e.NewItems?.OfType<TabItem>() ?? Enumerable.Empty<TabItem>())
+                item.Visibility = Visibility.Collapsed;
+        }
+    }
+
+    /// <summary>A plain button of the platform's style.</summary>
+    public partial class NomalBtn : Button
+    {
+    }
+
+    /// <summary>An icon that shows one of two drawings; the page switches between them.</summary>
+    public partial class HevoSwitchIcon : ContentControl
+    {
+        public HevoSwitchIcon(string geometryKey, string otherGeometryKey, object toolTip = null, bool useHandCursor = false)
+        {
+            GeometryKey = geometryKey;
+            OtherGeometryKey = otherGeometryKey;
+            ToolTip = toolTip;
+            if (useHandCursor)
+                Cursor = Cursors.Hand;
+            SwitchToGeometry(geometryKey);
+        }
+
+        public string GeometryKey { get; }
+        public string OtherGeometryKey { get; }
+
+        /// <summary>The key of the drawing shown.</summary>
+        public string CurrentGeometryKey { get; private set; }
+
+        public void SwitchToGeometry(string key)
+        {
+            CurrentGeometryKey = key;
+            Content = new HevoIcon(key);
+        }
+    }
+
+    /// <summary>The title bar's user settings, kept in memory; a key never set reads as empty.</summary>
+    public partial class TitleBarUserConfigManagement
+    {
+        public const string ShowedAddDiyArbitrageTip = nameof(ShowedAddDiyArbitrageTip);
+
+        private readonly Dictionary<string, string> _values = new Dictionary<string, string>();
+
+        public static TitleBarUserConfigManagement instance { get; } = new TitleBarUserConfigManagement();
+
+        public string GetValue(string key) => _values.TryGetValue(key, out var value) ? value : string.Empty;
+
+        public void SetValue(string key, string value) => _values[key] = value;
+    }
+
+    /// <summary>The custom arbitrage quotes: an entitlement of the user, which the stand-in does not grant.</summary>
+    public partial class DiyArbitrageHelper
+    {
+        public static bool IsArbitrageQuoteEnable() => false;
+    }
+
+    /// <summary>The list of the user's custom arbitrage contracts; it lists none, as the stand-in holds none.</summary>
+    public partial class DiyArbitrageGridControl : SecurityGridWidget
+    {
+        public DiyArbitrageGridControl(bool isNegative)
+        {
+            IsNegative = isNegative;
+        }
+
+        public bool IsNegative { get; }
+    }
+
+    /// <summary>
+    /// Fills and restores the bars of blocks of the arbitrage pages. The arbitrage contracts come
+    /// from the quote server, which the stand-in does not have: it adds no block to a bar and
+    /// finds no contract; a bar's saved choice is restored from the window's settings.
+    /// </summary>
+    public partial class PageThridTagHelper
+    {
+        public static Task UpdateFutureGridByMarketBlock(BlockThirdBar bar, Block marketBlock, LayoutWindow window, WidgetContainer header, bool isArbitrage) => Task.CompletedTask;
+
+        public static List<Security> GetArbitrageByKind(Block marketBlock, string kind) => new List<Security>();
+
+        /// <summary>Chooses the bar's button saved under the page and the bar's tab.</summary>
+        public static void InitCheckStatu(BlockThirdBar bar, LayoutWindow window, WidgetContainer header, string pageName)
+        {
+            var saved = window.WindowConfig.GetSelectedTitle(PageNames.GetPageIndex(pageName), header.Items.IndexOf(bar.TargetTabItem));
+            if (int.TryParse(saved, out var index))
+                bar.SetTargetHevoThirdTag(index);
+        }
+
+        public static void ClearArbitrageData() { }
+    }
+
+    public static partial class FutureHelper
+    {
+        /// <summary>Sends the contract chosen in a security list on to the futures order helper.</summary>
+        public static void HandleSecurityGridSelectionChanged(Security security, KeyboardElfResultCastArgs args)
+        {
+            if (!Security.IsNullOrBad(security))
+                AppService.GetService<IFutureOrderHelperService>()?.SendFutureProcessStrMessage(security.ToDto());
+        }
+    }
+
+    public partial class FieldTextConverter
+    {
+        public static string Convert(FieldDataType type, object value, string format) => value.ValueAsString();
+
+        /// <summary>The value's text in the format; a value that is no number gives "--".</summary>
+        public static string Convert(Security security, Field field, string value, FieldValueFormat format)
+        {
+            if (!double.TryParse(value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var number))
+                return "--";
+            return format == FieldValueFormat.Decimal2Percent ? number.ToString("F2") + "%" : value;
+        }
+    }
+
+    public partial class FieldColorKeyCoverter
+    {
+        /// <summary>The brush key of a value against a base: rise above it, fall below it, else unchanged.</summary>
+        public static string get_compare_base_brush(double value, double baseValue) =>
+            value > baseValue ? Hevo.UI.BrushKeys.DataRise : value < baseValue ? Hevo.UI.BrushKeys.DataFall : Hevo.UI.BrushKeys.DataUnchanged;
+    }
+
+    public static partial class PinyinExtension
+    {
+        /// <summary>
+        /// The first letter of each key, by key. The platform's pinyin table is not rebuilt: a key
+        /// that starts with a Latin letter gives that letter, any other key "#".
+        /// </summary>
+        public static Dictionary<string, string> GetFristPinyinList<T>(this Dictionary<string, T> items) =>
+            items.Keys.Where(k => !string.IsNullOrEmpty(k)).ToDictionary(k => k, k => char.IsAsciiLetter(k[0]) ? char.ToUpperInvariant(k[0]).ToString() : "#");
+    }
+
+    public partial class SortedCollectionReplyData
+    {
+        /// <summary>Each security of the reply with the value of the sorted field; the stand-in's replies hold none.</summary>
+        public Dictionary<Security, object> SortSecurityAndFieldValue { get; } = new Dictionary<Security, object>();
+    }
+}
+
+namespace Hevo.Util
+{
+    public partial class OperationConfig
+    {
+        /// <summary>The operation's setting, as the operations server writes it.</summary>
+        public string Value { get; set; }
+    }
+
+    public partial class OperationManager
+    {
+        public Task<OperationConfig> GetOperationConfig(FutureOperationType type) => Task.FromResult(GetOperationConfigSync(type));
+    }
+}
+

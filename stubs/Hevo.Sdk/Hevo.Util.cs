@@ -146,7 +146,7 @@ namespace Hevo.Util
     }
 
     /// <summary>One operation (a feature switched on by the operations server).</summary>
-    public class OperationConfig
+    public partial class OperationConfig
     {
         public int IsAvailable { get; set; }
         public string Url { get; set; }

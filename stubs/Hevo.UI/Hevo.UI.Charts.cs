@@ -72,10 +72,11 @@ namespace Hevo.UI.Controls
     public static partial class ControlExtension
     {
         /// <summary>Shows the text resource of the key; an element keeps its content when the resources lack the key.</summary>
-        public static void SetContentKey(this ContentControl element, string key)
+        public static T SetContentKey<T>(this T element, string key) where T : ContentControl
         {
             if (element.TryFindResource(key) != null)
                 element.SetResourceReference(ContentControl.ContentProperty, key);
+            return element;
         }
 
         /// <summary>Uses the font-size resource of the key; an element keeps its size when the resources lack the key.</summary>

@@ -43,13 +43,14 @@ namespace Hevo.UI.Controls
 
     public static partial class ControlExtension
     {
-        /// <summary>Shows the text resource of the key.</summary>
+        /// <summary>Shows the text resource of the key; the key itself when there is no such resource.</summary>
         public static void SetUIText(this FrameworkElement element, string key)
         {
-            if (element is TextBlock)
-                element.SetResourceReference(TextBlock.TextProperty, key);
+            var property = element is TextBlock ? TextBlock.TextProperty : ContentControl.ContentProperty;
+            if (key != null && element.TryFindResource(key) != null)
+                element.SetResourceReference(property, key);
             else
-                element.SetResourceReference(ContentControl.ContentProperty, key);
+                element.SetValue(property, key);
         }
 
         /// <summary>Shows the text resource of the key when there is one; says whether there was.</summary>
@@ -168,5 +169,11 @@ namespace Hevo.UI.Controls
             if (!double.IsNaN(window.Height))
                 window.Height = Math.Min(window.Height, area.Height);
         }
+    }
+
+    public partial class HevoTabControl
+    {
+        /// <summary>What the tab control shows at the right of its tabs.</summary>
+        public object RightSettingContent { get; set; }
     }
 }

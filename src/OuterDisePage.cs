@@ -1,0 +1,95 @@
+using Hevo.Core;
+using Hevo.Interface;
+using Hevo.Sdk;
+using Hevo.Sdk.FuturePro;
+using Hevo.Sdk.ModuleModel;
+using Hevo.UI.Controls;
+using Hevo.Util;
+using System;
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Controls;
+using Ths.Sdk;
+
+namespace Product.FuturePro
+{
+    /// <summary>
+    /// 外盘页（外盘期货）：外盘栏在合约列表之上，右侧上下两个走势图
+    /// </summary>
+    public class OuterDisePage : UserControl
+    {
+        private readonly LayoutWindow _ownerWindow;
+        private readonly BlockThirdBar _foreignBar = new BlockThirdBar();
+        private readonly Widget _contractGrid;
+        private readonly FuturesLayout _layouter;
+
+        public OuterDisePage(LayoutWindow ownerWindow)
+        {
+            _ownerWindow = ownerWindow;
+            _contractGrid = SecurityGridHelper.CreateSecurityGridByType(new SecurityGridModel
+            {
+                ReqBlock = Blocks.local_securities,
+                BoardType = board_type.ForeignMarketContract,
+                SortField = QuoteFields.security_name,
+                SortOrder = SortOrder.Ascending,
+                GridDisplayName = "外盘",
+                IsFloatHorizontalScrollbar = true,
+                DefaultFrozenColumnCount = 2
+            });
+            (_contractGrid as IChangeCodeNotify).SendProcessMessage += FutureHelper.HandleSecurityGridSelectionChanged;
+
+            _foreignBar.AddButtonMapping("Product.ForeignSecurities", BlockBarCommand.query, Blocks.local_securities);
+            _foreignBar.RadioChanged += ForeignBar_RadioChanged;
+
+            var panel = new DockPanel { LastChildFill = true };
+            panel.AddChild(_foreignBar, Dock.Top);
+            panel.AddChild(_contractGrid, Dock.Top);
+
+            _layouter = FuturesPageHelper.MakeLayouter(panel,
+                MainChartGroup.CreateMainChartGroup(_ownerWindow, WidgetGroups.InLayout, CustomChartDisplaySettings.SmallChart1, "", ChartGroupBusType.Quote),
+                MainChartGroup.CreateMainChartGroup(_ownerWindow, WidgetGroups.InLayout, CustomChartDisplaySettings.SmallChart2, "", ChartGroupBusType.Quote),
+                GetRightWidth());
+            _layouter.ColumnDefinitions[2].MinWidth = 300;
+            // The chart column's width is saved when the splitter is released; a zero width is
+            // not saved.
+            _layouter.Splitter.PreviewMouseLeftButtonUp += (sender, e) =>
+            {
+                var width = _layouter.ColumnDefinitions[2].ActualWidth;
+                if (width != 0)
+                {
+                    _ownerWindow.FuturePageLayoutManagerInstance.SetValue("OuterDiseWidth", width.ToString("F0"));
+                }
+            };
+            Content = new ModuleGroupContentControl(_layouter);
+
+            _foreignBar.SetTargetHevoThirdTag(0);
+        }
+
+        /// <summary>
+        /// Lists the foreign futures contracts. The list is fetched once and kept while it is not
+        /// empty, as the multi-contract page keeps it.
+        /// </summary>
+        private async void ForeignBar_RadioChanged(object sender, BarEventArgs e)
+        {
+            try
+            {
+                if (ForeignFutures.ForeignSecuritiesList.Count == 0)
+                {
+                    ForeignFutures.ForeignSecuritiesList = await ForeignFutures.GetForeignFutures();
+                }
+                (_contractGrid as ISecurityGrid).OutSetLocalSecurities(new List<Security>(ForeignFutures.ForeignSecuritiesList));
+            }
+            catch (Exception ex)
+            {
+                APMLogger.AddQuoteExceptionAndLocal(ex, "OuterDisePage.ForeignBar_RadioChanged");
+            }
+        }
+
+        /// <summary>The saved width of the chart column, else 400 px.</summary>
+        private GridLength GetRightWidth()
+        {
+            int.TryParse(_ownerWindow.FuturePageLayoutManagerInstance.GetValue("OuterDiseWidth"), out int width);
+            return new GridLength(width > 0 ? width : 400, GridUnitType.Pixel);
+        }
+    }
+}
