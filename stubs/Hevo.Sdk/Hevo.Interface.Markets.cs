@@ -217,8 +217,6 @@ namespace Ths.Sdk
 
         public void InvokeNotifyTradeLine(bool isOpen) => NotifyTradeLine?.Invoke(isOpen);
 
-        public void InvokeChangeHotKeyExplain(Flight.Base.HotkeyEnum hotkey) => ChangeHotKeyExplain?.Invoke(hotkey);
-
         public void InvokeShowCandleTimeDelt() => ShowCandleTimeDeltHandler?.Invoke();
 
         public void InvokeNotifyDrawWarnLine() => NotifyDrawWarnLine?.Invoke();

@@ -66,9 +66,10 @@ namespace Hevo.Sdk.ModuleModel
     /// </summary>
     public partial class SecurityGridWidget : Widget, IBlockSettable, IBoardTypeSettable, IFunctionSettable, IFavoriteSchemeSettable,
         ISecurityGrid, ISecurityGridSelectionInterface, IMarketSupportable, ILocalSecuritiesSettable, IGridConf, ISetStockPoolDataSettable,
-        IBelongsLocation, IChangeCodeNotify
+        IBelongsLocation, IChangeCodeNotify, ISecuritySettable
     {
         private Block _block = Blocks.bad;
+        private bool _autoSelectPending;
 
         public Block block
         {
@@ -87,6 +88,9 @@ namespace Hevo.Sdk.ModuleModel
         public List<Market> support_markets { get; set; } = new List<Market>();
         public List<Security> local_securities { get; set; } = new List<Security>();
         public RealtimeReplyData StockPoolData { get; set; }
+
+        /// <summary>The security the list is narrowed to (a concept, industry or region), else none.</summary>
+        public Security security { get; set; } = Security.BadSecurity;
         public bool AutoSelectedFirstSecurity { get; set; }
         public bool AutoSelectedOnlyOnce { get; set; }
         public string FontKey { get; private set; }
@@ -109,15 +113,36 @@ namespace Hevo.Sdk.ModuleModel
 
         public void RequestBlockSecurities(Block block) => _block = block ?? Blocks.bad;
 
-        public void OutSetLocalSecurities(List<Security> securities) => LocalSecurities = securities ?? new List<Security>();
+        /// <summary>Lists the securities; after <see cref="NeedAutoSelectWhenDataLoaded"/>, the first of them is chosen.</summary>
+        public void OutSetLocalSecurities(List<Security> securities)
+        {
+            LocalSecurities = securities ?? new List<Security>();
+            if (_autoSelectPending && LocalSecurities.Count > 0)
+            {
+                _autoSelectPending = false;
+                Choose(LocalSecurities[0]);
+            }
+        }
 
-        public void NeedAutoSelectWhenDataLoaded() => AutoSelectedOnlyOnce = true;
+        public void NeedAutoSelectWhenDataLoaded() => _autoSelectPending = true;
 
         public void SetGrid(string fontKey) => FontKey = fontKey;
 
         public void Resize(double width, bool isFill, int column) => Width = double.NaN;
 
-        public void DealLocation(KeyboardElfResultCastArgs args) { }
+        /// <summary>Chooses the located security when the list holds it.</summary>
+        public void DealLocation(KeyboardElfResultCastArgs args)
+        {
+            if (args?.NewSecurity != null && LocalSecurities.Contains(args.NewSecurity))
+                Choose(args.NewSecurity);
+        }
+
+        private void Choose(Security security)
+        {
+            SelectedSecurities.Clear();
+            SelectedSecurities.Add(security);
+            SecuritySelectionChanged?.Invoke(this, EventArgs.Empty);
+        }
     }
 
     /// <summary>A browser of several tabs: it keeps its tabs and the chosen one and loads nothing.</summary>
@@ -756,8 +781,6 @@ namespace Hevo.Sdk
             SetSelectedTitle(pathAndValue);
             _data[PathOf(pathAndValue)] = data;
         }
-
-        public string GetSelectedTitleData(params object[] pathAndValue) => _data.TryGetValue(PathOf(pathAndValue), out var value) ? value : null;
     }
 
     /// <summary>Whether the move of the intraday average line setting has been done, per page kind.</summary>
@@ -953,10 +976,8 @@ namespace Hevo.Sdk
 
         public MultiStockChartGroup(LayoutWindow window)
         {
-            Window = window;
         }
 
-        public LayoutWindow Window { get; }
         public List<Security> AllSecurities { get; set; } = new List<Security>();
         public Period GlobalPeriod { get => CurPeriod; set => CurPeriod = value; }
         public Period CurPeriod { get; set; } = Periods.day;
@@ -967,7 +988,7 @@ namespace Hevo.Sdk
         public bool ShowMainIndicatorInfor { get; set; }
         public double RightModuleWidth { get; set; }
         public IndicatorSelectorPopup SelectorPopManage { get; set; }
-        public HashSet<string> IndicatorKeys { get; } = new HashSet<string>();
+        private readonly HashSet<string> _indicatorKeys = new HashSet<string>();
 
         /// <summary>The contracts on the page shown.</summary>
         public List<Security> ShownSecurities { get; private set; } = new List<Security>();
@@ -1021,12 +1042,12 @@ namespace Hevo.Sdk
         public void SetTrendIndicator(string indicatorId, bool isSelected)
         {
             if (isSelected)
-                IndicatorKeys.Add(indicatorId);
+                _indicatorKeys.Add(indicatorId);
             else
-                IndicatorKeys.Remove(indicatorId);
+                _indicatorKeys.Remove(indicatorId);
         }
 
-        public void SetIndicatorKey(string indicatorKey) => IndicatorKeys.Add(indicatorKey);
+        public void SetIndicatorKey(string indicatorKey) => _indicatorKeys.Add(indicatorKey);
 
         /// <summary>The stand-in draws no chart, so there is no zoom to reset, widen or narrow.</summary>
         public void SetChartReset() { }
@@ -1228,11 +1249,8 @@ namespace Hevo.Sdk
     {
         public ChartLinkagePopup(ChartGroupBusType chartGroupType)
         {
-            ChartGroupType = chartGroupType;
             StaysOpen = false;
         }
-
-        public ChartGroupBusType ChartGroupType { get; }
     }
 
     /// <summary>An indicator as the indicator popup reports a choice of it.</summary>
@@ -1257,11 +1275,9 @@ namespace Hevo.Sdk
 
         public IndicatorSelectorPopup(MultiStockConfig config)
         {
-            Config = config;
             StaysOpen = false;
         }
 
-        public MultiStockConfig Config { get; }
         public ChartFamily ChartType { get; set; }
         public Security security { get; set; } = Security.BadSecurity;
 
@@ -1352,7 +1368,6 @@ namespace Hevo.Sdk
 
         public PeriodPanel(LayoutWindow window)
         {
-            Window = window;
             foreach (var period in Helpers.GetShowPeriods(true))
             {
                 var button = new Button { Content = period.name, Tag = period };
@@ -1362,8 +1377,6 @@ namespace Hevo.Sdk
             Content = _buttons;
             SelectCommand = MakeCommand(Periods.day);
         }
-
-        public LayoutWindow Window { get; }
 
         /// <summary>The command of the period chosen.</summary>
         public QuotationBarCommandInfo SelectCommand { get; private set; }
@@ -1453,16 +1466,7 @@ namespace Hevo.Sdk
     {
         public SortArgs(int begin, int count, SortOrder order, Field field)
         {
-            Begin = begin;
-            Count = count;
-            Order = order;
-            Field = field;
         }
-
-        public int Begin { get; }
-        public int Count { get; }
-        public SortOrder Order { get; }
-        public Field Field { get; }
     }
 
     /// <summary>The securities of a sorted reply; the stand-in's replies hold none.</summary>
@@ -1651,39 +1655,24 @@ namespace Hevo.Sdk
     {
         public HevoSwitchIcon(string geometryKey, string otherGeometryKey, object toolTip = null, bool useHandCursor = false)
         {
-            GeometryKey = geometryKey;
-            OtherGeometryKey = otherGeometryKey;
             ToolTip = toolTip;
             if (useHandCursor)
                 Cursor = Cursors.Hand;
             SwitchToGeometry(geometryKey);
         }
 
-        public string GeometryKey { get; }
-        public string OtherGeometryKey { get; }
-
-        /// <summary>The key of the drawing shown.</summary>
-        public string CurrentGeometryKey { get; private set; }
-
-        public void SwitchToGeometry(string key)
-        {
-            CurrentGeometryKey = key;
-            Content = new HevoIcon(key);
-        }
+        /// <summary>Shows the drawing of the key.</summary>
+        public void SwitchToGeometry(string key) => Content = new HevoIcon(key);
     }
 
-    /// <summary>The title bar's user settings, kept in memory; a key never set reads as empty.</summary>
+    /// <summary>The title bar's user settings; the stand-in holds none, so each reads as empty.</summary>
     public partial class TitleBarUserConfigManagement
     {
         public const string ShowedAddDiyArbitrageTip = nameof(ShowedAddDiyArbitrageTip);
 
-        private readonly Dictionary<string, string> _values = new Dictionary<string, string>();
-
         public static TitleBarUserConfigManagement instance { get; } = new TitleBarUserConfigManagement();
 
-        public string GetValue(string key) => _values.TryGetValue(key, out var value) ? value : string.Empty;
-
-        public void SetValue(string key, string value) => _values[key] = value;
+        public string GetValue(string key) => string.Empty;
     }
 
     /// <summary>The custom arbitrage quotes: an entitlement of the user, which the stand-in does not grant.</summary>
@@ -1697,10 +1686,7 @@ namespace Hevo.Sdk
     {
         public DiyArbitrageGridControl(bool isNegative)
         {
-            IsNegative = isNegative;
         }
-
-        public bool IsNegative { get; }
     }
 
     /// <summary>

@@ -105,10 +105,7 @@ namespace Hevo.UI.Controls
     {
         public CefWinformBrowser(params DispatchType[] dispatchTypes)
         {
-            DispatchTypes = dispatchTypes;
         }
-
-        public DispatchType[] DispatchTypes { get; }
 
         public string Url { get; set; }
     }
