@@ -387,7 +387,7 @@ namespace Product.FuturePro
                         var text = Hevo.Sdk.Helpers.find_visual_children<TextBlock>(selectedItem.Header as Border).FirstOrDefault();
                         if (text != null)
                         {
-                            Hevo.Sdk.CbasControl.SendActionInPage(25063, Hevo.Cbas.CbasKeyInput.NoneKey, Hevo.Cbas.CbasMouseInput.LeftButtonDown, text.Text);
+                            CbasControl.SendActionInPage(25063, Hevo.Cbas.CbasKeyInput.NoneKey, Hevo.Cbas.CbasMouseInput.LeftButtonDown, text.Text);
                         }
                     }
                 }

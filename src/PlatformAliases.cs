@@ -23,3 +23,5 @@ global using CompositeControl = Hevo.CompositeControl;
 global using ModuleModel = Hevo.Sdk.ModuleModel;
 global using StockNameQuery = Ths.Sdk.StockNameQuery;
 global using CommonHelpers = Hevo.Common.CommonHelpers;
+global using NewProtocol = Ths.Sdk.NewProtocol;
+global using ModuleGroupContentControl = Hevo.CompositeControl.ModuleGroupContentControl;

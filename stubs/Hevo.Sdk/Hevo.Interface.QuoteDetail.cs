@@ -17,7 +17,7 @@ namespace Hevo.Interface
         List<Security> DisplayedSecurities { get; }
         RealtimeReplyData ExtraRealtimeData { get; set; }
         bool IsSecurityRepeatable { get; set; }
-        List<QuoteField> ForbidSortFields { get; set; }
+        HashSet<Field> ForbidSortFields { get; set; }
         void RequestBlockSecurities(Block block);
         void OutSetLocalSecurities(List<Security> securities);
     }
@@ -90,7 +90,7 @@ namespace Hevo.Interface
         futureshall,
         quote,
         scrollform,
-    }
+None    }
 
     public partial class KeyboardElfResultCastArgs
     {

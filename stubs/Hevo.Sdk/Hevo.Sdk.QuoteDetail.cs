@@ -117,7 +117,7 @@ namespace Hevo.Sdk
         UpDown,
         favorite,
         sinleclick,
-    }
+None    }
 
     /// <summary>The behaviours a grid can be given.</summary>
     public enum hevo_function
@@ -147,7 +147,7 @@ namespace Hevo.Sdk
         个股沪深,
         看沪债,
         看深债,
-    }
+none    }
 
     public enum LimitUpperType
     {
@@ -217,7 +217,7 @@ namespace Hevo.Sdk
         public List<Security> DisplayedSecurities { get; } = new List<Security>();
         public RealtimeReplyData ExtraRealtimeData { get; set; }
         public bool IsSecurityRepeatable { get; set; }
-        public List<QuoteField> ForbidSortFields { get; set; } = new List<QuoteField>();
+        public HashSet<Field> ForbidSortFields { get; set; } = new HashSet<Field>();
 
         public void RequestBlockSecurities(Block block) => GridBlock = block;
 
@@ -488,8 +488,10 @@ namespace Hevo.Sdk
     }
 
     /// <summary>The icon button that folds and unfolds a panel.</summary>
-    public partial class HevoSwitchIcon : Control
+    public partial class HevoSwitchIcon
     {
+        public HevoSwitchIcon() { }
+
     }
 
     /// <summary>The text that shows a count.</summary>
@@ -664,13 +666,6 @@ namespace Hevo.Sdk
                 .ToList();
     }
 
-    /// <summary>The usage statistics under the name some files call them by: the same as <see cref="Ths.Sdk.CbasControl"/>.</summary>
-    public partial class CbasControl
-    {
-        public static void SendActionInPage(int id, Hevo.Cbas.CbasKeyInput key, Hevo.Cbas.CbasMouseInput mouse, params string[] labels) =>
-            Ths.Sdk.CbasControl.SendActionInPage(id, key, mouse, labels);
-    }
-
     /// <summary>A widget that is told the latest price.</summary>
     public partial interface ISetLastPrice
     {
@@ -714,7 +709,7 @@ namespace Hevo.Sdk
         }
 
         /// <summary>The nearest visual ancestor of the type, or null.</summary>
-        public static T GetNearestParentWithType<T>(DependencyObject element) where T : DependencyObject
+        public static T GetNearestParentWithType<T>(this DependencyObject element) where T : DependencyObject
         {
             for (var parent = element == null ? null : VisualTreeHelper.GetParent(element); parent != null; parent = VisualTreeHelper.GetParent(parent))
             {

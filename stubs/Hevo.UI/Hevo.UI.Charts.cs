@@ -72,10 +72,11 @@ namespace Hevo.UI.Controls
     public static partial class ControlExtension
     {
         /// <summary>Shows the text resource of the key; an element keeps its content when the resources lack the key.</summary>
-        public static void SetContentKey(this ContentControl element, string key)
+        public static T SetContentKey<T>(this T element, string key) where T : ContentControl
         {
             if (element.TryFindResource(key) != null)
                 element.SetResourceReference(ContentControl.ContentProperty, key);
+            return element;
         }
 
         /// <summary>Uses the font-size resource of the key; an element keeps its size when the resources lack the key.</summary>
@@ -85,9 +86,11 @@ namespace Hevo.UI.Controls
                 element.SetResourceReference(TextElement.FontSizeProperty, key);
         }
 
-        /// <summary>Adds the child to the panel, docked to the given side.</summary>
+        /// <summary>Adds the child to the panel, docked to the given side; no child adds nothing.</summary>
         public static void AddChild(this Panel panel, UIElement child, Dock dock)
         {
+            if (child == null)
+                return;
             DockPanel.SetDock(child, dock);
             panel.Children.Add(child);
         }

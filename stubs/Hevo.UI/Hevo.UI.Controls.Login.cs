@@ -183,7 +183,7 @@ namespace Hevo.UI.Controls
 
     public partial class CefWinformBrowser
     {
-        public CefWinformBrowser(DispatchType[] dispatchTypes) => DispatchTypes = dispatchTypes;
+        public CefWinformBrowser(params DispatchType[] dispatchTypes) => DispatchTypes = dispatchTypes;
 
         /// <summary>What the page may ask of the program.</summary>
         public DispatchType[] DispatchTypes { get; }
