@@ -14,7 +14,6 @@ using Hevo.UI;
 using Hevo.CompositeControl;
 using Hevo.Core.Extension;
 using Hevo.Core.Protocols;
-using Ths.Sdk.Control;
 using Hevo.UI.Controls;
 using System.Windows.Threading;
 using Hevo.Cbas;
@@ -22,10 +21,7 @@ using Hevo.Interface;
 using System.Threading.Tasks;
 using System.Windows.Media.Animation;
 using System.Text.RegularExpressions;
-using Hevo.MqApi.Block;
 using Hevo.Util;
-using Hevo.Api.Quotes;
-using Product.Base;
 
 namespace Product.FuturePro
 {
@@ -36,7 +32,7 @@ namespace Product.FuturePro
         private Label securyNameLable = new Label { VerticalContentAlignment = VerticalAlignment.Center, Margin = new Thickness(0, 0, 4, 0) };
         private Label _dueDayLabel = new Label { VerticalContentAlignment = VerticalAlignment.Center, Margin = new Thickness(0, 0, 4, 0) };
         private Hevo.CompositeControl.ModuleGroupContentControl mainGroup;
-        private ExchangeTitleButton _exchangeTitle;
+        private Option.ExchangeTitleButton _exchangeTitle;
         private ComboBox cmbExpire;
         private Widget gridSecurity;
         private Widget gridCallOptions;
@@ -486,8 +482,8 @@ namespace Product.FuturePro
             frontGrid.ColumnDefinitions.Add(new ColumnDefinition() { Width = new GridLength(30, GridUnitType.Star) });
             frontGrid.ColumnDefinitions.Add(new ColumnDefinition() { Width = new GridLength(500, GridUnitType.Pixel) });
 
-            _exchangeTitle = new ExchangeTitleButton() { Margin = new Thickness(4, 0, 0, 0), HorizontalAlignment = HorizontalAlignment.Left, VerticalAlignment = VerticalAlignment.Center };
-            _exchangeTitle.ItemSelectedEventHandler += ExchangeTitle_ItemSelectedEventHandler;
+            _exchangeTitle = new Option.ExchangeTitleButton() { Margin = new Thickness(4, 0, 0, 0), HorizontalAlignment = HorizontalAlignment.Left, VerticalAlignment = VerticalAlignment.Center };
+            _exchangeTitle.ItemSelectedEvent += ExchangeTitle_ItemSelectedEventHandler;
             frontGrid.AddElement(_exchangeTitle, 0, 0, 2,1);
 
             var othermarketGrid = CreatFutSecurityGrid(out gridSecurity, BrushKeys.L1, new Thickness(0), WidgetGroupType.Left);
@@ -657,7 +653,7 @@ namespace Product.FuturePro
         #region 交易退的市场刷新
         private void InitExchange()
         {            
-            _exchangeTitle.InitOptionInfo(_marketKindDic, _allOptionKinds);
+            _exchangeTitle.InitOptionInfo(_marketKindDic, _allOptionKinds, null, null);
         }
         #endregion
 

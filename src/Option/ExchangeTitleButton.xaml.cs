@@ -4,7 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using Hevo.Core;
-using Hevo.UI.Theme;
+using static Hevo.UI.Theme;
 using Ths.Sdk;
 
 namespace Product.FuturePro.Option;

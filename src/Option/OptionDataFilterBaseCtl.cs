@@ -1,12 +1,10 @@
 using Hevo.CompositeControl;
-using Hevo.CompositeControl.OptionControl;
 using Hevo.Core;
 using Hevo.Core.Extension;
 using Hevo.Interface;
-using Hevo.MqApi;
 using Hevo.Sdk;
 using Hevo.UI;
-using Hevo.UI.Theme;
+using static Hevo.UI.Theme;
 using Hevo.Util;
 using System;
 using System.Collections.Concurrent;
@@ -158,7 +156,7 @@ namespace Product.FuturePro.Option
 		{
 			this.OnSelectedFuturesSecurityChanged(futureSecurity);
 			this.OnSelectedOptionSecurityChanged(optionSecurity);
-			Product.Base.FutureOrderHelper.SendFutureProcessStrMessage(optionSecurity);
+			FutureOrderHelper.SendFutureProcessStrMessage(optionSecurity);
 		}
 
 		protected void OptionGridCtl_LastPriceChangedEvent(double lastPrice, Security security, string month, bool isSerial)

@@ -9,11 +9,8 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using CefSharp;
-using CefSharp.Wpf.HwndHost;
 using Flight.Base;
-using Hevo.Api.Quotes;
 using Hevo.CompositeControl;
-using Hevo.CompositeControl.OptionControl;
 using Hevo.CompositeControl.WebIntegration;
 using Hevo.Core;
 using Hevo.Core.Extension;
@@ -23,7 +20,7 @@ using Hevo.UI;
 using Hevo.UI.Controls;
 using Hevo.Util;
 using Ths.Sdk;
-using Ths.Sdk.AppService;
+using static Ths.Sdk.AppService;
 namespace Product.FuturePro.Option
 {
     public partial class OptionProfitAnalysisCtl : UserControl, IDisposable, System.Windows.Markup.IComponentConnector
@@ -481,7 +478,7 @@ namespace Product.FuturePro.Option
                         }
                     }
                     if (!isMainContract)
-                        security = securityMonthModels.FirstOrDefault().TarSecurity;
+                        security = securityMonthModels.FirstOrDefault()?.TarSecurity;
                 }
             }
             if (Security.IsGood(security))

@@ -1,15 +1,11 @@
 using Hevo.Core;
 using Hevo.CompositeControl;
-using Hevo.CompositeControl.OptionControl;
 using Hevo.Interface;
 using Hevo.Sdk;
 using Hevo.Sdk.ModuleModel;
-using Hevo.Sdk.Server;
-using Hevo.Sdk.XReader;
 using Hevo.UI;
 using Hevo.UI.Controls;
 using Hevo.UI.StandardWindows;
-using Hevo.UI.StandardWindows.Interface;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,5 +1,3 @@
-using Hevo.CompositeControl.WatchAssist;
-using Hevo.UI.TraderControl;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
@@ -10,11 +8,9 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
 using Hevo.CompositeControl;
-using Hevo.CompositeControl.OptionControl;
 using Hevo.Core;
 using Hevo.UI;
 using Hevo.UI.Controls;
-using Hevo.UI.TableControl;
 
 namespace Product.FuturePro.Option
 {

@@ -8,7 +8,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Imaging;
 using Hevo.CompositeControl;
-using Hevo.CompositeControl.OptionControl;
 using Hevo.Core;
 using Hevo.Interface.PaintGridInterface;
 using Hevo.Sdk;
@@ -288,7 +287,7 @@ namespace Product.FuturePro.Option
                                 break;
                             }
                         }
-                        await FillGridData(temporaryKeyInfo[1], item.Security, isSerial, isLoadTick: false, isFold);
+                        await FillGridData(temporaryKeyInfo[1], item.Security, isSerial, hideControl: false, isFold);
                     }
                 }
             }
@@ -485,7 +484,7 @@ namespace Product.FuturePro.Option
             // Otherwise the existing chains are reused and nothing is refilled.
             if ((DateTime.Now - _lastRequestFilteDataTime).TotalMinutes > 1)
             {
-                await UpdateAllData();
+                await UpdateAllData(false);
             }
             else
             {
@@ -551,7 +550,7 @@ namespace Product.FuturePro.Option
                     doublePutPrice[item.Key] = OptionCommon.GetExercisePrice(item.Value, out var _);
                 }
                 // 显示固定行
-                this.GetMatchedKeyValuePair(false, key: key, type: OptionType.CallOptions, selectedIndex: 1, lastPrice, doubleCallPrice, doublePutPrice, _callVolumeDic, _putVolumeDic, ref exerciseList, ref callExercisePriceDic, ref putExercisePriceDic);
+                this.GetMatchedKeyValuePair(false, key: key, optionType: OptionType.CallOptions, filterNum: 1, lastPrice, doubleCallPrice, doublePutPrice, _callVolumeDic, _putVolumeDic, ref exerciseList, ref callExercisePriceDic, ref putExercisePriceDic);
                 return true;
             }
             else

@@ -1,6 +1,4 @@
-using Hevo.CompositeControl.WatchAssist;
 using Hevo.Core;
-using Hevo.CompositeControl.OptionControl;
 using System.Collections.ObjectModel;
 using System.Runtime.CompilerServices;
 using System.ComponentModel;

@@ -1,6 +1,4 @@
-using Hevo.CompositeControl.WatchAssist;
 using Hevo.Core;
-using Hevo.CompositeControl.OptionControl;
 
 namespace Product.FuturePro.Option;
 

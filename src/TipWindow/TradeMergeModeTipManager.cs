@@ -1,7 +1,5 @@
 using Flight.Base;
 using Flight.BusinessModule;
-using Flight.Sdk;
-using Flight.Sdk.Business;
 using Hevo.UI;
 using Hevo.UI.Controls;
 using Hevo.UI.StandardWindows;
@@ -13,7 +11,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using Hevo.Sdk;
 using Ths.Sdk;
-using Product.Base;
 using Hevo.Interface;
 
 namespace Product.FuturePro.TipWindow

@@ -61,6 +61,7 @@ namespace Flight.Base
         Fuquan2,
         GroupReturnBackward,
         GroupReturnList,
+        HK_TRADE_TAB_ClOSE_MERGE,
         HideCandleChildTarget,
         HideCandleTarget,
         InsertFavoritePage,

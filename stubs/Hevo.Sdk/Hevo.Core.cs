@@ -21,7 +21,7 @@ namespace Hevo.Core
         public string Code { get; set; }
 
         public bool IsBad => string.IsNullOrEmpty(Market?.ToString()) || string.IsNullOrEmpty(Code);
-        public bool IsGood => !IsBad;
+        public static bool IsGood(Security security) => security != null && !security.IsBad;
 
         public static bool IsNullOrBad(Security security) => security == null || security.IsBad;
 

@@ -1176,6 +1176,7 @@ namespace Hevo.Sdk.ModuleModel
         {
             WidgetKeys.RefactoryChartGroup => new RefactoryChartGroupAgent(window),
             WidgetKeys.RefactoryComponent => new RefactoryComponentAgent(),
+            WidgetKeys.PaintGridComponent => new PaintGridComponentAgent(),
             _ => null,
         };
     }

@@ -9,5 +9,7 @@ namespace Hevo.UI.StandardWindows
         Cancel,
         Yes,
         No,
+        Right,
+        LeftMinButton,
     }
 }

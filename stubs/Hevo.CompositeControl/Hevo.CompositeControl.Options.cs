@@ -1,0 +1,88 @@
+// Stand-in for the platform SDK (namespaces Hevo.CompositeControl, Hevo.CompositeControl.Helper,
+// Hevo.CompositeControl.WebIntegration): what the option screens call of the code search box,
+// the number box, the module group, the language texts and the embedded browser. Plain WPF;
+// not the platform's code: only the members the module calls. The browser engine is not rebuilt:
+// the browser keeps the address it is sent to and shows nothing.
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Media;
+using Hevo.Core;
+using Hevo.Sdk;
+using Hevo.UI.Controls;
+using Ths.Sdk;
+
+namespace Hevo.CompositeControl
+{
+    /// <summary>The text box of a search box, with the brushes it shows under the mouse.</summary>
+    public partial class HoverTextBox : TextBox
+    {
+        public Brush TextBoxHoverBackground { get; set; }
+        public Brush TextBoxHoverBorderBrush { get; set; }
+    }
+
+    /// <summary>A box where the user types a code; Enter hands the code on. It lists the securities it is given.</summary>
+    public partial class SecuritySearchTextBox : UserControl
+    {
+        public SecuritySearchTextBox()
+        {
+            TxtMain.KeyDown += (sender, e) =>
+            {
+                if (e.Key == Key.Enter && !string.IsNullOrWhiteSpace(TxtMain.Text))
+                    CodeChanged?.Invoke(new Code_F(TxtMain.Text.Trim()));
+            };
+            Content = TxtMain;
+        }
+
+        public event Action<Code_F> CodeChanged;
+
+        public HoverTextBox TxtMain { get; } = new HoverTextBox();
+        public List<Security> Securities { get; set; } = new List<Security>();
+        public string BorderBrushKey { get; set; }
+        public string HoverBorderBrushKey { get; set; }
+
+        /// <summary>Shows the code; with notify false no CodeChanged is raised (the box raises it only on Enter).</summary>
+        public void SetText(Code_F code, bool notify) => TxtMain.Text = code?.Code ?? string.Empty;
+    }
+
+    /// <summary>A number box with up and down buttons; it remembers the text it had when it took focus.</summary>
+    public partial class FlightTextBoxWithUpDown : TextBox
+    {
+        public string LastText { get; set; } = string.Empty;
+    }
+
+    /// <summary>Holds the content of a module group of a page.</summary>
+    public partial class ModuleGroupContentControl : ContentControl
+    {
+        public ModuleGroupContentControl(UIElement content) => Content = content;
+    }
+}
+
+namespace Hevo.CompositeControl.Helper
+{
+    /// <summary>The texts of the current language. The stand-in has one language: each text is its default.</summary>
+    public partial class LangHelper
+    {
+        public static string GetText(string key, string defaultText) => defaultText;
+    }
+}
+
+namespace Hevo.CompositeControl.WebIntegration
+{
+    /// <summary>The platform's embedded browser: it navigates its inner browser, which loads nothing.</summary>
+    public partial class CefWPFBrowser : UserControl
+    {
+        public static bool UseHwnd { get; set; }
+
+        public CefWPFBrowser(DispatchType dispatchType, DispatchType affinityType)
+        {
+            Content = CefWebBrowser;
+        }
+
+        public bool isNeedThemeColorChangedReload { get; set; }
+        public ChromiumWebBrowser CefWebBrowser { get; } = new ChromiumWebBrowser();
+        public ChromiumWebBrowser CefWebBrowserHwnd => UseHwnd ? CefWebBrowser : null;
+
+        public void nagevite(string url) => CefWebBrowser.Address = url;
+    }
+}

@@ -1,0 +1,135 @@
+// Stand-in for the platform SDK (namespaces Hevo.UI, Hevo.UI.Controls): what the option screens
+// call of the theme's font sizes, the icon's geometry, the OK button, the dialog window and the
+// browser's dispatch kinds. Plain WPF; not the platform's code: only the members the module calls.
+using System.Globalization;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media;
+using Hevo.UI.StandardWindows;
+
+namespace Hevo.UI
+{
+    public partial class ThemeFonts
+    {
+        public double Small => this[FontKeys.Small];
+        public double Smaller => this[FontKeys.Smaller];
+
+        /// <summary>The text laid out in the given brush and size, to measure it.</summary>
+        public FormattedText MakeFormattedText(string text, Brush brush, double size) =>
+            new FormattedText(text ?? string.Empty, CultureInfo.CurrentCulture, FlowDirection.LeftToRight, new Typeface(SystemFonts.MessageFontFamily.Source), size, brush, 1.0);
+    }
+}
+
+namespace Hevo.UI.Controls
+{
+    public partial class HevoIcon
+    {
+        public static readonly DependencyProperty IconGeometryProperty =
+            DependencyProperty.Register(nameof(IconGeometry), typeof(object), typeof(HevoIcon));
+
+        /// <summary>The drawing of the icon, usually a theme resource.</summary>
+        public object IconGeometry
+        {
+            get => GetValue(IconGeometryProperty);
+            set => SetValue(IconGeometryProperty, value);
+        }
+    }
+
+    /// <summary>The platform's button of the main action.</summary>
+    public partial class OkButton : Button
+    {
+    }
+
+    /// <summary>How a web page's calls are dispatched to the host.</summary>
+    public enum DispatchType
+    {
+        MainThreadFluentTheme,
+        OriginalString,
+        Outlook,
+        ProcessMainThreadUIAffinity,
+        Proxy,
+        UserRegister,
+        登录界面注册用户成功后登录,
+    }
+
+    public static partial class TextBlockExtension
+    {
+        public static void SetForegroundKey(TextBlock textBlock, string key) => textBlock.SetResourceReference(TextBlock.ForegroundProperty, key);
+    }
+
+    public enum DialogWindowType
+    {
+        MessageBox,
+        OnlyOneButton,
+        OnlyRightButton,
+        Regular,
+    }
+
+    public partial class DialogWindowViewModel
+    {
+        public string Title { get; set; }
+        public string WindowWidthKey { get; set; }
+        public string LeftButtonText { get; set; }
+        public string RightButtonText { get; set; }
+    }
+
+    /// <summary>
+    /// A dialog with content of the caller's and one or two buttons below; it answers Left or Right
+    /// for the button pressed, Cancel when it is closed otherwise.
+    /// </summary>
+    public partial class DialogWindow : HevoWindow
+    {
+        private StandardDialogResult _result = StandardDialogResult.Cancel;
+
+        public DialogWindow(DialogWindowType type, DialogWindowViewModel viewModel) : base(false, false)
+        {
+            Title = viewModel.Title;
+            SizeToContent = SizeToContent.WidthAndHeight;
+            var buttons = new StackPanel { Orientation = Orientation.Horizontal, HorizontalAlignment = HorizontalAlignment.Right, Margin = new Thickness(8) };
+            if (type != DialogWindowType.OnlyRightButton)
+                buttons.Children.Add(MakeButton(viewModel.LeftButtonText, StandardDialogResult.LeftMinButton));
+            buttons.Children.Add(MakeButton(viewModel.RightButtonText, StandardDialogResult.Right));
+            var panel = new DockPanel { Margin = new Thickness(16) };
+            panel.AddChild(buttons, Dock.Bottom);
+            panel.Children.Add(DiyContentControl);
+            Content = panel;
+        }
+
+        public ContentControl DiyContentControl { get; } = new ContentControl();
+
+        public new StandardDialogResult ShowDialog()
+        {
+            base.ShowDialog();
+            return _result;
+        }
+
+        private Button MakeButton(string text, StandardDialogResult result)
+        {
+            var button = new Button { Content = text, MinWidth = 64, Margin = new Thickness(4) };
+            button.Click += (sender, e) =>
+            {
+                _result = result;
+                Close();
+            };
+            return button;
+        }
+    }
+}
+
+namespace Hevo.UI.Controls
+{
+    public static partial class ControlExtension
+    {
+        public static void AddChild(this Panel panel, UIElement child) => panel.Children.Add(child);
+
+        /// <summary>Adds the element to the grid's cell of the column and row, spanning as given.</summary>
+        public static void AddElement(this Grid grid, UIElement element, int column, int row, int columnspan = 1, int rowspan = 1)
+        {
+            Grid.SetColumn(element, column);
+            Grid.SetRow(element, row);
+            Grid.SetColumnSpan(element, columnspan);
+            Grid.SetRowSpan(element, rowspan);
+            grid.Children.Add(element);
+        }
+    }
+}
