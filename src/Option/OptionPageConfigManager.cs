@@ -16,7 +16,8 @@ public class OptionPageConfigManager
     /** 默认交易所顺序，与期权T型报价页的交易所一致*/
     public static List<string> MarketDefaultNameList => new List<string> { "上海证券交易所", "深圳证券交易所", "中金所", "上期所", "大商所", "郑商所", "上能源", "广期所" };
 
-    private readonly List<ExchangeTitlePopup> _popups = new List<ExchangeTitlePopup>();
+    // Made on the first popup, so that reading the settings needs no popup type.
+    private List<ExchangeTitlePopup> _popups;
 
     private OptionMarketConfigModel _marketConfig;
 
@@ -35,9 +36,9 @@ public class OptionPageConfigManager
         }
     }
 
-    public void AddToList(ExchangeTitlePopup popup) => _popups.Add(popup);
+    public void AddToList(ExchangeTitlePopup popup) => (_popups ??= new List<ExchangeTitlePopup>()).Add(popup);
 
-    public void RemoveFromList(ExchangeTitlePopup popup) => _popups.Remove(popup);
+    public void RemoveFromList(ExchangeTitlePopup popup) => _popups?.Remove(popup);
 
     /// <summary>Saves the order after <paramref name="sender"/> moved one exchange, and moves it the same way in the other popups.</summary>
     public void UpdateMarketSortConfig(ExchangeTitlePopup sender, int oldIndex, int newIndex)

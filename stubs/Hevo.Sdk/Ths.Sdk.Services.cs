@@ -199,14 +199,18 @@ namespace Ths.Sdk
 
     public partial class JsonHelper
     {
-        /// <summary>The object that <paramref name="json"/> holds; default for no text or text that is not JSON of <typeparamref name="T"/>.</summary>
+        /// <summary>
+        /// The object that <paramref name="json"/> holds; default for no text or text that is not JSON
+        /// of <typeparamref name="T"/>. A collection read from the text replaces the one the object
+        /// starts with, through the property's setter.
+        /// </summary>
         public static T DeserializeObjectByString<T>(string json, bool logError = true)
         {
             if (string.IsNullOrEmpty(json))
                 return default;
             try
             {
-                return JsonConvert.DeserializeObject<T>(json);
+                return JsonConvert.DeserializeObject<T>(json, new JsonSerializerSettings { ObjectCreationHandling = ObjectCreationHandling.Replace });
             }
             catch (JsonException)
             {
