@@ -115,7 +115,7 @@ namespace Product.FuturePro.Tests
             };
             var codes = new[] { "ef2412", "cd2501", "zz2409", "cd2412", "ab2409" };
 
-            var sorted = codes.Select(code => new KindSecurity(new Security("X", code), info)).OrderBy(k => k).Select(k => k._security.Code);
+            var sorted = codes.Select(code => new KindSecurity(new Security("X", code), info)).OrderBy(k => k).Select(k => k._security.Code.ToString());
 
             // A variety with no main contract comes first.
             Assert.Equal(new[] { "zz2409", "ab2409", "cd2412", "cd2501", "ef2412" }, sorted);

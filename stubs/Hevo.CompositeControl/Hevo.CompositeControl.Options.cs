@@ -69,8 +69,8 @@ namespace Hevo.CompositeControl.Helper
 
 namespace Hevo.CompositeControl.WebIntegration
 {
-    /// <summary>The platform's embedded browser: it navigates its inner browser, which loads nothing.</summary>
-    public partial class CefWPFBrowser : UserControl
+    /// <summary>The platform's embedded browser; its inner browser loads nothing.</summary>
+    public partial class CefWPFBrowser
     {
         public static bool UseHwnd { get; set; }
 
@@ -82,7 +82,5 @@ namespace Hevo.CompositeControl.WebIntegration
         public bool isNeedThemeColorChangedReload { get; set; }
         public ChromiumWebBrowser CefWebBrowser { get; } = new ChromiumWebBrowser();
         public ChromiumWebBrowser CefWebBrowserHwnd => UseHwnd ? CefWebBrowser : null;
-
-        public void nagevite(string url) => CefWebBrowser.Address = url;
     }
 }

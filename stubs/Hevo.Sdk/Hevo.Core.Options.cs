@@ -13,8 +13,6 @@ namespace Hevo.Core
 {
     public partial class Security
     {
-        public Security(Market market, string code) : this(market?.ToString(), code) { }
-
         /// <summary>Marks a placeholder row of an option chain that stands for no contract.</summary>
         public bool isUnsurpport { get; set; }
     }
@@ -28,25 +26,6 @@ namespace Hevo.Core
 
         /// <summary>A market with no old numeric id.</summary>
         public bool IsNewMarket() => Info.OldID == 0;
-
-        /// <summary>The id by which pages name the market: the market's own for a new market, else its old numeric id.</summary>
-        public string OldIdOrNewMarket => IsNewMarket() ? ToString() : Info.OldID.ToString();
-    }
-
-    public enum SortOrder
-    {
-        None,
-        Ascending,
-        Descending,
-        ToggleDescending,
-        Decending = Descending,
-        ASC = Ascending,
-        Asc = Ascending,
-        asc = Ascending,
-        ascend = Ascending,
-        DESC = Descending,
-        descend = Descending,
-        parts_desc,
     }
 
     /// <summary>The keys of the option watch's filters: exchanges, move kinds, option kinds and moneyness.</summary>
@@ -86,9 +65,8 @@ namespace Hevo.Core
 
     public partial class Blocks
     {
-        public static readonly Block local_securities = new Block(0, nameof(local_securities));
-        public static readonly Block OptionRank = new Block(0, nameof(OptionRank));
-        public static readonly Block OptionWatchAssist = new Block(0, nameof(OptionWatchAssist));
+        public static readonly Block OptionRank = B(nameof(OptionRank));
+        public static readonly Block OptionWatchAssist = B(nameof(OptionWatchAssist));
     }
 
     public partial class RealtimeReplyData
@@ -131,8 +109,6 @@ namespace Hevo.Core
 
         public static bool IsEnableSerialOption { get; set; }
 
-        public static List<OptionKind> AllOptionKinds { get; private set; } = new List<OptionKind>();
-
         /// <summary>The underlyings of index options, by code; filled by <see cref="GetIndexOptionSecuritiesAsync"/>.</summary>
         public static Dictionary<string, Security> IndexOptionSecurityCodeDic { get; } = new Dictionary<string, Security>();
 
@@ -143,8 +119,6 @@ namespace Hevo.Core
         public static event Action<FrameworkElement, List<Hevo.Sdk.ModuleModel.RelatedQuotationDefinition>> GridHeaderChangedEvent;
 
         public static void RaiseGridHeaderChanged(FrameworkElement sender, List<Hevo.Sdk.ModuleModel.RelatedQuotationDefinition> headers) => GridHeaderChangedEvent?.Invoke(sender, headers);
-
-        public static async Task GetAllOptionKindsAsync() => AllOptionKinds = await Hevo.Sdk.OptionKindClass.Getinstance().GetOptionKindList();
 
         public static Task GetIndexOptionSecuritiesAsync() => Task.CompletedTask;
 

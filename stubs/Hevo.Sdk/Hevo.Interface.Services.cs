@@ -435,8 +435,8 @@ namespace Hevo.Interface.Rpc
     /// <summary>Turns models into the records that travel between the processes, and back.</summary>
     public static partial class DtoExtension
     {
-        public static SecurityDto ToDto(this Security security) =>
-            security == null ? null : new SecurityDto { Market = security.Market?.ToString(), Code = security.Code };
+        /// <summary>Called as a plain static by some files; the extension is Ths.Sdk.SecurityDtoExtension.ToDto.</summary>
+        public static SecurityDto ToDto(Security security) => Ths.Sdk.SecurityDtoExtension.ToDto(security);
 
         public static Security ToModel(this SecurityDto dto) => dto == null ? null : new Security(dto.Market, dto.Code);
 

@@ -1,10 +1,10 @@
-// Stand-in for the platform SDK (namespace Hevo.Sdk): what the option screens call of the
-// platform's widgets and windows: the security grid (a widget that holds its settings and shows
-// nothing), the option chain control and its parts (controls that keep the rows they are given
-// and draw no grid), the option watch's and the option ranking's data managers (they hold no
-// data: the quote server is not rebuilt), the option page helper, the settings and message
-// windows, and the small settings stores. Not the platform's code: only the members the module
-// calls.
+// Stand-in for the platform SDK (namespaces Hevo.Sdk, Hevo.Sdk.ModuleModel): what the option
+// screens call of the platform's widgets and windows: the option grids' settings on the
+// platform widget (it keeps them and draws nothing), the option chain control and its parts
+// (controls that keep the rows they are given and draw no grid), the option watch's and the
+// option ranking's data managers (they hold no data: the quote server is not rebuilt), the option
+// page helper, the settings and message windows, the browser and the small settings stores. Not
+// the platform's code: only the members the module calls.
 using System.Collections.Concurrent;
 using System.Collections.ObjectModel;
 using System.Windows;
@@ -22,28 +22,6 @@ using Ths.Sdk;
 
 namespace Hevo.Sdk
 {
-    public enum board_type
-    {
-        NONE, A, B, Board, CDR_ALL, COMMON_ONLY_IDX_COMPONENT, ETF, ForeignMarketContract, IndexContract, OptionRank, QUOTE_TYPE_SCHEME,
-        QUOTE_TYPE_USTI_ALL, QUOTE_TYPE_USTI_BLOCK, REITS, RelatedContract, SHSZ_INDEX, TimeFreezeHotBlock, TimeFreezeHotStock, _国债板块,
-        blocks_favourite, board_block, board_global, board_专业报价, bt142Grid_Index_future, deal_grid, forign_exchange, futures_index,
-        global_index, highest_index, hk_atrread, industry, option_watch, sh_sz, sh_sz_a, top_industry, vix, 特色,
-    }
-
-    public enum hevo_function
-    {
-        AutoChangeStockTitle, EnableMarketNotify, FuturePageChangeStockCode, QuotePageChangeCode, QuoteSecurityGridForOption1,
-        QuoteSecurityGridForOption2, QuoteSecurityGridForOption3, QuoteSecurityGridForRowLinkOption, SwitchBoard, SwitchMember, direct_block,
-        down, dragon_tiger_list, dragon_tiger_list_add, forward_block_mid_time, forward_security, multi_page_switch, new_up,
-        search_select_action, security_search_combox, security_tip, up, 个股沪深, 看沪债, 看深债,
-    }
-
-    /// <summary>How a widget takes part in its cast group.</summary>
-    public enum WidgetGroupType
-    {
-        BlockStoks, BottomLeft, Card, InLayout, LargeWindow, Left, List, Synchronous, UpDown, favorite, sinleclick,
-    }
-
     public enum OptionDataBoardType
     {
         BIG_DIFF,
@@ -105,36 +83,9 @@ namespace Hevo.Sdk
         public const string Normal = "PopWindowWidth.Normal";
     }
 
-    public partial interface IFunctionSettable
-    {
-        hevo_function hevo_func { get; set; }
-    }
-
-    public partial interface IBlockSettable
-    {
-        Block block { get; set; }
-    }
-
-    public partial interface IChangeCodeNotify
-    {
-        /// <summary>Raised with the security the user picked in the widget.</summary>
-        event Action<Security, KeyboardElfResultCastArgs> SendProcessMessage;
-    }
-
-    public partial interface ILocalSecuritiesSettable
-    {
-        List<Security> local_securities { get; set; }
-    }
-
     public partial interface ILocalDataSettable
     {
         Dictionary<Security, Dictionary<Field, object>> LocalData { get; set; }
-    }
-
-    public partial interface IBoardTypeSettable
-    {
-        void SetBoardType(board_type boardType);
-        void SetDefaultFields(QuoteField field, SortOrder sortOrder);
     }
 
     public partial interface IScollToSpecifyIndex
@@ -210,31 +161,16 @@ namespace Hevo.Sdk
         void MarketChanged(string market);
     }
 
-    /// <summary>
-    /// The platform's security grid. Not rebuilt: it keeps every setting and list it is given,
-    /// raises its events only when told through them, and draws no rows.
-    /// </summary>
-    public partial class SecurityGridWidget : Widget, IFunctionSettable, IBlockSettable, IChangeCodeNotify, ILocalSecuritiesSettable, ILocalDataSettable,
-        IBoardTypeSettable, IScollToSpecifyIndex, ISecuritySortedAble, IGridConf, IDiyWidget, ISecurityGrid, ISecurityGridViewInterface,
-        ISecurityGridScrollBar, ISecurityGridSelectionInterface, IOptionWatchGridInterface, IOptionRankSecurityInterface
+    /// <summary>The option screens' part of the platform's widget: the grid settings and hooks they set; it draws nothing.</summary>
+    public partial class PlatformWidget : ILocalDataSettable, IScollToSpecifyIndex, ISecuritySortedAble, IGridConf, IDiyWidget,
+        ISecurityGridViewInterface, ISecurityGridScrollBar, IOptionWatchGridInterface, IOptionRankSecurityInterface
     {
-        public SecurityGridWidget(string key) => Tag = key;
-
-        public hevo_function hevo_func { get; set; }
-        public Block block { get; set; }
-        public event Action<Security, KeyboardElfResultCastArgs> SendProcessMessage;
-        public List<Security> local_securities { get; set; } = new List<Security>();
         public Dictionary<Security, Dictionary<Field, object>> LocalData { get; set; } = new Dictionary<Security, Dictionary<Field, object>>();
-        public board_type BoardType { get; private set; }
-        public QuoteField DefaultSortField { get; private set; }
         public SortOrder SortOrder { get; private set; }
         public Dictionary<Security, Color> BackgroundColors { get; private set; } = new Dictionary<Security, Color>();
         public bool IsDiyWidget { get; set; }
-        public string DisplayName { get; set; }
-        public Block GridBlock { get; set; }
-        public bool IsSecurityRepeatable { get; set; }
         public List<Market> LocalMarkets { get; set; } = new List<Market>();
-        public int FrozenColumnCount { get; set; }
+        int ISecurityGridViewInterface.FrozenColumnCount { get => FrozenColumnCount; set => SetFrozenColumnCount(value); }
         public bool ColumnWidthChangeable { get; set; }
         public bool ColumnDraggable { get; set; }
         public bool IsFloatHorizontalScrollbar { get; set; }
@@ -258,14 +194,6 @@ namespace Hevo.Sdk
         public bool IsInNightTradeTime { get; set; }
         Func<Security, bool> IOptionRankSecurityInterface.IsFeedFilterFunc { get; set; }
 
-        public void SetBoardType(board_type boardType) => BoardType = boardType;
-
-        public void SetDefaultFields(QuoteField field, SortOrder sortOrder)
-        {
-            DefaultSortField = field;
-            SortOrder = sortOrder;
-        }
-
         public void SetSortOrderType(SortOrder sortOrder) => SortOrder = sortOrder;
 
         public void SetBackgroundColor(Dictionary<Security, Color> colors, bool refreshNow) => BackgroundColors = colors;
@@ -281,37 +209,11 @@ namespace Hevo.Sdk
         public void OnFilterChanged() { }
     }
 
-    /// <summary>How the platform makes a security grid: its block, board, sort and menus.</summary>
     public partial class SecurityGridModel
     {
-        public Block ReqBlock { get; set; }
-        public bool IsSupportOrderMenuItem { get; set; }
         public bool IsSupportInquiryMenuItem { get; set; }
-        public board_type BoardType { get; set; }
-        public QuoteField SortField { get; set; }
-        public SortOrder SortOrder { get; set; }
-        public string GridDisplayName { get; set; }
-        public int DefaultFrozenColumnCount { get; set; }
         public Dictionary<PaintGridComponentType, GridComponentBaseParams> CustomComponentParams { get; set; }
         public PaintGridType CurrentPaintGridType { get; set; }
-    }
-
-    public partial class SecurityGridHelper
-    {
-        /// <summary>A security grid set up as the model says.</summary>
-        public static Widget CreateSecurityGridByType(SecurityGridModel model)
-        {
-            var grid = new SecurityGridWidget(WidgetKeys.SecurityGrid)
-            {
-                block = model.ReqBlock,
-                GridBlock = model.ReqBlock,
-                DisplayName = model.GridDisplayName,
-                FrozenColumnCount = model.DefaultFrozenColumnCount,
-            };
-            grid.SetBoardType(model.BoardType);
-            grid.SetDefaultFields(model.SortField, model.SortOrder);
-            return grid;
-        }
     }
 
     public partial class GridComponentBaseParams
@@ -793,21 +695,7 @@ namespace Hevo.Sdk
     /// <summary>Whether the function guides were shown, by key, for this run of the program.</summary>
     public partial class FuncGuideConfigManager
     {
-        public static FuncGuideConfigManager instance { get; } = new FuncGuideConfigManager();
-
-        private readonly Dictionary<string, string> _values = new Dictionary<string, string>();
-
-        public string GetValue(string key)
-        {
-            lock (_values)
-                return _values.TryGetValue(key, out var value) ? value : string.Empty;
-        }
-
-        public void SetValue(string key, string value)
-        {
-            lock (_values)
-                _values[key] = value;
-        }
+        public void SetValue(string key, string value) => _values[key] = value;
     }
 
     public partial class ActiveProductClassChangedEventArgs
@@ -875,14 +763,6 @@ namespace Hevo.Sdk
         public OptionPageConfig OptionPageConfigInstance => _optionPageConfig ??= new OptionPageConfig(this);
     }
 
-    public partial class MarketListReplyData
-    {
-        public MarketListReplyData(DataResponse response) { }
-
-        /// <summary>The securities of the market; the stand-in's responses carry none.</summary>
-        public List<Security> securities { get; } = new List<Security>();
-    }
-
     /// <summary>The options' sensitivity values by security, read from a response. The stand-in's responses carry none.</summary>
     public partial class SensitiveParameterReplyData
     {
@@ -897,12 +777,6 @@ namespace Hevo.Sdk
 
         /// <summary>The pushed values of the security; null when the push carries none.</summary>
         public Dictionary<Field, object> FindDataBySecurity(Security security) => null;
-    }
-
-    public static partial class FutureHelper
-    {
-        /// <summary>A security picked in a grid; the futures-trade side is not rebuilt, so it goes nowhere.</summary>
-        public static void HandleSecurityGridSelectionChanged(Security security, KeyboardElfResultCastArgs args = null) { }
     }
 
     public partial class StockLinkClass
@@ -933,16 +807,6 @@ namespace Hevo.Sdk.ModuleModel
     public partial class Widget
     {
         public Hevo.Sdk.WidgetGroupType CastGroupType { get; set; }
-    }
-
-    public static partial class ModuleHost
-    {
-        /// <summary>The platform's widget of the key: the grids are the security-grid stand-in; any other key gives a bare widget.</summary>
-        public static Widget CreateWidget(string key, LayoutWindow window = null) => key switch
-        {
-            WidgetKeys.SecurityGrid or WidgetKeys.OptionWatchSecurityGrid => new Hevo.Sdk.SecurityGridWidget(key),
-            _ => new Widget { Tag = key },
-        };
     }
 }
 

@@ -573,5 +573,7 @@ namespace Ths.Sdk
         public void ExcuteOnTradeToolBarVisibleChanged() { }
         public void LoginFuture(StartType startType, string otherMsg) { }
         public void LoginStockOption(StartType startType, string otherMsg) { }
+        public void SendFutureProcessStrMessage(SecurityDto security) => SendHevoMsgAsync(MsgType.ParentMsg_SetSecurityCode, security?.Code);
+        public void ClosePriceOrder() => SendHevoMsgAsync(MsgType.ParentMsg_SimulatedAccountChanged, ((int)TradeClosePriceOrderType.Default).ToString());
     }
 }

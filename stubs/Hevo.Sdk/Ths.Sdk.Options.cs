@@ -1,5 +1,5 @@
-// Stand-in for the platform SDK (namespaces Ths.Sdk, Flight.BusinessModule, Hevo.Util,
-// Hevo.Interface, Hevo.Interface.PaintGridInterface): what the option screens call of the option
+// Stand-in for the platform SDK (namespaces Ths.Sdk, Flight.BusinessModule, Hevo.Interface,
+// Hevo.Interface.PaintGridInterface): what the option screens call of the option
 // kinds, the main-contract list, the quote requests, the trade settings and a few helpers. Not
 // the platform's code: only the members the module calls. Nothing reaches a server: a request
 // is answered with an empty response, and a subscription receives no push.
@@ -12,10 +12,8 @@ using Hevo.Core.Protocols;
 namespace Ths.Sdk
 {
     /// <summary>A model that tells its listeners when one of its properties changes.</summary>
-    public partial class NotifyPropertyChanged : INotifyPropertyChanged
+    public partial class NotifyPropertyChanged
     {
-        public event PropertyChangedEventHandler PropertyChanged;
-
         /// <summary>Stores the value and raises PropertyChanged, when it differs from what the field holds.</summary>
         protected void OnPropertyChanged<T>(T value, ref T field, [CallerMemberName] string propertyName = null)
         {
@@ -120,8 +118,6 @@ namespace Ths.Sdk
 
     public static partial class DataCenterWrap
     {
-        public static Task<DataResponseV2> RequestRealtimeV2(Security security, List<QuoteField> fields) => NewProtocol.DataCenter.RequestRealtimeV2(security, fields);
-
         public static Task<DataPushJob> SubscribeRealtimeV2(Security security, List<QuoteField> fields) => Task.FromResult(NewProtocol.DataCenter.SubscribeRealtimeV2(security, fields));
     }
 
@@ -151,17 +147,6 @@ namespace Flight.BusinessModule
 
 namespace Hevo.Util
 {
-    public static partial class APMLogger
-    {
-        public static void AddQuoteExceptionAndLocal(Exception ex, string where, string message) =>
-            LogHelper.Quote.LogError($"{where}: {message}");
-    }
-
-    public partial class StringHelperClass
-    {
-        /// <summary>The variety letters of a futures code: what comes before its first digit ("ab2409" gives "ab").</summary>
-        public static string GetTypeStr(string code) => new string((code ?? string.Empty).TakeWhile(c => !char.IsDigit(c)).ToArray());
-    }
 }
 
 namespace Hevo.Interface
@@ -169,9 +154,6 @@ namespace Hevo.Interface
     /// <summary>A security grid's list: its name, block and markets.</summary>
     public partial interface ISecurityGrid
     {
-        string DisplayName { get; set; }
-        Hevo.Core.Block GridBlock { get; set; }
-        bool IsSecurityRepeatable { get; set; }
         List<Market> LocalMarkets { get; set; }
     }
 }

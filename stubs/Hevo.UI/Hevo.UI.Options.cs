@@ -35,9 +35,13 @@ namespace Hevo.UI.Controls
         }
     }
 
-    /// <summary>The platform's button of the main action.</summary>
+    /// <summary>The confirming button of a dialog.</summary>
     public partial class OkButton : Button
     {
+        public OkButton()
+        {
+            IsDefault = true;
+        }
     }
 
     /// <summary>How a web page's calls are dispatched to the host.</summary>
