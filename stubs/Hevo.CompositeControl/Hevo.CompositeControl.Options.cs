@@ -1,8 +1,6 @@
-// Stand-in for the platform SDK (namespaces Hevo.CompositeControl, Hevo.CompositeControl.Helper,
-// Hevo.CompositeControl.WebIntegration): what the option screens call of the code search box,
-// the number box, the module group, the language texts and the embedded browser. Plain WPF;
-// not the platform's code: only the members the module calls. The browser engine is not rebuilt:
-// the browser keeps the address it is sent to and shows nothing.
+// Stand-in for the platform SDK (namespaces Hevo.CompositeControl, Hevo.CompositeControl.Helper):
+// what the option screens call of the code search box, the number box, the module group and the
+// language texts. Plain WPF; not the platform's code: only the members the module calls.
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -64,23 +62,5 @@ namespace Hevo.CompositeControl.Helper
     public partial class LangHelper
     {
         public static string GetText(string key, string defaultText) => defaultText;
-    }
-}
-
-namespace Hevo.CompositeControl.WebIntegration
-{
-    /// <summary>The platform's embedded browser; its inner browser loads nothing.</summary>
-    public partial class CefWPFBrowser
-    {
-        public static bool UseHwnd { get; set; }
-
-        public CefWPFBrowser(DispatchType dispatchType, DispatchType affinityType)
-        {
-            Content = CefWebBrowser;
-        }
-
-        public bool isNeedThemeColorChangedReload { get; set; }
-        public ChromiumWebBrowser CefWebBrowser { get; } = new ChromiumWebBrowser();
-        public ChromiumWebBrowser CefWebBrowserHwnd => UseHwnd ? CefWebBrowser : null;
     }
 }

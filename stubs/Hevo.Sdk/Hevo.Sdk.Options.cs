@@ -682,16 +682,6 @@ namespace Hevo.Sdk
             new MessageTipWindow(MessageTipWindowType.OnlyTitle, new MessageTipWindowViewModel { Title = message, DurationTime = 3, IsAutoClose = true }) { Owner = LayoutWindowManager.PrimaryWindow }.Show();
     }
 
-    /// <summary>An animated GIF; the stand-in shows its first frame.</summary>
-    public partial class GifImage : Image
-    {
-        public GifImage(byte[] bytes, bool autoStart)
-        {
-            using var stream = new MemoryStream(bytes);
-            Source = new GifBitmapDecoder(stream, BitmapCreateOptions.None, BitmapCacheOption.OnLoad).Frames.FirstOrDefault();
-        }
-    }
-
     /// <summary>Whether the function guides were shown, by key, for this run of the program.</summary>
     public partial class FuncGuideConfigManager
     {
@@ -721,29 +711,6 @@ namespace Hevo.Sdk
     public partial class CbasCenter
     {
         public static void SendCbas(int id, FKeyInput key, FMouseInput mouse, string[] labels) { }
-    }
-
-    /// <summary>A command of a button bound in XAML: what it does and whether it may.</summary>
-    public partial class RelayCommand : ICommand
-    {
-        private readonly Predicate<object> _canExecute;
-        private readonly Action<object> _execute;
-
-        public RelayCommand(Predicate<object> canExecute, Action<object> execute)
-        {
-            _canExecute = canExecute;
-            _execute = execute;
-        }
-
-        public event EventHandler CanExecuteChanged
-        {
-            add => CommandManager.RequerySuggested += value;
-            remove => CommandManager.RequerySuggested -= value;
-        }
-
-        public bool CanExecute(object parameter) => _canExecute?.Invoke(parameter) ?? true;
-
-        public void Execute(object parameter) => _execute?.Invoke(parameter);
     }
 
     /// <summary>A page's option settings: where its files are kept, a folder named after the window.</summary>
@@ -823,5 +790,18 @@ namespace Hevo.Sdk
         public List<string> Scripts { get; } = new List<string>();
 
         public void ExecuteScriptAsync(string script) => Scripts.Add(script);
+    }
+}
+
+namespace Hevo.CompositeControl.WebIntegration
+{
+    /// <summary>The option screens' part of the embedded browser: its inner browser, which loads nothing.</summary>
+    public partial class CefWPFBrowser
+    {
+        public static bool UseHwnd { get; set; }
+
+        public bool isNeedThemeColorChangedReload { get; set; }
+        public Hevo.Sdk.ChromiumWebBrowser CefWebBrowser { get; } = new Hevo.Sdk.ChromiumWebBrowser();
+        public Hevo.Sdk.ChromiumWebBrowser CefWebBrowserHwnd => UseHwnd ? CefWebBrowser : null;
     }
 }

@@ -3,27 +3,12 @@
 // kinds, the main-contract list, the quote requests, the trade settings and a few helpers. Not
 // the platform's code: only the members the module calls. Nothing reaches a server: a request
 // is answered with an empty response, and a subscription receives no push.
-using System.ComponentModel;
-using System.Runtime.CompilerServices;
 using System.Windows.Input;
 using Hevo.Core;
 using Hevo.Core.Protocols;
 
 namespace Ths.Sdk
 {
-    /// <summary>A model that tells its listeners when one of its properties changes.</summary>
-    public partial class NotifyPropertyChanged
-    {
-        /// <summary>Stores the value and raises PropertyChanged, when it differs from what the field holds.</summary>
-        protected void OnPropertyChanged<T>(T value, ref T field, [CallerMemberName] string propertyName = null)
-        {
-            if (Equals(field, value))
-                return;
-            field = value;
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
-        }
-    }
-
     /// <summary>
     /// An option kind of an exchange: its name, its market, whether its underlyings are futures,
     /// and the codes or name by which its underlyings are found. Older screens name the same

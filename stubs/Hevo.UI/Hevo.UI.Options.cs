@@ -1,6 +1,5 @@
 // Stand-in for the platform SDK (namespaces Hevo.UI, Hevo.UI.Controls): what the option screens
-// call of the theme's font sizes, the icon's geometry, the OK button, the dialog window and the
-// browser's dispatch kinds. Plain WPF; not the platform's code: only the members the module calls.
+// call of the theme's font sizes, the icon's geometry, the OK button and the dialog window. Plain WPF; not the platform's code: only the members the module calls.
 using System.Globalization;
 using System.Windows;
 using System.Windows.Controls;
@@ -42,18 +41,6 @@ namespace Hevo.UI.Controls
         {
             IsDefault = true;
         }
-    }
-
-    /// <summary>How a web page's calls are dispatched to the host.</summary>
-    public enum DispatchType
-    {
-        MainThreadFluentTheme,
-        OriginalString,
-        Outlook,
-        ProcessMainThreadUIAffinity,
-        Proxy,
-        UserRegister,
-        登录界面注册用户成功后登录,
     }
 
     public static partial class TextBlockExtension
@@ -125,15 +112,5 @@ namespace Hevo.UI.Controls
     public static partial class ControlExtension
     {
         public static void AddChild(this Panel panel, UIElement child) => panel.Children.Add(child);
-
-        /// <summary>Adds the element to the grid's cell of the column and row, spanning as given.</summary>
-        public static void AddElement(this Grid grid, UIElement element, int column, int row, int columnspan = 1, int rowspan = 1)
-        {
-            Grid.SetColumn(element, column);
-            Grid.SetRow(element, row);
-            Grid.SetColumnSpan(element, columnspan);
-            Grid.SetRowSpan(element, rowspan);
-            grid.Children.Add(element);
-        }
     }
 }
