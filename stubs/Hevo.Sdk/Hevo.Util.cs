@@ -37,7 +37,7 @@ namespace Hevo.Util
     }
 
     /// <summary>Reports exceptions to the performance monitor; here they go to the quote log.</summary>
-    public static partial class APMLogger
+    public static class APMLogger
     {
         public static void AddQuoteExceptionAndLocal(Exception ex, string where, string detail = null) =>
             LogHelper.Quote.LogError($"{where}: {detail ?? ex.ToString()}");
