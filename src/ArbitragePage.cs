@@ -542,6 +542,8 @@ namespace Product.FuturePro
             // page was hidden.
             if ((bool)e.NewValue == true)
             {
+                // The merged-positions guide is offered when the arbitrage page is shown; it shows once.
+                _ = Dispatcher.BeginInvoke(() => TipWindow.TradeMergeModeTipManager.Instance.TryShowMergePositionGuide(ProductClass.Arbitrage));
                 if (_ownerParentWindow.FuturePageLayoutManagerInstance.GetValue("ControlVisibityStatus") == "true")
                 {
                     _rightCollapsedButton.SwitchToGeometry(_leftDrawing);

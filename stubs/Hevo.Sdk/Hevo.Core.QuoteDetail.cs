@@ -178,7 +178,7 @@ namespace Hevo.Core
     /// <summary>The option kinds of the quote server; the stand-in loads none.</summary>
     public partial class OptionCommon
     {
-        public static List<string> AllOptionKinds { get; } = new List<string>();
+        public static List<Ths.Sdk.OptionKind> AllOptionKinds { get; } = new List<Ths.Sdk.OptionKind>();
 
         public static Task GetAllOptionKindsAsync() => Task.CompletedTask;
 

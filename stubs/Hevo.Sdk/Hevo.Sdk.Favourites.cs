@@ -336,15 +336,6 @@ namespace Hevo.Sdk
         }
     }
 
-    /// <summary>The confirming button of a dialog.</summary>
-    public partial class OkButton : Button
-    {
-        public OkButton()
-        {
-            IsDefault = true;
-        }
-    }
-
     /// <summary>A plain button of a dialog.</summary>
     public partial class DialogButton : Button
     {

@@ -374,10 +374,10 @@ namespace Hevo.Sdk
     /// <summary>A command that runs an action, when its condition (if any) allows.</summary>
     public partial class RelayCommand : ICommand
     {
-        private readonly Func<object, bool> _canExecute;
+        private readonly Predicate<object> _canExecute;
         private readonly Action<object> _execute;
 
-        public RelayCommand(Func<object, bool> canExecute, Action<object> execute)
+        public RelayCommand(Predicate<object> canExecute, Action<object> execute)
         {
             _canExecute = canExecute;
             _execute = execute;
@@ -686,7 +686,7 @@ namespace Ths.Sdk
     public partial class NotifyPropertyChanged
     {
         /// <summary>Sets the field and, when the value differs, says that the property of the name changed.</summary>
-        protected void OnPropertyChanged<T>(T value, ref T field, string propertyName)
+        protected void OnPropertyChanged<T>(T value, ref T field, [CallerMemberName] string propertyName = null)
         {
             if (EqualityComparer<T>.Default.Equals(field, value))
                 return;

@@ -128,6 +128,7 @@ namespace Hevo.Sdk
     {
         WidgetMode IWidgetModeSetable.mode { get; set; }
 
+
         public bool IsMultiStockPage { get; set; }
         public string Fields { get; private set; }
         public int BidAskCount { get; set; } = 5;

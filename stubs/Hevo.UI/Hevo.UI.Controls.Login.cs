@@ -42,12 +42,12 @@ namespace Hevo.UI.Controls
     public static partial class ControlExtension
     {
         /// <summary>Adds the child to the grid at column, row, spanning the given columns and rows.</summary>
-        public static void AddElement(this Grid grid, UIElement child, int column, int row, int columnSpan = 1, int rowSpan = 1)
+        public static void AddElement(this Grid grid, UIElement child, int column, int row, int columnspan = 1, int rowspan = 1)
         {
             Grid.SetColumn(child, column);
             Grid.SetRow(child, row);
-            Grid.SetColumnSpan(child, columnSpan);
-            Grid.SetRowSpan(child, rowSpan);
+            Grid.SetColumnSpan(child, columnspan);
+            Grid.SetRowSpan(child, rowspan);
             grid.Children.Add(child);
         }
 
