@@ -11,8 +11,6 @@ using System.Windows.Threading;
 using CefSharp;
 using Flight.API;
 using Flight.Base;
-using Flight.BusinessModule.Common;
-using Flight.Sdk;
 using Hevo.Cbas;
 using Hevo.CompositeControl;
 using Hevo.CompositeControl.WebIntegration;
@@ -26,7 +24,6 @@ using Hevo.UI;
 using Hevo.UI.Controls;
 using Hevo.Util;
 using Ths.Sdk;
-using Ths.Sdk.DiyArbitrage;
 using ITradeEntryService = Hevo.Interface.ITradeEntryService;
 
 namespace Product.FuturePro;
@@ -98,6 +95,9 @@ public class FutureProBuMainWidget : ProductWidget,
         #endregion
 
         ownerWindow.PreviewKeyDownAction += PreviewKeyDownHandler;
+        // The title bar's replay icon shows and hides the replay bar.
+        if (_ownerWindow.CaptionBar.Title.Content is TitleBar.TitleBarWidget titleBar)
+            titleBar.ReplayIconClick += () => ChangeQuoteReplayBarVisiable();
 
         var summary_bind = ConsoleCommands.goto_summary_rank_page.GetCommandBinding(_ownerWindow);
         summary_bind.Executed += OnGotoSummaryRankPage;
@@ -850,7 +850,7 @@ public class FutureProBuMainWidget : ProductWidget,
     {
         if (!IsEmbed)
         {
-            Product.Base.QuoteTradeMessageCenter.Instance.HandleFuturesTradeShortCutFromQuote(HotkeyEnum.TradeMainWindowVisible);
+            QuoteTradeMessageCenter.Instance.HandleFuturesTradeShortCutFromQuote(HotkeyEnum.TradeMainWindowVisible);
             e.Handled = true;
         }
     }
@@ -859,32 +859,32 @@ public class FutureProBuMainWidget : ProductWidget,
     {
         if (!IsEmbed)
         {
-            Product.Base.QuoteTradeMessageCenter.Instance.HandleFuturesTradeShortCutFromQuote(HotkeyEnum.StockOptionTradeMainWindowVisible);
+            QuoteTradeMessageCenter.Instance.HandleFuturesTradeShortCutFromQuote(HotkeyEnum.StockOptionTradeMainWindowVisible);
             e.Handled = true;
         }
     }
 
     private void TradeToolBarVisibleHotkey(object o, KeyEventArgs e)
     {
-        Product.Base.QuoteTradeMessageCenter.Instance.HandleFuturesTradeShortCutFromQuote(HotkeyEnum.TradeToolBarVisible);
+        QuoteTradeMessageCenter.Instance.HandleFuturesTradeShortCutFromQuote(HotkeyEnum.TradeToolBarVisible);
         e.Handled = true;
     }
 
     private void AccountAndPasswordHotkey(object o, KeyEventArgs e)
     {
-        Product.Base.QuoteTradeMessageCenter.Instance.HandleFuturesTradeShortCutFromQuote(HotkeyEnum.AccountAndPassword);
+        QuoteTradeMessageCenter.Instance.HandleFuturesTradeShortCutFromQuote(HotkeyEnum.AccountAndPassword);
         e.Handled = true;
     }
 
     private void MaiginMonitoringHotkey(object o, KeyEventArgs e)
     {
-        Product.Base.QuoteTradeMessageCenter.Instance.HandleFuturesTradeShortCutFromQuote(HotkeyEnum.MaiginMonitoring);
+        QuoteTradeMessageCenter.Instance.HandleFuturesTradeShortCutFromQuote(HotkeyEnum.MaiginMonitoring);
         e.Handled = true;
     }
 
     private void BankTransferHotkey(object o, KeyEventArgs e)
     {
-        Product.Base.QuoteTradeMessageCenter.Instance.HandleFuturesTradeShortCutFromQuote(HotkeyEnum.BankTransfer);
+        QuoteTradeMessageCenter.Instance.HandleFuturesTradeShortCutFromQuote(HotkeyEnum.BankTransfer);
         e.Handled = true;
     }
 
@@ -906,19 +906,19 @@ public class FutureProBuMainWidget : ProductWidget,
 
     private void StockOptionAccountAndPasswordHotkey(object o, KeyEventArgs e)
     {
-        Product.Base.QuoteTradeMessageCenter.Instance.HandleFuturesTradeShortCutFromQuote(HotkeyEnum.StockOptionAccountAndPassword);
+        QuoteTradeMessageCenter.Instance.HandleFuturesTradeShortCutFromQuote(HotkeyEnum.StockOptionAccountAndPassword);
         e.Handled = true;
     }
 
     private void StockOptionMaiginMonitoringHotkey(object o, KeyEventArgs e)
     {
-        Product.Base.QuoteTradeMessageCenter.Instance.HandleFuturesTradeShortCutFromQuote(HotkeyEnum.StockOptionMaiginMonitoring);
+        QuoteTradeMessageCenter.Instance.HandleFuturesTradeShortCutFromQuote(HotkeyEnum.StockOptionMaiginMonitoring);
         e.Handled = true;
     }
 
     private void StockOptionBankTransferHotkey(object o, KeyEventArgs e)
     {
-        Product.Base.QuoteTradeMessageCenter.Instance.HandleFuturesTradeShortCutFromQuote(HotkeyEnum.StockOptionBankTransfer);
+        QuoteTradeMessageCenter.Instance.HandleFuturesTradeShortCutFromQuote(HotkeyEnum.StockOptionBankTransfer);
         e.Handled = true;
     }
 
@@ -1230,7 +1230,7 @@ public class FutureProBuMainWidget : ProductWidget,
             return;
         }
 
-        if ((this.LayoutTab as TabControl).SelectedItem.ToString().Equals("Product.FuturePro.information_page") || (this.LayoutTab as TabControl).SelectedItem.ToString().Equals("Product.FuturePro.Iwencai_page"))
+        if ((this.LayoutTab as TabControl).SelectedItem.ToString().Equals("Product.FuturePro.InformationPage") || (this.LayoutTab as TabControl).SelectedItem.ToString().Equals("Product.FuturePro.Iwencai_page"))
         {
             e.Handled = true;
             return;

@@ -16,7 +16,6 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
-using ValConverters = Hevo.Interface.ValConverters;
 
 namespace Product.FuturePro
 {

@@ -8,7 +8,6 @@ using Ths.Sdk;
 using System.Windows;
 using System.Windows.Controls;
 using Window = System.Windows.Window;
-using ValConverters = Hevo.Interface.ValConverters;
 
 
 

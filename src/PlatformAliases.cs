@@ -25,3 +25,5 @@ global using StockNameQuery = Ths.Sdk.StockNameQuery;
 global using CommonHelpers = Hevo.Common.CommonHelpers;
 global using NewProtocol = Ths.Sdk.NewProtocol;
 global using ModuleGroupContentControl = Hevo.CompositeControl.ModuleGroupContentControl;
+global using Security = Hevo.Core.Security;
+global using static Hevo.Core.Extension.EnumDescriptionExtension;

@@ -1,7 +1,5 @@
-using Hevo.Api.Quotes;
 using Hevo.Core;
 using Hevo.CompositeControl;
-using Hevo.Interface.FuturePro;
 using Hevo.UI;
 using Hevo.UI.Controls;
 using System.Collections.Generic;
@@ -20,7 +18,6 @@ using System.Windows.Input;
 using Hevo.Sdk;
 using Flight.Base;
 using Flight.BusinessModule;
-using Flight.Sdk;
 using System.Windows.Threading;
 using Microsoft.Win32;
 using InputLanguage = System.Windows.Forms.InputLanguage;
@@ -66,6 +63,40 @@ namespace Product.FuturePro
         private bool _isResetDefualt = false;
         private bool _isFromThickingDown = false;
         public event Action SaveData;
+
+        /// <summary>
+        /// The board edits the indices of <paramref name="config"/>, at most <paramref name="maxCount"/>.
+        /// The lists are chained only after the grids are built, since their change handlers lay
+        /// the grids out again.
+        /// </summary>
+        public QuoteBarConfigBoard(IIndexConfig config, int maxCount)
+        {
+            _configger = config;
+            MaxCount = maxCount;
+            AllControlList = new ObservableCollection<ItemControl>();
+            _chinaFuturesListControl = new ObservableCollection<ItemControl>();
+            _listControlOne = new ObservableCollection<ItemControl>();
+            _listControlTwo = new ObservableCollection<ItemControl>();
+            _listControlThree = new ObservableCollection<ItemControl>();
+            Paragraph = new Paragraph();
+            _inputBox = new RichTextBoxHotKeyControl();
+            _thickingBoard = new ThickingListBoard();
+            _btnRecover = new DialogButton("恢复默认");
+            _rootpanel = new StackPanel();
+            _editGrid = new GridHotKeyControl();
+            _titleDock = new DockPanel();
+            _beforeTipTimer = new DispatcherTimer();
+            _beforeTipPopup = new Popup();
+            _afterTipTimer = new DispatcherTimer();
+            _afterTipPopup = new Popup();
+            _lastInputLanguage = InputLanguage.CurrentInputLanguage;
+            ShowBeforeTip();
+            ShowAfterTip();
+            CreateZHWindowById();
+            initObservableList();
+            Content = _rootpanel;
+        }
+
         public void CreateZHWindowById()
         {
             try

@@ -2,12 +2,8 @@ using Flight.Base;
 using Ths.Sdk;
 
 using Hevo.Cbas;
-using Hevo.Core.DataModel;
-using Hevo.Base;
-using Hevo.Base.ModuleModel;
 using Hevo.Core;
 using Hevo.Interface;
-using Hevo.MarketData;
 using Hevo.Sdk;
 using Hevo.Util;
 using Hevo.UI.Controls;
@@ -17,7 +13,6 @@ using Hevo.UI;
 using Hevo.Sdk.ModuleModel;
 using System.Windows.Input;
 using System.Collections.Generic;
-using Hevo.UI.Hevo.UI.WidgetContainers;
 using System.Windows.Controls;
 using System.Drawing;
 
@@ -524,8 +519,8 @@ namespace Product.FuturePro
 				_summaryRankWindow.StateChanged -= _summaryRankWindow_StateChanged;
 				_summaryRankWindow.Closing -= _summaryRankWindow_Closing;
 			}
-			DistributedEventBus.Instance.Subscribe<OnlinedArg>(DoRequestData);
-			DistributedEventBus.Instance.Subscribe<MarketChangedArg>(HandlerMarketChanged);
+			DistributedEventBus.Instance.Unsubscribe<OnlinedArg>(DoRequestData);
+			DistributedEventBus.Instance.Unsubscribe<MarketChangedArg>(HandlerMarketChanged);
 		}
 	}
 }

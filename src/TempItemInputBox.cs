@@ -1,13 +1,9 @@
 using System;
 
 using Hevo.Core;
-using Hevo.Core.Collection;
 
 using Hevo.Util;
 
-using Hevo.BusinessModule.DataDictNodeTypes.Views;
-using Hevo.BusinessModule.DataDictNodeTypes;
-using Hevo.BusinessModule.DataDictNodes;
 
 
 namespace Product.FuturePro

@@ -1,17 +1,12 @@
 using Flight.BusinessModule;
-using Flight.Quote;
-using Hevo.Core.DataModel;
 using Hevo.Interface;
-using Hevo.Interface.FuturePro;
 using CefSharp;
-using CefSharp.Wpf;
 using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using Hevo.UI;
 using Hevo.UI.Controls;
-using Hevo.UI.Theme;
 using Flight.Base;
 using Hevo.Util;
 using Hevo.CompositeControl;
@@ -21,10 +16,7 @@ using Product.FuturePro.Util;
 using Hevo.Core;
 using Hevo.Sdk;
 using Hevo.Sdk.FuturePro;
-using Hevo.CompositeControl.TradingInterface.Controls;
 using Hevo.BusinessModule;
-using Hevo.Interface.TradingInterface;
-using Hevo.CompositeControl.TradingInterface.Services;
 
 namespace Product.FuturePro
 {

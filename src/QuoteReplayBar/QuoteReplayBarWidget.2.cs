@@ -6,20 +6,12 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Shapes;
 using System.Windows.Threading;
-using Hevo.CompositeControl.Common;
-using Hevo.CompositeControl.Contorls;
-using Hevo.CompositeControl.FlightBussinessControl.BindFormat;
-using Hevo.CompositeControl.FlightBussinessControl.Time;
-using Hevo.CompositeControl.View.FlightBussinessControl;
 using Hevo.Core;
 using Hevo.Sdk;
 using Hevo.UI;
 using Hevo.UI.Controls;
 using Hevo.Util;
 using Product.Base;
-using Product.Base.AgileLayout;
-using Product.FuturePro.WaterMarkConfig;
-using Product.FuturePro.WaterMarkConfig.LinearText;
 
 namespace Product.FuturePro.QuoteReplayBar
 {

@@ -1,18 +1,11 @@
 using Flight.Base;
-using Flight.Quote.Minute;
 using Hevo.CompositeControl;
-using Hevo.CompositeControl.Contorls;
-using Hevo.CompositeControl.FlightBussinessControl;
-using Hevo.CompositeControl.FlightBussinessControl.KLine;
-using Hevo.CompositeControl.FlightBussinessControl.Time;
 using Hevo.Cbas;
-using Hevo.Core.DataModel;
 using Hevo.Sdk;
 using Hevo.Sdk.QuoteReplay;
 using Hevo.UI;
 using Hevo.UI.Controls;
 using Hevo.UI.StandardWindows;
-using Hevo.UI.ToolTips;
 using Hevo.Util;
 using static Hevo.Sdk.QuoteReplay.QuoteReplayHelper;
 using Product.Base;
@@ -583,7 +576,7 @@ namespace Product.FuturePro.QuoteReplayBar
                     }
                     else
                     {
-                        var hold = QuoteMinutePage.RequestHolder($"行情回放：{QuoteReplayStatus}");
+                        var hold = QuoteMinutePage?.RequestHolder($"行情回放：{QuoteReplayStatus}");
                         var replayStatus = QuoteReplayStatus;
                         PauseIcon_PreviewMouseLeftButtonUp(null, null);
                         _= Task.Run(() =>

@@ -10,7 +10,6 @@ using System.Windows.Threading;
 using Flight.Base;
 using Flight.BusinessModule;
 using Hevo.CompositeControl;
-using Hevo.CompositeControl.Controls;
 using Hevo.Core;
 using Hevo.Core.Protocols;
 using Hevo.Interface;
@@ -20,11 +19,8 @@ using Hevo.Cbas;
 using Hevo.Sdk.QuoteReplay;
 using Hevo.UI;
 using Hevo.UI.Controls;
-using Hevo.UI.Converters;
 using Hevo.UI.StandardWindows;
 using Hevo.Util;
-using Product.FuturePro.ConfigWindow;
-using Product.FuturePro.ConfigWindow.Contents;
 using Ths.Sdk;
 using Flight.API;
 using Flight;
@@ -430,7 +426,7 @@ namespace Product.FuturePro.QuoteReplayBar
             });
         }
 
-        private async void QuoteReplayBarWidget_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
+        private async void QuoteReplayBarWidget_IsVisibleChangedInit(object sender, DependencyPropertyChangedEventArgs e)
         {
             try
             {

@@ -1,15 +1,7 @@
-using Framework.API;
 using Hevo.CompositeControl;
-using Hevo.CompositeControl.Contorls;
-using Hevo.CompositeControl.NewsWindow;
-using Hevo.Core.DataModel;
-using Hevo.Sdk.Quote;
 using Hevo.Sdk.QuoteReplay;
 using Hevo.UI;
-using Hevo.UI.Adorners;
-using Hevo.UI.Converters;
 using Hevo.UI.Controls;
-using Hevo.UI.Markup;
 using Hevo.UI.StandardWindows;
 using Hevo.Util;
 using System;

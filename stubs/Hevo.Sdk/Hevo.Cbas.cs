@@ -10,6 +10,7 @@ namespace Hevo.Cbas
     {
         Default, None, CbasBuryingNone, NoBurying, No, Yes, Zero, Common, Normal, NormalDown, UserAction,
         ClickButton, Attributed, Exposure, HandPick, KLineChartCommon, Reset, Show, clickCbas, viewCbas, favourite,
+        _SelfStockSummaryEntrance,
     }
 
     public enum QuoteExceptionBurying

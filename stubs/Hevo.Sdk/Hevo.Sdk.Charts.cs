@@ -853,7 +853,7 @@ namespace Hevo.Sdk
         /// <summary>The page of the name; the base knows no page.</summary>
         public virtual FrameworkElement FindWidgetLayoutByName(string name) => null;
 
-        /// <summary>Puts the page of the name on top of the page stack.</summary>
+        /// <summary>Puts the page of the name on top of the page stack and shows it.</summary>
         public void GotoPage(string name, object args = null)
         {
             var page = FindWidgetLayoutByName(name);
@@ -861,6 +861,8 @@ namespace Hevo.Sdk
                 return;
             page_stack.Remove(page);
             page_stack.Add(page);
+            if (LayoutTab.Items.Contains(page))
+                LayoutTab.SelectedItem = page;
         }
     }
 

@@ -550,18 +550,18 @@ namespace Hevo.Sdk
     /// <summary>The base of a product's main widget, which holds the product's pages.</summary>
     public partial class ProductWidget : Widget
     {
-        /// <summary>Whether the page of the name is the one shown; the base shows no page.</summary>
-        public virtual bool IsPageShow(string pageName) => false;
+        /// <summary>Whether the page of the name is the one shown.</summary>
+        public virtual bool IsPageShow(string pageName) => (LayoutTab.SelectedItem as FrameworkElement)?.Name == pageName;
     }
 
-    /// <summary>The settings of the first-use guides, by key; a key never set reads as null.</summary>
+    /// <summary>The settings of the first-use guides, by key; a key never set reads as empty.</summary>
     public partial class FuncGuideConfigManager
     {
         public static FuncGuideConfigManager instance { get; } = new FuncGuideConfigManager();
 
         private readonly Dictionary<string, string> _values = new Dictionary<string, string>();
 
-        public string GetValue(string key) => _values.TryGetValue(key, out var value) ? value : null;
+        public string GetValue(string key) => _values.TryGetValue(key, out var value) ? value : string.Empty;
     }
 
     /// <summary>Whether the user's own arbitrage combinations are quoted: off until the platform says so.</summary>

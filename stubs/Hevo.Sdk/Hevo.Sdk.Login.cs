@@ -799,7 +799,8 @@ namespace Hevo.Util
         /// <summary>
         /// Makes the widgets that the product's settings declare for a window (role and type
         /// name; the type's constructor takes the window) and puts each in its place: Title is
-        /// the caption bar's title. A widget that cannot be made is logged and left out.
+        /// the caption bar's title, Main the window's main widget (its content). A widget that
+        /// cannot be made is logged and left out.
         /// </summary>
         private static void LoadDeclaredWidgets(Hevo.Sdk.LayoutWindow window)
         {
@@ -812,6 +813,10 @@ namespace Hevo.Util
                     {
                         case "Title":
                             window.CaptionBar.Title.Content = widget;
+                            break;
+                        case "Main":
+                            window.MainWidget = (Hevo.Sdk.ProductWidget)widget;
+                            window.Content = widget;
                             break;
                         default:
                             LogHelper.Quote.LogWarn($"widget {typeName}: no place for role {role}");

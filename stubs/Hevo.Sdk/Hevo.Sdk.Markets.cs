@@ -1245,7 +1245,7 @@ namespace Hevo.Sdk
     public partial class ProductWidget
     {
         /// <summary>Goes back from the page on top to the page below it.</summary>
-        public void CallReturnBack()
+        public virtual void CallReturnBack()
         {
             if (page_stack.Count > 1)
                 page_stack.RemoveAt(page_stack.Count - 1);

@@ -654,6 +654,8 @@ namespace Hevo.Sdk
         {
             Title = viewModel.Title;
             Content = new TextBlock { Text = viewModel.Title, Margin = new Thickness(16) };
+            if (!string.IsNullOrEmpty(viewModel.ContentPart1))
+                Content = MakeLinkText(viewModel);
             SizeToContent = SizeToContent.WidthAndHeight;
             WindowStyle = WindowStyle.ToolWindow;
             if (viewModel.IsAutoClose)

@@ -722,7 +722,7 @@ none    }
         public static IEnumerable<T> find_visual_children<T>(DependencyObject element) where T : DependencyObject => FindVisualChildren<T>(element);
 
         /// <summary>The visual descendants of the type.</summary>
-        public static IEnumerable<T> FindVisualChildren<T>(this DependencyObject element) where T : DependencyObject
+        public static IEnumerable<T> FindVisualChildren<T>(this DependencyObject element) where T : class
         {
             if (element == null)
                 yield break;

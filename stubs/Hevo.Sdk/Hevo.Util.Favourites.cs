@@ -24,6 +24,7 @@ namespace Hevo.Util
             window.Top = owner.Top;
             window.Width = owner.ActualWidth > 0 ? owner.ActualWidth : owner.Width;
             window.Height = owner.ActualHeight > 0 ? owner.ActualHeight : owner.Height;
+            window.MainWidget?.GotoPage(PageNames.FuturesDiyPage);
             return window;
         }
     }

@@ -13,6 +13,7 @@ namespace Ths.Sdk
         {
             AppService.AddService<IConsoleEventService>(new ConsoleEventService());
             AppService.AddService<IUserRecordHistoryService>(new UserRecordHistoryService());
+            AppService.AddService<Hevo.Sdk.IFlightCacheService>(new Hevo.Sdk.FlightCacheService());
             var project = new MultiScreenProjectService();
             AppService.AddService<IMultiScreenProjectConfigService>(project);
             AppService.AddService<IProcessManageService>(project);

@@ -570,7 +570,7 @@ namespace Ths.Sdk
         public void ShowMultiAccoutWindow() { }
         public void ExcuteExitCurrentAccount() { }
         public void StockOptionExcuteExitCurrentAccount() { }
-        public void ExcuteOnTradeToolBarVisibleChanged() { }
+        public void ExcuteOnTradeToolBarVisibleChanged() => OnTradeToolBarVisibleChanged?.Invoke();
         public void LoginFuture(StartType startType, string otherMsg) { }
         public void LoginStockOption(StartType startType, string otherMsg) { }
         public void SendFutureProcessStrMessage(SecurityDto security) => SendHevoMsgAsync(MsgType.ParentMsg_SetSecurityCode, security?.Code);

@@ -75,13 +75,13 @@ namespace Hevo.UI.Controls
                 element.SetResourceReference(ContentControl.ContentProperty, key);
         }
 
-        /// <summary>Adds the child in the given column and row of the grid, spanning the given numbers of them.</summary>
-        public static void AddChild(this Grid grid, UIElement child, int column, int columnSpan, int row, int rowSpan)
+        /// <summary>Adds the child in the given column and row of the grid, spanning the given numbers of them (at least one).</summary>
+        public static void AddChild(this Grid grid, UIElement child, int columnIndex, int columnSpan, int rowIndex, int rowSpan)
         {
-            Grid.SetColumn(child, column);
-            Grid.SetColumnSpan(child, columnSpan);
-            Grid.SetRow(child, row);
-            Grid.SetRowSpan(child, rowSpan);
+            Grid.SetColumn(child, columnIndex);
+            Grid.SetColumnSpan(child, Math.Max(1, columnSpan));
+            Grid.SetRow(child, rowIndex);
+            Grid.SetRowSpan(child, Math.Max(1, rowSpan));
             grid.Children.Add(child);
         }
 

@@ -66,7 +66,8 @@ namespace Hevo.UI.Controls
 
     /// <summary>
     /// A dialog with content of the caller's and one or two buttons below; it answers Left or Right
-    /// for the button pressed, Cancel when it is closed otherwise.
+    /// for the button pressed (Yes for the only button of a one-button dialog), Cancel when it is
+    /// closed otherwise. A handler of OnLeftButtonClick answers for the left button instead.
     /// </summary>
     public partial class DialogWindow : HevoWindow
     {
@@ -78,8 +79,11 @@ namespace Hevo.UI.Controls
             SizeToContent = SizeToContent.WidthAndHeight;
             var buttons = new StackPanel { Orientation = Orientation.Horizontal, HorizontalAlignment = HorizontalAlignment.Right, Margin = new Thickness(8) };
             if (type != DialogWindowType.OnlyRightButton)
-                buttons.Children.Add(MakeButton(viewModel.LeftButtonText, StandardDialogResult.LeftMinButton));
-            buttons.Children.Add(MakeButton(viewModel.RightButtonText, StandardDialogResult.Right));
+                buttons.Children.Add(_leftButton = MakeButton(viewModel.LeftButtonText, type == DialogWindowType.OnlyOneButton ? StandardDialogResult.Yes : StandardDialogResult.LeftMinButton));
+            if (type != DialogWindowType.OnlyOneButton)
+                buttons.Children.Add(MakeButton(viewModel.RightButtonText, StandardDialogResult.Right));
+            if (viewModel.ContentText != null)
+                DiyContentControl.Content = new TextBlock { Text = viewModel.ContentText, TextWrapping = TextWrapping.Wrap, MaxWidth = 360 };
             var panel = new DockPanel { Margin = new Thickness(16) };
             panel.AddChild(buttons, Dock.Bottom);
             panel.Children.Add(DiyContentControl);
@@ -99,6 +103,11 @@ namespace Hevo.UI.Controls
             var button = new Button { Content = text, MinWidth = 64, Margin = new Thickness(4) };
             button.Click += (sender, e) =>
             {
+                if (button == _leftButton && OnLeftButtonClick != null)
+                {
+                    OnLeftButtonClick();
+                    return;
+                }
                 _result = result;
                 Close();
             };
