@@ -195,7 +195,6 @@ namespace Hevo.Sdk
     public enum HyperlinkLocation
     {
         BeforeTitle,
-        AfterTitle,
     }
 
     public partial class MessageTipWindowViewModel
@@ -208,7 +207,7 @@ namespace Hevo.Sdk
 
     public partial class MessageTipWindow
     {
-        /// <summary>Raised when the tip's link is clicked.</summary>
+        /// <summary>Raised when the tip's link (shown before its title) is clicked.</summary>
         public event Action LinkTextClickAction;
 
         private TextBlock MakeLinkText(MessageTipWindowViewModel viewModel)
@@ -216,11 +215,8 @@ namespace Hevo.Sdk
             var link = new Hyperlink(new Run(viewModel.ContentPart1));
             link.Click += (sender, e) => LinkTextClickAction?.Invoke();
             var text = new TextBlock { Margin = new Thickness(16) };
-            if (viewModel.HyperlinkLocation == HyperlinkLocation.BeforeTitle)
-                text.Inlines.Add(link);
-            text.Inlines.Add(new Run(viewModel.Title));
-            if (viewModel.HyperlinkLocation != HyperlinkLocation.BeforeTitle)
-                text.Inlines.Add(link);
+            text.Inlines.Add(link);
+            text.Inlines.Add(new Run(" " + viewModel.Title));
             return text;
         }
     }
