@@ -23,17 +23,17 @@ namespace Hevo.UI
         internal static object Find(string key) => key == null ? null : Application.Current?.TryFindResource(key);
     }
 
-    /// <summary>The theme's brushes; a key the resources lack gives null.</summary>
+    /// <summary>The theme's brushes; a key the resources lack gives the system's window-text brush.</summary>
     public partial class ThemeBrushes
     {
-        public Brush this[string key] => Theme.Find(key) as Brush;
+        public Brush this[string key] => Theme.Find(key) as Brush ?? SystemColors.WindowTextBrush;
     }
 
     public partial class ThemeSolidColorBrushes
     {
-        public SolidColorBrush this[string key] => Theme.Find(key) as SolidColorBrush;
+        public SolidColorBrush this[string key] => Theme.Find(key) as SolidColorBrush ?? SystemColors.WindowTextBrush;
 
-        /// <summary>A copy of the key's brush at the given opacity; null when the resources lack the key.</summary>
+        /// <summary>A copy of the key's brush at the given opacity.</summary>
         public Brush MakeOpacityBrush(string key, double opacity)
         {
             var brush = Theme.Brushes[key]?.Clone();
@@ -45,7 +45,7 @@ namespace Hevo.UI
 
     public partial class ThemePens
     {
-        /// <summary>A one-pixel pen of the key's brush; null when the resources lack the key.</summary>
+        /// <summary>A one-pixel pen of the key's brush.</summary>
         public Pen MakePen(string key)
         {
             var brush = Theme.Brushes[key];

@@ -66,6 +66,9 @@ namespace Hevo.UI
     {
         public static ResourcesManager Current { get; } = new ResourcesManager();
 
+        /// <summary>The theme applied when the settings name none.</summary>
+        public const string DefaultThemeName = "ThemeLight";
+
         public string ThemeName { get; private set; }
         public string LanguageId { get; private set; }
         public string FontSize { get; private set; }
@@ -77,7 +80,7 @@ namespace Hevo.UI
         /// <summary>Records the theme and language for the resources of <paramref name="resources"/>.</summary>
         public void Apply(ResourceDictionary resources, string theme, string languageId, string fontSize, string fontWeight)
         {
-            ThemeName = theme;
+            ThemeName = theme ?? DefaultThemeName;
             LanguageId = languageId;
             FontSize = fontSize;
             FontWeight = fontWeight;
