@@ -1,9 +1,17 @@
-// Stand-in for the platform SDK (namespace Flight.API): the futures-trade module's API, the
-// messages between the quote side and the trade side, and the trade records those messages
-// carry. Not the platform's code: only the members the module calls.
+// Stand-in for the platform SDK, namespace Flight.API. Not the platform's code: only the members the
+// module calls. What the parts of this file stand in for:
+//   Stand-in for the platform SDK (namespace Flight.API): the futures-trade module's API, the
+//   messages between the quote side and the trade side, and the trade records those messages
+//   carry. Not the platform's code: only the members the module calls.
+//   Stand-in for the platform SDK (namespaces Hevo.Core, Hevo.Core.Auth.V1, Hevo.Interface,
+//   Hevo.Util, Ths.Sdk, Flight.API): what the window root, its replay bar and ranking window call of
+//   blocks, markets, rights, results, text helpers, the event bus, the statistics client and the
+//   trade side. Not the platform's code: only the members the module calls.
+using System.Runtime.InteropServices;
+using Hevo.Core;
+
 namespace Flight.API
 {
-
     public enum MsgType
     {
         CBASAction,
@@ -149,10 +157,6 @@ namespace Flight.API
         Default,
     }
 
-}
-
-namespace Flight.API
-{
     /// <summary>
     /// The entry to the futures-trade module. The platform loads that module's DLL; the stand-in
     /// has none, so a message sent to it goes to <see cref="ReceiveDllMsgAction"/>'s other end
@@ -206,10 +210,7 @@ namespace Flight.API
         public double Price { get; set; }
         public bool IsMoNi { get; set; }
     }
-}
 
-namespace Flight.API
-{
     /// <summary>A stop order, read from the trade side's '|'-separated record.</summary>
     public class FutureStopOrder
     {
@@ -226,5 +227,11 @@ namespace Flight.API
         public string Code => Fields.Length > 0 ? Fields[0] : null;
 
         public void Init(string record) => Fields = (record ?? string.Empty).Split('|');
+    }
+
+    public partial class ApiController
+    {
+        /// <summary>Sets up the channel to the trade module again (after a change of theme); the module is not rebuilt.</summary>
+        public void Initcommunication() { }
     }
 }

@@ -1,7 +1,43 @@
-// Stand-in for the platform SDK (namespace Hevo.BusinessModule): the Level-2 payment service and
-// the statistics helpers. The payment service is the platform's billing: this stand-in answers
-// "not paid, not activated" and reaches no server; only a test's own call may set otherwise.
-// Not the platform's code: only the members the module calls.
+// Stand-in for the platform SDK, namespace Hevo.BusinessModule. Not the platform's code: only the members the
+// module calls. What the parts of this file stand in for:
+//   Stand-in for the platform SDK (namespace Hevo.BusinessModule): the Level-2 payment service and
+//   the statistics helpers. The payment service is the platform's billing: this stand-in answers
+//   "not paid, not activated" and reaches no server; only a test's own call may set otherwise.
+//   Not the platform's code: only the members the module calls.
+//   Stand-in for the platform SDK (namespace Hevo.BusinessModule): the tab maker of the bottom panels
+//   and the quote page's chart-tab memory under the name the quote sub-page calls it by. Not the
+//   platform's code: only the members the module calls.
+//   Stand-in for the platform SDK (namespaces Hevo.Sdk, Ths.Sdk, Hevo.Interface, Hevo.Core.Auth.V1,
+//   Hevo.Core.Operations, Hevo.Util, Hevo.BusinessModule, Hevo.Sdk.MultiScreen, Flight.Base and
+//   Hevo.CompositeControl.WebIntegration): the sign-in (auth centre, login status, the users'
+//   history), the title bar's services, the window maker's declared widgets and the embedded
+//   browser. Not the platform's code: only the members the module calls.
+//   Sign-in signs nobody in: the auth centre reaches no server, so a try fails ("not signed in").
+//   The Level-2 payment service answers "not paid": no days left, nothing offered or activated.
+//   The advertising client, the performance monitor and the browser (the platform's CefSharp)
+//   are not rebuilt: no ad, nothing reported, no page loaded. No address is opened or called.
+using System.Windows.Controls;
+using Hevo.Sdk.ModuleModel;
+using System.ComponentModel;
+using System.Net.Http;
+using System.Runtime.CompilerServices;
+using System.Security.Cryptography;
+using System.Text;
+using System.Windows;
+using System.Windows.Input;
+using System.Windows.Media;
+using System.Windows.Media.Imaging;
+using System.Xml.Linq;
+using Hevo.Core;
+using Hevo.Core.Auth.V1;
+using Hevo.Sdk;
+using Hevo.CompositeControl.WebIntegration;
+using Hevo.UI.Controls;
+using Hevo.Util;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using Ths.Sdk;
+
 namespace Hevo.BusinessModule
 {
     public partial class Level2OnlinePaymentService
@@ -25,5 +61,70 @@ namespace Hevo.BusinessModule
     {
         /// <summary>Sends the kept status statistics; the stand-in keeps none.</summary>
         public static void PushStatusData() { }
+    }
+
+    public partial class TabItemHelp
+    {
+        /// <summary>A tab headed by the text of the key, holding the content; the caller adds it to the container.</summary>
+        public static TabItem MakeTemp(string id, object header_content, WidgetContainer tc1)
+        {
+            var text = new TextBlock { Text = id };
+            text.SetResourceReference(TextBlock.TextProperty, id);
+            return new TabItem { Header = new Border { Child = text }, Tag = id, Content = header_content, MinWidth = tc1?.TabItemMinWidth ?? 0 };
+        }
+    }
+
+    /// <summary>The chart tab last chosen in each window: the same memory as <see cref="Hevo.Sdk.QuotationInstance"/>.</summary>
+    public partial class QuotationInstance
+    {
+        public static Hevo.Sdk.QuotationInstance instance => Hevo.Sdk.QuotationInstance.instance;
+    }
+
+    /// <summary>The days left of each product of an account, as the payment service answers.</summary>
+    public partial class Level2LeftDaysResponse
+    {
+        public Level2LeftDaysData data { get; set; }
+    }
+
+    public partial class Level2LeftDaysData
+    {
+        public long currentTimestamp { get; set; }
+        public List<Level2ProductLeftDays> products { get; set; }
+    }
+
+    public partial class Level2ProductLeftDays
+    {
+        public string sid { get; set; }
+        public long deadTimestamp { get; set; }
+    }
+
+    public partial class Level2OnlinePaymentService
+    {
+        /// <summary>Raised when the days left may have changed.</summary>
+        public static event Action UpdateDayLeftsEventHandler;
+
+        public static void ForceUpdateDaylefts() => UpdateDayLeftsEventHandler?.Invoke();
+
+        /// <summary>Whether each exchange's Level-2 is offered for sale; the stand-in offers none.</summary>
+        public bool DLL2Enable { get; private set; }
+        public bool ZZL2Enable { get; private set; }
+        public bool GZL2Enable { get; private set; }
+        public bool GoldL2Enable { get; private set; }
+
+        public Task GetL2EnableConfigAsync() => Task.CompletedTask;
+
+        /// <summary>Opens the purchase of a product; the stand-in sells nothing.</summary>
+        public void ActiveLevel2(string productId, bool isRenew, bool isLevel2, Window owner) { }
+
+        /// <summary>The days left of the products: none, as nothing is paid.</summary>
+        public Task<Level2LeftDaysResponse> DoFurtureLeftDaysInfo(string productIds) => Task.FromResult<Level2LeftDaysResponse>(null);
+    }
+
+    /// <summary>The runtime monitor window of the debug build; not rebuilt, so it never opens.</summary>
+    public partial class RuntimeMonitor
+    {
+        public static RuntimeMonitor Current { get; } = new RuntimeMonitor();
+
+        public void OpenMonitorWindow() { }
     }
 }

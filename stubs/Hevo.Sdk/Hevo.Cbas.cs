@@ -1,6 +1,12 @@
-// Stand-in for the platform SDK (namespace Hevo.Cbas): the usage-statistics client. The
-// platform sends each user action to its statistics server; this stand-in keeps the current
-// page path and drops the actions. Not the platform's code: only the members the module calls.
+// Stand-in for the platform SDK, namespace Hevo.Cbas. Not the platform's code: only the members the
+// module calls. What the parts of this file stand in for:
+//   Stand-in for the platform SDK (namespace Hevo.Cbas): the usage-statistics client. The
+//   platform sends each user action to its statistics server; this stand-in keeps the current
+//   page path and drops the actions. Not the platform's code: only the members the module calls.
+//   Stand-in for the platform SDK (namespaces Flight.Base, Hevo.Cbas and Hevo.Interface.Rpc): the
+//   product classes of contracts, the block-change event, the statistics action the competitor
+//   survey sends, and the console's warning-line event. Not the platform's code: only the members
+//   the module calls.
 using Hevo.Sdk;
 using Ths.Sdk;
 
@@ -38,10 +44,6 @@ namespace Hevo.Cbas
         public CbasUserInput Left_value { get; set; }
     }
 
-}
-
-namespace Hevo.Cbas
-{
     /// <summary>The statistics client's cache of unsent actions; the stand-in keeps none.</summary>
     public partial class HevoCbas
     {
@@ -50,5 +52,11 @@ namespace Hevo.Cbas
         public void PushCacheData() { }
 
         public void PushAll() { }
+    }
+
+    public partial class HevoCbas
+    {
+        /// <summary>Sends a user action to the statistics server; the stand-in drops it.</summary>
+        public void SendActionAnywhere(int id, string page, Hevo.Sdk.CbasInputDevice device, Hevo.Sdk.CbasUserInput input, CbasBurying burying, params string[] labels) { }
     }
 }

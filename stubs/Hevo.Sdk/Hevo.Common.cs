@@ -1,5 +1,21 @@
-// Stand-in for the platform SDK (namespace Hevo.Common): notifications and small array helpers.
-// Not the platform's code: only the members the module calls.
+// Stand-in for the platform SDK, namespace Hevo.Common. Not the platform's code: only the members the
+// module calls. What the parts of this file stand in for:
+//   Stand-in for the platform SDK (namespace Hevo.Common): notifications and small array helpers.
+//   Not the platform's code: only the members the module calls.
+//   Stand-in for the platform SDK (namespace Hevo.Common): the window that adds securities to a
+//   list. Not the platform's code: the window (a code search over the quote server's securities) is
+//   NOT rebuilt and opens nothing.
+//   Stand-in for the platform SDK (namespaces Ths.Sdk, Ths.Sdk.StockNameQuery, Flight.Base,
+//   Drawing.Abstraction.Interface, Hevo.Common, Hevo.Util, Hevo.Sdk.Internals, Hevo.Core.Protocols):
+//   page names, link kinds, the console's chart events, the user's layout settings, contract
+//   names, trading hours and the realtime request as the chart pages call them. Not the
+//   platform's code: only the members the module calls. Nothing reaches a server: a request is
+//   answered with an empty response, and no URL is known.
+using System.Windows;
+using Hevo.Core;
+using Hevo.Sdk;
+using Hevo.Core.Protocols;
+
 namespace Hevo.Common
 {
     public enum NotificationTypes
@@ -54,5 +70,17 @@ namespace Hevo.Common
             Array.Copy(array, start, result, 0, count);
             return result;
         }
+    }
+
+    public partial class CommonHelpers
+    {
+        /// <summary>Opens the window that adds securities to the block of the target list; the stand-in has none to open.</summary>
+        public static void ShowBlockStockAddSecuritesWindow(string titleKey, Window owner, IBlockStockChangeSetable target, Block block) { }
+    }
+
+    public partial class CommonHelpers
+    {
+        /// <summary>Whether the text is the name of a chart period.</summary>
+        public static bool is_contans_period(string text) => Hevo.Sdk.Helpers.GetAllPeiods(true, true).Any(p => p.name == text);
     }
 }

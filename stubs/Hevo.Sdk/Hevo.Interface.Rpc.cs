@@ -1,12 +1,105 @@
-// Stand-in for the platform SDK (namespace Hevo.Interface.Rpc): the interfaces of the services
-// that the data process serves to the window processes, and the RPC event plumbing. Not the
-// platform's code: only the members the module calls.
+// Stand-in for the platform SDK, namespace Hevo.Interface.Rpc. Not the platform's code: only the members the
+// module calls. What the parts of this file stand in for:
+//   Stand-in for the platform SDK (namespaces Flight.Base, Hevo.Cbas and Hevo.Interface.Rpc): the
+//   product classes of contracts, the block-change event, the statistics action the competitor
+//   survey sends, and the console's warning-line event. Not the platform's code: only the members
+//   the module calls.
+//   Stand-in for the platform SDK (namespaces Hevo.Interface, Ths.Sdk, Hevo.Util): what the market
+//   pages take from them - the security-list interface, where a chosen security came from, the
+//   quote requests (which the stand-in answers with empty replies: it has no quote server), the
+//   configured addresses (none: the stand-in names no URL) and the JSON helper. Not the
+//   platform's code: only the members the module calls.
+//   Stand-in for the platform SDK (namespaces Hevo.Interface, Hevo.Interface.Rpc, Ths.Sdk): the widget
+//   interfaces, the result of a security search, the alert bell's service and the records that
+//   travel between the processes and the console's quote-page events, as the quote-detail sub-pages
+//   use them. Not the platform's code:
+//   only the members the module calls.
+//   Stand-in for the platform SDK (namespace Hevo.Interface.Rpc): the interfaces of the services
+//   that the data process serves to the window processes, and the RPC event plumbing. Not the
+//   platform's code: only the members the module calls.
+//   Stand-in for the platform SDK (namespaces Hevo.Interface and Hevo.Interface.Rpc): the services
+//   that the data process serves to the window processes (trade accounts and callers, trade data,
+//   trade entry, price alerts, positions, market settings) with the records they carry, and the
+//   request of the quote channel. Not the platform's code: only the members the module calls.
+//   Stand-in for the platform SDK (namespaces Hevo.Sdk, Ths.Sdk, Hevo.Interface, Hevo.Core.Auth.V1,
+//   Hevo.Core.Operations, Hevo.Util, Hevo.BusinessModule, Hevo.Sdk.MultiScreen, Flight.Base and
+//   Hevo.CompositeControl.WebIntegration): the sign-in (auth centre, login status, the users'
+//   history), the title bar's services, the window maker's declared widgets and the embedded
+//   browser. Not the platform's code: only the members the module calls.
+//   Sign-in signs nobody in: the auth centre reaches no server, so a try fails ("not signed in").
+//   The Level-2 payment service answers "not paid": no days left, nothing offered or activated.
+//   The advertising client, the performance monitor and the browser (the platform's CefSharp)
+//   are not rebuilt: no ad, nothing reported, no page loaded. No address is opened or called.
+using Hevo.Core;
+using Hevo.Core.Protocols;
+using Hevo.Interface;
+using Hevo.Sdk;
 using System.Linq.Expressions;
 using System.Text;
 using Newtonsoft.Json;
+using Flight.API;
+using Flight.Base;
+using Hevo.Util.IPC;
+using System.ComponentModel;
+using System.Net.Http;
+using System.Runtime.CompilerServices;
+using System.Security.Cryptography;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Media;
+using System.Windows.Media.Imaging;
+using System.Xml.Linq;
+using Hevo.Core.Auth.V1;
+using Hevo.CompositeControl.WebIntegration;
+using Hevo.UI.Controls;
+using Hevo.Util;
+using Newtonsoft.Json.Linq;
+using Ths.Sdk;
 
 namespace Hevo.Interface.Rpc
 {
+    public partial interface IConsoleEventService
+    {
+        /// <summary>The user's drawn warning lines changed.</summary>
+        event Action WarningLineChanged;
+    }
+
+    public partial interface IConsoleEventService
+    {
+        event Action<bool> NotifyTradeLine;
+        event Action<Flight.Base.HotkeyEnum> ChangeHotKeyExplain;
+        event Action ShowCandleTimeDeltHandler;
+        event Action NotifyDrawWarnLine;
+
+        void InvokeNotifyTradeLine(bool isOpen);
+        void InvokeShowCandleTimeDelt();
+        void InvokeNotifyDrawWarnLine();
+    }
+
+    /// <summary>The alerts of the data process, as the quote pages reach them.</summary>
+    public partial interface IWarnManagerService
+    {
+    }
+
+    /// <summary>The console's events of a process, as the quote pages listen to them.</summary>
+    public partial interface IConsoleEventService
+    {
+        /// <summary>Raised with the id of a layout window that closed.</summary>
+        event Action<string> LayoutWindowClosed;
+
+        /// <summary>Raised to open the community tab of a market and code: on its draw-line page (true) or its community page (false).</summary>
+        event Action<bool, string, string> OpenCommunityTabEvent;
+
+        /// <summary>Raised when the user activates the level-2 quote of index futures.</summary>
+        event Action ActivateIndexL2Event;
+    }
+
+    /// <summary>Turns models into the records that travel between the processes.</summary>
+    public static partial class DtoExtension
+    {
+    }
+
     /// <summary>Typed access to the settings, with change subscriptions.</summary>
     public interface IConfigAccessor
     {
@@ -79,5 +172,86 @@ namespace Hevo.Interface.Rpc
     public interface IMarketIniService
     {
         Task<MarketIniSnapshot> GetMarketIniSnapshot();
+    }
+
+    /// <summary>The securities held by the main account changed.</summary>
+    public partial interface IPositionStockRpcService
+    {
+        event Action PositionChanged;
+        void SetAsynctoSelf(bool value);
+    }
+
+    public partial interface IWarnManagerService
+    {
+        event Action<AlertEventArgsDto> ResultTriggered;
+        event Action<AlertEventArgsDto> AlertFlashingTriggered;
+        event Action<WarnType> ResultReaded;
+        event Action<WarnDataDto> LocalWarnAdd;
+        event Action<WarnDataDto> LocalWarnUpdate;
+        event Action<WarnDataDto> LocalWarnDelete;
+        event Action<bool, WarnType> WarnDataListChanged;
+        event Action<WarnDataDto, string> LocalWarnTriggered;
+        event Action<CloudTriggerArgDto> CloudTriggered;
+        event Action WarnResultDataChanged;
+        List<ResultDataDto> GetWarnResultDataList(WarnType warnType = WarnType.Security);
+        Task<List<WarnDataDto>> GetWarnDataListAsync(WarnType warnType = WarnType.Security);
+        Task<List<SecurityDto>> GetWarnSecurityList();
+        Task<ImageType> GetBellStatus(bool fromTitleBar = true, SecurityDto security = null);
+        SecurityDto GetWarnSecurity(WarnType warnType);
+        int GetAvaliableCount();
+        SecurityDto GetLastSetGlobalSecurity();
+        Dictionary<WarnMode, bool> GetLastWarnModelMap();
+        Task<ResultInfo> AddNewWarn(WarnDataDto warnData, ImageType type = ImageType.None);
+        Task<ResultInfo<List<AddWarnResultDto>>> AddNewWarnList(List<WarnDataDto> warnDataList);
+        Task<ResultInfo> DeleteWarnData(WarnDataDto warnData, bool needPersistSave = true);
+        Task<ResultInfo> DeleteWarnDataList(List<WarnDataDto> warnDataList);
+        Task<ResultInfo> UpdateWarnData(WarnDataDto warnData);
+        void SetWarnSecurity(SecurityDto security);
+        void HandleCloudWarnDataTriggered(CloudTriggerArgDto arg);
+        void SaveResultDataListToJson();
+        bool IsOverCountLimit(int addCount = 1);
+        ImageType GetBellStatusSync(bool fromTitleBar = true, SecurityDto security = null);
+        void ShowWarnWindow(OpenWarnWindowArg arg);
+    }
+
+    /// <summary>A block (a user's list of securities) as it travels between the processes.</summary>
+    public partial class BlockDto
+    {
+        public int Id { get; set; }
+        public string Name { get; set; }
+    }
+
+    public partial class BlockStockSubItemDto
+    {
+        public int Id { get; set; }
+        public string Name { get; set; }
+    }
+
+    /// <summary>Turns models into the records that travel between the processes, and back.</summary>
+    public static partial class DtoExtension
+    {
+        /// <summary>Called as a plain static by some files; the extension is Ths.Sdk.SecurityDtoExtension.ToDto.</summary>
+        public static SecurityDto ToDto(Security security) => Ths.Sdk.SecurityDtoExtension.ToDto(security);
+
+        public static Security ToModel(this SecurityDto dto) => dto == null ? null : new Security(dto.Market, dto.Code);
+
+        public static BlockDto ToDto(this Block block) => block == null ? null : new BlockDto { Id = block.id, Name = block.name };
+
+        public static Block ToModel(this BlockDto dto) => dto == null ? null : new Block(dto.Id, dto.Name);
+
+        public static BlockStockSubItem ToModel(this BlockStockSubItemDto dto) =>
+            dto == null ? null : new BlockStockSubItem { id = dto.Id, name = dto.Name };
+    }
+
+    public partial interface IConsoleEventService
+    {
+        /// <summary>Opens the user's service centre.</summary>
+        event Action OpenUserCenter;
+        /// <summary>Opens the Level-2 purchase page.</summary>
+        event Action OpenLevel2Html;
+        /// <summary>The user changes account: the client restarts to the login box.</summary>
+        event Action ChangeAccout;
+        void InvokeChangeAccout();
+        void InvokeOpenUserCenter();
     }
 }

@@ -1,7 +1,15 @@
-// Stand-in for the platform SDK (namespace Hevo.Util.IPC): the channel between the data process
-// and the window processes. The platform uses shared memory between processes; this stand-in
-// connects the two ends inside one process, which is enough for the module's calls and tests.
-// Not the platform's code: only the members the module calls.
+// Stand-in for the platform SDK, namespace Hevo.Util.IPC. Not the platform's code: only the members the
+// module calls. What the parts of this file stand in for:
+//   Stand-in for the platform SDK (namespace Hevo.Util.IPC): the channel between the data process
+//   and the window processes. The platform uses shared memory between processes; this stand-in
+//   connects the two ends inside one process, which is enough for the module's calls and tests.
+//   Not the platform's code: only the members the module calls.
+//   Stand-in for the platform SDK (namespaces Hevo.Util.IPC and Hevo.Util): the requests of the
+//   channel between a window process and the data process, and the helpers the service handlers
+//   and the trade bridge call. Both ends of the channel meet inside one process. Not the
+//   platform's code: only the members the module calls.
+using Hevo.Interface;
+
 namespace Hevo.Util.IPC
 {
     /// <summary>What the data process hands a window process on its command line.</summary>
@@ -76,5 +84,39 @@ namespace Hevo.Util.IPC
             await handler(msg);
             return true;
         }
+    }
+
+    /// <summary>The kinds of traffic on the channel.</summary>
+    public enum IPCDataType
+    {
+        Custom,
+        Json,
+        Local,
+        NamedPipes,
+        RequestQuoteV2,
+        RequestQuoteV3,
+        StockLinkSnapshotRequest,
+        SubscribeQuoteV2,
+        SubscribeQuoteV3,
+        TradeEntry,
+        UnSubscribeQuote,
+    }
+
+    public partial class IPCMessageDispatcher
+    {
+        /// <summary>The id of the last request sent from this process.</summary>
+        public static long RequestID;
+    }
+
+    public partial class SharedMemoryIPCChannel
+    {
+        /// <summary>
+        /// The data process's answer to a request: by default the stand-in's data side
+        /// (<see cref="Ths.Sdk.DataSideServices.AnswerQuoteRequest"/>).
+        /// </summary>
+        public static Func<IPCDataRequest, Task<IPCDataResponse>> RequestHandler { get; set; } = Ths.Sdk.DataSideServices.AnswerQuoteRequest;
+
+        /// <summary>Sends <paramref name="request"/> to the data process and returns its answer.</summary>
+        public static Task<IPCDataResponse> IPCRequestAsync(IPCDataRequest request) => RequestHandler(request);
     }
 }

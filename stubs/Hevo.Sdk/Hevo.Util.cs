@@ -1,7 +1,82 @@
-// Stand-in for the platform SDK (namespace Hevo.Util): logging, exception hooks, process
-// watching and a debouncer. Not the platform's code: only the members the module calls.
+// Stand-in for the platform SDK, namespace Hevo.Util. Not the platform's code: only the members the
+// module calls. What the parts of this file stand in for:
+//   Stand-in for the platform SDK (namespace Hevo.Util): logging, exception hooks, process
+//   watching and a debouncer. Not the platform's code: only the members the module calls.
+//   Stand-in for the platform SDK (namespaces Hevo.Core, Hevo.Core.Auth.V1, Hevo.Interface,
+//   Hevo.Util, Ths.Sdk, Flight.API): what the window root, its replay bar and ranking window call of
+//   blocks, markets, rights, results, text helpers, the event bus, the statistics client and the
+//   trade side. Not the platform's code: only the members the module calls.
+//   Stand-in for the platform SDK (namespaces Hevo.Interface, Ths.Sdk, Hevo.Util): what the market
+//   pages take from them - the security-list interface, where a chosen security came from, the
+//   quote requests (which the stand-in answers with empty replies: it has no quote server), the
+//   configured addresses (none: the stand-in names no URL) and the JSON helper. Not the
+//   platform's code: only the members the module calls.
+//   Stand-in for the platform SDK (namespaces Hevo.Sdk, Ths.Sdk, Hevo.Interface, Hevo.Core.Auth.V1,
+//   Hevo.Core.Operations, Hevo.Util, Hevo.BusinessModule, Hevo.Sdk.MultiScreen, Flight.Base and
+//   Hevo.CompositeControl.WebIntegration): the sign-in (auth centre, login status, the users'
+//   history), the title bar's services, the window maker's declared widgets and the embedded
+//   browser. Not the platform's code: only the members the module calls.
+//   Sign-in signs nobody in: the auth centre reaches no server, so a try fails ("not signed in").
+//   The Level-2 payment service answers "not paid": no days left, nothing offered or activated.
+//   The advertising client, the performance monitor and the browser (the platform's CefSharp)
+//   are not rebuilt: no ad, nothing reported, no page loaded. No address is opened or called.
+//   Stand-in for the platform SDK (namespace Hevo.Sdk): what the market pages take from it - the
+//   widget factory and the setting interfaces of its widgets, the security-list helper, the tab
+//   bar of blocks, the console commands, the page base and the enums they pass. Not the
+//   platform's code: the widgets are plain WPF borders that keep what is set on them (a security
+//   list lists nothing, a chart draws nothing, a browser loads nothing); only the members the
+//   module calls.
+//   Stand-in for the platform SDK (namespace Hevo.Util): the copy of a layout window into a new one
+//   for one DIY layout tab. Not the platform's code: only the member the module calls. The copy gets
+//   the owner's size and place and the tab's saved layout, and opens on the DIY page; what fills a
+//   window is the start's business.
+//   Stand-in for the platform SDK (namespaces Hevo.Util.IPC and Hevo.Util): the requests of the
+//   channel between a window process and the data process, and the helpers the service handlers
+//   and the trade bridge call. Both ends of the channel meet inside one process. Not the
+//   platform's code: only the members the module calls.
+//   Stand-in for the platform SDK (namespace Hevo.Util): the web request, the JSON reader and the
+//   code text helper as the quote-detail sub-pages call them. Not the platform's code: only the
+//   members the module calls. No request reaches a server: a request answers no text.
+//   Stand-in for the platform SDK (namespaces Ths.Sdk, Ths.Sdk.StockNameQuery, Flight.Base,
+//   Drawing.Abstraction.Interface, Hevo.Common, Hevo.Util, Hevo.Sdk.Internals, Hevo.Core.Protocols):
+//   page names, link kinds, the console's chart events, the user's layout settings, contract
+//   names, trading hours and the realtime request as the chart pages call them. Not the
+//   platform's code: only the members the module calls. Nothing reaches a server: a request is
+//   answered with an empty response, and no URL is known.
+//   Stand-in for the platform SDK (namespaces Ths.Sdk, Flight.BusinessModule, Hevo.Interface,
+//   Hevo.Interface.PaintGridInterface): what the option screens call of the option
+//   kinds, the main-contract list, the quote requests, the trade settings and a few helpers. Not
+//   the platform's code: only the members the module calls. Nothing reaches a server: a request
+//   is answered with an empty response, and a subscription receives no push.
 using System.Diagnostics;
 using System.Windows.Threading;
+using System.Runtime.InteropServices;
+using Flight.API;
+using Hevo.Core;
+using Hevo.Core.Protocols;
+using Hevo.Interface;
+using System.ComponentModel;
+using System.Net.Http;
+using System.Runtime.CompilerServices;
+using System.Security.Cryptography;
+using System.Text;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Media;
+using System.Windows.Media.Imaging;
+using System.Xml.Linq;
+using Hevo.Core.Auth.V1;
+using Hevo.Sdk;
+using Hevo.CompositeControl.WebIntegration;
+using Hevo.UI.Controls;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using Ths.Sdk;
+using Hevo.Core.Extension;
+using Hevo.Sdk.ModuleModel;
+using Flight.Base;
+using ISecuritySettable = Hevo.Interface.ISecuritySettable;
 
 namespace Hevo.Util
 {
@@ -114,29 +189,7 @@ namespace Hevo.Util
             }, TaskScheduler.Default);
         }
     }
-}
 
-namespace Hevo.Util.Logs
-{
-    public class LoggerModel
-    {
-        public string LogFilePath { get; set; }
-        public string LogFileName { get; set; } = "Log.txt";
-    }
-
-    public static class LogManager
-    {
-        public static LoggerModel CurrentLoggerModel { get; } = new LoggerModel();
-    }
-
-    public static class Logger
-    {
-        public static string ProcessPrefix { get; set; } = string.Empty;
-    }
-}
-
-namespace Hevo.Util
-{
     public enum FutureOperationType
     {
         网格交易,
@@ -200,10 +253,7 @@ namespace Hevo.Util
             return window;
         }
     }
-}
 
-namespace Hevo.Util
-{
     /// <summary>The application performance monitor.</summary>
     public static partial class APMImport
     {
@@ -211,4 +261,205 @@ namespace Hevo.Util
 
         public static void ApmStop() => Running = false;
     }
+
+    public partial class StringHelperClass
+    {
+        /// <summary>The enum value of the text (a name or a number), or the enum's default.</summary>
+        public static T ToEnum<T>(string text) where T : struct, Enum => Enum.TryParse(text, out T value) ? value : default;
+
+        public static long ToLongDef(string text, long defaultValue) => long.TryParse(text, out var value) ? value : defaultValue;
+    }
+
+    public static partial class DateTimeStampExtension
+    {
+        /// <summary>The Unix time stamp (seconds) of the local time.</summary>
+        public static long DateTimeToUnixTimeStamp(this DateTime time) => new DateTimeOffset(time).ToUnixTimeSeconds();
+    }
+
+    public static partial class IntPtrTextExtension
+    {
+        /// <summary>The text at the pointer (a null-terminated ANSI string).</summary>
+        public static string IntptrToStr(this IntPtr pointer) => pointer == IntPtr.Zero ? string.Empty : Marshal.PtrToStringAnsi(pointer);
+    }
+
+    public static partial class QuoteExceptionExtension
+    {
+        public static void AddQuoteExceptionAndLocal(this Exception ex, string where) => APMLogger.AddQuoteExceptionAndLocal(ex, where);
+    }
+
+    /// <summary>Writes and reads JSON text.</summary>
+    public partial class JsonParser
+    {
+
+        public string Serialize(object value) => Newtonsoft.Json.JsonConvert.SerializeObject(value);
+    }
+
+    public static partial class APMLogger
+    {
+    }
+
+    /// <summary>The steps of a sign-in, for the performance monitor; here they go to the quote log.</summary>
+    public partial class APMQuoteLogin
+    {
+        public static void MarkLoginStep(QuoteLoginStep step, string a, string b, string c) => LogHelper.Quote.LogInfo("login step " + step);
+
+        public static void QuoteLoginFailed(string userName, string stage, string code, string message, string ip) =>
+            LogHelper.Quote.LogWarn($"login failed at {stage}: {code} {message}");
+
+        public static void QuoteLoginSuccess(string userId, string userName, string account) => LogHelper.Quote.LogInfo("login succeeded");
+    }
+
+    public static partial class APMImport
+    {
+        /// <summary>Who the performance monitor reports for; the stand-in reports nothing.</summary>
+        public static void APMInit(string userId, string userName, string account) { }
+    }
+
+    /// <summary>Web requests. The stand-in reaches no server (the module's addresses are the maker's): no answer.</summary>
+    public partial class HttpHelper
+    {
+        public static Task<string> HttpGetStringAsync(string url, string contentType, int timeout, object cookies = null, object proxy = null, Dictionary<string, string> headers = null) =>
+            Task.FromResult<string>(null);
+
+        public static Task<byte[]> HttpByteArrayAsync(string url, int timeout) => Task.FromResult<byte[]>(null);
+    }
+
+    public partial class OperationConfig
+    {
+        public string Value { get; set; }
+    }
+
+    public partial class OperationManager
+    {
+        public Task<OperationConfig> GetOperationConfig(FutureOperationType type) => Task.FromResult(GetOperationConfigSync(type));
+    }
+
+    public static partial class MultiScreenWindowMaker
+    {
+        /// <summary>Set when the user ends the client on purpose (not a crash).</summary>
+        public static bool IsExitManually { get; set; }
+
+        /// <summary>Starts the product again and ends this one.</summary>
+        public static Task RestartAsync()
+        {
+            IsExitManually = true;
+            Hevo.Sdk.Helpers.NotifyRestart(false);
+            return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// Makes the widgets that the product's settings declare for a window (role and type
+        /// name; the type's constructor takes the window) and puts each in its place: Title is
+        /// the caption bar's title, Main the window's main widget (its content). A widget that
+        /// cannot be made is logged and left out.
+        /// </summary>
+        private static void LoadDeclaredWidgets(Hevo.Sdk.LayoutWindow window)
+        {
+            foreach (var (role, typeName) in ProductInfo.Current.GetDeclaredWidgets())
+            {
+                try
+                {
+                    var widget = Activator.CreateInstance(Type.GetType(typeName, true), window);
+                    switch (role)
+                    {
+                        case "Title":
+                            window.CaptionBar.Title.Content = widget;
+                            break;
+                        case "Main":
+                            window.MainWidget = (Hevo.Sdk.ProductWidget)widget;
+                            window.Content = widget;
+                            break;
+                        default:
+                            LogHelper.Quote.LogWarn($"widget {typeName}: no place for role {role}");
+                            break;
+                    }
+                }
+                catch (Exception ex)
+                {
+                    LogHelper.Quote.LogError($"widget {typeName} ({role}) not made: {ex}");
+                }
+            }
+        }
+    }
+
+    public partial class OperationConfig
+    {
+    }
+
+    public partial class OperationManager
+    {
+    }
+
+    public static partial class MultiScreenWindowMaker
+    {
+        /// <summary>A new window for the layout tab of the name; not yet shown.</summary>
+        public static LayoutWindow CloneWindow(LayoutWindow owner, string layoutName)
+        {
+            // The owner's DIY tabs are saved first, so that the copy gets the tab as it is now.
+            ConsoleCommands.MSSaveInSingleWindow.Command.Execute(null, owner);
+            string json = owner.LayoutConfigInstance.GetLayoutJson(layoutName);
+            var window = MakeViceWindow(Guid.NewGuid().ToString("N"));
+            window.LayoutConfigInstance.SaveDiyLayoutInfo(new List<DiyLayoutModel> { new DiyLayoutModel { Name = layoutName, IsTemplate = string.IsNullOrEmpty(json) } });
+            window.LayoutConfigInstance.SaveLayoutJson(layoutName, json);
+            window.WindowConfig.SetSelectedTitle(PageNames.GetPageIndex(PageNames.FuturesDiyPage));
+            window.Title = layoutName;
+            window.Left = owner.Left;
+            window.Top = owner.Top;
+            window.Width = owner.ActualWidth > 0 ? owner.ActualWidth : owner.Width;
+            window.Height = owner.ActualHeight > 0 ? owner.ActualHeight : owner.Height;
+            window.MainWidget?.GotoPage(PageNames.FuturesDiyPage);
+            return window;
+        }
+    }
+
+    /// <summary>The options of the settings' JSON.</summary>
+    public partial class JsonParser
+    {
+        public static JsonParser Instanse { get; } = new JsonParser();
+
+        public System.Text.Json.JsonSerializerOptions DeserializerOptions { get; } = new System.Text.Json.JsonSerializerOptions { PropertyNameCaseInsensitive = true };
+    }
+
+    /// <summary>The screen's settings.</summary>
+    public partial class OS
+    {
+        /// <summary>The display scale; 1 until the platform measures it.</summary>
+        public static double dpi_scale { get; set; } = 1;
+    }
+
+    /// <summary>
+    /// The platform's cipher for the files that the trade client asks to be written. Not rebuilt:
+    /// the stand-in leaves the output as it is given (zeros).
+    /// </summary>
+    public partial class Packet_Des
+    {
+        public void do_des(string text, ref byte[] output, int length, string password) { }
+    }
+
+    public partial class HttpHelper
+    {
+        /// <summary>The text at the address; no server is reached, so there is none.</summary>
+        public static Task<string> HttpGetStringAsync(string url, string contentType, int timeout = 0) => Task.FromResult<string>(null);
+    }
+
+    public partial class JsonParser
+    {
+
+        /// <summary>The object that the JSON text holds.</summary>
+        public T DeserializeToStr<T>(string json) => Newtonsoft.Json.JsonConvert.DeserializeObject<T>(json);
+    }
+
+    public partial class StringHelperClass
+    {
+        /// <summary>The kind of a futures code: its letters before the contract month.</summary>
+        public static string GetTypeStr(string code) => new string((code ?? string.Empty).TakeWhile(char.IsLetter).ToArray());
+    }
+
+    /// <summary>The platform's links by kind. The stand-in knows no link, so each is empty.</summary>
+    public partial class HttpManager
+    {
+        public static string GetReplaceUrl(Ths.Sdk.UrlType type) => string.Empty;
+    }
+
+    
 }

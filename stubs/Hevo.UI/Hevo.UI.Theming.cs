@@ -1,9 +1,58 @@
-// Stand-in for the platform SDK (namespace Hevo.UI.Theming): the theme and language settings
-// and the Win32 calls the module makes. Not the platform's code: only the members the module calls.
+// Stand-in for the platform SDK, namespace Hevo.UI.Theming. Not the platform's code: only the members the
+// module calls. What the parts of this file stand in for:
+//   Stand-in for the platform SDK (namespaces Hevo.UI, Hevo.UI.Controls, Hevo.UI.Theming): the
+//   theme's brushes, pens, font sizes and texts as the chart pages read them, the resource-key
+//   helpers of controls, the window helpers and the ini-file call. Not the platform's code: plain
+//   WPF lookups of the application's resources; only the members the module calls.
+//   Stand-in for the platform SDK (namespaces Hevo.UI, Hevo.UI.Controls, Hevo.UI.Theming): the
+//   grid and panel helpers, buttons, caption buttons and icon options that the login box and the
+//   title bar use, and the embedded browser of the older kind. The browser is the platform's
+//   CefSharp, not rebuilt here: a plain control that holds its address and loads nothing. Not the
+//   platform's code: only the members the module calls.
+//   Stand-in for the platform SDK (namespace Hevo.UI.Theming): the theme and language settings
+//   and the Win32 calls the module makes. Not the platform's code: only the members the module calls.
+//   Stand-in for the platform SDK (namespace Hevo.UI.Theming): the Win32 calls with which the DIY
+//   page finds the window under the cursor. Not the platform's code: the Win32 functions themselves.
+//   Stand-in for the platform SDK (namespaces Hevo.UI.Theming and Hevo.UI.Controls.CopyData): the
+//   Win32 calls that embed another program's window and exchange WM_COPYDATA messages with it.
+//   Not the platform's code: only the members the module calls.
 using System.Runtime.InteropServices;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Documents;
+using System.Windows.Input;
+using System.Windows.Media;
+using System.Windows.Data;
 
 namespace Hevo.UI.Theming
 {
+    public static partial class WinApi
+    {
+        [DllImport("kernel32.dll", CharSet = CharSet.Unicode)]
+        public static extern bool WritePrivateProfileString(string section, string key, string value, string filePath);
+    }
+
+    public partial class WinApi
+    {
+        public enum ShowWindowCommands
+        {
+            Show = 5,
+        }
+
+        /// <summary>The last file or address that <see cref="ShellExecute"/> was asked to open.</summary>
+        public static string LastShellExecuteFile { get; private set; }
+
+        /// <summary>
+        /// Asks the shell to open a file or address. The stand-in opens nothing (the module's
+        /// addresses are the maker's servers): it keeps the request and answers a null handle.
+        /// </summary>
+        public static IntPtr ShellExecute(IntPtr hwnd, string operation, string file, string parameters, string directory, int showCommand)
+        {
+            LastShellExecuteFile = file;
+            return IntPtr.Zero;
+        }
+    }
+
     public static class ThemeConfigKeys
     {
         public const string ThemeName = "ThemeName";
@@ -52,5 +101,63 @@ namespace Hevo.UI.Theming
 
         [DllImport("kernel32.dll")]
         public static extern bool TerminateProcess(IntPtr process, uint exitCode);
+    }
+
+    public static partial class WinApi
+    {
+        [StructLayout(LayoutKind.Sequential)]
+        public struct POINT
+        {
+            public int x;
+            public int y;
+        }
+
+        [DllImport("user32.dll")]
+        public static extern bool GetCursorPos(ref POINT point);
+
+        [DllImport("user32.dll")]
+        public static extern IntPtr WindowFromPoint(POINT point);
+    }
+
+    public partial class WinApi
+    {
+        [DllImport("user32.dll")]
+        public static extern bool IsWindow(IntPtr hWnd);
+
+        [DllImport("user32.dll")]
+        public static extern int GetWindowLong(IntPtr hWnd, int index);
+
+        [DllImport("user32.dll")]
+        public static extern int SetWindowLong(IntPtr hWnd, int index, int value);
+
+        [DllImport("user32.dll")]
+        public static extern IntPtr SetParent(IntPtr child, IntPtr newParent);
+
+        [DllImport("user32.dll")]
+        public static extern bool ShowWindow(IntPtr hWnd, int cmdShow);
+
+        [DllImport("user32.dll")]
+        public static extern int SendMessageTimeoutA(int hWnd, int msg, int wParam, int lParam, int flags, int timeout, ref int result);
+
+        [DllImport("user32.dll", CharSet = CharSet.Unicode)]
+        private static extern IntPtr SendMessage(IntPtr hWnd, int msg, IntPtr wParam, ref Hevo.UI.Controls.CopyData.COPYDATASTRUCT data);
+
+        /// <summary>Sends <paramref name="text"/> (as ANSI bytes) from one window to another with WM_COPYDATA.</summary>
+        public static void SendCopyData(IntPtr from, IntPtr to, string text)
+        {
+            var bytes = System.Text.Encoding.Default.GetBytes(text ?? string.Empty);
+            var buffer = Marshal.AllocHGlobal(bytes.Length + 1);
+            try
+            {
+                Marshal.Copy(bytes, 0, buffer, bytes.Length);
+                Marshal.WriteByte(buffer, bytes.Length, 0);
+                var data = new Hevo.UI.Controls.CopyData.COPYDATASTRUCT { dwData = IntPtr.Zero, cbData = bytes.Length + 1, lpData = buffer };
+                SendMessage(to, 0x004A, from, ref data);
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(buffer);
+            }
+        }
     }
 }

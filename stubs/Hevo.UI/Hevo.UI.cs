@@ -1,6 +1,38 @@
-// Stand-in for the platform SDK (namespace Hevo.UI): theme resource keys and the resource
-// manager. Not the platform's code: only the members the module calls.
+// Stand-in for the platform SDK, namespace Hevo.UI. Not the platform's code: only the members the
+// module calls. What the parts of this file stand in for:
+//   Stand-in for the platform SDK (namespace Hevo.UI): theme resource keys and the resource
+//   manager. Not the platform's code: only the members the module calls.
+//   Stand-in for the platform SDK (namespaces Hevo.UI, Hevo.UI.Controls, Hevo.UI.Theming): the
+//   theme's brushes, pens, font sizes and texts as the chart pages read them, the resource-key
+//   helpers of controls, the window helpers and the ini-file call. Not the platform's code: plain
+//   WPF lookups of the application's resources; only the members the module calls.
+//   Stand-in for the platform SDK (namespaces Hevo.UI, Hevo.UI.Controls, Hevo.UI.Theming): the
+//   grid and panel helpers, buttons, caption buttons and icon options that the login box and the
+//   title bar use, and the embedded browser of the older kind. The browser is the platform's
+//   CefSharp, not rebuilt here: a plain control that holds its address and loads nothing. Not the
+//   platform's code: only the members the module calls.
+//   Stand-in for the platform SDK (namespaces Hevo.UI.Controls, Hevo.UI): the splitter and
+//   tab-control members, the embedded browser, the panel and resource-key helpers and the theme's
+//   cell style and font size that the quote-detail sub-pages use. Not the platform's code: plain WPF
+//   controls with only the members the module calls. The browser is not rebuilt: it keeps the
+//   address it is given and loads nothing.
+//   Stand-in for the platform SDK (namespace Hevo.UI): the theme's brushes, font sizes and texts as
+//   the favourites and DIY pages read them. Not the platform's code: plain lookups of the
+//   application's resources; only the members the module calls.
+//   Stand-in for the platform SDK (namespaces Hevo.UI, Hevo.UI.Controls): what the option screens
+//   call of the theme's font sizes, the icon's geometry, the OK button and the dialog window. Plain WPF; not the platform's code: only the members the module calls.
+//   Stand-in for the platform SDK (namespaces Hevo.UI, Hevo.UI.Controls): what the window root, its
+//   replay bar, ranking window and index settings call of the theme's keys, icons, buttons, dialogs
+//   and windows. Plain WPF; not the platform's code: only the members the module calls.
 using System.Windows;
+using System.Runtime.InteropServices;
+using System.Windows.Controls;
+using System.Windows.Documents;
+using System.Windows.Input;
+using System.Windows.Media;
+using System.Windows.Data;
+using System.Globalization;
+using Hevo.UI.StandardWindows;
 
 namespace Hevo.UI
 {
@@ -85,5 +117,135 @@ namespace Hevo.UI
             FontSize = fontSize;
             FontWeight = fontWeight;
         }
+    }
+
+    /// <summary>The current theme: its resources looked up by key in the application's resources.</summary>
+    public partial class Theme
+    {
+        public static ThemeBrushes Brushes { get; } = new ThemeBrushes();
+        public static ThemeSolidColorBrushes SolidColorBrushes { get; } = new ThemeSolidColorBrushes();
+        public static ThemePens Pens { get; } = new ThemePens();
+        public static ThemeFonts Fonts { get; } = new ThemeFonts();
+        public static ThemeLanguages Languages { get; } = new ThemeLanguages();
+
+        internal static object Find(string key) => key == null ? null : Application.Current?.TryFindResource(key);
+    }
+
+    /// <summary>The theme's brushes; a key the resources lack gives the system's window-text brush.</summary>
+    public partial class ThemeBrushes
+    {
+        public Brush this[string key] => Theme.Find(key) as Brush ?? SystemColors.WindowTextBrush;
+    }
+
+    public partial class ThemeSolidColorBrushes
+    {
+        public SolidColorBrush this[string key] => Theme.Find(key) as SolidColorBrush ?? SystemColors.WindowTextBrush;
+
+        /// <summary>A copy of the key's brush at the given opacity.</summary>
+        public Brush MakeOpacityBrush(string key, double opacity)
+        {
+            var brush = Theme.Brushes[key]?.Clone();
+            if (brush != null)
+                brush.Opacity = opacity;
+            return brush;
+        }
+    }
+
+    public partial class ThemePens
+    {
+        /// <summary>A one-pixel pen of the key's brush.</summary>
+        public Pen MakePen(string key)
+        {
+            var brush = Theme.Brushes[key];
+            return brush == null ? null : new Pen(brush, 1);
+        }
+    }
+
+    /// <summary>The theme's font sizes; a key the resources lack gives the system's message font size.</summary>
+    public partial class ThemeFonts
+    {
+        public double this[string key] => Theme.Find(key) is double size ? size : SystemFonts.MessageFontSize;
+    }
+
+    /// <summary>The texts of the current language. The stand-in has one language, the module's own texts.</summary>
+    public partial class ThemeLanguages
+    {
+        public string GetCurrentLanguageText(string text, bool isKey) => text;
+    }
+
+    public partial class ThemeSolidColorBrushes
+    {
+        /// <summary>A frozen brush of the colour.</summary>
+        public SolidColorBrush CreateFrozenSolidColorBrush(Color color)
+        {
+            var brush = new SolidColorBrush(color);
+            brush.Freeze();
+            return brush;
+        }
+
+        /// <summary>
+        /// The key of the key's brush at the opacity: the brush is added to the application's
+        /// resources under that key the first time (when the resources hold the key's brush).
+        /// </summary>
+        public string MakeOpacityBrushKey(string key, double opacity)
+        {
+            var opacityKey = $"{key}@{opacity}";
+            var resources = Application.Current?.Resources;
+            if (resources != null && !resources.Contains(opacityKey) && MakeOpacityBrush(key, opacity) is Brush brush)
+                resources[opacityKey] = brush;
+            return opacityKey;
+        }
+    }
+
+    public partial class Theme
+    {
+        /// <summary>A new copy of the theme's style of a grid cell; the stand-in's theme has no such style, so a plain one.</summary>
+        public static Style MakeCellStyleCopy() => new Style(typeof(DataGridCell));
+    }
+
+    public partial class ThemeFonts
+    {
+        /// <summary>The theme's normal font size.</summary>
+        public double Normal => this[FontKeys.Normal];
+    }
+
+    /// <summary>The current theme: its resources looked up by key in the application's resources.</summary>
+    public partial class Theme
+    {
+    }
+
+    /// <summary>The theme's brushes; a key the resources lack gives null.</summary>
+    public partial class ThemeBrushes
+    {
+    }
+
+    public partial class ThemeSolidColorBrushes
+    {
+    }
+
+    /// <summary>The theme's font sizes; a key the resources lack gives the system's message font size.</summary>
+    public partial class ThemeFonts
+    {
+    }
+
+    /// <summary>The texts of the current language. The stand-in has one language, the module's own texts.</summary>
+    public partial class ThemeLanguages
+    {
+    }
+
+    public partial class ThemeFonts
+    {
+        public double Small => this[FontKeys.Small];
+        public double Smaller => this[FontKeys.Smaller];
+
+        /// <summary>The text laid out in the given brush and size, to measure it.</summary>
+        public FormattedText MakeFormattedText(string text, Brush brush, double size) =>
+            new FormattedText(text ?? string.Empty, CultureInfo.CurrentCulture, FlowDirection.LeftToRight, new Typeface(SystemFonts.MessageFontFamily.Source), size, brush, 1.0);
+    }
+
+    /// <summary>The opacities that the theme makes brushes at (see MakeOpacityBrushKey).</summary>
+    public partial class OpacityKeys
+    {
+        public const double Opacity7 = 0.7;
     }
 }
