@@ -1,6 +1,7 @@
 // Platform types that the files of different versions of this module import from different
 // namespaces of the platform: each lives in one namespace of the stand-in, and every file
-// reaches it by its plain name through these aliases.
+// reaches it by its plain name through these aliases (the last line: extension methods that
+// files call without importing their namespace).
 global using HotkeyEnum = Flight.Base.HotkeyEnum;
 global using Widget = Hevo.Sdk.ModuleModel.Widget;
 global using WidgetKeys = Hevo.Sdk.ModuleModel.WidgetKeys;
