@@ -1,15 +1,7 @@
-// Stand-in for the platform SDK, namespace Flight.API. Not the platform's code: only the members the
-// module calls. What the parts of this file stand in for:
-//   Stand-in for the platform SDK (namespace Flight.API): the futures-trade module's API, the
-//   messages between the quote side and the trade side, and the trade records those messages
-//   carry. Not the platform's code: only the members the module calls.
-//   Stand-in for the platform SDK (namespaces Hevo.Core, Hevo.Core.Auth.V1, Hevo.Interface,
-//   Hevo.Util, Ths.Sdk, Flight.API): what the window root, its replay bar and ranking window call of
-//   blocks, markets, rights, results, text helpers, the event bus, the statistics client and the
-//   trade side. Not the platform's code: only the members the module calls.
-using System.Runtime.InteropServices;
-using Hevo.Core;
-
+// Stand-in for the platform SDK, namespace Flight.API: the futures-trade module's API and the
+// messages and trade records between the quote side and the trade side. The trade module is not
+// rebuilt: messages sent to it are kept. Not the platform's code: only the members the module
+// calls, under the names it calls.
 namespace Flight.API
 {
     public enum MsgType

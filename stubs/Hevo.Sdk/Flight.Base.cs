@@ -1,54 +1,6 @@
-// Stand-in for the platform SDK, namespace Flight.Base. Not the platform's code: only the members the
-// module calls. What the parts of this file stand in for:
-//   Stand-in for the platform SDK (namespace Flight.Base): the chart settings model. Not the
-//   platform's code: only the members the module calls.
-//   Stand-in for the platform SDK (namespaces Flight.Base, Hevo.Cbas and Hevo.Interface.Rpc): the
-//   product classes of contracts, the block-change event, the statistics action the competitor
-//   survey sends, and the console's warning-line event. Not the platform's code: only the members
-//   the module calls.
-//   Stand-in for the platform SDK (namespaces Hevo.Interface, Ths.Sdk, Hevo.Util): what the market
-//   pages take from them - the security-list interface, where a chosen security came from, the
-//   quote requests (which the stand-in answers with empty replies: it has no quote server), the
-//   configured addresses (none: the stand-in names no URL) and the JSON helper. Not the
-//   platform's code: only the members the module calls.
-//   Stand-in for the platform SDK (namespaces Hevo.Sdk, Ths.Sdk, Hevo.Interface, Hevo.Core.Auth.V1,
-//   Hevo.Core.Operations, Hevo.Util, Hevo.BusinessModule, Hevo.Sdk.MultiScreen, Flight.Base and
-//   Hevo.CompositeControl.WebIntegration): the sign-in (auth centre, login status, the users'
-//   history), the title bar's services, the window maker's declared widgets and the embedded
-//   browser. Not the platform's code: only the members the module calls.
-//   Sign-in signs nobody in: the auth centre reaches no server, so a try fails ("not signed in").
-//   The Level-2 payment service answers "not paid": no days left, nothing offered or activated.
-//   The advertising client, the performance monitor and the browser (the platform's CefSharp)
-//   are not rebuilt: no ad, nothing reported, no page loaded. No address is opened or called.
-//   Stand-in for the platform SDK (namespaces Ths.Sdk, Ths.Sdk.StockNameQuery, Flight.Base,
-//   Drawing.Abstraction.Interface, Hevo.Common, Hevo.Util, Hevo.Sdk.Internals, Hevo.Core.Protocols):
-//   page names, link kinds, the console's chart events, the user's layout settings, contract
-//   names, trading hours and the realtime request as the chart pages call them. Not the
-//   platform's code: only the members the module calls. Nothing reaches a server: a request is
-//   answered with an empty response, and no URL is known.
-using Hevo.Core;
-using Hevo.Core.Protocols;
-using Hevo.Interface;
-using System.ComponentModel;
-using System.Net.Http;
-using System.Runtime.CompilerServices;
-using System.Security.Cryptography;
-using System.Text;
-using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Input;
-using System.Windows.Media;
-using System.Windows.Media.Imaging;
-using System.Xml.Linq;
-using Hevo.Core.Auth.V1;
-using Hevo.Sdk;
-using Hevo.CompositeControl.WebIntegration;
-using Hevo.UI.Controls;
-using Hevo.Util;
-using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
-using Ths.Sdk;
-
+// Stand-in for the platform SDK, namespace Flight.Base: the chart settings model, hot keys,
+// product classes and function settings. Not the platform's code: only the members the module
+// calls, under the names it calls.
 namespace Flight.Base
 {
     public class ChartLinkageConfig

@@ -1,42 +1,10 @@
-// Stand-in for the platform SDK, namespace Hevo.BusinessModule. Not the platform's code: only the members the
-// module calls. What the parts of this file stand in for:
-//   Stand-in for the platform SDK (namespace Hevo.BusinessModule): the Level-2 payment service and
-//   the statistics helpers. The payment service is the platform's billing: this stand-in answers
-//   "not paid, not activated" and reaches no server; only a test's own call may set otherwise.
-//   Not the platform's code: only the members the module calls.
-//   Stand-in for the platform SDK (namespace Hevo.BusinessModule): the tab maker of the bottom panels
-//   and the quote page's chart-tab memory under the name the quote sub-page calls it by. Not the
-//   platform's code: only the members the module calls.
-//   Stand-in for the platform SDK (namespaces Hevo.Sdk, Ths.Sdk, Hevo.Interface, Hevo.Core.Auth.V1,
-//   Hevo.Core.Operations, Hevo.Util, Hevo.BusinessModule, Hevo.Sdk.MultiScreen, Flight.Base and
-//   Hevo.CompositeControl.WebIntegration): the sign-in (auth centre, login status, the users'
-//   history), the title bar's services, the window maker's declared widgets and the embedded
-//   browser. Not the platform's code: only the members the module calls.
-//   Sign-in signs nobody in: the auth centre reaches no server, so a try fails ("not signed in").
-//   The Level-2 payment service answers "not paid": no days left, nothing offered or activated.
-//   The advertising client, the performance monitor and the browser (the platform's CefSharp)
-//   are not rebuilt: no ad, nothing reported, no page loaded. No address is opened or called.
+// Stand-in for the platform SDK, namespace Hevo.BusinessModule: the Level-2 payment service
+// (billing, not rebuilt: it answers "not paid"; only a test may set otherwise), the statistics
+// helpers and the quote-page instance settings. Not the platform's code: only the members the
+// module calls, under the names it calls.
 using System.Windows.Controls;
 using Hevo.Sdk.ModuleModel;
-using System.ComponentModel;
-using System.Net.Http;
-using System.Runtime.CompilerServices;
-using System.Security.Cryptography;
-using System.Text;
 using System.Windows;
-using System.Windows.Input;
-using System.Windows.Media;
-using System.Windows.Media.Imaging;
-using System.Xml.Linq;
-using Hevo.Core;
-using Hevo.Core.Auth.V1;
-using Hevo.Sdk;
-using Hevo.CompositeControl.WebIntegration;
-using Hevo.UI.Controls;
-using Hevo.Util;
-using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
-using Ths.Sdk;
 
 namespace Hevo.BusinessModule
 {

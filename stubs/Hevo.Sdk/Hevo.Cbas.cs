@@ -1,14 +1,7 @@
-// Stand-in for the platform SDK, namespace Hevo.Cbas. Not the platform's code: only the members the
-// module calls. What the parts of this file stand in for:
-//   Stand-in for the platform SDK (namespace Hevo.Cbas): the usage-statistics client. The
-//   platform sends each user action to its statistics server; this stand-in keeps the current
-//   page path and drops the actions. Not the platform's code: only the members the module calls.
-//   Stand-in for the platform SDK (namespaces Flight.Base, Hevo.Cbas and Hevo.Interface.Rpc): the
-//   product classes of contracts, the block-change event, the statistics action the competitor
-//   survey sends, and the console's warning-line event. Not the platform's code: only the members
-//   the module calls.
+// Stand-in for the platform SDK, namespace Hevo.Cbas: the usage-statistics client: it keeps the
+// current page path and sends nothing. Not the platform's code: only the members the module calls,
+// under the names it calls.
 using Hevo.Sdk;
-using Ths.Sdk;
 
 namespace Hevo.Cbas
 {

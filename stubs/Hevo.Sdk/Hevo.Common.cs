@@ -1,20 +1,8 @@
-// Stand-in for the platform SDK, namespace Hevo.Common. Not the platform's code: only the members the
-// module calls. What the parts of this file stand in for:
-//   Stand-in for the platform SDK (namespace Hevo.Common): notifications and small array helpers.
-//   Not the platform's code: only the members the module calls.
-//   Stand-in for the platform SDK (namespace Hevo.Common): the window that adds securities to a
-//   list. Not the platform's code: the window (a code search over the quote server's securities) is
-//   NOT rebuilt and opens nothing.
-//   Stand-in for the platform SDK (namespaces Ths.Sdk, Ths.Sdk.StockNameQuery, Flight.Base,
-//   Drawing.Abstraction.Interface, Hevo.Common, Hevo.Util, Hevo.Sdk.Internals, Hevo.Core.Protocols):
-//   page names, link kinds, the console's chart events, the user's layout settings, contract
-//   names, trading hours and the realtime request as the chart pages call them. Not the
-//   platform's code: only the members the module calls. Nothing reaches a server: a request is
-//   answered with an empty response, and no URL is known.
+// Stand-in for the platform SDK, namespace Hevo.Common: notifications and small helpers. Not the
+// platform's code: only the members the module calls, under the names it calls.
 using System.Windows;
 using Hevo.Core;
 using Hevo.Sdk;
-using Hevo.Core.Protocols;
 
 namespace Hevo.Common
 {

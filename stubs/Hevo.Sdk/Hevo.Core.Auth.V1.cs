@@ -1,42 +1,7 @@
-// Stand-in for the platform SDK, namespace Hevo.Core.Auth.V1. Not the platform's code: only the members the
-// module calls. What the parts of this file stand in for:
-//   Stand-in for the platform SDK (namespace Hevo.Core.Auth.V1): the sign-in token. The auth
-//   centre's three answers (public key, session, passport) are JSON objects whose fields are read
-//   into these classes. Not the platform's code: only the members the module calls.
-//   Stand-in for the platform SDK (namespaces Hevo.Core, Hevo.Core.Auth.V1, Hevo.Interface,
-//   Hevo.Util, Ths.Sdk, Flight.API): what the window root, its replay bar and ranking window call of
-//   blocks, markets, rights, results, text helpers, the event bus, the statistics client and the
-//   trade side. Not the platform's code: only the members the module calls.
-//   Stand-in for the platform SDK (namespaces Hevo.Sdk, Ths.Sdk, Hevo.Interface, Hevo.Core.Auth.V1,
-//   Hevo.Core.Operations, Hevo.Util, Hevo.BusinessModule, Hevo.Sdk.MultiScreen, Flight.Base and
-//   Hevo.CompositeControl.WebIntegration): the sign-in (auth centre, login status, the users'
-//   history), the title bar's services, the window maker's declared widgets and the embedded
-//   browser. Not the platform's code: only the members the module calls.
-//   Sign-in signs nobody in: the auth centre reaches no server, so a try fails ("not signed in").
-//   The Level-2 payment service answers "not paid": no days left, nothing offered or activated.
-//   The advertising client, the performance monitor and the browser (the platform's CefSharp)
-//   are not rebuilt: no ad, nothing reported, no page loaded. No address is opened or called.
+// Stand-in for the platform SDK, namespace Hevo.Core.Auth.V1: the sign-in token, read from the
+// auth centre's answers. Not the platform's code: only the members the module calls, under the
+// names it calls.
 using Newtonsoft.Json;
-using System.Runtime.InteropServices;
-using Flight.API;
-using Hevo.Core;
-using System.ComponentModel;
-using System.Net.Http;
-using System.Runtime.CompilerServices;
-using System.Security.Cryptography;
-using System.Text;
-using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Input;
-using System.Windows.Media;
-using System.Windows.Media.Imaging;
-using System.Xml.Linq;
-using Hevo.Sdk;
-using Hevo.CompositeControl.WebIntegration;
-using Hevo.UI.Controls;
-using Hevo.Util;
-using Newtonsoft.Json.Linq;
-using Ths.Sdk;
 
 namespace Hevo.Core.Auth.V1
 {

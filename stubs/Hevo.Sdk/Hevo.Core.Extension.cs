@@ -1,27 +1,6 @@
-// Stand-in for the platform SDK, namespace Hevo.Core.Extension. Not the platform's code: only the members the
-// module calls. What the parts of this file stand in for:
-//   Stand-in for the platform SDK (namespaces Hevo.Core, Hevo.Core.Extension,
-//   Hevo.Core.TypeExtensions): markets and their kinds, chart periods, the tab button of the chart
-//   bars, quote fields and realtime replies, and the value helpers the chart pages call. Not the
-//   platform's code: only the members the module calls. The quote server is not rebuilt: a reply
-//   holds no data.
-//   Stand-in for the platform SDK (namespace Hevo.Sdk): the widgets, grids, settings and helpers that
-//   the quote-detail sub-pages call. Not the platform's code: only the members the module calls.
-//   The platform's widgets (grids, boards, news, charts) are not rebuilt: ModuleHost.CreateWidget
-//   makes a plain widget that keeps what the page sets through the widget interfaces and draws
-//   nothing. The web panels are not rebuilt either: they keep the address they are given and load
-//   nothing. The quote server is not reached: a reply holds no data.
-using System.Windows.Controls;
-using Hevo.Core.Protocols;
-using Hevo.Sdk;
-using System.Windows;
-using System.Windows.Controls.Primitives;
-using System.Windows.Media;
-using Drawing.Abstraction.Interface;
-using Hevo.Core;
-using Hevo.Interface;
-using Hevo.Sdk.ModuleModel;
-
+// Stand-in for the platform SDK, namespace Hevo.Core.Extension: extension methods on markets,
+// securities and enums. Not the platform's code: only the members the module calls, under the
+// names it calls.
 namespace Hevo.Core.Extension
 {
     public static partial class CoreExtension

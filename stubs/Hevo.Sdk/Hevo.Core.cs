@@ -1,75 +1,15 @@
-// Stand-in for the platform SDK, namespace Hevo.Core. Not the platform's code: only the members the
-// module calls. What the parts of this file stand in for:
-//   Stand-in for the platform SDK (namespace Hevo.Core): securities, the product's identity,
-//   language, the data centre's connection flags and the user's inner/outer status. Not the
-//   platform's code: only the members the module calls.
-//   Stand-in for the platform SDK (namespaces Hevo.Core, Hevo.Core.Extension,
-//   Hevo.Core.TypeExtensions): markets and their kinds, chart periods, the tab button of the chart
-//   bars, quote fields and realtime replies, and the value helpers the chart pages call. Not the
-//   platform's code: only the members the module calls. The quote server is not rebuilt: a reply
-//   holds no data.
-//   Stand-in for the platform SDK (namespaces Hevo.Core, Hevo.Core.Extension): blocks (lists of
-//   securities) and the names of the fixed ones, the user's block entries, the tags of the bars,
-//   quote fields, sort orders and the text blocks that the favourites pages and the sector
-//   columns use. Not the platform's code: only the members the module calls.
-//   Stand-in for the platform SDK (namespace Hevo.Core): blocks, markets, codes, quote fields,
-//   sort orders and periods as the market pages name them, and the small controls they take
-//   from this namespace. Not the platform's code: the identifiers carry no quote data (a block's
-//   id is only unique within the stand-in, its name is its member name); only the members the
-//   module calls.
-//   Stand-in for the platform SDK (namespaces Hevo.Core, Hevo.Core.Protocols): what the option
-//   screens call of markets and securities, the sort orders, the option watch's keys and the
-//   option helper (OptionCommon). Not the platform's code: only the members the module calls. The
-//   quote server is not rebuilt: the option helper holds no option kinds, contracts or prices, so
-//   its lookups answer empty.
-//   Stand-in for the platform SDK (namespace Hevo.Core): markets and their kinds, blocks (lists of
-//   securities), quote fields and replies, sort orders and the small helpers that the quote-detail
-//   sub-pages call. Not the platform's code: only the members the module calls. The quote server is
-//   not rebuilt: a reply holds no data, and a security belongs to no block the stand-in does not hold.
-//   Stand-in for the platform SDK (namespaces Hevo.Core, Hevo.Core.Auth.V1, Hevo.Interface,
-//   Hevo.Util, Ths.Sdk, Flight.API): what the window root, its replay bar and ranking window call of
-//   blocks, markets, rights, results, text helpers, the event bus, the statistics client and the
-//   trade side. Not the platform's code: only the members the module calls.
-//   Stand-in for the platform SDK (namespace Hevo.Core): markets, the quote layouts of the markets,
-//   the user's blocks (lists of securities) and the quote fields and replies. Not the platform's
-//   code: only the members the module calls. The quote server is not rebuilt: a reply read from the
-//   stand-in's responses holds no data.
-//   Stand-in for the platform SDK (namespaces Hevo.Sdk, Ths.Sdk, Hevo.Interface, Hevo.Core.Auth.V1,
-//   Hevo.Core.Operations, Hevo.Util, Hevo.BusinessModule, Hevo.Sdk.MultiScreen, Flight.Base and
-//   Hevo.CompositeControl.WebIntegration): the sign-in (auth centre, login status, the users'
-//   history), the title bar's services, the window maker's declared widgets and the embedded
-//   browser. Not the platform's code: only the members the module calls.
-//   Sign-in signs nobody in: the auth centre reaches no server, so a try fails ("not signed in").
-//   The Level-2 payment service answers "not paid": no days left, nothing offered or activated.
-//   The advertising client, the performance monitor and the browser (the platform's CefSharp)
-//   are not rebuilt: no ad, nothing reported, no page loaded. No address is opened or called.
+// Stand-in for the platform SDK, namespace Hevo.Core: securities, markets, blocks, quote fields
+// and replies, the product's identity, language, connection flags and small helpers. The quote
+// server is not rebuilt: replies read from the stand-in's empty responses hold no data. Not the
+// platform's code: only the members the module calls, under the names it calls.
 using System.Windows.Controls;
 using Hevo.Core.Protocols;
 using Hevo.Sdk;
 using System.Windows;
 using Hevo.Interface;
-using System.Windows.Controls.Primitives;
 using System.Globalization;
-using Hevo.Core.Extension;
 using Ths.Sdk;
-using System.Runtime.InteropServices;
-using Flight.API;
 using Hevo.Interface.Rpc;
-using System.ComponentModel;
-using System.Net.Http;
-using System.Runtime.CompilerServices;
-using System.Security.Cryptography;
-using System.Text;
-using System.Windows.Input;
-using System.Windows.Media;
-using System.Windows.Media.Imaging;
-using System.Xml.Linq;
-using Hevo.Core.Auth.V1;
-using Hevo.CompositeControl.WebIntegration;
-using Hevo.UI.Controls;
-using Hevo.Util;
-using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
 
 namespace Hevo.Core
 {

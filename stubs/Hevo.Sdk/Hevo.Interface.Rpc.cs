@@ -1,61 +1,11 @@
-// Stand-in for the platform SDK, namespace Hevo.Interface.Rpc. Not the platform's code: only the members the
-// module calls. What the parts of this file stand in for:
-//   Stand-in for the platform SDK (namespaces Flight.Base, Hevo.Cbas and Hevo.Interface.Rpc): the
-//   product classes of contracts, the block-change event, the statistics action the competitor
-//   survey sends, and the console's warning-line event. Not the platform's code: only the members
-//   the module calls.
-//   Stand-in for the platform SDK (namespaces Hevo.Interface, Ths.Sdk, Hevo.Util): what the market
-//   pages take from them - the security-list interface, where a chosen security came from, the
-//   quote requests (which the stand-in answers with empty replies: it has no quote server), the
-//   configured addresses (none: the stand-in names no URL) and the JSON helper. Not the
-//   platform's code: only the members the module calls.
-//   Stand-in for the platform SDK (namespaces Hevo.Interface, Hevo.Interface.Rpc, Ths.Sdk): the widget
-//   interfaces, the result of a security search, the alert bell's service and the records that
-//   travel between the processes and the console's quote-page events, as the quote-detail sub-pages
-//   use them. Not the platform's code:
-//   only the members the module calls.
-//   Stand-in for the platform SDK (namespace Hevo.Interface.Rpc): the interfaces of the services
-//   that the data process serves to the window processes, and the RPC event plumbing. Not the
-//   platform's code: only the members the module calls.
-//   Stand-in for the platform SDK (namespaces Hevo.Interface and Hevo.Interface.Rpc): the services
-//   that the data process serves to the window processes (trade accounts and callers, trade data,
-//   trade entry, price alerts, positions, market settings) with the records they carry, and the
-//   request of the quote channel. Not the platform's code: only the members the module calls.
-//   Stand-in for the platform SDK (namespaces Hevo.Sdk, Ths.Sdk, Hevo.Interface, Hevo.Core.Auth.V1,
-//   Hevo.Core.Operations, Hevo.Util, Hevo.BusinessModule, Hevo.Sdk.MultiScreen, Flight.Base and
-//   Hevo.CompositeControl.WebIntegration): the sign-in (auth centre, login status, the users'
-//   history), the title bar's services, the window maker's declared widgets and the embedded
-//   browser. Not the platform's code: only the members the module calls.
-//   Sign-in signs nobody in: the auth centre reaches no server, so a try fails ("not signed in").
-//   The Level-2 payment service answers "not paid": no days left, nothing offered or activated.
-//   The advertising client, the performance monitor and the browser (the platform's CefSharp)
-//   are not rebuilt: no ad, nothing reported, no page loaded. No address is opened or called.
+// Stand-in for the platform SDK, namespace Hevo.Interface.Rpc: the interfaces of the services the
+// data process serves the window processes, the records that travel between them, the config
+// accessor and the RPC event plumbing. Not the platform's code: only the members the module calls,
+// under the names it calls.
 using Hevo.Core;
-using Hevo.Core.Protocols;
-using Hevo.Interface;
-using Hevo.Sdk;
 using System.Linq.Expressions;
 using System.Text;
 using Newtonsoft.Json;
-using Flight.API;
-using Flight.Base;
-using Hevo.Util.IPC;
-using System.ComponentModel;
-using System.Net.Http;
-using System.Runtime.CompilerServices;
-using System.Security.Cryptography;
-using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Input;
-using System.Windows.Media;
-using System.Windows.Media.Imaging;
-using System.Xml.Linq;
-using Hevo.Core.Auth.V1;
-using Hevo.CompositeControl.WebIntegration;
-using Hevo.UI.Controls;
-using Hevo.Util;
-using Newtonsoft.Json.Linq;
-using Ths.Sdk;
 
 namespace Hevo.Interface.Rpc
 {

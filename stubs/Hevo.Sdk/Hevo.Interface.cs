@@ -1,80 +1,14 @@
-// Stand-in for the platform SDK, namespace Hevo.Interface. Not the platform's code: only the members the
-// module calls. What the parts of this file stand in for:
-//   Stand-in for the platform SDK (namespace Hevo.Interface): the commands the chart side sends to
-//   the futures helper, the keyboard-sprite result, and the platform's service interfaces that the
-//   start uses. Not the platform's code: only the members the module calls.
-//   Stand-in for the platform SDK (namespace Ths.Sdk): the service locator, the signed-in
-//   session, and the quote and contract helpers the start calls. Not the platform's code: only
-//   the members the module calls.
-//   Stand-in for the platform SDK (namespaces Hevo.Core, Hevo.Core.Auth.V1, Hevo.Interface,
-//   Hevo.Util, Ths.Sdk, Flight.API): what the window root, its replay bar and ranking window call of
-//   blocks, markets, rights, results, text helpers, the event bus, the statistics client and the
-//   trade side. Not the platform's code: only the members the module calls.
-//   Stand-in for the platform SDK (namespaces Hevo.Interface, Hevo.Interface.ChartEx): the cast
-//   groups that link widgets (a security chosen in one widget goes to the widgets of its group),
-//   the interfaces of widgets that show a security or keep DIY settings, the small-chart display
-//   settings and the candle settings. Not the platform's code: only the members the module calls.
-//   Stand-in for the platform SDK (namespace Hevo.Interface): the cast groups that link widgets,
-//   the interfaces of grids and widgets that the favourites pages and the DIY layouts call, where a
-//   choice came from, and the records that travel between the processes. Not the platform's code:
-//   only the members the module calls.
-//   Stand-in for the platform SDK (namespaces Hevo.Interface, Ths.Sdk, Hevo.Util): what the market
-//   pages take from them - the security-list interface, where a chosen security came from, the
-//   quote requests (which the stand-in answers with empty replies: it has no quote server), the
-//   configured addresses (none: the stand-in names no URL) and the JSON helper. Not the
-//   platform's code: only the members the module calls.
-//   Stand-in for the platform SDK (namespaces Hevo.Interface, Hevo.Interface.Rpc, Ths.Sdk): the widget
-//   interfaces, the result of a security search, the alert bell's service and the records that
-//   travel between the processes and the console's quote-page events, as the quote-detail sub-pages
-//   use them. Not the platform's code:
-//   only the members the module calls.
-//   Stand-in for the platform SDK (namespaces Hevo.Interface and Hevo.Interface.Rpc): the services
-//   that the data process serves to the window processes (trade accounts and callers, trade data,
-//   trade entry, price alerts, positions, market settings) with the records they carry, and the
-//   request of the quote channel. Not the platform's code: only the members the module calls.
-//   Stand-in for the platform SDK (namespaces Hevo.Sdk, Ths.Sdk, Hevo.Interface, Hevo.Core.Auth.V1,
-//   Hevo.Core.Operations, Hevo.Util, Hevo.BusinessModule, Hevo.Sdk.MultiScreen, Flight.Base and
-//   Hevo.CompositeControl.WebIntegration): the sign-in (auth centre, login status, the users'
-//   history), the title bar's services, the window maker's declared widgets and the embedded
-//   browser. Not the platform's code: only the members the module calls.
-//   Sign-in signs nobody in: the auth centre reaches no server, so a try fails ("not signed in").
-//   The Level-2 payment service answers "not paid": no days left, nothing offered or activated.
-//   The advertising client, the performance monitor and the browser (the platform's CefSharp)
-//   are not rebuilt: no ad, nothing reported, no page loaded. No address is opened or called.
-//   Stand-in for the platform SDK (namespaces Ths.Sdk, Flight.BusinessModule, Hevo.Interface,
-//   Hevo.Interface.PaintGridInterface): what the option screens call of the option
-//   kinds, the main-contract list, the quote requests, the trade settings and a few helpers. Not
-//   the platform's code: only the members the module calls. Nothing reaches a server: a request
-//   is answered with an empty response, and a subscription receives no push.
+// Stand-in for the platform SDK, namespace Hevo.Interface: the platform's service and widget
+// interfaces, the trade records and accounts, the keyboard sprite's result and the commands of the
+// futures helper. Not the platform's code: only the members the module calls, under the names it
+// calls.
 using Hevo.Core;
 using Hevo.Sdk.MultiScreen;
-using System.Collections.Concurrent;
-using Hevo.Core.Auth.V1;
 using Hevo.Core.Protocols;
-using Hevo.Interface.Rpc;
-using Hevo.Cbas;
-using System.Runtime.InteropServices;
 using Flight.API;
 using Hevo.Sdk;
 using Flight.Base;
 using Hevo.Util.IPC;
-using System.ComponentModel;
-using System.Net.Http;
-using System.Runtime.CompilerServices;
-using System.Security.Cryptography;
-using System.Text;
-using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Input;
-using System.Windows.Media;
-using System.Windows.Media.Imaging;
-using System.Xml.Linq;
-using Hevo.CompositeControl.WebIntegration;
-using Hevo.UI.Controls;
-using Hevo.Util;
-using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
-using Ths.Sdk;
 
 namespace Hevo.Interface
 {

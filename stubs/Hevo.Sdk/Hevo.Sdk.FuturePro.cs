@@ -1,49 +1,7 @@
-// Stand-in for the platform SDK, namespace Hevo.Sdk.FuturePro. Not the platform's code: only the members the
-// module calls. What the parts of this file stand in for:
-//   Stand-in for the platform SDK (namespace Hevo.Sdk): the layout window and its manager, the
-//   console's events, hot keys, the futures helper and the start's loaders. Not the platform's
-//   code: only the members the module calls.
-//   Stand-in for the platform SDK (namespace Hevo.Sdk): what the market pages take from it - the
-//   widget factory and the setting interfaces of its widgets, the security-list helper, the tab
-//   bar of blocks, the console commands, the page base and the enums they pass. Not the
-//   platform's code: the widgets are plain WPF borders that keep what is set on them (a security
-//   list lists nothing, a chart draws nothing, a browser loads nothing); only the members the
-//   module calls.
-//   Stand-in for the platform SDK (namespace Hevo.Sdk): the widgets, grids, settings and helpers that
-//   the quote-detail sub-pages call. Not the platform's code: only the members the module calls.
-//   The platform's widgets (grids, boards, news, charts) are not rebuilt: ModuleHost.CreateWidget
-//   makes a plain widget that keeps what the page sets through the widget interfaces and draws
-//   nothing. The web panels are not rebuilt either: they keep the address they are given and load
-//   nothing. The quote server is not reached: a reply holds no data.
-//   Stand-in for the platform SDK (namespaces Hevo.Sdk, Hevo.Sdk.QuoteReplay, Hevo.Sdk.FuturePro,
-//   Hevo.Sdk.ModuleModel): what the window root, its quote-replay bar, ranking window, status bar and
-//   bottom index strip call. Not the platform's code: only the members the module calls.
-//   Not rebuilt: the quote replay (the server's historical playback) - the replay manager keeps each
-//   replay's range, time, rate and trade day as the bar sets them and plays nothing, so no replay
-//   time or status is ever pushed; the trend popup, the suggestion list of the index editor and the
-//   platform's status bar show nothing.
-using System.Diagnostics;
-using System.Windows;
-using System.Windows.Input;
+// Stand-in for the platform SDK, namespace Hevo.Sdk.FuturePro: the trade side's state cache,
+// configuration keys, foreign futures, industry classes and the small windows' index settings (in
+// memory). Not the platform's code: only the members the module calls, under the names it calls.
 using Hevo.Core;
-using Hevo.Interface;
-using Hevo.UI.Controls;
-using Flight.Base;
-using System.Windows.Controls;
-using Hevo.Core.Extension;
-using Hevo.Sdk.ModuleModel;
-using Hevo.Core.Protocols;
-using Ths.Sdk;
-using ISecuritySettable = Hevo.Interface.ISecuritySettable;
-using System.Windows.Controls.Primitives;
-using System.Windows.Media;
-using Drawing.Abstraction.Interface;
-using System.ComponentModel;
-using System.Runtime.InteropServices;
-using System.Windows.Documents;
-using System.Windows.Threading;
-using Flight.API;
-using Hevo.Sdk.QuoteReplay;
 
 namespace Hevo.Sdk.FuturePro
 {

@@ -1,77 +1,12 @@
-// Stand-in for the platform SDK, namespace Hevo.Sdk.ModuleModel. Not the platform's code: only the members the
-// module calls. What the parts of this file stand in for:
-//   Stand-in for the platform SDK (namespace Hevo.Sdk): the layout window and its manager, the
-//   console's events, hot keys, the futures helper and the start's loaders. Not the platform's
-//   code: only the members the module calls.
-//   Stand-in for the platform SDK (namespaces Hevo.Sdk, Hevo.Sdk.ModuleModel): the layouter that
-//   divides a page's space (a plain WPF Grid with a GridSplitter), the chart bars' commands,
-//   periods and settings, the window's chart settings, notices and small helpers, and the chart
-//   engine's interfaces. The chart engine itself (candles, trend lines, indicators) is the
-//   platform's and is not rebuilt: its stand-in chart groups hold their settings, periods and
-//   securities and draw nothing. Only the members the module calls.
-//   Stand-in for the platform SDK (namespace Hevo.Sdk): what the market pages take from it - the
-//   widget factory and the setting interfaces of its widgets, the security-list helper, the tab
-//   bar of blocks, the console commands, the page base and the enums they pass. Not the
-//   platform's code: the widgets are plain WPF borders that keep what is set on them (a security
-//   list lists nothing, a chart draws nothing, a browser loads nothing); only the members the
-//   module calls.
-//   Stand-in for the platform SDK (namespace Hevo.Sdk.ModuleModel): the widget base class, the
-//   widget container (a tab control that holds widgets), the widget keys and the owner-window
-//   lookup. Not the platform's code: plain WPF controls with only the members the module calls.
-//   Stand-in for the platform SDK (namespace Hevo.Sdk.ModuleModel): the widget base class, the
-//   widget keys that the favourites pages and the DIY toolbox name, and the making of widgets by
-//   key. Not the platform's code: plain WPF controls with only the members the module calls. The
-//   platform's widgets are NOT rebuilt: a widget made by key is an empty placeholder, except the
-//   import window's, which takes the list it imports into.
-//   Stand-in for the platform SDK (namespace Hevo.Sdk.ModuleModel): the widget container's tabs, its
-//   fold button and the cast groups of a widget, as the quote-detail sub-pages use them. Not the
-//   platform's code: a plain WPF tab control with only the members the module calls.
-//   Stand-in for the platform SDK (namespaces Hevo.Sdk, Hevo.Sdk.ModuleModel): what the option
-//   screens call of the platform's widgets and windows: the option grids' settings on the
-//   platform widget (it keeps them and draws nothing), the option chain control and its parts
-//   (controls that keep the rows they are given and draw no grid), the option watch's and the
-//   option ranking's data managers (they hold no data: the quote server is not rebuilt), the option
-//   page helper, the settings and message windows, the browser and the small settings stores. Not
-//   the platform's code: only the members the module calls.
-//   Stand-in for the platform SDK (namespace Hevo.Sdk): the widgets, grids, settings and helpers that
-//   the quote-detail sub-pages call. Not the platform's code: only the members the module calls.
-//   The platform's widgets (grids, boards, news, charts) are not rebuilt: ModuleHost.CreateWidget
-//   makes a plain widget that keeps what the page sets through the widget interfaces and draws
-//   nothing. The web panels are not rebuilt either: they keep the address they are given and load
-//   nothing. The quote server is not reached: a reply holds no data.
-//   Stand-in for the platform SDK (namespaces Hevo.Sdk, Hevo.Sdk.QuoteReplay, Hevo.Sdk.FuturePro,
-//   Hevo.Sdk.ModuleModel): what the window root, its quote-replay bar, ranking window, status bar and
-//   bottom index strip call. Not the platform's code: only the members the module calls.
-//   Not rebuilt: the quote replay (the server's historical playback) - the replay manager keeps each
-//   replay's range, time, rate and trade day as the bar sets them and plays nothing, so no replay
-//   time or status is ever pushed; the trend popup, the suggestion list of the index editor and the
-//   platform's status bar show nothing.
-using System.Diagnostics;
+// Stand-in for the platform SDK, namespace Hevo.Sdk.ModuleModel: the widget family (Widget,
+// WidgetContainer, keys) and the module host that makes widgets. The platform's widgets are not
+// rebuilt: a made widget keeps what a page sets on it and draws nothing; trade widgets are empty
+// placeholders. Not the platform's code: only the members the module calls, under the names it
+// calls.
 using System.Windows;
-using System.Windows.Input;
-using Hevo.Core;
 using Hevo.Interface;
 using Hevo.UI.Controls;
-using Flight.Base;
-using System.Globalization;
 using System.Windows.Controls;
-using System.Windows.Controls.Primitives;
-using System.Windows.Media;
-using System.Windows.Threading;
-using Drawing.Abstraction.Interface;
-using Hevo.Core.Extension;
-using Hevo.UI;
-using Ths.Sdk;
-using Hevo.Core.Protocols;
-using ISecuritySettable = Hevo.Interface.ISecuritySettable;
-using System.Collections.Concurrent;
-using System.Collections.ObjectModel;
-using System.Windows.Media.Imaging;
-using System.ComponentModel;
-using System.Runtime.InteropServices;
-using System.Windows.Documents;
-using Flight.API;
-using Hevo.Sdk.QuoteReplay;
 
 namespace Hevo.Sdk.ModuleModel
 {

@@ -1,25 +1,7 @@
-// Stand-in for the platform SDK, namespace Hevo.Sdk.QuoteReplay. Not the platform's code: only the members the
-// module calls. What the parts of this file stand in for:
-//   Stand-in for the platform SDK (namespaces Hevo.Sdk, Hevo.Sdk.QuoteReplay, Hevo.Sdk.FuturePro,
-//   Hevo.Sdk.ModuleModel): what the window root, its quote-replay bar, ranking window, status bar and
-//   bottom index strip call. Not the platform's code: only the members the module calls.
-//   Not rebuilt: the quote replay (the server's historical playback) - the replay manager keeps each
-//   replay's range, time, rate and trade day as the bar sets them and plays nothing, so no replay
-//   time or status is ever pushed; the trend popup, the suggestion list of the index editor and the
-//   platform's status bar show nothing.
+// Stand-in for the platform SDK, namespace Hevo.Sdk.QuoteReplay: quote replay's commands and
+// statuses (replay is not rebuilt: nothing is played). Not the platform's code: only the members
+// the module calls, under the names it calls.
 using System.ComponentModel;
-using System.Runtime.InteropServices;
-using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Documents;
-using System.Windows.Input;
-using System.Windows.Threading;
-using Flight.API;
-using Flight.Base;
-using Hevo.Core;
-using Hevo.Interface;
-using Hevo.Sdk.ModuleModel;
-using Hevo.UI.Controls;
 
 namespace Hevo.Sdk.QuoteReplay
 {

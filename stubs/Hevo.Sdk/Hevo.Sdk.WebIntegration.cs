@@ -1,19 +1,6 @@
-// Stand-in for the platform SDK, namespace Hevo.Sdk.WebIntegration. Not the platform's code: only the members the
-// module calls. What the parts of this file stand in for:
-//   Stand-in for the platform SDK (namespaces Hevo.Sdk, Hevo.Sdk.WebIntegration and CefSharp): the
-//   watch list's data side, the futures-trade side's state and windows as the quote side sees
-//   them, and what the bridge to an external stock-trade client uses (its window handles and
-//   queued requests, the quote field tree, the web pages' callbacks). Not the platform's code:
-//   only the members the module calls. The futures-trade module, its arbitrage and smart-trade
-//   windows and the activity server are not rebuilt: what is asked of them is kept or dropped.
-using System.Windows;
-using System.Windows.Input;
-using System.Xml;
-using Flight.API;
-using Hevo.Core;
-using Hevo.Core.Protocols;
-using Hevo.Interface;
-
+// Stand-in for the platform SDK, namespace Hevo.Sdk.WebIntegration: the web centre of the embedded
+// browser (not rebuilt: nothing is loaded). Not the platform's code: only the members the module
+// calls, under the names it calls.
 namespace Hevo.Sdk.WebIntegration
 {
     /// <summary>The callbacks that the product's web pages registered with the host.</summary>

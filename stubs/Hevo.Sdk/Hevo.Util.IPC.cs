@@ -1,13 +1,6 @@
-// Stand-in for the platform SDK, namespace Hevo.Util.IPC. Not the platform's code: only the members the
-// module calls. What the parts of this file stand in for:
-//   Stand-in for the platform SDK (namespace Hevo.Util.IPC): the channel between the data process
-//   and the window processes. The platform uses shared memory between processes; this stand-in
-//   connects the two ends inside one process, which is enough for the module's calls and tests.
-//   Not the platform's code: only the members the module calls.
-//   Stand-in for the platform SDK (namespaces Hevo.Util.IPC and Hevo.Util): the requests of the
-//   channel between a window process and the data process, and the helpers the service handlers
-//   and the trade bridge call. Both ends of the channel meet inside one process. Not the
-//   platform's code: only the members the module calls.
+// Stand-in for the platform SDK, namespace Hevo.Util.IPC: the channel between the data process and
+// the window processes: both ends meet inside one process. Not the platform's code: only the
+// members the module calls, under the names it calls.
 using Hevo.Interface;
 
 namespace Hevo.Util.IPC

@@ -1,10 +1,5 @@
-// Stand-in for the platform SDK, namespace Hevo.Util.Logs. Not the platform's code: only the members the
-// module calls. What the parts of this file stand in for:
-//   Stand-in for the platform SDK (namespace Hevo.Util): logging, exception hooks, process
-//   watching and a debouncer. Not the platform's code: only the members the module calls.
-using System.Diagnostics;
-using System.Windows.Threading;
-
+// Stand-in for the platform SDK, namespace Hevo.Util.Logs: the logger's settings. Not the
+// platform's code: only the members the module calls, under the names it calls.
 namespace Hevo.Util.Logs
 {
     public class LoggerModel

@@ -1,82 +1,13 @@
-// Stand-in for the platform SDK, namespace Hevo.Util. Not the platform's code: only the members the
-// module calls. What the parts of this file stand in for:
-//   Stand-in for the platform SDK (namespace Hevo.Util): logging, exception hooks, process
-//   watching and a debouncer. Not the platform's code: only the members the module calls.
-//   Stand-in for the platform SDK (namespaces Hevo.Core, Hevo.Core.Auth.V1, Hevo.Interface,
-//   Hevo.Util, Ths.Sdk, Flight.API): what the window root, its replay bar and ranking window call of
-//   blocks, markets, rights, results, text helpers, the event bus, the statistics client and the
-//   trade side. Not the platform's code: only the members the module calls.
-//   Stand-in for the platform SDK (namespaces Hevo.Interface, Ths.Sdk, Hevo.Util): what the market
-//   pages take from them - the security-list interface, where a chosen security came from, the
-//   quote requests (which the stand-in answers with empty replies: it has no quote server), the
-//   configured addresses (none: the stand-in names no URL) and the JSON helper. Not the
-//   platform's code: only the members the module calls.
-//   Stand-in for the platform SDK (namespaces Hevo.Sdk, Ths.Sdk, Hevo.Interface, Hevo.Core.Auth.V1,
-//   Hevo.Core.Operations, Hevo.Util, Hevo.BusinessModule, Hevo.Sdk.MultiScreen, Flight.Base and
-//   Hevo.CompositeControl.WebIntegration): the sign-in (auth centre, login status, the users'
-//   history), the title bar's services, the window maker's declared widgets and the embedded
-//   browser. Not the platform's code: only the members the module calls.
-//   Sign-in signs nobody in: the auth centre reaches no server, so a try fails ("not signed in").
-//   The Level-2 payment service answers "not paid": no days left, nothing offered or activated.
-//   The advertising client, the performance monitor and the browser (the platform's CefSharp)
-//   are not rebuilt: no ad, nothing reported, no page loaded. No address is opened or called.
-//   Stand-in for the platform SDK (namespace Hevo.Sdk): what the market pages take from it - the
-//   widget factory and the setting interfaces of its widgets, the security-list helper, the tab
-//   bar of blocks, the console commands, the page base and the enums they pass. Not the
-//   platform's code: the widgets are plain WPF borders that keep what is set on them (a security
-//   list lists nothing, a chart draws nothing, a browser loads nothing); only the members the
-//   module calls.
-//   Stand-in for the platform SDK (namespace Hevo.Util): the copy of a layout window into a new one
-//   for one DIY layout tab. Not the platform's code: only the member the module calls. The copy gets
-//   the owner's size and place and the tab's saved layout, and opens on the DIY page; what fills a
-//   window is the start's business.
-//   Stand-in for the platform SDK (namespaces Hevo.Util.IPC and Hevo.Util): the requests of the
-//   channel between a window process and the data process, and the helpers the service handlers
-//   and the trade bridge call. Both ends of the channel meet inside one process. Not the
-//   platform's code: only the members the module calls.
-//   Stand-in for the platform SDK (namespace Hevo.Util): the web request, the JSON reader and the
-//   code text helper as the quote-detail sub-pages call them. Not the platform's code: only the
-//   members the module calls. No request reaches a server: a request answers no text.
-//   Stand-in for the platform SDK (namespaces Ths.Sdk, Ths.Sdk.StockNameQuery, Flight.Base,
-//   Drawing.Abstraction.Interface, Hevo.Common, Hevo.Util, Hevo.Sdk.Internals, Hevo.Core.Protocols):
-//   page names, link kinds, the console's chart events, the user's layout settings, contract
-//   names, trading hours and the realtime request as the chart pages call them. Not the
-//   platform's code: only the members the module calls. Nothing reaches a server: a request is
-//   answered with an empty response, and no URL is known.
-//   Stand-in for the platform SDK (namespaces Ths.Sdk, Flight.BusinessModule, Hevo.Interface,
-//   Hevo.Interface.PaintGridInterface): what the option screens call of the option
-//   kinds, the main-contract list, the quote requests, the trade settings and a few helpers. Not
-//   the platform's code: only the members the module calls. Nothing reaches a server: a request
-//   is answered with an empty response, and a subscription receives no push.
+// Stand-in for the platform SDK, namespace Hevo.Util: logging (to Trace), exception hooks, process
+// watching, a debouncer, the window maker (which makes the widgets src/Product.xml declares for
+// each window), the operations server's switches (none) and web helpers (no address is known or
+// called). Not the platform's code: only the members the module calls, under the names it calls.
 using System.Diagnostics;
 using System.Windows.Threading;
 using System.Runtime.InteropServices;
-using Flight.API;
 using Hevo.Core;
-using Hevo.Core.Protocols;
-using Hevo.Interface;
-using System.ComponentModel;
-using System.Net.Http;
-using System.Runtime.CompilerServices;
-using System.Security.Cryptography;
-using System.Text;
-using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Input;
-using System.Windows.Media;
-using System.Windows.Media.Imaging;
-using System.Xml.Linq;
-using Hevo.Core.Auth.V1;
 using Hevo.Sdk;
-using Hevo.CompositeControl.WebIntegration;
-using Hevo.UI.Controls;
-using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
 using Ths.Sdk;
-using Hevo.Core.Extension;
-using Hevo.Sdk.ModuleModel;
-using Flight.Base;
-using ISecuritySettable = Hevo.Interface.ISecuritySettable;
 
 namespace Hevo.Util
 {

@@ -1,7 +1,6 @@
-// Stand-in for the platform SDK, namespace Product.Base. Not the platform's code: only the members the
-// module calls. What the parts of this file stand in for:
-//   Stand-in for the platform's product layer (namespace Product.Base): the interface of the
-//   functions a DIY layout page takes. Not the platform's code: only what the module names.
+// Stand-in for the platform SDK, namespace Product.Base: the product layer's interface of a DIY
+// page's functions. Not the platform's code: only the members the module calls, under the names it
+// calls.
 
 namespace Product.Base
 {

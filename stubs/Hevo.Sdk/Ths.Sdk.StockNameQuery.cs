@@ -1,23 +1,7 @@
-// Stand-in for the platform SDK, namespace Ths.Sdk.StockNameQuery. Not the platform's code: only the members the
-// module calls. What the parts of this file stand in for:
-//   Stand-in for the platform SDK (namespaces Ths.Sdk, Ths.Sdk.StockNameQuery, Flight.Base,
-//   Drawing.Abstraction.Interface, Hevo.Common, Hevo.Util, Hevo.Sdk.Internals, Hevo.Core.Protocols):
-//   page names, link kinds, the console's chart events, the user's layout settings, contract
-//   names, trading hours and the realtime request as the chart pages call them. Not the
-//   platform's code: only the members the module calls. Nothing reaches a server: a request is
-//   answered with an empty response, and no URL is known.
-//   Stand-in for the platform SDK (namespaces Ths.Sdk, Ths.Sdk.StockNameQuery): the quote requests,
-//   the console's quote-page events, the security kinds, the code table and the JSON helpers as the
-//   quote-detail sub-pages call them. Not the platform's code: only the members the module calls.
-//   Nothing reaches a server: a request is answered with an empty response, and the stand-in holds
-//   no list of ETFs, DIY indices, treasury futures, varieties or codes.
+// Stand-in for the platform SDK, namespace Ths.Sdk.StockNameQuery: the stock-name cache (empty).
+// Not the platform's code: only the members the module calls, under the names it calls.
 using Hevo.Core;
-using Hevo.Core.Protocols;
-using Hevo.Sdk;
 using System.Data;
-using System.Text.Json.Nodes;
-using Hevo.Interface;
-using Hevo.Interface.Rpc;
 
 namespace Ths.Sdk.StockNameQuery
 {

@@ -1,73 +1,8 @@
-// Stand-in for the platform SDK, namespace Ths.Sdk. Not the platform's code: only the members the
-// module calls. What the parts of this file stand in for:
-//   Stand-in for the platform SDK: the platform's own services that the host process hands to the
-//   module through AppService. Each keeps what is given to it; none reaches a server.
-//   Stand-in for the platform SDK (namespace Ths.Sdk): the service locator, the signed-in
-//   session, and the quote and contract helpers the start calls. Not the platform's code: only
-//   the members the module calls.
-//   Stand-in for the platform SDK (namespaces Flight.Base, Hevo.Cbas and Hevo.Interface.Rpc): the
-//   product classes of contracts, the block-change event, the statistics action the competitor
-//   survey sends, and the console's warning-line event. Not the platform's code: only the members
-//   the module calls.
-//   Stand-in for the platform SDK (namespaces Hevo.Core, Hevo.Core.Auth.V1, Hevo.Interface,
-//   Hevo.Util, Ths.Sdk, Flight.API): what the window root, its replay bar and ranking window call of
-//   blocks, markets, rights, results, text helpers, the event bus, the statistics client and the
-//   trade side. Not the platform's code: only the members the module calls.
-//   Stand-in for the platform SDK (namespaces Hevo.Interface, Ths.Sdk, Hevo.Util): what the market
-//   pages take from them - the security-list interface, where a chosen security came from, the
-//   quote requests (which the stand-in answers with empty replies: it has no quote server), the
-//   configured addresses (none: the stand-in names no URL) and the JSON helper. Not the
-//   platform's code: only the members the module calls.
-//   Stand-in for the platform SDK (namespaces Hevo.Interface, Hevo.Interface.Rpc, Ths.Sdk): the widget
-//   interfaces, the result of a security search, the alert bell's service and the records that
-//   travel between the processes and the console's quote-page events, as the quote-detail sub-pages
-//   use them. Not the platform's code:
-//   only the members the module calls.
-//   Stand-in for the platform SDK (namespaces Hevo.Sdk, Ths.Sdk, Hevo.Interface, Hevo.Core.Auth.V1,
-//   Hevo.Core.Operations, Hevo.Util, Hevo.BusinessModule, Hevo.Sdk.MultiScreen, Flight.Base and
-//   Hevo.CompositeControl.WebIntegration): the sign-in (auth centre, login status, the users'
-//   history), the title bar's services, the window maker's declared widgets and the embedded
-//   browser. Not the platform's code: only the members the module calls.
-//   Sign-in signs nobody in: the auth centre reaches no server, so a try fails ("not signed in").
-//   The Level-2 payment service answers "not paid": no days left, nothing offered or activated.
-//   The advertising client, the performance monitor and the browser (the platform's CefSharp)
-//   are not rebuilt: no ad, nothing reported, no page loaded. No address is opened or called.
-//   Stand-in for the platform SDK (namespace Hevo.Sdk): what the market pages take from it - the
-//   widget factory and the setting interfaces of its widgets, the security-list helper, the tab
-//   bar of blocks, the console commands, the page base and the enums they pass. Not the
-//   platform's code: the widgets are plain WPF borders that keep what is set on them (a security
-//   list lists nothing, a chart draws nothing, a browser loads nothing); only the members the
-//   module calls.
-//   Stand-in for the platform SDK (namespaces Ths.Sdk, Ths.Sdk.StockNameQuery, Flight.Base,
-//   Drawing.Abstraction.Interface, Hevo.Common, Hevo.Util, Hevo.Sdk.Internals, Hevo.Core.Protocols):
-//   page names, link kinds, the console's chart events, the user's layout settings, contract
-//   names, trading hours and the realtime request as the chart pages call them. Not the
-//   platform's code: only the members the module calls. Nothing reaches a server: a request is
-//   answered with an empty response, and no URL is known.
-//   Stand-in for the platform SDK: the data process's side of the services that a window process
-//   reaches (through ServiceProxy, AppService or the quote channel). The platform's data process is
-//   its server; these stand-ins hold what they are given, raise the change events of the writes
-//   made through them and answer empty otherwise. No quote, trade or alert server is reached: the
-//   futures-trade module (accounts, callers, trade data, trade windows) is not rebuilt, so it holds
-//   only what the module hands it. Tests register their own fakes in their place.
-//   Stand-in for the platform SDK (namespace Ths.Sdk): the page names, the watch list's members, the
-//   window-closed event, the change-notifying base of view models, the DIY menu item's interface
-//   and the realtime request of a security's name. Not the platform's code: only the members the
-//   module calls. Nothing reaches a server: a realtime request is answered with an empty reply.
-//   Stand-in for the platform SDK (namespaces Ths.Sdk, Flight.BusinessModule, Hevo.Interface,
-//   Hevo.Interface.PaintGridInterface): what the option screens call of the option
-//   kinds, the main-contract list, the quote requests, the trade settings and a few helpers. Not
-//   the platform's code: only the members the module calls. Nothing reaches a server: a request
-//   is answered with an empty response, and a subscription receives no push.
-//   Stand-in for the platform SDK (namespaces Ths.Sdk, Ths.Sdk.StockNameQuery): the quote requests,
-//   the console's quote-page events, the security kinds, the code table and the JSON helpers as the
-//   quote-detail sub-pages call them. Not the platform's code: only the members the module calls.
-//   Nothing reaches a server: a request is answered with an empty response, and the stand-in holds
-//   no list of ETFs, DIY indices, treasury futures, varieties or codes.
-//   Stand-in for the platform SDK (namespace Ths.Sdk): the service proxies of a window process and
-//   the data process's services they reach, quote subscriptions, the watch list, codes, positions,
-//   and the settings service with its JSON and expression helpers. Not the platform's code: only
-//   the members the module calls.
+// Stand-in for the platform SDK, namespace Ths.Sdk: the service locator, the signed-in session,
+// the console events, the platform's own services, the data process's services (they hold what
+// they are given and answer empty), the IPC service registry, and the quote and contract helpers.
+// The quote server, the trade module and the statistics client are not rebuilt. Not the platform's
+// code: only the members the module calls, under the names it calls.
 using Hevo.Interface;
 using Hevo.Interface.Rpc;
 using Hevo.Sdk.MultiScreen;
@@ -76,29 +11,15 @@ using Hevo.Core;
 using Hevo.Core.Auth.V1;
 using Hevo.Core.Protocols;
 using Hevo.Cbas;
-using System.Runtime.InteropServices;
 using Flight.API;
 using Hevo.Sdk;
 using System.ComponentModel;
-using System.Net.Http;
 using System.Runtime.CompilerServices;
-using System.Security.Cryptography;
 using System.Text;
-using System.Windows;
-using System.Windows.Controls;
 using System.Windows.Input;
-using System.Windows.Media;
-using System.Windows.Media.Imaging;
 using System.Xml.Linq;
-using Hevo.CompositeControl.WebIntegration;
-using Hevo.UI.Controls;
-using Hevo.Util;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Hevo.Core.Extension;
-using Hevo.Sdk.ModuleModel;
-using Flight.Base;
-using ISecuritySettable = Hevo.Interface.ISecuritySettable;
 using Hevo.Util.IPC;
 using System.Linq.Expressions;
 using System.Data;

@@ -1,8 +1,5 @@
-// Stand-in for the platform SDK, namespace Hevo.UI.Controls.CopyData. Not the platform's code: only the members the
-// module calls. What the parts of this file stand in for:
-//   Stand-in for the platform SDK (namespaces Hevo.UI.Theming and Hevo.UI.Controls.CopyData): the
-//   Win32 calls that embed another program's window and exchange WM_COPYDATA messages with it.
-//   Not the platform's code: only the members the module calls.
+// Stand-in for the platform SDK, namespace Hevo.UI.Controls.CopyData: the WM_COPYDATA records. Not
+// the platform's code: only the members the module calls, under the names it calls.
 using System.Runtime.InteropServices;
 
 namespace Hevo.UI.Controls.CopyData

@@ -1,7 +1,5 @@
-// Stand-in for the platform SDK, namespace Hevo.UI.StandardWindows. Not the platform's code: only the members the
-// module calls. What the parts of this file stand in for:
-//   Stand-in for the platform SDK (namespace Hevo.UI.StandardWindows): dialog results. Not the
-//   platform's code: only the members the module calls.
+// Stand-in for the platform SDK, namespace Hevo.UI.StandardWindows: dialog results. Not the
+// platform's code: only the members the module calls, under the names it calls.
 
 namespace Hevo.UI.StandardWindows
 {

@@ -1,28 +1,7 @@
-// Stand-in for the platform SDK, namespace Hevo.UI.Theming. Not the platform's code: only the members the
-// module calls. What the parts of this file stand in for:
-//   Stand-in for the platform SDK (namespaces Hevo.UI, Hevo.UI.Controls, Hevo.UI.Theming): the
-//   theme's brushes, pens, font sizes and texts as the chart pages read them, the resource-key
-//   helpers of controls, the window helpers and the ini-file call. Not the platform's code: plain
-//   WPF lookups of the application's resources; only the members the module calls.
-//   Stand-in for the platform SDK (namespaces Hevo.UI, Hevo.UI.Controls, Hevo.UI.Theming): the
-//   grid and panel helpers, buttons, caption buttons and icon options that the login box and the
-//   title bar use, and the embedded browser of the older kind. The browser is the platform's
-//   CefSharp, not rebuilt here: a plain control that holds its address and loads nothing. Not the
-//   platform's code: only the members the module calls.
-//   Stand-in for the platform SDK (namespace Hevo.UI.Theming): the theme and language settings
-//   and the Win32 calls the module makes. Not the platform's code: only the members the module calls.
-//   Stand-in for the platform SDK (namespace Hevo.UI.Theming): the Win32 calls with which the DIY
-//   page finds the window under the cursor. Not the platform's code: the Win32 functions themselves.
-//   Stand-in for the platform SDK (namespaces Hevo.UI.Theming and Hevo.UI.Controls.CopyData): the
-//   Win32 calls that embed another program's window and exchange WM_COPYDATA messages with it.
-//   Not the platform's code: only the members the module calls.
+// Stand-in for the platform SDK, namespace Hevo.UI.Theming: the theme and language settings and
+// the Win32 calls. Not the platform's code: only the members the module calls, under the names it
+// calls.
 using System.Runtime.InteropServices;
-using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Documents;
-using System.Windows.Input;
-using System.Windows.Media;
-using System.Windows.Data;
 
 namespace Hevo.UI.Theming
 {

@@ -1,38 +1,10 @@
-// Stand-in for the platform SDK, namespace Hevo.UI. Not the platform's code: only the members the
-// module calls. What the parts of this file stand in for:
-//   Stand-in for the platform SDK (namespace Hevo.UI): theme resource keys and the resource
-//   manager. Not the platform's code: only the members the module calls.
-//   Stand-in for the platform SDK (namespaces Hevo.UI, Hevo.UI.Controls, Hevo.UI.Theming): the
-//   theme's brushes, pens, font sizes and texts as the chart pages read them, the resource-key
-//   helpers of controls, the window helpers and the ini-file call. Not the platform's code: plain
-//   WPF lookups of the application's resources; only the members the module calls.
-//   Stand-in for the platform SDK (namespaces Hevo.UI, Hevo.UI.Controls, Hevo.UI.Theming): the
-//   grid and panel helpers, buttons, caption buttons and icon options that the login box and the
-//   title bar use, and the embedded browser of the older kind. The browser is the platform's
-//   CefSharp, not rebuilt here: a plain control that holds its address and loads nothing. Not the
-//   platform's code: only the members the module calls.
-//   Stand-in for the platform SDK (namespaces Hevo.UI.Controls, Hevo.UI): the splitter and
-//   tab-control members, the embedded browser, the panel and resource-key helpers and the theme's
-//   cell style and font size that the quote-detail sub-pages use. Not the platform's code: plain WPF
-//   controls with only the members the module calls. The browser is not rebuilt: it keeps the
-//   address it is given and loads nothing.
-//   Stand-in for the platform SDK (namespace Hevo.UI): the theme's brushes, font sizes and texts as
-//   the favourites and DIY pages read them. Not the platform's code: plain lookups of the
-//   application's resources; only the members the module calls.
-//   Stand-in for the platform SDK (namespaces Hevo.UI, Hevo.UI.Controls): what the option screens
-//   call of the theme's font sizes, the icon's geometry, the OK button and the dialog window. Plain WPF; not the platform's code: only the members the module calls.
-//   Stand-in for the platform SDK (namespaces Hevo.UI, Hevo.UI.Controls): what the window root, its
-//   replay bar, ranking window and index settings call of the theme's keys, icons, buttons, dialogs
-//   and windows. Plain WPF; not the platform's code: only the members the module calls.
+// Stand-in for the platform SDK, namespace Hevo.UI: theme resource keys and the theme's lookups (a
+// key the resources lack gives the system's brush or font size). Not the platform's code: only the
+// members the module calls, under the names it calls.
 using System.Windows;
-using System.Runtime.InteropServices;
 using System.Windows.Controls;
-using System.Windows.Documents;
-using System.Windows.Input;
 using System.Windows.Media;
-using System.Windows.Data;
 using System.Globalization;
-using Hevo.UI.StandardWindows;
 
 namespace Hevo.UI
 {
