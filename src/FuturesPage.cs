@@ -33,7 +33,6 @@ namespace Product.FuturePro
         private readonly LayoutWindow _ownerWindow;
         private readonly BlockThirdBar _exchangeBar = new BlockThirdBar();
         private readonly Widget _contractGrid;
-        private readonly FuturesLayout _layouter;
         private int _currentIndex = -1;
 
         public FuturesPage()
@@ -66,22 +65,7 @@ namespace Product.FuturePro
             panel.AddChild(_exchangeBar, Dock.Top);
             panel.AddChild(_contractGrid, Dock.Top);
 
-            _layouter = FuturesPageHelper.MakeLayouter(panel,
-                MainChartGroup.CreateMainChartGroup(_ownerWindow, WidgetGroups.InLayout, CustomChartDisplaySettings.SmallChart1, "", ChartGroupBusType.Quote),
-                MainChartGroup.CreateMainChartGroup(_ownerWindow, WidgetGroups.InLayout, CustomChartDisplaySettings.SmallChart2, "", ChartGroupBusType.Quote),
-                GetRightWidth());
-            _layouter.ColumnDefinitions[2].MinWidth = 300;
-            // The chart column's width is saved when the splitter is released; a zero width is
-            // not saved.
-            _layouter.Splitter.PreviewMouseLeftButtonUp += (sender, e) =>
-            {
-                var width = _layouter.ColumnDefinitions[2].ActualWidth;
-                if (width != 0)
-                {
-                    _ownerWindow.FuturePageLayoutManagerInstance.SetValue("FutureMarketWidth", width.ToString("F0"));
-                }
-            };
-            Content = new ModuleGroupContentControl(_layouter);
+            Content = MakeListWithCharts(_ownerWindow, panel, "FutureMarketWidth");
 
             // The saved exchange is chosen again; a missing or out-of-range value chooses the first.
             int.TryParse(_ownerWindow.WindowConfig.GetSelectedTitle(PageNames.GetPageIndex(PageNames.FuturesPage)), out int index);
@@ -112,11 +96,28 @@ namespace Product.FuturePro
             }
         }
 
-        /// <summary>The saved width of the chart column, else 400 px.</summary>
-        private GridLength GetRightWidth()
+        /// <summary>
+        /// The list beside two small charts, the chart column at the width saved under widthKey
+        /// (else 400 px). The width is saved when the splitter is released; a zero width is not
+        /// saved. OuterDisePage is laid out the same way.
+        /// </summary>
+        internal static UIElement MakeListWithCharts(LayoutWindow window, UIElement list, string widthKey)
         {
-            int.TryParse(_ownerWindow.FuturePageLayoutManagerInstance.GetValue("FutureMarketWidth"), out int width);
-            return new GridLength(width > 0 ? width : 400, GridUnitType.Pixel);
+            int.TryParse(window.FuturePageLayoutManagerInstance.GetValue(widthKey), out int savedWidth);
+            var layouter = FuturesPageHelper.MakeLayouter(list,
+                MainChartGroup.CreateMainChartGroup(window, WidgetGroups.InLayout, CustomChartDisplaySettings.SmallChart1, "", ChartGroupBusType.Quote),
+                MainChartGroup.CreateMainChartGroup(window, WidgetGroups.InLayout, CustomChartDisplaySettings.SmallChart2, "", ChartGroupBusType.Quote),
+                new GridLength(savedWidth > 0 ? savedWidth : 400, GridUnitType.Pixel));
+            layouter.ColumnDefinitions[2].MinWidth = 300;
+            layouter.Splitter.PreviewMouseLeftButtonUp += (sender, e) =>
+            {
+                var width = layouter.ColumnDefinitions[2].ActualWidth;
+                if (width != 0)
+                {
+                    window.FuturePageLayoutManagerInstance.SetValue(widthKey, width.ToString("F0"));
+                }
+            };
+            return new ModuleGroupContentControl(layouter);
         }
     }
 }

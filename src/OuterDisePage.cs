@@ -21,7 +21,6 @@ namespace Product.FuturePro
         private readonly LayoutWindow _ownerWindow;
         private readonly BlockThirdBar _foreignBar = new BlockThirdBar();
         private readonly Widget _contractGrid;
-        private readonly FuturesLayout _layouter;
 
         public OuterDisePage(LayoutWindow ownerWindow)
         {
@@ -45,22 +44,7 @@ namespace Product.FuturePro
             panel.AddChild(_foreignBar, Dock.Top);
             panel.AddChild(_contractGrid, Dock.Top);
 
-            _layouter = FuturesPageHelper.MakeLayouter(panel,
-                MainChartGroup.CreateMainChartGroup(_ownerWindow, WidgetGroups.InLayout, CustomChartDisplaySettings.SmallChart1, "", ChartGroupBusType.Quote),
-                MainChartGroup.CreateMainChartGroup(_ownerWindow, WidgetGroups.InLayout, CustomChartDisplaySettings.SmallChart2, "", ChartGroupBusType.Quote),
-                GetRightWidth());
-            _layouter.ColumnDefinitions[2].MinWidth = 300;
-            // The chart column's width is saved when the splitter is released; a zero width is
-            // not saved.
-            _layouter.Splitter.PreviewMouseLeftButtonUp += (sender, e) =>
-            {
-                var width = _layouter.ColumnDefinitions[2].ActualWidth;
-                if (width != 0)
-                {
-                    _ownerWindow.FuturePageLayoutManagerInstance.SetValue("OuterDiseWidth", width.ToString("F0"));
-                }
-            };
-            Content = new ModuleGroupContentControl(_layouter);
+            Content = FuturesPage.MakeListWithCharts(_ownerWindow, panel, "OuterDiseWidth");
 
             _foreignBar.SetTargetHevoThirdTag(0);
         }
@@ -83,13 +67,6 @@ namespace Product.FuturePro
             {
                 APMLogger.AddQuoteExceptionAndLocal(ex, "OuterDisePage.ForeignBar_RadioChanged");
             }
-        }
-
-        /// <summary>The saved width of the chart column, else 400 px.</summary>
-        private GridLength GetRightWidth()
-        {
-            int.TryParse(_ownerWindow.FuturePageLayoutManagerInstance.GetValue("OuterDiseWidth"), out int width);
-            return new GridLength(width > 0 ? width : 400, GridUnitType.Pixel);
         }
     }
 }
