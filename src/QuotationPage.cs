@@ -10,7 +10,8 @@ namespace Product.FuturePro
     /// The quote-detail page of a window. It shows the sub-page of the market of the security the
     /// window casts, made by <see cref="QuotationSubPage.CreateSubPage"/> with the market's layout
     /// key, and hands each cast security to that sub-page. A market the key map does not name (the
-    /// Shanghai and Shenzhen stocks) takes the SHSZ layout.
+    /// Shanghai and Shenzhen stocks) takes the SHSZ layout; the block of yesterday's limit-up
+    /// stocks ("昨日涨停", the block YesterdayUpperPage's tabs show) takes its own.
     /// </summary>
     public class QuotationPage : Border
     {
@@ -39,6 +40,10 @@ namespace Product.FuturePro
             if (!FuturesProDataHelper.MarketToQuotationLayoutKey.TryGetValue(args.NewSecurity.Market, out string key))
             {
                 key = QuotationLayoutKeys.SHSZ;
+            }
+            if (key == QuotationLayoutKeys.Block && StockNameQuery.StockNameCache.Instance.GetSecurityName(args.NewSecurity.Code.ToString()) == "昨日涨停")
+            {
+                key = QuotationLayoutKeys.YesterdayUpperBlock;
             }
             var subPage = QuotationSubPage.CreateSubPage(key, _ownerWindow.ID, _ownerWindow);
             if (SubPage != subPage)
