@@ -79,9 +79,11 @@ namespace Flight.Base
         PkPositionVisible,
         PositionAnalysis,
         PriceDistribution,
-        QuotationReplayNext,
-        QuotationReplayPlay,
-        QuotationReplayPrev,
+        // The window root's version names the replay keys QuotationReplay*, the replay bar's
+        // version PLAY, FORWARD and BACK: one key under two spellings.
+        QuotationReplayNext = FORWARD,
+        QuotationReplayPlay = PLAY,
+        QuotationReplayPrev = BACK,
         QuotationReplaySpeed,
         QuotationViewCrossLineLinkage,
         QuotationViewCycLink,
