@@ -79,11 +79,6 @@ namespace Flight.Base
         PkPositionVisible,
         PositionAnalysis,
         PriceDistribution,
-        // The window root's version names the replay keys QuotationReplay*, the replay bar's
-        // version PLAY, FORWARD and BACK: one key under two spellings.
-        QuotationReplayNext = FORWARD,
-        QuotationReplayPlay = PLAY,
-        QuotationReplayPrev = BACK,
         QuotationReplaySpeed,
         QuotationViewCrossLineLinkage,
         QuotationViewCycLink,
@@ -127,6 +122,11 @@ namespace Flight.Base
         Y_KEY,
         Z_KEY,
         Zoom_Big,
+        // The window root's version names the replay keys QuotationReplay*, the replay bar's
+        // version PLAY, FORWARD and BACK: one key under two spellings.
+        QuotationReplayNext = FORWARD,
+        QuotationReplayPlay = PLAY,
+        QuotationReplayPrev = BACK,
     }
 
     public enum ProductClass
