@@ -77,23 +77,7 @@ namespace Product.FuturePro
             // Registered after the connection exists so that OnDataProcessExit always has
             // connections to release.
             ProcessHelper.MonitorProcess(_startupInfo.DataAppPId, OnDataProcessExit);
-            // The window side of the data process's services, registered before anything asks
-            // AppService for them. Trade callers and trade data come before the positions, which
-            // read them when made.
-            AppService.AddService<IQuoteRequestHandler>(new BpQuoteHandler());
-            AppService.AddService<ICodeDBAccessorService>(new BpCodeDBAccessorHandler());
-            AppService.AddService<IMarketIniService>(new BpMarketIniHandler());
-            AppService.AddService<IStockLinkService>(new BpStockLinkHandler());
-            AppService.AddService<ITradeCallerManagerService>(new BpTradeCallerManagerHandler());
-            AppService.AddService<IStockOptionTradeCallerManagerService>(new BpStockOptionTradeCallerManagerHandler());
-            AppService.AddService<ITradeAccountService>(new BpTradeAccountManagerHandler());
-            AppService.AddService<ITradeDataCenterService>(new BpTradeDataCenterHandler());
-            AppService.AddService<IPositionStock>(new BpPositionStockHandler());
-            AppService.AddService<ISelfStockFun>(new BpSelfStockFunHandler());
-            AppService.AddService<IBlockStockFun>(new BpBlockStockFunHandler());
-            AppService.AddService<ITradeEntryService>(new BpTradeEntryServiceHandler());
-            AppService.AddService<IWarnManagerService>(new BpWarnManagerServiceHandler());
-            AppService.ConfigAccessor = new ConfigCacheManager();
+            RegisterWindowServices();
             var app = new FutureProBuApplication();
             app.ShutdownMode = System.Windows.ShutdownMode.OnMainWindowClose;
             Application.Current.DispatcherUnhandledException += ExceptionHelper.FinalHandler;
@@ -151,6 +135,29 @@ namespace Product.FuturePro
             // closes.
             iFuturePro.StartMainInstance(app, _startupInfo);
             WinApi.TerminateProcess(WinApi.GetCurrentProcess(), 0);
+        }
+
+        /// <summary>
+        /// The window side of the data process's services, registered before anything asks
+        /// AppService for them. Trade callers and trade data come before the positions, which
+        /// read them when made. The data process calls it too, for the window it runs itself.
+        /// </summary>
+        internal static void RegisterWindowServices()
+        {
+            AppService.AddService<IQuoteRequestHandler>(new BpQuoteHandler());
+            AppService.AddService<ICodeDBAccessorService>(new BpCodeDBAccessorHandler());
+            AppService.AddService<IMarketIniService>(new BpMarketIniHandler());
+            AppService.AddService<IStockLinkService>(new BpStockLinkHandler());
+            AppService.AddService<ITradeCallerManagerService>(new BpTradeCallerManagerHandler());
+            AppService.AddService<IStockOptionTradeCallerManagerService>(new BpStockOptionTradeCallerManagerHandler());
+            AppService.AddService<ITradeAccountService>(new BpTradeAccountManagerHandler());
+            AppService.AddService<ITradeDataCenterService>(new BpTradeDataCenterHandler());
+            AppService.AddService<IPositionStock>(new BpPositionStockHandler());
+            AppService.AddService<ISelfStockFun>(new BpSelfStockFunHandler());
+            AppService.AddService<IBlockStockFun>(new BpBlockStockFunHandler());
+            AppService.AddService<ITradeEntryService>(new BpTradeEntryServiceHandler());
+            AppService.AddService<IWarnManagerService>(new BpWarnManagerServiceHandler());
+            AppService.ConfigAccessor = new ConfigCacheManager();
         }
 
         static int _onDataProcessExitInvoked;

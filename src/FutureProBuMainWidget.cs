@@ -114,9 +114,9 @@ public class FutureProBuMainWidget : ProductWidget,
         // windows from reacting to the same trade message.
         if (_ownerWindow.IsPrimary)
         {
-            AppService.GetService<IFutureOrderHelperService>().OnTradeToolBarVisibleChanged += ChangedTradeToolBarVisible;
-            AppService.GetService<IFutureOrderHelperService>().EmbedNotify += OnEmbedNotify;
-            AppService.GetService<IFutureOrderHelperService>().ReciveFlightMsgAction += OnReceiveFlightMsg;
+            FutureOrderHelper.OnTradeToolBarVisibleChanged += ChangedTradeToolBarVisible;
+            FutureOrderHelper.EmbedNotify += OnEmbedNotify;
+            FutureOrderHelper.ReciveFlightMsgAction += OnReceiveFlightMsg;
             AppService.GetService<IFlightCacheService>().FlightStateChanged += ConsoleEvent_FlightStateChanged;
             // The multi-account window is shown at most once. The flag is cleared before the
             // window opens, and guests are skipped.
@@ -898,7 +898,7 @@ public class FutureProBuMainWidget : ProductWidget,
         {
             if (FlightCacheHelper.FuturesLoginState == FlightState.Success)
             {
-                AppService.GetService<IFutureOrderHelperService>().SendHevoMsgAsync(MsgType.HevoMsg_HotkeyAction, HotkeyEnum.CloseTradeMainWindow.ToString());
+                FutureOrderHelper.SendHevoMsgAsync(MsgType.HevoMsg_HotkeyAction, HotkeyEnum.CloseTradeMainWindow.ToString());
                 e.Handled = true;
             }
         }
@@ -926,7 +926,7 @@ public class FutureProBuMainWidget : ProductWidget,
     {
         if (FlightCacheHelper.StockOptionLoginState == FlightState.Success)
         {
-            AppService.GetService<IFutureOrderHelperService>().SendHevoMsgAsync(MsgType.HevoMsg_HotkeyAction, HotkeyEnum.StockOptionCloseTradeMainWindow.ToString());
+            FutureOrderHelper.SendHevoMsgAsync(MsgType.HevoMsg_HotkeyAction, HotkeyEnum.StockOptionCloseTradeMainWindow.ToString());
             e.Handled = true;
         }
     }
@@ -935,7 +935,7 @@ public class FutureProBuMainWidget : ProductWidget,
     {
         if (FlightCacheHelper.FuturesLoginState == FlightState.Success)
         {
-            AppService.GetService<IFutureOrderHelperService>().SendHevoMsgAsync(MsgType.HevoMsg_HotkeyAction, HotkeyEnum.TradeEmbedded.ToString());
+            FutureOrderHelper.SendHevoMsgAsync(MsgType.HevoMsg_HotkeyAction, HotkeyEnum.TradeEmbedded.ToString());
             e.Handled = true;
         }
     }
@@ -944,7 +944,7 @@ public class FutureProBuMainWidget : ProductWidget,
     {
         if (FlightCacheHelper.FuturesLoginState == FlightState.Success)
         {
-            AppService.GetService<IFutureOrderHelperService>().SendHevoMsgAsync(MsgType.HevoMsg_HotkeyAction, HotkeyEnum.TradeLayout.ToString());
+            FutureOrderHelper.SendHevoMsgAsync(MsgType.HevoMsg_HotkeyAction, HotkeyEnum.TradeLayout.ToString());
             e.Handled = true;
         }
     }
@@ -953,7 +953,7 @@ public class FutureProBuMainWidget : ProductWidget,
     {
         if (FlightCacheHelper.FuturesLoginState == FlightState.Success)
         {
-            AppService.GetService<IFutureOrderHelperService>().SendHevoMsgAsync(MsgType.HevoMsg_HotkeyAction, HotkeyEnum.TradeRefresh.ToString());
+            FutureOrderHelper.SendHevoMsgAsync(MsgType.HevoMsg_HotkeyAction, HotkeyEnum.TradeRefresh.ToString());
             e.Handled = true;
         }
     }
@@ -962,7 +962,7 @@ public class FutureProBuMainWidget : ProductWidget,
     {
         if (FlightCacheHelper.FuturesLoginState == FlightState.Success)
         {
-            AppService.GetService<IFutureOrderHelperService>().SendHevoMsgAsync(MsgType.HevoMsg_HotkeyAction, HotkeyEnum.TradeSetting.ToString());
+            FutureOrderHelper.SendHevoMsgAsync(MsgType.HevoMsg_HotkeyAction, HotkeyEnum.TradeSetting.ToString());
             e.Handled = true;
         }
     }
@@ -971,7 +971,7 @@ public class FutureProBuMainWidget : ProductWidget,
     {
         if (FlightCacheHelper.FuturesLoginState == FlightState.Success)
         {
-            AppService.GetService<IFutureOrderHelperService>().SendHevoMsgAsync(MsgType.HevoMsg_HotkeyAction, HotkeyEnum.TradeSwitch.ToString());
+            FutureOrderHelper.SendHevoMsgAsync(MsgType.HevoMsg_HotkeyAction, HotkeyEnum.TradeSwitch.ToString());
             e.Handled = true;
         }
     }
@@ -980,7 +980,7 @@ public class FutureProBuMainWidget : ProductWidget,
     {
         if (FlightCacheHelper.FuturesLoginState == FlightState.Success)
         {
-            AppService.GetService<IFutureOrderHelperService>().SendHevoMsgAsync(MsgType.HevoMsg_HotkeyAction, HotkeyEnum.TradeLockTextBox.ToString());
+            FutureOrderHelper.SendHevoMsgAsync(MsgType.HevoMsg_HotkeyAction, HotkeyEnum.TradeLockTextBox.ToString());
             e.Handled = true;
         }
     }
@@ -989,7 +989,7 @@ public class FutureProBuMainWidget : ProductWidget,
     {
         if (FlightCacheHelper.FuturesLoginState == FlightState.Success)
         {
-            AppService.GetService<IFutureOrderHelperService>().SendHevoMsgAsync(MsgType.HevoMsg_HotkeyAction, HotkeyEnum.TradeRecover.ToString());
+            FutureOrderHelper.SendHevoMsgAsync(MsgType.HevoMsg_HotkeyAction, HotkeyEnum.TradeRecover.ToString());
             e.Handled = true;
         }
     }
@@ -998,7 +998,7 @@ public class FutureProBuMainWidget : ProductWidget,
     {
         if (FlightCacheHelper.FuturesLoginState == FlightState.Success)
         {
-            AppService.GetService<IFutureOrderHelperService>().SendHevoMsgAsync(MsgType.HevoMsg_HotkeyAction, HotkeyEnum.TradeCondition.ToString());
+            FutureOrderHelper.SendHevoMsgAsync(MsgType.HevoMsg_HotkeyAction, HotkeyEnum.TradeCondition.ToString());
             e.Handled = true;
         }
     }
@@ -1007,7 +1007,7 @@ public class FutureProBuMainWidget : ProductWidget,
     {
         if (FlightCacheHelper.FuturesLoginState == FlightState.Success)
         {
-            AppService.GetService<IFutureOrderHelperService>().SendHevoMsgAsync(MsgType.HevoMsg_HotkeyAction, HotkeyEnum.TradeStopLoss.ToString());
+            FutureOrderHelper.SendHevoMsgAsync(MsgType.HevoMsg_HotkeyAction, HotkeyEnum.TradeStopLoss.ToString());
             e.Handled = true;
         }
     }
@@ -1518,7 +1518,7 @@ public class FutureProBuMainWidget : ProductWidget,
                 // user can resize the embedded trade panel.
                 show_spliter();
                 main_layout.RowDefinitions[2].Height = new GridLength(titleRowMinHeight + statusBarHeight + quoteReplayBar.ActualHeight + 10, GridUnitType.Pixel);
-                AppService.GetService<IFutureOrderHelperService>().FutureEmbedChanged(true);
+                FutureOrderHelper.FutureEmbedChanged(true);
                 main_layout.RowDefinitions[2].MinHeight = 300;
             }
             else
@@ -1528,13 +1528,13 @@ public class FutureProBuMainWidget : ProductWidget,
                 // With the panel removed, the bottom row shrinks back to the status bar plus the
                 // replay bar, at whatever height the replay bar currently has.
                 main_layout.RowDefinitions[2].Height = new GridLength(statusBarHeight + quoteReplayBar.ActualHeight, GridUnitType.Pixel);
-                AppService.GetService<IFutureOrderHelperService>().FutureEmbedChanged(false);
+                FutureOrderHelper.FutureEmbedChanged(false);
                 main_layout.RowDefinitions[2].MinHeight = statusBarHeight + quoteReplayBar.ActualHeight;
             }
 
             // The embed state is echoed back to the trade side, so both sides agree whether the
             // panel is embedded.
-            AppService.GetService<IFutureOrderHelperService>().SendHevoMsgAsync(MsgType.HevoMsg_FutureEmbed, (replayShowOrHide == 5).ToString());
+            FutureOrderHelper.SendHevoMsgAsync(MsgType.HevoMsg_FutureEmbed, (replayShowOrHide == 5).ToString());
         }
         catch (Exception ex)
         {
@@ -1689,9 +1689,9 @@ public class FutureProBuMainWidget : ProductWidget,
             .Unsubscribe<MarketChangedArg>(OnMarketChanged);
         if (_ownerWindow.IsPrimary)
         {
-            AppService.GetService<IFutureOrderHelperService>().OnTradeToolBarVisibleChanged -= ChangedTradeToolBarVisible;
-            AppService.GetService<IFutureOrderHelperService>().EmbedNotify -= OnEmbedNotify;
-            AppService.GetService<IFutureOrderHelperService>().ReciveFlightMsgAction -= OnReceiveFlightMsg;
+            FutureOrderHelper.OnTradeToolBarVisibleChanged -= ChangedTradeToolBarVisible;
+            FutureOrderHelper.EmbedNotify -= OnEmbedNotify;
+            FutureOrderHelper.ReciveFlightMsgAction -= OnReceiveFlightMsg;
             AppService.GetService<IFlightCacheService>().FlightStateChanged -= ConsoleEvent_FlightStateChanged;
         }
 

@@ -34,10 +34,19 @@ namespace Product.FuturePro
         public bool StartMainInstance(Application app, StartupInfoIPC info)
         {
             LogHelper.Quote.LogInfo("begin StartMainInstance");
-            _startInfo = info;
-            InitContent();
+            StartAfterLogin(info);
             app.Run();
             return true;
+        }
+
+        /// <summary>
+        /// The after-sign-in path of the window for <paramref name="info"/>, on a dispatcher that
+        /// already runs or is about to: the data process calls it for the window it runs itself.
+        /// </summary>
+        public void StartAfterLogin(StartupInfoIPC info)
+        {
+            _startInfo = info;
+            InitContent();
         }
         private async Task InitContent()
         {

@@ -1,6 +1,7 @@
 using Hevo.Interface;
 using Hevo.UI.Controls;
 using Hevo.Util;
+using Hevo.Util.IPC;
 using Newtonsoft.Json;
 using System;
 using System.Threading;
@@ -36,8 +37,11 @@ namespace Product.FuturePro
                 return false;
             }
             LogHelper.Quote.LogInfo("begin StartMainInstance");
-            // What the data process itself uses: the in-process trade entry and the settings.
-            AppService.AddService<ITradeEntryService>(new TradeEntryServiceHandler());
+            // What the data process itself uses: the in-process trade entry, which it also serves
+            // to the windows (their BpTradeEntryServiceHandler reaches it), and the settings.
+            var tradeEntry = new TradeEntryServiceHandler();
+            AppService.AddService<ITradeEntryService>(tradeEntry);
+            IPCServiceHost.Register<ITradeEntryService>(tradeEntry);
             AppService.ConfigAccessor = new ConfigCacheManager();
             app.Dispatcher.InvokeAsync(() => ShowLoginBoxAsync(app, adInitTask));
             app.Run();
@@ -74,8 +78,11 @@ namespace Product.FuturePro
 
         /// <summary>
         /// Waits for the quote server (when it cannot be reached, the login box says so and stays),
-        /// stores the session for the window processes, then shows the primary window in place of
-        /// the login box.
+        /// stores the session for the window processes, then runs the first window in this process
+        /// as a window process would (the platform's channel has both ends here): the window
+        /// side's services, then its after-sign-in path, which shows the primary window and makes
+        /// it the main window. The login box closes; until that window is the main window, its
+        /// close ends nothing.
         /// </summary>
         private async Task OnLoginSuccessAsync(Application app, Window loginWindow, Task<Task<bool>> hqStartTask)
         {
@@ -84,9 +91,10 @@ namespace Product.FuturePro
                 return;
             }
             StoreSignIn();
-            var window = MultiScreenWindowMaker.MakePrimaryWindow(Guid.NewGuid().ToString("N"));
-            app.MainWindow = window;
-            window.Show();
+            FutureProBuApplication.RegisterWindowServices();
+            app.ShutdownMode = ShutdownMode.OnMainWindowClose;
+            app.MainWindow = null;
+            new FutureProBuProduct().StartAfterLogin(new StartupInfoIPC { IsMainBu = true, WindowId = Guid.NewGuid().ToString("N") });
             // Closed after the login box has finished with the server's answer.
             loginWindow.Dispatcher.BeginInvoke(DispatcherPriority.Background, new Action(loginWindow.Close));
         }

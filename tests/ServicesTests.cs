@@ -347,11 +347,20 @@ namespace Product.FuturePro.Tests
             Assert.Same(ini.Snapshot, await registry.Add<IMarketIniService>(new BpMarketIniHandler()).GetMarketIniSnapshot());
         }
 
-        private class Entry : TradeEntryDataService, ITradeEntryService
+        private class Entry : ITradeEntryService
         {
             public List<string> Calls = new List<string>();
-            public new void SendMessageWithLogin(StartType startType, MsgType msgType, string msg) => Calls.Add($"{msgType}:{msg}");
-            public new void OpenFutureFuncMenu(StartType startType, WindowType windowType, bool isNeedConfirmWindow) => Calls.Add($"{windowType}");
+            public void SendMessageWithLogin(StartType startType, MsgType msgType, string msg) => Calls.Add($"{msgType}:{msg}");
+            public void OpenFutureFuncMenu(StartType startType, WindowType windowType, bool isNeedConfirmWindow) => Calls.Add($"{windowType}");
+            public void ShowFuturewMainWindow(StartType startType, string companyName) { }
+            public void ShowStrategyManagementWindow(TabPage page) { }
+            public void ShowMultiAccoutWindow() { }
+            public void ShowMultiAddAccoutWindow() { }
+            public void ExitAccount(StartType startType) { }
+            public void ShowArbitrageOrderWindow(string security) { }
+            public void ShowDiySettingWindow(bool gotoStrategySetting) { }
+            public void StockOptionExitAccount(StartType startType) { }
+            public void OpenStockOptionFuncMenu(StartType startType, WindowType windowType, bool isNeedConfirmWindow) { }
         }
 
         [Fact]

@@ -29,6 +29,7 @@ namespace Hevo.Core.Auth.V1
         public string Account { get; set; }
         public string InputUserName { get; set; }
         public string InputPassword { get; set; }
+        public bool IsGuest { get; set; }
     }
 
     /// <summary>What the user is entitled to. Every entitlement is off unless the auth centre says so.</summary>
@@ -47,7 +48,7 @@ namespace Hevo.Core.Auth.V1
         public AuthSessionV1 Info { get; set; } = new AuthSessionV1();
         public AuthPassportV1 AuthPassport { get; set; } = new AuthPassportV1();
         public string UserId => Info?.UserID;
-        public bool IsGuest { get; set; }
+        public bool IsGuest => Info?.IsGuest == true;
     }
 
     public partial class AuthPassportV1

@@ -341,11 +341,8 @@ namespace Ths.Sdk
 
     public partial class FutureOrderHelperService
     {
+        /// <summary>Raised when the trade toolbar is to be shown or hidden.</summary>
         public event Action OnTradeToolBarVisibleChanged;
-        public event Action<bool> EmbedNotify;
-        public event Action<MsgType, string> ReciveFlightMsgAction;
-
-        public void FutureEmbedChanged(bool embed) => EmbedNotify?.Invoke(embed);
     }
 
     public static partial class SecurityDtoExtension
@@ -398,7 +395,12 @@ namespace Ths.Sdk
 
     public partial class ConsoleEventService
     {
-        public event Action<string> LayoutWindowClosed;
+        /// <summary>The window close of <see cref="ConsoleEvents.LayoutWindowClosed"/>, under this service's name.</summary>
+        public event Action<string> LayoutWindowClosed
+        {
+            add => ConsoleEvents.LayoutWindowClosed += value;
+            remove => ConsoleEvents.LayoutWindowClosed -= value;
+        }
         public event Action<bool, string, string> OpenCommunityTabEvent;
         public event Action ActivateIndexL2Event;
     }
@@ -428,8 +430,8 @@ namespace Ths.Sdk
 
         public bool SessionMonitorStarted { get; private set; }
 
-        /// <summary>Connects to the quote servers; the stand-in reaches none, so it fails.</summary>
-        public Task<bool> TryStartAsync() => Task.FromResult(false);
+        /// <summary>Connects to the quote servers; the stand-in has none to reach, so it connects to nothing.</summary>
+        public Task<bool> TryStartAsync() => Task.FromResult(true);
 
         public void StartSessionMonitor() => SessionMonitorStarted = true;
     }
@@ -661,7 +663,6 @@ namespace Ths.Sdk
             Serve<IStockOptionTradeCallerManagerService>(new TradeCallerDataService());
             Serve<ITradeAccountService>(new TradeAccountDataService());
             Serve<ITradeDataCenterService>(new TradeDataCenterDataService());
-            Serve<ITradeEntryService>(new TradeEntryDataService());
             Serve<IWarnManagerService>(new WarnDataService());
             return services;
         }
@@ -900,22 +901,6 @@ namespace Ths.Sdk
         public void UpdateAssetInfo(BrokerAccount account, List<PositionInfo> positionInfos) { }
         public Task UpdatePositionDetails(BrokerAccount account) => Task.CompletedTask;
         public void UpdateDetailProfitByQuote(string symbol) { }
-    }
-
-    /// <summary>The futures-trade module's windows and menus; the module is not rebuilt, so nothing opens.</summary>
-    public partial class TradeEntryDataService : ITradeEntryService
-    {
-        public void ShowFuturewMainWindow(StartType startType = StartType.Operator, string companyName = null) { }
-        public void SendMessageWithLogin(StartType startType, MsgType msgType, string msg) { }
-        public void ShowStrategyManagementWindow(TabPage page = TabPage.SP5001) { }
-        public void ShowMultiAccoutWindow() { }
-        public void ShowMultiAddAccoutWindow() { }
-        public void ExitAccount(StartType startType = StartType.FuturePro) { }
-        public void OpenFutureFuncMenu(StartType startType, WindowType windowType = WindowType.FUTURE_TRADE_ENTRY_ID, bool isNeedConfirmWindow = false) { }
-        public void ShowArbitrageOrderWindow(string security = null) { }
-        public void ShowDiySettingWindow(bool gotoStrategySetting = false) { }
-        public void StockOptionExitAccount(StartType startType = StartType.FuturePro) { }
-        public void OpenStockOptionFuncMenu(StartType startType, WindowType windowType = WindowType.FUTURE_TRADE_ENTRY_ID, bool isNeedConfirmWindow = false) { }
     }
 
     /// <summary>The price alerts handed to it; no alert server triggers any, so there are no results.</summary>
@@ -1162,7 +1147,7 @@ namespace Ths.Sdk
         public string GetConfigJson(string key)
         {
             lock (_configs)
-                return _configs.TryGetValue(key, out var config) ? config.ToString() : null;
+                return _configs.TryGetValue(key, out var config) ? config.ToString() : "{}";
         }
 
         public string GetPropertyJson(string key, string propertyPath)
@@ -1213,16 +1198,14 @@ namespace Ths.Sdk
     public partial class PageNames
     {
 
-        private static readonly List<string> _indexes = new List<string>();
-
-        /// <summary>The page's number in this process's settings, given in order of first use.</summary>
+        /// <summary>The page's number, as <see cref="GetPageName"/> reads it; a page not in the list is added to its end.</summary>
         public static int GetPageIndex(string pageName)
         {
-            lock (_indexes)
+            lock (_pages)
             {
-                if (!_indexes.Contains(pageName))
-                    _indexes.Add(pageName);
-                return _indexes.IndexOf(pageName);
+                if (!_pages.Contains(pageName))
+                    _pages.Add(pageName);
+                return _pages.IndexOf(pageName);
             }
         }
     }
