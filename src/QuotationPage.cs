@@ -11,9 +11,10 @@ namespace Product.FuturePro
     /// window casts, made by <see cref="QuotationSubPage.CreateSubPage"/> with the market's layout
     /// key, and hands each cast security to that sub-page. A market the key map does not name (the
     /// Shanghai and Shenzhen stocks) takes the SHSZ layout; the block of yesterday's limit-up
-    /// stocks ("昨日涨停", the block YesterdayUpperPage's tabs show) takes its own.
+    /// stocks ("昨日涨停", the block YesterdayUpperPage's tabs show) takes its own. The page is the
+    /// grid the sub-page's chart docks its float images in.
     /// </summary>
-    public class QuotationPage : Border
+    public class QuotationPage : Grid
     {
         private readonly LayoutWindow _ownerWindow;
 
@@ -48,8 +49,13 @@ namespace Product.FuturePro
             var subPage = QuotationSubPage.CreateSubPage(key, _ownerWindow.ID, _ownerWindow);
             if (SubPage != subPage)
             {
+                if (SubPage != null)
+                {
+                    Children.Remove(SubPage);
+                }
                 SubPage = subPage;
-                Child = subPage;
+                Children.Add(subPage);
+                subPage.SetFloatwindowDockgrid(this);
             }
             (subPage as ISubPageHandlers)?.handled_keyboard_event(this, args);
         }

@@ -48,7 +48,7 @@ namespace Product.FuturePro
         protected double BottomMinHeight { get; set; }
         protected double BottomDefaultHeight { get; set; }
         protected double RightDefaultWidth { get; set; }
-        protected Security _security;
+        protected Security _security = Security.BadSecurity;
         private bool _f10PageVisible;
         private bool _rightSplitterEnable;
         public event EventMessageNotify EventMessageNotifyed;
@@ -208,6 +208,8 @@ namespace Product.FuturePro
 
         private void QuotationSubPage_Loaded(object sender, RoutedEventArgs e)
         {
+            // A theme change made while the page was not loaded is applied on load.
+            OnThemeColorLoaded(sender, e);
             // Handlers are attached only on the first Loaded. A control can be loaded again after
             // being unloaded, and re-attaching would register the same handlers twice.
             if (_isFirstLoad)

@@ -169,7 +169,10 @@ namespace Hevo.Core
         public static bool operator !=(Market a, Market b) => !(a == b);
     }
 
-    /// <summary>The markets the module names; each is named by its member's name.</summary>
+    /// <summary>
+    /// The markets the module names; each is named by its member's name, or by its code where the
+    /// module also names it by code ("USHI", "USZI", "USZA", "USTI").
+    /// </summary>
     public partial class Markets
     {
         public static readonly Market BasicForeignExchange = new Market(nameof(BasicForeignExchange));
@@ -197,7 +200,7 @@ namespace Hevo.Core
         public static readonly Market LondonIce = new Market(nameof(LondonIce));
         public static readonly Market NewThreeBoardA = new Market(nameof(NewThreeBoardA));
         public static readonly Market NewThreeBoardB = new Market(nameof(NewThreeBoardB));
-        public static readonly Market NewThreeBoardIndex = new Market(nameof(NewThreeBoardIndex));
+        public static readonly Market NewThreeBoardIndex = new Market("USTI");
         public static readonly Market NewThreeBoardT = new Market(nameof(NewThreeBoardT));
         public static readonly Market OptionStrategy = new Market(nameof(OptionStrategy));
         public static readonly Market PreciousMetal = new Market(nameof(PreciousMetal));
@@ -211,7 +214,7 @@ namespace Hevo.Core
         public static readonly Market ShanghaiBond = new Market(nameof(ShanghaiBond));
         public static readonly Market ShanghaiCDR = new Market(nameof(ShanghaiCDR));
         public static readonly Market ShanghaiFund = new Market(nameof(ShanghaiFund));
-        public static readonly Market ShanghaiIndex = new Market(nameof(ShanghaiIndex));
+        public static readonly Market ShanghaiIndex = new Market("USHI");
         public static readonly Market ShanghaiRisk = new Market(nameof(ShanghaiRisk));
         public static readonly Market ShanghaiStockA = new Market(nameof(ShanghaiStockA));
         public static readonly Market ShanghaiStockB = new Market(nameof(ShanghaiStockB));
@@ -219,15 +222,15 @@ namespace Hevo.Core
         public static readonly Market ShenzhenBond = new Market(nameof(ShenzhenBond));
         public static readonly Market ShenzhenCDR = new Market(nameof(ShenzhenCDR));
         public static readonly Market ShenzhenFund = new Market(nameof(ShenzhenFund));
-        public static readonly Market ShenzhenIndex = new Market(nameof(ShenzhenIndex));
-        public static readonly Market ShenzhenStockA = new Market(nameof(ShenzhenStockA));
+        public static readonly Market ShenzhenIndex = new Market("USZI");
+        public static readonly Market ShenzhenStockA = new Market("USZA");
         public static readonly Market ShenzhenStockB = new Market(nameof(ShenzhenStockB));
         public static readonly Market SpecialFutures = new Market(nameof(SpecialFutures));
         public static readonly Market ThsIndex = new Market(nameof(ThsIndex));
         public static readonly Market ThsTreeIndustry = new Market(nameof(ThsTreeIndustry));
         public static readonly Market UCMI = new Market(nameof(UCMI));
         public static readonly Market UKQBYG = new Market(nameof(UKQBYG));
-        public static readonly Market USHI = new Market(nameof(USHI));
+        public static readonly Market USHI = ShanghaiIndex;
         public static readonly Market USKI = new Market(nameof(USKI));
         public static readonly Market UZKI = new Market(nameof(UZKI));
         public static readonly Market UZZI = new Market(nameof(UZZI));
@@ -1193,7 +1196,7 @@ namespace Hevo.Core
         public int DecimalDigits { get; set; }
     }
 
-    /// <summary>The markets the module names; each is named by its member's name.</summary>
+    /// <summary>The markets the module names (their ids: see the part above).</summary>
     public partial class Markets
     {
     }
