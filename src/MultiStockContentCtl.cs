@@ -177,17 +177,23 @@ namespace Product.FuturePro.ExpandChartGroup
             SetChartIndicator(indicatorKey, true);
         }
 
-        /// <summary>The charts are the platform's chart groups; their scale is their own, so there is nothing to reset here.</summary>
+        /// <summary>Resets the scale of the chart of every cell.</summary>
         public void SetChartReset()
         {
+            foreach (var chart in _charts)
+                (chart as IChartGroupConfigurable).SetChartReset();
         }
 
         public void ZoomInChart()
         {
+            foreach (var chart in _charts)
+                (chart as IChartGroupConfigurable).ZoomInChart();
         }
 
         public void ZoomOutChart()
         {
+            foreach (var chart in _charts)
+                (chart as IChartGroupConfigurable).ZoomOutChart();
         }
 
         /// <summary>Gives each cell the contract of its place on the page shown, and tells the host whether there are pages before and after it.</summary>
