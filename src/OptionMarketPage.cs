@@ -12,7 +12,7 @@ namespace Product.FuturePro
     /// <summary>
     /// 期权页：期权行情、期权异动、期权排名、临时通道、盈亏分析，一个页签一个界面
     /// </summary>
-    public class OptionMarketPage : UserControl
+    public class OptionMarketPage : UserControl, IMarketChanged
     {
         public const string QQHQ = "期权行情";
         public const string QQYD = "期权异动";
@@ -88,6 +88,15 @@ namespace Product.FuturePro
         {
             var board = _tabControl.Items.OfType<TabItem>().First(t => (string)t.Tag == LSTD).Content as TemporaryOptionCtl;
             return Task.FromResult(board?.SelectedFutureSecurity ?? Security.BadSecurity);
+        }
+
+        /// <summary>Passes a market's change to the screens made so far that take one.</summary>
+        public void MarketChanged(string market)
+        {
+            foreach (var tabItem in _tabControl.Items.OfType<TabItem>())
+            {
+                (tabItem.Content as IMarketChanged)?.MarketChanged(market);
+            }
         }
 
         private void OptionMarketPage_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)

@@ -81,13 +81,17 @@ namespace Hevo.UI
 
         public void Init() => Inited = true;
 
-        /// <summary>Records the theme and language for the resources of <paramref name="resources"/>.</summary>
+        /// <summary>
+        /// Records the theme and language for the resources of <paramref name="resources"/>, and puts
+        /// in them the icon the module finds by key with FindResource (a plain circle).
+        /// </summary>
         public void Apply(ResourceDictionary resources, string theme, string languageId, string fontSize, string fontWeight)
         {
             ThemeName = theme ?? DefaultThemeName;
             LanguageId = languageId;
             FontSize = fontSize;
             FontWeight = fontWeight;
+            resources["GeometryGroup.Question"] = new EllipseGeometry(new Point(8, 8), 8, 8);
         }
     }
 
