@@ -422,10 +422,9 @@ namespace Product.FuturePro
             }
 
             _isTabItemClick = true;
-            Border border = sender as Border;
-            // The grab offset inside the header border is used to place the preview and the
+            // The grab offset inside the tab's header is used to place the preview and the
             // detached window.
-            _pointOffset = e.GetPosition(border);
+            _pointOffset = e.GetPosition(sender as IInputElement);
             // Cleared so each drag builds fresh previews.
             _popupContentImage = null;
             _popupContentHeader = null;

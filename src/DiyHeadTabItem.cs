@@ -47,6 +47,9 @@ namespace Product.FuturePro
             Content = _root;
             LoadTemplates();
             IsTempalteSelectItem = true;
+            // The tab's content shows below the tab strip, so a mouse-down on the tab is one on its
+            // header; it arms the tab control's drag of the tab.
+            PreviewMouseLeftButtonDown += (sender, e) => OwnerControl?.DiyHeadTabItemClick(sender, e);
         }
 
         /// <summary>Whether the layout was started from a system template.</summary>
@@ -208,8 +211,17 @@ namespace Product.FuturePro
         private void LoadTemplates()
         {
             _systemTemplates = ReadTemplates(FuturesDiyTemplateManager.GetInstance().GetSystemTemplateJson(), SystemTemplate);
-            _myTemplates = ReadTemplates(FuturesDiyTemplateManager.GetInstance().ReadJson(), MyTemplate);
+            ReadMyTemplates();
             ShowTemplates();
+        }
+
+        /// <summary>
+        /// Takes the user's templates from the file as it stands, which other tabs write too; each
+        /// change starts from it, so no tab writes over what another saved.
+        /// </summary>
+        private void ReadMyTemplates()
+        {
+            _myTemplates = ReadTemplates(FuturesDiyTemplateManager.GetInstance().ReadJson(), MyTemplate);
         }
 
         /// <summary>A template file that is empty or not valid JSON gives no templates.</summary>
@@ -296,6 +308,7 @@ namespace Product.FuturePro
         /// </summary>
         public void SaveAsTemplate()
         {
+            ReadMyTemplates();
             var ctrl = MakeNameCtrl(Header?.ToString(), _myTemplates.Select(r => r.Name));
             ctrl.Mode = FuturesTemplateCtrlType.NormalAdd;
             if (ctrl.MakeNotifyWindow(ctrl, 360, 180, WindowStartupLocation.CenterOwner, _ownerWindow, "FuturesDiy.SaveAsTemplate").ShowDialog() != true)
@@ -309,14 +322,17 @@ namespace Product.FuturePro
             }
             FuturesDiyLayoutManager.GetInstance().WriteJson(JsonConvert.SerializeObject(new FuturesDiyLayoutJson(this)), template.TemplateID);
             SaveMyTemplates();
-            ShowTemplates();
+            // Every tab of the page offers the new template.
+            foreach (var tab in OwnerControl?.Items.OfType<DiyHeadTabItem>() ?? new[] { this })
+                tab.LoadTemplates();
             OwnerControl?.ShowSaveTip();
         }
 
         private void RenameTemplate(DiyTemplateItem template)
         {
+            ReadMyTemplates();
             // A name in use by another template is refused, not overwritten.
-            var ctrl = MakeNameCtrl(template.Name, _myTemplates.Where(r => r != template).Select(r => r.Name));
+            var ctrl = MakeNameCtrl(template.Name, _myTemplates.Where(r => r.TemplateID != template.TemplateID).Select(r => r.Name));
             ctrl.IsTemplateSave = false;
             ctrl.Mode = FuturesTemplateCtrlType.Rename;
             if (ctrl.MakeNotifyWindow(ctrl, 360, 180, WindowStartupLocation.CenterOwner, _ownerWindow, "FuturesDiy.RenameTemplate").ShowDialog() != true)
@@ -327,6 +343,7 @@ namespace Product.FuturePro
 
         private void DeleteTemplate(DiyTemplateItem template)
         {
+            ReadMyTemplates();
             var ctrl = new FuturesTemplateCtrl();
             ctrl.MessageText.Text = "确定删除模板\"" + template.Name + "\"吗?";
             ctrl.Mode = FuturesTemplateCtrlType.Delete;

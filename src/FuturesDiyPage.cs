@@ -9,6 +9,7 @@ using Hevo.Common;
 using System.Windows.Controls.Primitives;
 using Hevo.CompositeControl;
 using System.Windows.Interop;
+using System.Windows.Media;
 using Newtonsoft.Json;
 
 namespace Product.FuturePro
@@ -91,13 +92,20 @@ namespace Product.FuturePro
 
         /// <summary>
         /// Only a tab header opens the tab menu; the menu items are handed the tab control and the
-        /// tab before they show.
+        /// tab before they show. A menu of an element inside a layout (a template's, say) opens as
+        /// its own.
         /// </summary>
         private void OnTabContextMenuOpening(object sender, ContextMenuEventArgs e)
         {
             var tab = ItemsControl.ContainerFromElement(_mainTab, e.OriginalSource as DependencyObject) as DiyHeadTabItem;
             if (tab == null)
             {
+                for (var element = e.OriginalSource as DependencyObject; element != null && element != _mainTab;
+                     element = element is Visual ? VisualTreeHelper.GetParent(element) : LogicalTreeHelper.GetParent(element))
+                {
+                    if (ContextMenuService.GetContextMenu(element) != null)
+                        return;
+                }
                 e.Handled = true;
                 return;
             }
