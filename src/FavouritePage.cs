@@ -1,6 +1,8 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
+using Hevo.Core;
+using Hevo.Interface;
 using Hevo.Sdk;
 using Hevo.UI.Controls;
 
@@ -11,7 +13,7 @@ namespace Product.FuturePro
     /// (FavouriteBlockModule) and the sector columns (BlockSameModule). A module is built the
     /// first time its tab is chosen.
     /// </summary>
-    public class FavouritePage : UserControl, IDisposable
+    public class FavouritePage : UserControl, IChangePageShowTab, IDisposable
     {
         private readonly LayoutWindow _ownerWindow;
         private readonly HevoTabControl _mainTab = new HevoTabControl();
@@ -36,6 +38,24 @@ namespace Product.FuturePro
         private void AddTab(string header, Func<FrameworkElement> make)
         {
             _mainTab.Items.Add(new TabItem { Header = header, Tag = make });
+        }
+
+        /// <summary>
+        /// Hands what the window sent with the page to the module it is meant for: a watchlist tab
+        /// (a block of id -1) to FavoriteModule, any other block to FavouriteBlockModule to show.
+        /// The module's tab is chosen first, which builds the module the first time.
+        /// </summary>
+        public void ChangePageShowTab(KeyboardElfResultCastArgs args)
+        {
+            Block block = args?.BlockID;
+            if (block == null || block.IsBad)
+                return;
+            var tab = (TabItem)_mainTab.Items[block.id == -1 ? 0 : 1];
+            _mainTab.SelectedItem = tab;
+            if (tab.Content is FavoriteModule favorites)
+                favorites.ChangePageShowTab(args);
+            else
+                (tab.Content as FavouriteBlockModule)?.SelectItem(block);
         }
 
         private void OnTabSelectionChanged(object sender, SelectionChangedEventArgs e)
