@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using Hevo.Core;
+using Hevo.Sdk;
 using Hevo.UI;
 using Hevo.UI.Controls;
 
@@ -25,8 +26,9 @@ namespace Product.FuturePro
 
         public int ColCount { get; private set; }
         public int RowCount { get; private set; }
-        public Dictionary<int, Block> PositionSameCol;
-        public Dictionary<int, string> PositionSameColColor;
+        /// <summary>The block and colour of each position, as the sector columns last saved them.</summary>
+        public Dictionary<int, Block> PositionSameCol = PositionBlockManager.ReadPositionXml();
+        public Dictionary<int, string> PositionSameColColor = PositionBlockManager.ReadPositionColorXml();
         public Dictionary<int, FrameworkElement> memeoryDataGrid;
         /// <summary>Pairs of column indexes that scroll together.</summary>
         public List<Tuple<int, int>> GroupList = new List<Tuple<int, int>>();
