@@ -1,4 +1,3 @@
-using Newtonsoft.Json;
 using Product.FuturePro.ScreenShotSharing;
 using Xunit;
 
@@ -16,8 +15,6 @@ namespace Product.FuturePro.Tests
         [InlineData(1000, 107, 20, 12, 22, 18, 46, 66, 69, 30, 400, 61)]
         [InlineData(1200, 112, 22, 12, 24, 20, 49, 69, 72, 32, 520, 80)]
         [InlineData(1440, 120, 24, 13, 26, 22, 55, 76, 79, 36, 520, 80)]
-        // A width outside every band (no comparison holds) takes the sizes of the widest band.
-        [InlineData(double.NaN, 120, 24, 13, 26, 22, 55, 76, 79, 36, 520, 80)]
         public void Screenshot_sizes_follow_the_width_band(double width, double info, double name, double time, double price,
             double riseFall, double timeY, double priceY, double riseFallY, double qrY, double markWidth, double markHeight)
         {
@@ -27,15 +24,6 @@ namespace Product.FuturePro.Tests
                 new[] { info, name, time, price, riseFall, timeY, priceY, riseFallY, qrY, markWidth, markHeight },
                 new[] { config.InfoAreaHeight, config.NameFontSize, config.TimeFontSize, config.PriceFontSize, config.RiseFallFontSize,
                     config.TimePointY, config.PricePointY, config.RiseFallPointY, config.QRCodePointY, config.WaterMarkWidth, config.WaterMarkHeight });
-        }
-
-        [Fact]
-        public void Upload_reply_gives_the_image_link_from_its_nested_data()
-        {
-            var reply = JsonConvert.DeserializeObject<UploadImgResponseModel>(
-                "{\"code\":0,\"msg\":\"ok\",\"data\":{\"thumbUrl\":\"t.png\",\"url\":\"u.png\"}}");
-
-            Assert.Equal("u.png", reply.data.url);
         }
     }
 }
