@@ -63,7 +63,7 @@ namespace Product.FuturePro
                 LogHelper.Quote.LogError("ad init failed: " + ex);
             }
             var loginBox = new LoginBoxWidget();
-            var loginWindow = new HevoWindow(false, true)
+            var loginWindow = new HotKeyWindow(false, true)
             {
                 Title = FutureProApplication.ProductName,
                 Content = loginBox,
