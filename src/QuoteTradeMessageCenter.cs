@@ -98,8 +98,8 @@ namespace Product.FuturePro
         public void HandleFuturesTradeShortCutFromQuote(HotkeyEnum cutType)
         {
             // Each hotkey opens its window through the FuturesTradeOpened event handled in Init,
-            // then records a usage event with its own action id and labels. Keys not listed here
-            // do nothing.
+            // then records a usage event with its own action id and labels. Any other key goes to
+            // the trade side as a hot-key action.
             if (cutType == HotkeyEnum.OpenFutureTradeWindow)
             {
                 ConsoleEvents.InvokeFuturesTradeOpened(StartType.FutureOrderWin);
@@ -124,6 +124,10 @@ namespace Product.FuturePro
             {
                 ConsoleEvents.InvokeFuturesTradeOpened(StartType.Trasform);
                 CbasControl.SendActionAnywhere(25107, "Product.FutureTrade", CbasKeyInput.NoneKey, CbasMouseInput.LeftButtonDown, CbasBurying.Common, null, "银期转账", "菜单", "行情标题栏");
+            }
+            else
+            {
+                FutureOrderHelper.SendHevoMsgAsync(MsgType.HevoMsg_HotkeyAction, cutType.ToString());
             };
         }
 

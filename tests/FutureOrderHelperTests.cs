@@ -109,5 +109,14 @@ namespace Product.FuturePro.Tests
             Assert.Equal("IF2406", Assert.Single(loaded).Code);
             Assert.Equal(12, Assert.Single(singles).Fields.Length);
         }
+
+        [Fact]
+        public void A_trade_key_with_no_window_of_the_message_centre_goes_to_the_trade_side()
+        {
+            QuoteTradeMessageCenter.Instance.HandleFuturesTradeShortCutFromQuote(Flight.Base.HotkeyEnum.HK_TRADE_TAB_ClOSE_MERGE);
+
+            lock (ApiController.Instance.SentMessages)
+                Assert.Contains(((int)MsgType.HevoMsg_HotkeyAction, "HK_TRADE_TAB_ClOSE_MERGE"), ApiController.Instance.SentMessages);
+        }
     }
 }

@@ -31,7 +31,6 @@ namespace Flight.Base
     {
         None,
         A_KEY,
-        AccountAndPassword,
         AlternativeCandleChildTarget,
         AlternativeCandleTarget,
         AlternativeReCandleTarget,
@@ -39,7 +38,6 @@ namespace Flight.Base
         AutoOrderArbitrage,
         BACK,
         Back,
-        BankTransfer,
         ChangeMAShow,
         ChangePassword,
         CloseTradeMainWindow,
@@ -65,7 +63,6 @@ namespace Flight.Base
         InsertFavoritePage,
         KLineOverTurn,
         KeyboardOrder,
-        MaiginMonitoring,
         MultiStock2,
         MultiStock3,
         MultiStock4,
@@ -106,13 +103,11 @@ namespace Flight.Base
         TradeEmbedded,
         TradeLayout,
         TradeLockTextBox,
-        TradeMainWindowVisible,
         TradeRecover,
         TradeRefresh,
         TradeSetting,
         TradeStopLoss,
         TradeSwitch,
-        TradeToolBarVisible,
         TransactionDetails,
         Trend,
         TrendAxisType,
@@ -127,6 +122,14 @@ namespace Flight.Base
         QuotationReplayNext = FORWARD,
         QuotationReplayPlay = PLAY,
         QuotationReplayPrev = BACK,
+        // The window root names five trade keys TradeMainWindowVisible, TradeToolBarVisible ...,
+        // the quote-trade message centre OpenFuture* after the windows they open: one key under
+        // two spellings.
+        AccountAndPassword = OpenFutureAccountSetting,
+        BankTransfer = OpenFutureBankTransfer,
+        MaiginMonitoring = OpenFutureMarginCenter,
+        TradeMainWindowVisible = OpenFutureTradeWindow,
+        TradeToolBarVisible = OpenFutureToolbarOff,
     }
 
     public enum ProductClass
