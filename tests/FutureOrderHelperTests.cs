@@ -74,7 +74,7 @@ namespace Product.FuturePro.Tests
             }
 
             var forced = Assert.Single(seen);
-            Assert.Equal(new[] { "IF2406", "IC2406" }, forced.Select(o => o.Code));
+            Assert.Equal(new[] { "IF2406", "IC2406" }, forced.Select(o => o.Fields[0]));
         }
 
         [Fact]
@@ -106,7 +106,7 @@ namespace Product.FuturePro.Tests
             }
 
             var loaded = Assert.Single(lists);
-            Assert.Equal("IF2406", Assert.Single(loaded).Code);
+            Assert.Equal("IF2406", Assert.Single(loaded).Fields[0]);
             Assert.Equal(12, Assert.Single(singles).Fields.Length);
         }
 

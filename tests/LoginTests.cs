@@ -24,7 +24,7 @@ namespace Product.FuturePro.Tests
                 AppService.AddService<IUserRecordHistoryService>(new UserRecordHistoryService());
                 NewProtocol.CurrentToken = new AuthTokenV1
                 {
-                    AuthPublicKey = new AuthPublicKeyV1 { PublicKey = "key" },
+                    AuthPublicKey = new AuthPublicKeyV1 { ErrorMessage = "key" },
                     Info = new AuthSessionV1 { UserID = "u1", SessionID = "s1", Account = "acct" },
                     AuthPassport = new AuthPassportV1 { IsDLFutureLevel2 = true },
                 };
@@ -35,7 +35,7 @@ namespace Product.FuturePro.Tests
 
                 var stored = AppService.GetService<IUserRecordHistoryService>();
                 var record = stored.GetAuthToken();
-                Assert.Equal("key", AuthPublicKeyV1.LoadFromAuthCenterResponse(record.AuthPublicKey).PublicKey);
+                Assert.Equal("key", AuthPublicKeyV1.LoadFromAuthCenterResponse(record.AuthPublicKey).ErrorMessage);
                 var session = AuthSessionV1.LoadFromAuthCenterResponse(record.AuthSessionInfo);
                 Assert.Equal(("u1", "s1", "acct"), (session.UserID, session.SessionID, session.Account));
                 var passport = AuthPassportV1.LoadFromAuthCenterResponse(record.AuthPassport);

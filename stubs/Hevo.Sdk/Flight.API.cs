@@ -159,7 +159,6 @@ namespace Flight.API
         public static ApiController Instance { get; } = new ApiController();
 
         public ProductType ProductType { get; set; }
-        public string[] StartArgs { get; private set; }
 
         /// <summary>Called with each message that the trade module sends back.</summary>
         public Action<int, string> ReceiveDllMsgAction { get; set; }
@@ -168,7 +167,6 @@ namespace Flight.API
 
         public void Init(string[] args, ProductType productType)
         {
-            StartArgs = args;
             ProductType = productType;
         }
 
@@ -207,7 +205,6 @@ namespace Flight.API
     public class FutureStopOrder
     {
         public string[] Fields { get; private set; } = Array.Empty<string>();
-        public string Code => Fields.Length > 0 ? Fields[0] : null;
 
         public void Init(string record) => Fields = (record ?? string.Empty).Split('|');
     }
@@ -216,7 +213,6 @@ namespace Flight.API
     public class FuturesConditionOrder
     {
         public string[] Fields { get; private set; } = Array.Empty<string>();
-        public string Code => Fields.Length > 0 ? Fields[0] : null;
 
         public void Init(string record) => Fields = (record ?? string.Empty).Split('|');
     }

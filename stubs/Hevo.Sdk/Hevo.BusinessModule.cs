@@ -15,14 +15,8 @@ namespace Hevo.BusinessModule
         /// <summary>Whether the user has activated a paid Level-2 subscription: never, here.</summary>
         public static bool HadActivated { get; internal set; }
 
-        /// <summary>Whether the Level-2 data source has been checked.</summary>
-        public static bool Level2SourceChecked { get; private set; }
-
-        public static Task EnsureLevel2SourceAsync()
-        {
-            Level2SourceChecked = true;
-            return Task.CompletedTask;
-        }
+        /// <summary>Checks the Level-2 data source; the stand-in has none to check.</summary>
+        public static Task EnsureLevel2SourceAsync() => Task.CompletedTask;
     }
 
     public static partial class CbsHelpers

@@ -12,11 +12,9 @@ namespace Hevo.CompositeControl.WebIntegration
     /// </summary>
     public partial class CefWPFBrowser : ContentControl
     {
-        public CefWPFBrowser(params DispatchType[] dispatchTypes) => DispatchTypes = dispatchTypes;
+        public CefWPFBrowser(params DispatchType[] dispatchTypes) { }
 
-        public DispatchType[] DispatchTypes { get; }
         public string Url { get; set; }
-        public bool Disposed { get; private set; }
 
         /// <summary>Raised with what a page asks of the program (a kind and two values).</summary>
         public event Action<string, object, object> WebControlCallEvent;
@@ -26,7 +24,7 @@ namespace Hevo.CompositeControl.WebIntegration
         /// <summary>Shows the HTML text instead of an address.</summary>
         public void loadHtml(string html) => Url = html;
 
-        public void CefDisposed() => Disposed = true;
+        public void CefDisposed() { }
     }
 
     /// <summary>The option screens' part of the embedded browser: its inner browser, which loads nothing.</summary>

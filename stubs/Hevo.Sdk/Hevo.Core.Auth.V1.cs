@@ -19,7 +19,6 @@ namespace Hevo.Core.Auth.V1
 
     public partial class AuthPublicKeyV1 : AuthCenterPart<AuthPublicKeyV1>
     {
-        public string PublicKey { get; set; }
     }
 
     public partial class AuthSessionV1 : AuthCenterPart<AuthSessionV1>

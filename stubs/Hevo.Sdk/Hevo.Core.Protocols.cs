@@ -27,14 +27,6 @@ namespace Hevo.Core.Protocols
 
         /// <summary>Takes the body alone.</summary>
         public void FillBody(byte[] body) => Body = body ?? Array.Empty<byte>();
-
-        public byte[] ToBytes()
-        {
-            var bytes = new byte[BodyStartIndex + Body.Length];
-            BitConverter.GetBytes(Body.Length).CopyTo(bytes, 0);
-            Body.CopyTo(bytes, BodyStartIndex);
-            return bytes;
-        }
     }
 
     public class DataRequest
@@ -75,12 +67,6 @@ namespace Hevo.Core.Protocols
     {
         /// <summary>The text of the response's data; empty when it holds none.</summary>
         public string AsString() => Json ?? string.Empty;
-    }
-
-    public partial class DataResponse
-    {
-        /// <summary>Drops the response's data once it has been read.</summary>
-        public void Reset() => Json = null;
     }
 
     public partial class DataResponseV2

@@ -47,12 +47,10 @@ namespace Hevo.Core
         public static ProductInfo Current { get; } = new ProductInfo();
 
         public string ProductId { get; set; }
-        public string ConfigPath { get; private set; }
 
         /// <summary>Reads the product settings file at <paramref name="configPath"/> when it exists.</summary>
         public void Init(string configPath)
         {
-            ConfigPath = configPath;
             if (File.Exists(configPath))
                 Settings = System.Xml.Linq.XDocument.Load(configPath);
         }
@@ -87,21 +85,10 @@ namespace Hevo.Core
     /// <summary>The signed-in user, and whether it is one of the maker's own staff accounts.</summary>
     public static partial class InnerUser
     {
-        public static string UserId { get; private set; }
-        public static string UserName { get; private set; }
-        public static string Account { get; private set; }
+        public static void Init(string userId, string userName, string account) { }
 
-        /// <summary>The ids of staff accounts; none is known to the stand-in.</summary>
-        public static HashSet<string> InnerUserIds { get; } = new HashSet<string>();
-
-        public static void Init(string userId, string userName, string account)
-        {
-            UserId = userId;
-            UserName = userName;
-            Account = account;
-        }
-
-        public static bool IsInner() => UserId != null && InnerUserIds.Contains(UserId);
+        /// <summary>Whether the user is a staff account; the stand-in knows of none.</summary>
+        public static bool IsInner() => false;
     }
 
     public enum HostOverrideEnabledState
@@ -114,11 +101,8 @@ namespace Hevo.Core
     public partial class DnsManager
     {
         public static DnsManager Instance { get; } = new DnsManager();
-        public static HostOverrideEnabledState HostOverrideState { get; private set; }
 
-        public static void SetHostOverrideEnabledState(HostOverrideEnabledState state) => HostOverrideState = state;
-
-        public Dictionary<string, string> Hosts { get; } = new Dictionary<string, string>();
+        public static void SetHostOverrideEnabledState(HostOverrideEnabledState state) { }
 
         public void RequsetSDKHost(string userId) { }
     }
@@ -144,7 +128,6 @@ namespace Hevo.Core
     /// <summary>Sent when the quote connection is online again.</summary>
     public class OnlinedArg
     {
-        public bool IsOnline { get; set; }
     }
 
     /// <summary>Price decimals that differ from the default: per market, and per code within a market.</summary>
@@ -906,8 +889,6 @@ namespace Hevo.Core
         /// <summary>Raised by a board whose grid columns the user changed, with the new columns.</summary>
         public static event Action<FrameworkElement, List<Hevo.Sdk.ModuleModel.RelatedQuotationDefinition>> GridHeaderChangedEvent;
 
-        public static void RaiseGridHeaderChanged(FrameworkElement sender, List<Hevo.Sdk.ModuleModel.RelatedQuotationDefinition> headers) => GridHeaderChangedEvent?.Invoke(sender, headers);
-
         public static Task GetIndexOptionSecuritiesAsync() => Task.CompletedTask;
 
         /// <summary>The option contracts of the underlying; the stand-in knows none.</summary>
@@ -1337,16 +1318,10 @@ namespace Hevo.Core
         private static QuoteField F(string name) => new QuoteField(0, name, Hevo.Sdk.FieldDataType.int64, 1);
     }
 
-    /// <summary>One value of a quote field; a value not given reads as bad, "--".</summary>
+    /// <summary>One value of a quote field. The stand-in's replies carry no values, so each reads as "--".</summary>
     public partial class FieldValue
     {
-        private readonly string _text;
-
-        public FieldValue(string text) => _text = text;
-
-        public bool IsBad() => _text == null;
-        public string ValueAsString() => _text ?? "--";
-        public bool TryValueAsDouble(out double value) => double.TryParse(_text, out value);
+        public string ValueAsString() => "--";
     }
 
     /// <summary>Realtime values by security and field, read from a response. The stand-in's responses carry none.</summary>
@@ -1357,15 +1332,13 @@ namespace Hevo.Core
     /// <summary>The securities that match a searched code, read from a response. The stand-in's responses carry none.</summary>
     public partial class SearchLikeSecurityReplyData
     {
-        public SearchLikeSecurityReplyData(DataResponse response) { }
-
         public List<Security> securities { get; } = new List<Security>();
     }
 
     public partial class ProductInfo
     {
         /// <summary>The widgets the settings file declares: its Widgets/Widget elements (Role, Type).</summary>
-        public IEnumerable<(string Role, string Type)> GetDeclaredWidgets() =>
+        internal IEnumerable<(string Role, string Type)> GetDeclaredWidgets() =>
             Settings?.Root?.Element("Widgets")?.Elements("Widget").Select(e => ((string)e.Attribute("Role"), (string)e.Attribute("Type")))
             ?? Enumerable.Empty<(string, string)>();
     }

@@ -20,9 +20,7 @@ namespace Hevo.Interface.Rpc
         event Action<bool> NotifyTradeLine;
         event Action<Flight.Base.HotkeyEnum> ChangeHotKeyExplain;
         event Action ShowCandleTimeDeltHandler;
-        event Action NotifyDrawWarnLine;
 
-        void InvokeNotifyTradeLine(bool isOpen);
         void InvokeShowCandleTimeDelt();
         void InvokeNotifyDrawWarnLine();
     }
@@ -73,32 +71,15 @@ namespace Hevo.Interface.Rpc
     {
         public string InterfaceName { get; set; }
         public string EventName { get; set; }
-        public string ArgsJson { get; set; }
     }
 
-    /// <summary>Hands each RPC event that arrives to the listeners of its interface and event.</summary>
+    /// <summary>
+    /// Hands each RPC event that arrives to the window side's proxies. In the stand-in the data
+    /// side's services raise their events in this process themselves, so no proxy listens.
+    /// </summary>
     public static class RpcClientEventManager
     {
-        private static readonly Dictionary<(string, string), Action<EventNotification>> _listeners = new Dictionary<(string, string), Action<EventNotification>>();
-
-        public static void Listen(string interfaceName, string eventName, Action<EventNotification> listener)
-        {
-            lock (_listeners)
-            {
-                _listeners.TryGetValue((interfaceName, eventName), out var current);
-                _listeners[(interfaceName, eventName)] = current + listener;
-            }
-        }
-
-        public static void Dispatch(EventNotification notification)
-        {
-            if (notification == null)
-                return;
-            Action<EventNotification> listener;
-            lock (_listeners)
-                _listeners.TryGetValue((notification.InterfaceName, notification.EventName), out listener);
-            listener?.Invoke(notification);
-        }
+        public static void Dispatch(EventNotification notification) { }
     }
 
     /// <summary>Turns RPC payloads (UTF-8 JSON) into models.</summary>
@@ -106,9 +87,6 @@ namespace Hevo.Interface.Rpc
     {
         public static T ConvertBytesToModel<T>(byte[] bytes) =>
             JsonConvert.DeserializeObject<T>(Encoding.UTF8.GetString(bytes));
-
-        public static byte[] ConvertModelToBytes<T>(T model) =>
-            Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(model));
     }
 
     /// <summary>The market settings file and the price decimals per market and per code.</summary>

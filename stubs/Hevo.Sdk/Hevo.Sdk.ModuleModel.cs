@@ -35,9 +35,7 @@ namespace Hevo.Sdk.ModuleModel
     /// </summary>
     public static partial class ModuleHost
     {
-        public static bool Started { get; private set; }
-
-        public static void Start() => Started = true;
+        public static void Start() { }
 
         public static object CreatTradeWidget(string key) => new System.Windows.Controls.UserControl { Tag = key };
     }
@@ -59,12 +57,6 @@ namespace Hevo.Sdk.ModuleModel
     }
 
     /// <summary>Makes the platform's widgets by key.</summary>
-    public static partial class ModuleHost
-    {
-
-        public static object CreateObject(string key, object arg) => CreateWidget(key, arg);
-    }
-
     public partial class Widget
     {
     }
@@ -236,14 +228,6 @@ namespace Hevo.Sdk.ModuleModel
 
     public static partial class ModuleHost
     {
-    }
-
-    /// <summary>The platform's import window, not rebuilt: it holds the list it imports into and where it was opened from.</summary>
-    public partial class ImportSecuritiesWidget : Widget, IBlockStockSetable, IwhereFromImport
-    {
-        public IBlockStockChangeSetable BlockManager { get; set; }
-        public bool IsFromToBlocklist { get; set; }
-        public bool IsFromToFavorite { get; set; }
     }
 
     public partial class Widget

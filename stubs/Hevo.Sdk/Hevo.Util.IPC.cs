@@ -36,47 +36,18 @@ namespace Hevo.Util.IPC
     }
 
     /// <summary>
-    /// Connections between two process ids. A message sent from one id to another reaches the
-    /// receiver that the other end created for that pair, if both ends are open.
+    /// The shared-memory connections between two process ids. In the stand-in both ends share one
+    /// process and reach each other through <see cref="Ths.Sdk.IPCServiceHost"/> and
+    /// <see cref="IPCRequestAsync"/>, so no message crosses a connection: opening and releasing
+    /// one does nothing.
     /// </summary>
     public static partial class SharedMemoryIPCChannel
     {
-        private static readonly HashSet<(int From, int To)> _senders = new HashSet<(int, int)>();
-        private static readonly Dictionary<(int From, int To), Func<MsgContent, Task>> _receivers = new Dictionary<(int, int), Func<MsgContent, Task>>();
+        public static void CreateSender(int from, int to) { }
 
-        public static void CreateSender(int from, int to)
-        {
-            lock (_receivers)
-                _senders.Add((from, to));
-        }
+        public static void CreateReceiver(int from, int to, Func<MsgContent, Task> handler) { }
 
-        public static void CreateReceiver(int from, int to, Func<MsgContent, Task> handler)
-        {
-            lock (_receivers)
-                _receivers[(from, to)] = handler;
-        }
-
-        public static void ReleaseConnection(int from, int to)
-        {
-            lock (_receivers)
-            {
-                _senders.Remove((from, to));
-                _receivers.Remove((from, to));
-            }
-        }
-
-        /// <summary>Delivers <paramref name="msg"/> from one end to the other; false when the pair is not connected.</summary>
-        public static async Task<bool> SendAsync(int from, int to, MsgContent msg)
-        {
-            Func<MsgContent, Task> handler;
-            lock (_receivers)
-            {
-                if (!_senders.Contains((from, to)) || !_receivers.TryGetValue((from, to), out handler))
-                    return false;
-            }
-            await handler(msg);
-            return true;
-        }
+        public static void ReleaseConnection(int from, int to) { }
     }
 
     /// <summary>The kinds of traffic on the channel.</summary>

@@ -188,9 +188,7 @@ namespace Hevo.Util
     /// <summary>The application performance monitor.</summary>
     public static partial class APMImport
     {
-        public static bool Running { get; private set; } = true;
-
-        public static void ApmStop() => Running = false;
+        public static void ApmStop() { }
     }
 
     public partial class StringHelperClass

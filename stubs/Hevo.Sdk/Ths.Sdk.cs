@@ -46,8 +46,6 @@ namespace Ths.Sdk
     public partial class ConsoleEventService : IConsoleEventService
     {
         public event Action NotifyBuAppShutDown;
-
-        public void RaiseNotifyBuAppShutDown() => NotifyBuAppShutDown?.Invoke();
     }
 
     /// <summary>Keeps the sign-in record of the session: none until a sign-in stores one.</summary>
@@ -167,8 +165,6 @@ namespace Ths.Sdk
     {
         public static ArbitrageContractManager Instance { get; } = new ArbitrageContractManager();
 
-        public Dictionary<string, Security> ArbitrageCodeDic { get; } = new Dictionary<string, Security>();
-
         public void InitArbitrageCodeDic() { }
     }
 
@@ -235,16 +231,15 @@ namespace Ths.Sdk
         public static event Action<FutureHelperCommandArg> FutureHelper;
         public static event Action<object> FuturesTradeOpened;
         public static event Action<Flight.API.StartType> ShowFuturesMainWindow;
-        public static event Action<string> SmallWindowPosition;
-        public static event Action FutureConditionEnable;
         public static event Action NotifyTradeLine;
         public static event Action ChangeAccout;
 
         public static void InvokeFutureHelper(FutureHelperCommandArg arg) => FutureHelper?.Invoke(arg);
         public static void InvokeFuturesTradeOpened(object startType) => FuturesTradeOpened?.Invoke(startType);
-        public static void InvokeShowFuturesMainWindow(Flight.API.StartType startType) => ShowFuturesMainWindow?.Invoke(startType);
-        public static void InvokeSmallWindowPosition(string msg) => SmallWindowPosition?.Invoke(msg);
-        public static void InvokeFutureConditionEnable() => FutureConditionEnable?.Invoke();
+        /// <summary>For the trade module's small windows, which are not rebuilt.</summary>
+        public static void InvokeSmallWindowPosition(string msg) { }
+        /// <summary>For the trade module's condition orders, which are not rebuilt.</summary>
+        public static void InvokeFutureConditionEnable() { }
         public static void InvokeNotifyTradeLine() => NotifyTradeLine?.Invoke();
         public static void InvokeChangeAccout() => ChangeAccout?.Invoke();
     }
@@ -296,21 +291,11 @@ namespace Ths.Sdk
                 _handlers[typeof(T)] = Delegate.Combine(current, handler);
             }
         }
-
-        public void Publish<T>(T arg)
-        {
-            Delegate handler;
-            lock (_handlers)
-                _handlers.TryGetValue(typeof(T), out handler);
-            (handler as Action<T>)?.Invoke(arg);
-        }
     }
 
     public partial class ConsoleEventService
     {
         public event Action WarningLineChanged;
-
-        public void RaiseWarningLineChanged() => WarningLineChanged?.Invoke();
     }
 
     public partial class DistributedEventBus
@@ -327,22 +312,13 @@ namespace Ths.Sdk
 
     public partial class TimeZoneMarketInfoService
     {
-        /// <summary>The market whose time zone the pages show, as last changed.</summary>
-        public string CurrentMarket { get; private set; }
-
-        public void MarketChanged(string market) => CurrentMarket = market;
+        public void MarketChanged(string market) { }
     }
 
     public partial class CbasControl
     {
         /// <summary>The security the statistics of actions are about.</summary>
         public static Security current_security { get; set; }
-    }
-
-    public partial class FutureOrderHelperService
-    {
-        /// <summary>Raised when the trade toolbar is to be shown or hidden.</summary>
-        public event Action OnTradeToolBarVisibleChanged;
     }
 
     public static partial class SecurityDtoExtension
@@ -384,13 +360,11 @@ namespace Ths.Sdk
         public event Action<bool> NotifyTradeLine;
         public event Action<Flight.Base.HotkeyEnum> ChangeHotKeyExplain;
         public event Action ShowCandleTimeDeltHandler;
-        public event Action NotifyDrawWarnLine;
-
-        public void InvokeNotifyTradeLine(bool isOpen) => NotifyTradeLine?.Invoke(isOpen);
 
         public void InvokeShowCandleTimeDelt() => ShowCandleTimeDeltHandler?.Invoke();
 
-        public void InvokeNotifyDrawWarnLine() => NotifyDrawWarnLine?.Invoke();
+        /// <summary>For the chart engine's warning lines, which are not rebuilt.</summary>
+        public void InvokeNotifyDrawWarnLine() { }
     }
 
     public partial class ConsoleEventService
@@ -428,12 +402,10 @@ namespace Ths.Sdk
                 new XElement("Cef", new XElement("Console", new XAttribute("enable", "false"))),
                 new XElement("InternalLan", new XAttribute("enable", "false"))));
 
-        public bool SessionMonitorStarted { get; private set; }
-
         /// <summary>Connects to the quote servers; the stand-in has none to reach, so it connects to nothing.</summary>
         public Task<bool> TryStartAsync() => Task.FromResult(true);
 
-        public void StartSessionMonitor() => SessionMonitorStarted = true;
+        public void StartSessionMonitor() { }
     }
 
     public partial class NotifyPropertyChanged
@@ -462,7 +434,6 @@ namespace Ths.Sdk
 
         public void InvokeChangeAccout() => ConsoleEvents.InvokeChangeAccout();
         public void InvokeOpenUserCenter() => OpenUserCenter?.Invoke();
-        public void InvokeOpenLevel2Html() => OpenLevel2Html?.Invoke();
     }
 
     public partial class UserRecordHistoryService
@@ -570,14 +541,12 @@ namespace Ths.Sdk
         /// <summary>Raised when the text of a hot key changes.</summary>
         public static event Action<Flight.Base.HotkeyEnum> ChangeHotKeyExplain;
 
-        /// <summary>Raised to start drawing a warning line.</summary>
-        public static event Action NotifyDrawWarnLine;
-
         /// <summary>Raised to open (true) or show the community tab, for a security or, with null, for any.</summary>
         public static event Action<bool, Security> OpenCommunityTabEvent;
 
         public static void InvokeApplyPeriod() => ApplyPeriod?.Invoke();
-        public static void InvokeNotifyDrawWarnLine() => NotifyDrawWarnLine?.Invoke();
+        /// <summary>For the chart engine's warning lines, which are not rebuilt.</summary>
+        public static void InvokeNotifyDrawWarnLine() { }
         public static void InvokeOpenCommunityTabEvent(bool open, Security security) => OpenCommunityTabEvent?.Invoke(open, security);
     }
 
@@ -653,7 +622,7 @@ namespace Ths.Sdk
     public partial class DataSideServices
     {
         /// <summary>The data side's services that window processes reach through <see cref="ServiceProxy{T}"/>.</summary>
-        public static ConcurrentDictionary<string, object> ServedOverIPC()
+        internal static ConcurrentDictionary<string, object> ServedOverIPC()
         {
             var services = new ConcurrentDictionary<string, object>();
             void Serve<T>(T service) => services[typeof(T).AssemblyQualifiedName] = service;
@@ -684,7 +653,7 @@ namespace Ths.Sdk
         /// The data process's answer on the quote channel: a request gets an empty answer (no
         /// quote server), a subscription gets a new id, an unsubscription drops its id.
         /// </summary>
-        public static Task<IPCDataResponse> AnswerQuoteRequest(IPCDataRequest request)
+        internal static Task<IPCDataResponse> AnswerQuoteRequest(IPCDataRequest request)
         {
             var response = new IPCDataResponse();
             switch (request.DataType)
@@ -1129,9 +1098,7 @@ namespace Ths.Sdk
     {
         public event Action PositionChanged;
 
-        public bool AsyncToSelf { get; private set; }
-
-        public void SetAsynctoSelf(bool value) => AsyncToSelf = value;
+        public void SetAsynctoSelf(bool value) { }
     }
 
     /// <summary>
@@ -1187,7 +1154,7 @@ namespace Ths.Sdk
         public void ShowMultiAccoutWindow() { }
         public void ExcuteExitCurrentAccount() { }
         public void StockOptionExcuteExitCurrentAccount() { }
-        public void ExcuteOnTradeToolBarVisibleChanged() => OnTradeToolBarVisibleChanged?.Invoke();
+        public void ExcuteOnTradeToolBarVisibleChanged() { }
         public void LoginFuture(StartType startType, string otherMsg) { }
         public void LoginStockOption(StartType startType, string otherMsg) { }
         public void SendFutureProcessStrMessage(SecurityDto security) => SendHevoMsgAsync(MsgType.ParentMsg_SetSecurityCode, security?.Code);
@@ -1219,7 +1186,7 @@ namespace Ths.Sdk
         /// <summary>Raised with the id of a layout window that closed.</summary>
         public static event Action<string> LayoutWindowClosed;
 
-        public static void InvokeLayoutWindowClosed(string windowId) => LayoutWindowClosed?.Invoke(windowId);
+        internal static void InvokeLayoutWindowClosed(string windowId) => LayoutWindowClosed?.Invoke(windowId);
     }
 
     /// <summary>The base of view models: a set that changes the value raises PropertyChanged with the property's name.</summary>
@@ -1339,8 +1306,6 @@ namespace Ths.Sdk
     {
         /// <summary>Raised when the user changes how rises and falls are coloured.</summary>
         public static event Action RiseTypeChanged;
-
-        public static void InvokeRiseTypeChanged() => RiseTypeChanged?.Invoke();
     }
 
     public static partial class DataCenterWrap

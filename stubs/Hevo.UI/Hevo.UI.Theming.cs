@@ -18,18 +18,11 @@ namespace Hevo.UI.Theming
             Show = 5,
         }
 
-        /// <summary>The last file or address that <see cref="ShellExecute"/> was asked to open.</summary>
-        public static string LastShellExecuteFile { get; private set; }
-
         /// <summary>
         /// Asks the shell to open a file or address. The stand-in opens nothing (the module's
-        /// addresses are the maker's servers): it keeps the request and answers a null handle.
+        /// addresses are the maker's servers) and answers a null handle.
         /// </summary>
-        public static IntPtr ShellExecute(IntPtr hwnd, string operation, string file, string parameters, string directory, int showCommand)
-        {
-            LastShellExecuteFile = file;
-            return IntPtr.Zero;
-        }
+        public static IntPtr ShellExecute(IntPtr hwnd, string operation, string file, string parameters, string directory, int showCommand) => IntPtr.Zero;
     }
 
     public static class ThemeConfigKeys
@@ -44,22 +37,10 @@ namespace Hevo.UI.Theming
         public const string FontWeight = "FontWeight";
     }
 
-    /// <summary>A store of settings by key; a key never set reads as null.</summary>
+    /// <summary>The user's saved settings by key; the stand-in has none saved, so each reads as null (the default).</summary>
     public class SettingStore
     {
-        private readonly Dictionary<string, string> _values = new Dictionary<string, string>();
-
-        public string GetValue(string key)
-        {
-            lock (_values)
-                return _values.TryGetValue(key, out var value) ? value : null;
-        }
-
-        public void SetValue(string key, string value)
-        {
-            lock (_values)
-                _values[key] = value;
-        }
+        public string GetValue(string key) => null;
     }
 
     public class ThemeManager : SettingStore

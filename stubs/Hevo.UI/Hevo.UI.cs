@@ -75,11 +75,8 @@ namespace Hevo.UI
 
         public string ThemeName { get; private set; }
         public string LanguageId { get; private set; }
-        public string FontSize { get; private set; }
-        public string FontWeight { get; private set; }
-        public bool Inited { get; private set; }
 
-        public void Init() => Inited = true;
+        public void Init() { }
 
         /// <summary>
         /// Records the theme and language for the resources of <paramref name="resources"/>, and puts
@@ -89,8 +86,6 @@ namespace Hevo.UI
         {
             ThemeName = theme ?? DefaultThemeName;
             LanguageId = languageId;
-            FontSize = fontSize;
-            FontWeight = fontWeight;
             resources["GeometryGroup.Question"] = new EllipseGeometry(new Point(8, 8), 8, 8);
         }
     }
