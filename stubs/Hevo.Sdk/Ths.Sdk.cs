@@ -276,21 +276,15 @@ namespace Ths.Sdk
         }
     }
 
-    /// <summary>Events between the product's parts, by the argument's type.</summary>
+    /// <summary>
+    /// Events between the product's parts, by the argument's type. The platform's parts that
+    /// publish them are not rebuilt, so nothing is published and a subscription is not kept.
+    /// </summary>
     public partial class DistributedEventBus
     {
         public static DistributedEventBus Instance { get; } = new DistributedEventBus();
 
-        private readonly Dictionary<Type, Delegate> _handlers = new Dictionary<Type, Delegate>();
-
-        public void Subscribe<T>(Action<T> handler)
-        {
-            lock (_handlers)
-            {
-                _handlers.TryGetValue(typeof(T), out var current);
-                _handlers[typeof(T)] = Delegate.Combine(current, handler);
-            }
-        }
+        public void Subscribe<T>(Action<T> handler) { }
     }
 
     public partial class ConsoleEventService
@@ -300,14 +294,7 @@ namespace Ths.Sdk
 
     public partial class DistributedEventBus
     {
-        public void Unsubscribe<T>(Action<T> handler)
-        {
-            lock (_handlers)
-            {
-                if (_handlers.TryGetValue(typeof(T), out var current))
-                    _handlers[typeof(T)] = Delegate.Remove(current, handler);
-            }
-        }
+        public void Unsubscribe<T>(Action<T> handler) { }
     }
 
     public partial class TimeZoneMarketInfoService
