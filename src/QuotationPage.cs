@@ -12,7 +12,8 @@ namespace Product.FuturePro
     /// key, and hands each cast security to that sub-page. A market the key map does not name (the
     /// Shanghai and Shenzhen stocks) takes the SHSZ layout; the block of yesterday's limit-up
     /// stocks ("昨日涨停", the block YesterdayUpperPage's tabs show) takes its own. The page is the
-    /// grid the sub-page's chart docks its float images in.
+    /// grid the sub-page's chart docks its float images in. It records each good security it is
+    /// cast in Helpers.DicSecurity, where the window root's F1/F2 and the trade-detail page read it.
     /// </summary>
     public class QuotationPage : Grid
     {
@@ -38,6 +39,7 @@ namespace Product.FuturePro
             {
                 return;
             }
+            Helpers.DicSecurity[_ownerWindow.ID] = args.NewSecurity;
             if (!FuturesProDataHelper.MarketToQuotationLayoutKey.TryGetValue(args.NewSecurity.Market, out string key))
             {
                 key = QuotationLayoutKeys.SHSZ;
