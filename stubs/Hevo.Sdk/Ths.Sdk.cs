@@ -984,7 +984,18 @@ namespace Ths.Sdk
             Deliver(new SelfStockChangedEventArgsDto { Added = new List<SecurityDto>(), Removed = securities });
         }
 
-        private void Deliver(SelfStockChangedEventArgsDto change) => Task.Run(() => SelfStockChanged?.Invoke(change));
+        /// <summary>
+        /// Raised on the thread that made the change, after the write returns, as a push arrives
+        /// after the write it reports; with no context to post to, at once.
+        /// </summary>
+        private void Deliver(SelfStockChangedEventArgsDto change)
+        {
+            var context = SynchronizationContext.Current;
+            if (context == null)
+                SelfStockChanged?.Invoke(change);
+            else
+                context.Post(_ => SelfStockChanged?.Invoke(change), null);
+        }
 
         private void Move(List<SecurityDto> securities, Func<List<Security>, int> position)
         {
