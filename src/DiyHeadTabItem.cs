@@ -4,6 +4,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using System.Windows.Media;
 using Hevo.CompositeControl;
 using Hevo.Core;
 using Hevo.Interface;
@@ -47,9 +48,13 @@ namespace Product.FuturePro
             Content = _root;
             LoadTemplates();
             IsTempalteSelectItem = true;
-            // The tab's content shows below the tab strip, so a mouse-down on the tab is one on its
-            // header; it arms the tab control's drag of the tab.
-            PreviewMouseLeftButtonDown += (sender, e) => OwnerControl?.DiyHeadTabItemClick(sender, e);
+            // Presses in the tab's content reach the tab too, as it is the content's logical parent;
+            // only one on the header, which lies in the tab's own visuals, arms the tab control's drag.
+            PreviewMouseLeftButtonDown += (sender, e) =>
+            {
+                if (e.OriginalSource is Visual source && IsAncestorOf(source))
+                    OwnerControl?.DiyHeadTabItemClick(sender, e);
+            };
         }
 
         /// <summary>Whether the layout was started from a system template.</summary>
