@@ -35,6 +35,7 @@ namespace Product.FuturePro
     { Markets.ShangHaiFutures, QuotationLayoutKeys.IndexFuture },
     { Markets.DaLianFutures, QuotationLayoutKeys.IndexFuture },
     { Markets.ZhengZhouFutures, QuotationLayoutKeys.IndexFuture },
+    { Markets.GuangZhouFutures, QuotationLayoutKeys.IndexFuture },
     { Markets.ForeignFutures, QuotationLayoutKeys.IndexFuture },
     { Markets.SpecialFutures, QuotationLayoutKeys.IndexFuture },
     { Markets.LondonIce, QuotationLayoutKeys.IndexFuture },
@@ -42,6 +43,7 @@ namespace Product.FuturePro
 
     { Markets.DLOption, QuotationLayoutKeys.IndexFuture },
     { Markets.ZZOption, QuotationLayoutKeys.IndexFuture },
+    { Markets.GZOption, QuotationLayoutKeys.IndexFuture },
     { Markets.SHOption, QuotationLayoutKeys.IndexFuture },
     { Markets.SHANGFOption, QuotationLayoutKeys.IndexFuture },
     { Markets.SHENFOption, QuotationLayoutKeys.IndexFuture },

@@ -21,5 +21,16 @@ namespace Product.FuturePro.Tests
         {
             Assert.Equal(hidden, market.IsHideBottomPartialTag());
         }
+
+        /// <summary>The quote page gives a market that the map lacks the A-share sub-page.</summary>
+        [Fact]
+        public void Guangzhou_futures_and_options_open_in_the_futures_layout()
+        {
+            foreach (var market in new[] { Markets.GuangZhouFutures, Markets.GZOption })
+            {
+                Assert.True(FuturesProDataHelper.MarketToQuotationLayoutKey.TryGetValue(market, out var key));
+                Assert.Equal(QuotationLayoutKeys.IndexFuture, key);
+            }
+        }
     }
 }
