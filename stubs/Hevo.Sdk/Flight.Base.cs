@@ -56,7 +56,6 @@ namespace Flight.Base
         Fuquan1,
         Fuquan2,
         GroupReturnBackward,
-        GroupReturnList,
         HK_TRADE_TAB_ClOSE_MERGE,
         HideCandleChildTarget,
         HideCandleTarget,
@@ -130,6 +129,9 @@ namespace Flight.Base
         MaiginMonitoring = OpenFutureMarginCenter,
         TradeMainWindowVisible = OpenFutureTradeWindow,
         TradeToolBarVisible = OpenFutureToolbarOff,
+        // The window root hands Esc and Backspace to the main chart group as EscAndBack, which
+        // the chart group's return branch names GroupReturnList: one key under two spellings.
+        GroupReturnList = EscAndBack,
     }
 
     public enum ProductClass
