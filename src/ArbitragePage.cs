@@ -266,7 +266,7 @@ namespace Product.FuturePro
         async void Main_tab_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             // Reselecting the same tab does nothing. Any call made while the current tab is still
-            // selected returns here.
+            // recorded as the last selection returns here.
             if (_lastSelectItem == _headerMain.SelectedItem)
             {
                 return;
@@ -620,6 +620,7 @@ namespace Product.FuturePro
 
             Application.Current.Dispatcher.Invoke((() =>
             {
+                _lastSelectItem = null;
                 Main_tab_SelectionChanged(null, null);
             }));
         }
