@@ -34,6 +34,7 @@ namespace Product.FuturePro
         private DataGrid dg = new DataGrid();
         private DataTable data_table = new DataTable();
         private TextBlock txt_content = new TextBlock();
+        private int m_request_version = 0;
         public Security _security = Security.BadSecurity;
         /// <summary>
         /// Sort state per sortable column: "N" unsorted, "D" descending, "A" ascending. Only one
@@ -251,6 +252,7 @@ namespace Product.FuturePro
         /// </summary>
         private async void do_request_security_and_fill_grid()
         {
+            int version = ++m_request_version;
             try
             {
                 if (this.Content != dg)
@@ -271,6 +273,10 @@ namespace Product.FuturePro
 
                 string url = "http://fund.holdings.example/000001/holdstock.json".Replace("000001", code);
                 var webData = await Hevo.Util.HttpHelper.HttpGetStringAsync(url, "application/x-www-form-urlencoded");
+                if (version != m_request_version)
+                {
+                    return;
+                }
 
                 if (webData.Length == 0)
                 {
@@ -345,19 +351,32 @@ namespace Product.FuturePro
                     {
                         // Hong Kong codes are requeried as "HK" followed by four digits.
                         query_code = "HK" + deal_hk_code(query_code);
-                        CodeListReplyData hk_query_result = new CodeListReplyData(await Hevo.Core.DataCenterExtension.RequestQuerySecuritiesV2(Ths.Sdk.NewProtocol.DataCenter, query_code));
+                        var hk_reply = await Hevo.Core.DataCenterExtension.RequestQuerySecuritiesV2(Ths.Sdk.NewProtocol.DataCenter, query_code);
+                        if (version != m_request_version)
+                        {
+                            return;
+                        }
+                        CodeListReplyData hk_query_result = new CodeListReplyData(hk_reply);
                         fill_data_grid(hk_query_result, data_item, true);
                     }
                     else
                     {
-                        CodeListReplyData query_result = new CodeListReplyData(await Hevo.Core.DataCenterExtension.RequestQuerySecuritiesV2(Ths.Sdk.NewProtocol.DataCenter, query_code));
+                        var reply = await Hevo.Core.DataCenterExtension.RequestQuerySecuritiesV2(Ths.Sdk.NewProtocol.DataCenter, query_code);
+                        if (version != m_request_version)
+                        {
+                            return;
+                        }
+                        CodeListReplyData query_result = new CodeListReplyData(reply);
                         fill_data_grid(query_result, data_item, false);
                     }
                 }
             }
             catch (Exception ex)
             {
-                change_grid_content();
+                if (version == m_request_version)
+                {
+                    change_grid_content();
+                }
             }
         }
 
@@ -410,7 +429,7 @@ namespace Product.FuturePro
         /// </summary>
         private String deal_hk_code(String input_code)
         {
-            input_code = input_code.Replace("HK", "");
+            input_code = input_code.Replace("HK", "").Replace(".", "");
             input_code = input_code.Trim();
             while (input_code.Length != 4)
             {
