@@ -18,10 +18,9 @@ namespace Product.FuturePro.BaseControl;
 public class LoadingProcess : UserControl
 {
     /// <summary>
-    /// Static, so every instance shares it; each new constructor call overwrites the value that
-    /// core uses in all existing instances.
+    /// Per instance, so each control keeps the thickness passed to its own constructor.
     /// </summary>
-    static double thickness = 10d;
+    double thickness = 10d;
     private double core => thickness / 2;
     private Storyboard storyboard = new Storyboard();
     public Storyboard storyboard2 = new Storyboard();
@@ -84,6 +83,7 @@ public class LoadingProcess : UserControl
     public void Processing(Dictionary<double, double> xpoints)
     {
         pathFigure.Segments.Add(lineTo);
+        storyboard.Children.Clear();
         double beginTime = 0;
         foreach (var item in xpoints)
         {
@@ -92,8 +92,8 @@ public class LoadingProcess : UserControl
             beginTime += item.Value;
             lastPointx = item.Key;
         }
-        // Animations are only added, never removed, so repeated calls also replay the steps from
-        // earlier calls.
+        // The storyboard is cleared at the start of each call, so only the steps from this call
+        // are played.
         this.storyboard.Begin(this, true);
     }
 
