@@ -120,6 +120,7 @@ namespace Product.FuturePro
                     if (bar.PositionSameColColor == null ||
                         bar.PositionSameColColor.Count == 0)
                     {
+                        bar.PositionSameColColor = bar.PositionSameColColor ?? new Dictionary<int, string>();
                         for (int k = 0; k < 16; k++)
                         {
                             bar.PositionSameColColor[k] = BrushKeys.F1;
