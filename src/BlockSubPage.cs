@@ -249,7 +249,7 @@ namespace Product.FuturePro
             transBtn.Click += (sender, e) => {
                 // If the quote board has no security, the null-conditional gives a null code and a
                 // Security is still created with it.
-                args.NewSecurity = new Security("SPECIAL", (brief_board as ISecuritySettable)?.security.Code);
+                args.NewSecurity = new Security("SPECIAL", (brief_board as ISecuritySettable)?.security?.Code);
                 LayoutWindow layoutWindow = this.GetOwnerWindow();
                 layoutWindow.MainWidget.GotoPage(PageNames.ChineseMarketPage, args);
                 ConsoleCommands.keyboard_elf_result_cast.ExecuteCommand(args, layoutWindow);
