@@ -32,6 +32,7 @@ namespace Product.FuturePro
             var tradeCallerManagerService = AppService.GetService<ITradeCallerManagerService>();
             tradeCallerManagerService.MainTraderChanged += BpPositionStockHandler_MainTraderChanged;
             tradeCallerManagerService.TraderChanged += BpPositionStockHandler_TraderChanged;
+            UpdateCachedSecurities(_mainAccount, false);
         }
 
         private List<Security> _cachedSecurities = new List<Security>();
