@@ -105,6 +105,11 @@ namespace Product.FuturePro
         /// </summary>
         private async void RefreshCache()
         {
+            await RefreshCacheAsync();
+        }
+
+        private async Task RefreshCacheAsync()
+        {
             try
             {
                 var list = await _rpcService.Query();
@@ -122,10 +127,9 @@ namespace Product.FuturePro
 
         public Task SyncNow()
         {
-            // Starts the refresh without awaiting it; the returned task completes at once, not
-            // when the cache is filled.
-            RefreshCache();
-            return Task.CompletedTask;
+            // The returned task completes when the refresh has finished; a failure is logged and
+            // the previous cache is kept.
+            return RefreshCacheAsync();
         }
 
         /// <summary>缓存有效时返回缓存副本，否则主动拉取一次</summary>
@@ -150,13 +154,16 @@ namespace Product.FuturePro
         }
 
         /// <summary>
-        /// Read without the lock and returns the live list, not a copy.
+        /// Read under the lock and returns a copy of the list.
         /// </summary>
         public List<Security> SelfSecuities
         {
             get
             {
-                return _cachedSecurities ?? new List<Security>();
+                lock (_lock)
+                {
+                    return _cachedSecurities?.ToList() ?? new List<Security>();
+                }
             }
         }
 
