@@ -18,6 +18,7 @@ namespace Product.FuturePro
         /// </summary>
         private readonly IStockOptionTradeCallerManagerService _rpc;
         private readonly object _sync = new object();
+        private int _generation;
         /// <summary>
         /// Records both hits and misses, so a caller known to be absent is answered as null without
         /// another inter-process call.
@@ -56,8 +57,10 @@ namespace Product.FuturePro
         public BrokerAccount GetStockBrokerAccount(BrokerAccount brokerAccount)
         {
             string accountKey = GetAccountKey(brokerAccount);
+            int generation;
             lock (_sync)
             {
+                generation = _generation;
                 // The lookup and the fill use separate locks so the host call runs unlocked; two
                 // threads may both miss and both call, and the later write wins.
                 if (_stockBrokerAccountCache.TryGetValue(accountKey, out BrokerAccount cached))
@@ -73,7 +76,10 @@ namespace Product.FuturePro
             {
                 // A null reply is cached too, so later lookups for that key return null without
                 // calling the host.
-                _stockBrokerAccountCache[accountKey] = Copy(value);
+                if (generation == _generation)
+                {
+                    _stockBrokerAccountCache[accountKey] = Copy(value);
+                }
             }
 
             return Copy(value);
@@ -81,8 +87,10 @@ namespace Product.FuturePro
 
         public int GetTradeCallersCount()
         {
+            int generation;
             lock (_sync)
             {
+                generation = _generation;
                 if (_hasTradeCallersCount)
                 {
                     return _tradeCallersCount;
@@ -92,8 +100,11 @@ namespace Product.FuturePro
             int value = _rpc.GetTradeCallersCount();
             lock (_sync)
             {
-                _tradeCallersCount = value;
-                _hasTradeCallersCount = true;
+                if (generation == _generation)
+                {
+                    _tradeCallersCount = value;
+                    _hasTradeCallersCount = true;
+                }
             }
 
             return value;
@@ -130,8 +141,10 @@ namespace Product.FuturePro
 
         public BrokerAccount GetMainBrokerAccount()
         {
+            int generation;
             lock (_sync)
             {
+                generation = _generation;
                 if (_hasMainBrokerAccount)
                 {
                     return Copy(_mainBrokerAccount);
@@ -141,8 +154,11 @@ namespace Product.FuturePro
             BrokerAccount value = _rpc.GetMainBrokerAccount();
             lock (_sync)
             {
-                _mainBrokerAccount = Copy(value);
-                _hasMainBrokerAccount = true;
+                if (generation == _generation)
+                {
+                    _mainBrokerAccount = Copy(value);
+                    _hasMainBrokerAccount = true;
+                }
             }
 
             return Copy(value);
@@ -151,8 +167,10 @@ namespace Product.FuturePro
         public ITradeCaller Get(BrokerAccount account, UseTraderMember useTraderMember)
         {
             var key = new CallerCacheKey(account, useTraderMember);
+            int generation;
             lock (_sync)
             {
+                generation = _generation;
                 // A cached "does not exist" answer wins over a stale caller entry and ends the
                 // lookup early.
                 if (_existCache.TryGetValue(key, out bool exist) && !exist)
@@ -172,6 +190,10 @@ namespace Product.FuturePro
             {
                 // Keeps the existence cache consistent with the caller cache after each fetch, so
                 // the two never disagree for a key.
+                if (generation != _generation)
+                {
+                    return value;
+                }
                 _existCache[key] = value != null;
                 if (value != null)
                 {
@@ -215,8 +237,10 @@ namespace Product.FuturePro
         public bool ExistTradeCallers(BrokerAccount account, UseTraderMember useTraderMember = UseTraderMember.All)
         {
             var key = new CallerCacheKey(account, useTraderMember);
+            int generation;
             lock (_sync)
             {
+                generation = _generation;
                 if (_existCache.TryGetValue(key, out bool cachedValue))
                 {
                     return cachedValue;
@@ -226,7 +250,10 @@ namespace Product.FuturePro
             bool value = _rpc.ExistTradeCallers(account, useTraderMember);
             lock (_sync)
             {
-                _existCache[key] = value;
+                if (generation == _generation)
+                {
+                    _existCache[key] = value;
+                }
             }
 
             return value;
@@ -236,6 +263,7 @@ namespace Product.FuturePro
         {
             lock (_sync)
             {
+                _generation++;
                 // Stores a copy so listeners that edit the account passed to them cannot change
                 // the cache.
                 _mainBrokerAccount = Copy(account);
@@ -257,6 +285,7 @@ namespace Product.FuturePro
         {
             lock (_sync)
             {
+                _generation++;
                 _hasMainBrokerAccount = false;
                 _mainBrokerAccount = null;
             }
@@ -266,6 +295,7 @@ namespace Product.FuturePro
         {
             lock (_sync)
             {
+                _generation++;
                 _existCache.Clear();
                 _callerCache.Clear();
                 _stockBrokerAccountCache.Clear();
