@@ -52,6 +52,8 @@ namespace Product.FuturePro
         private readonly HashSet<BrokerAccount> _positionInited = new();
         private readonly HashSet<BrokerAccount> _detailInited = new();
         private readonly HashSet<BrokerAccount> _transactionInited = new();
+        private readonly Dictionary<BrokerAccount, Dictionary<string, OrderInfo>> _ordersPushedDuringFetch = new();
+        private readonly Dictionary<BrokerAccount, List<TransactionInfo>> _transPushedDuringFetch = new();
 
         #endregion
 
@@ -251,6 +253,7 @@ namespace Product.FuturePro
             if (!_orders.TryGetValue(account, out var dict)) { dict = new Dictionary<string, OrderInfo>(); _orders[account] = dict; }
             // Last push wins; no field-level merge or sequence check is made.
             dict[info.OrderID] = info; // 直接对齐服务端推送
+            if (_ordersPushedDuringFetch.TryGetValue(account, out var pending)) pending[info.OrderID] = info;
         }
 
         private void UpsertPosition(PositionInfo updated)
@@ -274,6 +277,7 @@ namespace Product.FuturePro
         private void PrependTransaction(BrokerAccount account, TransactionInfo trans)
         {
             if (trans == null) return;
+            if (_transPushedDuringFetch.TryGetValue(account, out var pendingTrans)) pendingTrans.Add(trans);
             if (!_transactions.TryGetValue(account, out var list)) { list = new List<TransactionInfo>(); _transactions[account] = list; }
             // 去重（相同 ExecutionID 与 OrderSide）：替换而非追加
             for (int i = 0; i < list.Count; i++)
@@ -304,15 +308,21 @@ namespace Product.FuturePro
                 // the cache while it waits.
                 _bulkRefreshQueue.Add(() =>
                 {
+                    lock (_sync) _ordersPushedDuringFetch[account] = new Dictionary<string, OrderInfo>();
                     var list = _rpc.GetOrderInfos(account);
                     lock (_sync)
                     {
                         var dict = new Dictionary<string, OrderInfo>();
                         if (list != null)
                             foreach (var o in list) if (o != null && !string.IsNullOrEmpty(o.OrderID)) dict[o.OrderID] = o;
-                        // Replaces the whole dictionary, not a merge. Orders cached earlier but
-                        // missing from the fetched list are dropped, and a null list leaves the
-                        // account with no orders.
+                        if (_ordersPushedDuringFetch.TryGetValue(account, out var pushed))
+                        {
+                            foreach (var kv in pushed) dict[kv.Key] = kv.Value;
+                            _ordersPushedDuringFetch.Remove(account);
+                        }
+                        // Replaces the whole dictionary; only orders pushed while the fetch ran are
+                        // kept on top. Orders cached earlier but missing from the fetched list are
+                        // dropped, and a null list leaves the account with only those pushed orders.
                         _orders[account] = dict;
                         _orderInited.Add(account);
                     }
@@ -329,14 +339,20 @@ namespace Product.FuturePro
         {
             try
             {
-                // Same pattern as the order refresh. The fetched list replaces the cached one
-                // wholesale, and a null list becomes empty.
+                // Same pattern as the order refresh. The fetched list replaces the cached one,
+                // fills pushed during the fetch are applied again on top, and a null list becomes empty.
                 _bulkRefreshQueue.Add(() =>
                 {
+                    lock (_sync) _transPushedDuringFetch[account] = new List<TransactionInfo>();
                     var list = _rpc.GetTransactionInfos(account);
                     lock (_sync)
                     {
                         _transactions[account] = list ?? new List<TransactionInfo>();
+                        if (_transPushedDuringFetch.TryGetValue(account, out var pushed))
+                        {
+                            _transPushedDuringFetch.Remove(account);
+                            foreach (var t in pushed) PrependTransaction(account, t);
+                        }
                         _transactionInited.Add(account);
                     }
                     TransactionDataChanged?.Invoke(account, null);
