@@ -80,9 +80,8 @@ namespace Product.FuturePro
 			appendix_tab.Items.Add(info_tag);
 
 			Widget marketanalysis = ModuleHost.CreateWidget(WidgetKeys.TapeAnalysis);
-			// This line sets info_box again, not marketanalysis, so the tape-analysis widget keeps
-			// its default CastGroup.
-			info_box.CastGroup = WidgetGroups.InLayout;
+			// The tape-analysis widget joins the same in-layout group as the news widget.
+			marketanalysis.CastGroup = WidgetGroups.InLayout;
 			MarketAnalysisTag = TabItemHelp.MakeTemp("Product.MarketAnalysis", marketanalysis, appendix_tab);
 			appendix_tab.Items.Add(MarketAnalysisTag);
 
