@@ -416,27 +416,7 @@ namespace Product.FuturePro
                             }
                         }
 
-                        // 2. 计算多属性订阅中属于此配置类型的属性路径
-                        var handledProperties = new HashSet<string>();
-                        // Multi-property paths are stored as "TypeName.Path", which is the same
-                        // format as single-property subscriber keys. Collecting them here lets
-                        // step 4 skip any key a multi-subscription already covers, so that key is
-                        // not notified twice for one change.
-                        foreach (var sub in _multiSubscriptions.Values)
-                        {
-                            if (sub.ConfigType.Name == typeName)
-                            {
-                                foreach (var path in sub.PropertyPaths)
-                                {
-                                    if (path.StartsWith(typeName + "."))
-                                    {
-                                        handledProperties.Add(path);
-                                    }
-                                }
-                            }
-                        }
-
-                        // 3. 同配置类型的多属性订阅者收到回调，propertyPaths 全部传入（"*" 语义 = 整个配置对象变更）
+                        // 2. 同配置类型的多属性订阅者收到回调，propertyPaths 全部传入（"*" 语义 = 整个配置对象变更）
                         foreach (var sub in _multiSubscriptions.Values)
                         {
                             if (sub.ConfigType.Name == typeName)
@@ -454,9 +434,9 @@ namespace Product.FuturePro
                             }
                         }
 
-                        // 4. 该配置类型下的属性级订阅者（未被多属性订阅覆盖的路径）收到回调
+                        // 3. 该配置类型下的属性级订阅者收到回调
                         var crossTypeKeys = _localSubscribers.Keys
-                            .Where(key => key.StartsWith(typeName + ".") && !handledProperties.Contains(key))
+                            .Where(key => key.StartsWith(typeName + "."))
                             .ToList();
                         foreach (var key in crossTypeKeys)
                         {
