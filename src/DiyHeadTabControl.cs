@@ -548,6 +548,7 @@ namespace Product.FuturePro
                 //面板上方拖动，不作处理(增加20的余量)
                 if (IsPointStayRectangle(pointRelative.X, _borderItemsPanel.ActualWidth + 20, pointRelative.Y, _borderItemsPanel.ActualHeight + 20, pointMove))
                 {
+                    RefreshHeaderPanel(true, tabItem);
                     return;
                 }
                 LayoutWindow otherLayout;
