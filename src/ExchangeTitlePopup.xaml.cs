@@ -145,27 +145,36 @@ namespace Product.FuturePro
 
         private void MartketSortCtl_MarketSortedChangedEvent(int arg1, int arg2)
         {
+            // The indices refer to the sort control, which lists the whole configured sort list,
+            // so the move is applied to a copy of that list and saved.
+            List<string> newOptionConfigList = new List<string>(OptionPageConfigManager.Instance.MarketConfig.MarketSortList);
+            var movedName = newOptionConfigList[arg1];
+            newOptionConfigList.RemoveAt(arg1);
+            newOptionConfigList.Insert(arg2, movedName);
+            OptionPageConfigManager.Instance.MarketConfig.MarketSortList = newOptionConfigList;
             //更新_allOptionCollection
             UpdateMarketSortOfPopup(arg1, arg2);
-            // The saved order is rebuilt from the moved collection, so the config matches what is
-            // shown.
-            List<string> newOptionConfigList = new List<string>();
-            foreach (var info in AllOptionCollection)
-            {
-                newOptionConfigList.Add(info.MarketName);
-            }
-            OptionPageConfigManager.Instance.MarketConfig.MarketSortList = newOptionConfigList;
             // Tells the other registered popups about the same move by index. They apply it
-            // through UpdateMarketSort, so every popup must hold the same markets in the same
-            // order.
+            // through UpdateMarketSort, which follows the saved sort list.
             OptionPageConfigManager.Instance.UpdateMarketSortConfig(this, arg1, arg2);
         }
 
         private void UpdateMarketSortOfPopup(int oldIndex, int newIndex)
         {
-            // Both indices must be valid for AllOptionCollection, which assumes the sort control
-            // lists exactly the same markets in the same order.
-            AllOptionCollection.Move(oldIndex, newIndex);
+            // The popup may show fewer markets than the sort control, so its items are put in the
+            // order of the saved sort list instead of moving by index.
+            int target = 0;
+            foreach (var name in OptionPageConfigManager.Instance.MarketConfig.MarketSortList)
+            {
+                var info = AllOptionCollection.FirstOrDefault(x => x.MarketName == name);
+                if (info == null) continue;
+                var current = AllOptionCollection.IndexOf(info);
+                if (current != target)
+                {
+                    AllOptionCollection.Move(current, target);
+                }
+                target++;
+            }
         }
 
         public void SetDefaultMarketSortList()
