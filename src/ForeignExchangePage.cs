@@ -41,8 +41,8 @@ namespace Product.FuturePro
         LayoutWindow _ownerWindow;
         private double _defaultMinWidth = 300;
         /// <summary>
-        /// Star weight of the chart column against the list's 100. It is overwritten by the stored
-        /// width and then by the live width whenever the column resizes.
+        /// Width of the chart column, starting as a star weight against the list's 100. It is
+        /// overwritten by the stored pixel width and then by the live width whenever the column resizes.
         /// </summary>
         private GridLength _rightDefaultLength = new GridLength(400, GridUnitType.Star);
         private GridLength _zeroLength = new GridLength(0, GridUnitType.Star);
@@ -109,14 +109,14 @@ namespace Product.FuturePro
             _headerMain.InnerTab.RightSettingContent = _rightCollapsedButton;
             _rightCollapsedButton.MouseLeftButtonDown += RightButton_MouseLeftButtonDown;
             var width = _ownerWindow.FuturePageLayoutManagerInstance.GetValue("ForeignExchangedWidth");
-            // A non-numeric stored width parses to 0 and gives a zero-weight column. A stored
+            // A non-numeric stored width parses to 0 and gives a zero-width column. A stored
             // value is always written from a non-zero width with "F0", so it is normally a whole
             // number.
             if (width != string.Empty)
             {
                 int widthInt = 0;
                 int.TryParse(width, out widthInt);
-                _rightDefaultLength = new GridLength(widthInt, GridUnitType.Star);
+                _rightDefaultLength = new GridLength(widthInt, GridUnitType.Pixel);
             }
             _baseExchangeRate = _headerMain.add_tag_and_item("Product.BaseExchangeRate");//基础汇率
             _crossRate = _headerMain.add_tag_and_item("Product.CrossRate");//交叉汇率
@@ -182,9 +182,9 @@ namespace Product.FuturePro
                 if (width != 0)
                 {
                     _ownerWindow.FuturePageLayoutManagerInstance.SetValue("ForeignExchangedWidth", width.ToString("F0"));
-                    // Pixel width is reused as a star weight against the left column's 100. A 350
-                    // px column becomes 350*, about 78% of the page rather than 350 px.
-                    _rightDefaultLength = new GridLength(width, GridUnitType.Star);
+                    // The pixel width is kept as a pixel length so the column is restored at the
+                    // same size.
+                    _rightDefaultLength = new GridLength(width, GridUnitType.Pixel);
                 }
             };
             _leftLayouter.SetContent(wid);
