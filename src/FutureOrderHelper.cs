@@ -408,7 +408,7 @@ namespace Product.FuturePro
             // list or all-forbidden list yields an empty value.
             string mainTrendCode = "";
             Security itemFutSecurity = default(Security);
-            foreach (Security item in PositonLineSecurityList)
+            foreach (Security item in PositonLineSecurityList.ToList())
             {
                 if (SecurityHelper.IsForbidFutOrder(item, ref itemFutSecurity))
                 {
