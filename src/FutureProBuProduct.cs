@@ -92,13 +92,13 @@ namespace Product.FuturePro
                 LogHelper.Quote.LogInfo("begin loginsuccess");
 
                 // Marshals to the UI thread because the window must be created there. The result
-                // is not awaited, so an exception in the window setup does not reach the catch
-                // below.
-                Application.Current.Dispatcher.InvokeAsync(ShowMainWindowAfterLoginAsync);
+                // is awaited, so an exception in the window setup reaches the catch below.
+                await Application.Current.Dispatcher.InvokeAsync(ShowMainWindowAfterLoginAsync).Task.Unwrap();
             }
             catch (Exception ex)
             {
                 LogHelper.Quote.LogError(ex.ToString());
+                Application.Current.Dispatcher.InvokeAsync(() => Application.Current.Shutdown());
             }
 
         }
