@@ -374,13 +374,13 @@ namespace Product.FuturePro
 
             // When the three optional tabs are all hidden and the last selected security is a bond
             // or fund, a click brings the info tab back into view. pre_args starts as a fresh
-            // default object, so NewSecurity must be set before this is safe.
+            // default object, so until NewSecurity is set the page security is used instead.
             appendix_tab.MouseLeftButtonDown += (s, e) =>
             {
                 if (info_YanBao.Visibility == Visibility.Collapsed && info_industry_tag.Visibility == Visibility.Collapsed && relative_quotation_tag.Visibility == Visibility.Collapsed)
                 {
-                    
-                    if (pre_args.NewSecurity.Market.IsOneofBonds()||pre_args.NewSecurity.Market.IsOneOfFund())
+                    var lastSecurity = pre_args.NewSecurity ?? this.security;
+                    if (lastSecurity.Market.IsOneofBonds()||lastSecurity.Market.IsOneOfFund())
                     {
                         info_tag.Focus();
                         info_tag.Visibility = Visibility.Visible;
