@@ -1559,7 +1559,10 @@ namespace Product.FuturePro
                 if (_tickChartGroup == null)
                 {
                     MakeTickChartGroup();
-                    AddControlToGrid(_tickChartGroup);
+                    if (_tickChartGroup != null)
+                    {
+                        AddControlToGrid(_tickChartGroup);
+                    }
                 }
                 UpdateChartGroupVisiable(_tickChartGroup);
                 CbasControl.SendActionInPage(CbasIdPeriodSwitch, CbasKeyInput.NoneKey, CbasMouseInput.LeftButtonDown, new string[] { "Tick" });
@@ -1949,7 +1952,7 @@ namespace Product.FuturePro
                 }
                 if (commandInfo.command == QuotationBarCommand.Tick)
                 {
-                    _tickChartGroup.Focus();
+                    _tickChartGroup?.Focus();
                 }
             }
 
