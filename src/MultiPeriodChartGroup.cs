@@ -493,7 +493,7 @@ namespace Product.FuturePro
                     {
                         if(_trendList.Contains(_allWidgetList[n]))
                         {
-                            trendPeriodMenu = _periodCmbList[index];
+                            trendPeriodMenu = _periodCmbList[_trendList.IndexOf(_allWidgetList[n])];
                         }
 
                         index++;
