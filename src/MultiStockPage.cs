@@ -463,13 +463,13 @@ namespace Product.FuturePro
                 // The foreign futures list is fetched once and reused while it is non-empty.
                 if (Hevo.Sdk.FuturePro.ForeignFutures.ForeignSecuritiesList.Count == 0)
                 {
-                    Hevo.Sdk.FuturePro.ForeignFutures.ForeignSecuritiesList = await Hevo.Sdk.FuturePro.ForeignFutures.GetForeignFutures().ConfigureAwait(false);
+                    Hevo.Sdk.FuturePro.ForeignFutures.ForeignSecuritiesList = await Hevo.Sdk.FuturePro.ForeignFutures.GetForeignFutures().ConfigureAwait(true);
                 }
 
                 var securities = Hevo.Sdk.FuturePro.ForeignFutures.ForeignSecuritiesList;
 
                 var sortArgs = new SortArgs(0, 0, _sortOrder, _sortField);
-                var results = await DataCenterWrap.RequestSortedSecuritiesV2(securities, sortArgs).ConfigureAwait(false);
+                var results = await DataCenterWrap.RequestSortedSecuritiesV2(securities, sortArgs).ConfigureAwait(true);
 
                 // On a timeout the charts keep their current contracts.
                 if (results.IsTimeOutResponse)
@@ -506,7 +506,7 @@ namespace Product.FuturePro
                     else
                     {
                         var sortArgs = new SortArgs(0, 0, _sortOrder, _sortField);
-                        var results = await DataCenterWrap.RequestSortedCollectionV2(blockID, sortArgs).ConfigureAwait(false);
+                        var results = await DataCenterWrap.RequestSortedCollectionV2(blockID, sortArgs).ConfigureAwait(true);
 
                         var replyData = new SortedCollectionReplyData(results, sortArgs, false);
                         securities = replyData.securities;
@@ -530,7 +530,7 @@ namespace Product.FuturePro
             {
                 if (_sourceType == MultiStockSourceType.EsFuturesClassify)
                 {
-                    var results = await DataCenterWrap.RequestMarketSecurityListV2(market, 0, 0, _sortField, _sortOrder).ConfigureAwait(false);
+                    var results = await DataCenterWrap.RequestMarketSecurityListV2(market, 0, 0, _sortField, _sortOrder).ConfigureAwait(true);
 
                     var replyData = new MarketListReplyData(results);
 
