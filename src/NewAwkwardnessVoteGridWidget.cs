@@ -17,6 +17,7 @@ namespace Product.FuturePro
     {
         private Security _security = Security.BadSecurity;
         private bool _isETFSecurity = false;
+        private int _requestVersion = 0;
         protected WidgetGroup _cast_group = WidgetGroups.Standalone;
         private Widget _widgetETF;
         private DockPanel _dockpanelETF = new DockPanel();
@@ -161,9 +162,12 @@ namespace Product.FuturePro
         /// </summary>
         private async void DataReplyAndHandle()
         {
-            // This runs before the bad-security check, so _security must never be null; it starts
-            // as Security.BadSecurity for that reason.
-            string strSecurCode = _security.Code.ToString();
+            // This runs before the bad-security check, so a null _security gives a null code here;
+            // it starts as Security.BadSecurity.
+            string strSecurCode = _security?.Code.ToString();
+            // Each call takes a new number, so a reply for an older request can be dropped.
+            int requestVersion = ++_requestVersion;
+            bool isETFSecurity = _isETFSecurity;
 
             // 确保在可见时才执行
             if (!IsVisible || Security.IsNullOrBad(this._security))
@@ -176,7 +180,9 @@ namespace Product.FuturePro
             {
                 //满足以上要求请求网络数据，超时时间设定为4秒，使用异步
                 // 根据持仓股还是成分ETF股，切换到不同的接口
-                string strReply = await HttpHelper.HttpGetStringAsync(_isETFSecurity ? string.Format(Hevo.Util.HttpManager.GetReplaceUrl(UrlType.EtfHoldSharesStockUrl), security.Market.OldIdOrNewMarket, strSecurCode) : string.Format(Hevo.Util.HttpManager.GetReplaceUrl(UrlType.EtfTopTenStockUrl), strSecurCode), "application/x-www-form-urlencoded", 4000);
+                string strReply = await HttpHelper.HttpGetStringAsync(isETFSecurity ? string.Format(Hevo.Util.HttpManager.GetReplaceUrl(UrlType.EtfHoldSharesStockUrl), security.Market.OldIdOrNewMarket, strSecurCode) : string.Format(Hevo.Util.HttpManager.GetReplaceUrl(UrlType.EtfTopTenStockUrl), strSecurCode), "application/x-www-form-urlencoded", 4000);
+                if (requestVersion != _requestVersion)
+                    return;
                 
 
                 // 获取数据异常
@@ -193,7 +199,7 @@ namespace Product.FuturePro
                 List<Security> securityList = new List<Security>();
                 List<ETFHoldSharesStockData> ETFHoldSharesStockDataList = new List<ETFHoldSharesStockData>();
                 //解析网络获取的ETF或者其他持仓数据,保存至securityList和ETFHoldSharesStockData
-                if (!(_isETFSecurity ? this.ETFResponseAnalysis(strReply, securityList, ETFHoldSharesStockDataList) : this.OtherResponseAnalysis(strReply, securityList, ETFHoldSharesStockDataList)))
+                if (!(isETFSecurity ? this.ETFResponseAnalysis(strReply, securityList, ETFHoldSharesStockDataList) : this.OtherResponseAnalysis(strReply, securityList, ETFHoldSharesStockDataList)))
                 {
                     //数据解析异常，直接退出
                     this.ChangeGridContent();
@@ -227,6 +233,8 @@ namespace Product.FuturePro
             catch (Exception e)
             {
                 LogHelper.Quote.LogError($"【{nameof(NewAwkwardnessVoteGridWidget)}.{nameof(DataReplyAndHandle)}】{e.Message}:{e.InnerException?.Message}");
+                if (requestVersion != _requestVersion)
+                    return;
                 this.ChangeGridContent();
             }
         }
