@@ -338,7 +338,7 @@ namespace Product.FuturePro
 
             // Only the list for this block is kept in navi_cz, which the index toggle buttons
             // retarget on click.
-            if (Blocks.new_three_board_zs == id)
+            if (Blocks.new_three_board_cz == id)
             {
                 navi_cz = navi;
             }
