@@ -964,16 +964,15 @@ namespace Product.FuturePro.Option
 				}
 				if (this._config.OrderAscending)
 				{
-					// This re-sort compares strike keys as plain strings, not with
-					// ExerciseKeyComparer.
-					exerciseList = exerciseList.OrderBy<string, string>((Func<string, string>)(x => x)).ToList<string>();
-					callExercisePriceDic = callExercisePriceDic.OrderBy<KeyValuePair<Security, string>, string>((Func<KeyValuePair<Security, string>, string>)(item => item.Value)).ToDictionary<KeyValuePair<Security, string>, Security, string>((Func<KeyValuePair<Security, string>, Security>)(d => d.Key), (Func<KeyValuePair<Security, string>, string>)(d => d.Value));
-					putExercisePriceDic = putExercisePriceDic.OrderBy<KeyValuePair<Security, string>, string>((Func<KeyValuePair<Security, string>, string>)(item => item.Value)).ToDictionary<KeyValuePair<Security, string>, Security, string>((Func<KeyValuePair<Security, string>, Security>)(d => d.Key), (Func<KeyValuePair<Security, string>, string>)(d => d.Value));
+					// This re-sort compares strike keys with ExerciseKeyComparer.
+					exerciseList = exerciseList.OrderBy<string, string>((Func<string, string>)(x => x), (IComparer<string>)new ExerciseKeyComparer()).ToList<string>();
+					callExercisePriceDic = callExercisePriceDic.OrderBy<KeyValuePair<Security, string>, string>((Func<KeyValuePair<Security, string>, string>)(item => item.Value), (IComparer<string>)new ExerciseKeyComparer()).ToDictionary<KeyValuePair<Security, string>, Security, string>((Func<KeyValuePair<Security, string>, Security>)(d => d.Key), (Func<KeyValuePair<Security, string>, string>)(d => d.Value));
+					putExercisePriceDic = putExercisePriceDic.OrderBy<KeyValuePair<Security, string>, string>((Func<KeyValuePair<Security, string>, string>)(item => item.Value), (IComparer<string>)new ExerciseKeyComparer()).ToDictionary<KeyValuePair<Security, string>, Security, string>((Func<KeyValuePair<Security, string>, Security>)(d => d.Key), (Func<KeyValuePair<Security, string>, string>)(d => d.Value));
 					return;
 				}
-				exerciseList = exerciseList.OrderByDescending<string, string>((Func<string, string>)(x => x)).ToList<string>();
-				callExercisePriceDic = callExercisePriceDic.OrderByDescending<KeyValuePair<Security, string>, string>((Func<KeyValuePair<Security, string>, string>)(item => item.Value)).ToDictionary<KeyValuePair<Security, string>, Security, string>((Func<KeyValuePair<Security, string>, Security>)(d => d.Key), (Func<KeyValuePair<Security, string>, string>)(d => d.Value));
-				putExercisePriceDic = putExercisePriceDic.OrderByDescending<KeyValuePair<Security, string>, string>((Func<KeyValuePair<Security, string>, string>)(item => item.Value)).ToDictionary<KeyValuePair<Security, string>, Security, string>((Func<KeyValuePair<Security, string>, Security>)(d => d.Key), (Func<KeyValuePair<Security, string>, string>)(d => d.Value));
+				exerciseList = exerciseList.OrderByDescending<string, string>((Func<string, string>)(x => x), (IComparer<string>)new ExerciseKeyComparer()).ToList<string>();
+				callExercisePriceDic = callExercisePriceDic.OrderByDescending<KeyValuePair<Security, string>, string>((Func<KeyValuePair<Security, string>, string>)(item => item.Value), (IComparer<string>)new ExerciseKeyComparer()).ToDictionary<KeyValuePair<Security, string>, Security, string>((Func<KeyValuePair<Security, string>, Security>)(d => d.Key), (Func<KeyValuePair<Security, string>, string>)(d => d.Value));
+				putExercisePriceDic = putExercisePriceDic.OrderByDescending<KeyValuePair<Security, string>, string>((Func<KeyValuePair<Security, string>, string>)(item => item.Value), (IComparer<string>)new ExerciseKeyComparer()).ToDictionary<KeyValuePair<Security, string>, Security, string>((Func<KeyValuePair<Security, string>, Security>)(d => d.Key), (Func<KeyValuePair<Security, string>, string>)(d => d.Value));
 				return;
 			}
 			// When either side has no ranking data for the key, the full unfiltered chain is used.
@@ -1144,7 +1143,7 @@ namespace Product.FuturePro.Option
 							if (!this._optionGridCtl.MonthSelectedSecurityDic.ContainsKey(selectedSecurityKey))
 								putOption.SelectedLatestPriceSecurity();
 							break;
-						case OptionKindType.Call:
+						case OptionKindType.Put:
 							putOption.SelectedLatestPriceSecurity();
 							break;
 					}
