@@ -237,7 +237,7 @@ namespace Product.FuturePro.Option
             // through the visibility handler.
             if (_optionRankGrid.IsVisible)
             {
-                OnFilterChanged();
+                OnFilterChanged(false);
             }
         }
 
