@@ -53,7 +53,7 @@ namespace Product.FuturePro.Option
             get => _filterKey;
             set
             {
-                if (_filterKey is OptionWatchBoardKey.ExchangeFilter or OptionWatchBoardKey.FavorListFilter
+                if (value is OptionWatchBoardKey.ExchangeFilter or OptionWatchBoardKey.FavorListFilter
                     or OptionWatchBoardKey.ContractFilter)
                 {
                     OnPropertyChanged(value, ref _filterKey);
