@@ -61,7 +61,7 @@ namespace Product.FuturePro.Option
             OptionKindSelectionChanged = new RelayCommand(null, o => OptionKindSelectionChangedHandler(o));
             this.DataContext = this;
             // The stored config is read only for a non-custom panel with an owner window. It must
-            // be set before line 124 reads the sort order.
+            // be set before the sort order is read below.
             if (ownerWindow != null && !isDiy)
             {
                 // 根据存储的配置文件设置config属性
@@ -80,7 +80,7 @@ namespace Product.FuturePro.Option
             _optionGridCtl.IsDiy = isDiy;
             _optionGridCtl.GridHeaderIsHide = true;
             _optionGridCtl.BoardType = OptionDataBoardType.TemporaryOptionDataBoard;
-            _optionGridCtl.SortOrderAscending = _config.OrderAscending;
+            _optionGridCtl.SortOrderAscending = TemporaryOptionModel.OrderAscending;
             _optionGridCtl.SortOrderTypeChanged += OptionGridCtl_SortOrderTypeChanged;
             _optionGridCtl.SecuritySelectionChangedEvent += OptionGridCtl_SecuritySelectionChangedEvent;
             _optionGridCtl.LastPriceChangedEvent += OptionGridCtl_LastPriceChangedEvent;
@@ -209,12 +209,12 @@ namespace Product.FuturePro.Option
                     if (!_cancellationToken.IsCancellationRequested)
                     {
                         await FillGridsDataAsync();
-                        // The continuation runs on a pool thread, so the grid update is marshalled
-                        // back to the UI thread. Passing false only lays out controls that are not
+                        // The continuation runs on the UI thread, so the grid update runs there
+                        // too. Passing false only lays out controls that are not
                         // yet visible.
                         this.Dispatcher.Invoke(() => SetGridVisibility(false));
                     }
-                }, _cancellationToken.Token);
+                }, _cancellationToken.Token, TaskContinuationOptions.None, TaskScheduler.FromCurrentSynchronizationContext());
             }
         }
         #region data
@@ -392,10 +392,9 @@ namespace Product.FuturePro.Option
                     var expireDate = item.Value[QuoteFields.option_exercise_day].ToString();
                     if (!OptionCommon.IsTemporaryOption(expireDate))
                     {
-                        // Rows are requested in descending exercise-day order, so the first row
-                        // that is not near expiry ends the scan. Every later row has an even
-                        // earlier exercise day.
-                        break;
+                        // Rows that are not near expiry are skipped, whatever their position in
+                        // the returned order.
+                        continue;
                     }
                     if (!_fieldDic.ContainsKey(item.Key))
                     {
@@ -593,7 +592,8 @@ namespace Product.FuturePro.Option
             _varityFutureSecurityDic.Clear();
             _fieldDic.Clear();
             _loadedKeys.Clear();
-            await UpdateDataAsync();
+            GetTemporaryOptionKinds();
+            await UpdateDataAsync(true);
         }
         private async Task FillGridsDataAsync()
         {
