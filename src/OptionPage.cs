@@ -176,9 +176,13 @@ namespace Product.FuturePro
             if (IsVisible)
             {
                 // Option kinds are loaded only on the first show. Later shows keep the cached
-                // data, and hiding only stops pushes.
+                // data and resume pushes for the selected underlying, and hiding only stops pushes.
                 if (_allOptionKinds.Count > 0)
+                {
+                    if (!Security.IsNullOrBad(_selectSecurity) && _pushJobs.Count == 0)
+                        Subscribe();
                     return;
+                }
 
                 await RefreshPage();
             }
@@ -344,7 +348,7 @@ namespace Product.FuturePro
             if (!Equals(selectSecurity, _selectSecurity))
                 return;
 
-            RealtimeReplyData reply = new RealtimeReplyData(response, _optionFieldsList);
+            RealtimeReplyData reply = new RealtimeReplyData(response, _subScribeFields);
             // The reply has already been parsed into RealtimeReplyData, so the raw response is
             // reset right after.
             response.Reset();
@@ -1316,7 +1320,7 @@ namespace Product.FuturePro
             bool flag = false;
              foreach (var item in _marketKindDic)
             {
-                if (item.Value.ToString().IndexOf(market) == 1 )
+                if (item.Value.Any(m => m.ToString().IndexOf(market) == 1))
                 {
                     flag = true;
                     break;
