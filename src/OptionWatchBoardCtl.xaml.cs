@@ -171,7 +171,7 @@ namespace Product.FuturePro
                     securities = await OptionCommon.GetOptionSecuritiesAsync(selectedSecurity);
                 }
 
-                SearchTextBox.Securities = securities;
+                SearchTextBox.Securities = securities ?? new List<Security>();
 
                 // An underlying with no option list is stored as BadSecurity, so contract mode
                 // then matches nothing.
@@ -230,7 +230,7 @@ namespace Product.FuturePro
             }
 
             // The flag stops a second call from starting another batch loop while one is still
-            // awaiting; a second call skips the loop and only clears the flag.
+            // awaiting; a second call skips the loop.
             if (!_isRequestHistoryData)
             {
                 _isRequestHistoryData = true;
@@ -265,9 +265,9 @@ namespace Product.FuturePro
 
                     times++;
                 }
-            }
 
-            _isRequestHistoryData = false;
+                _isRequestHistoryData = false;
+            }
         }
 
         private async Task<bool> OnRequestForward(int count, bool isUpdateDataGrid)
