@@ -243,7 +243,7 @@ namespace Product.FuturePro
             if (needSaveSizeDic[_indexSecuritiesWidget])
             {
                 needSaveSizeDic[_indexSecuritiesWidget] = false;
-                SetDefaultHeight(FuPageRightLayoutType.Position, WidgetKeys.SecurityPaintGridAgent, e.NewSize.Height / GetTotalHeight());
+                SetDefaultHeight(FuPageRightLayoutType.Position, WidgetKeys.SecurityGrid, e.NewSize.Height / GetTotalHeight());
             }
         }
 
