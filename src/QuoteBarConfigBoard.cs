@@ -62,6 +62,7 @@ namespace Product.FuturePro
         private InputLanguage _lastInputLanguage;
         private bool _isResetDefualt = false;
         private bool _isFromThickingDown = false;
+        private bool _isSwitchedToEnglish = false;
         public event Action SaveData;
 
         /// <summary>
@@ -136,9 +137,13 @@ namespace Product.FuturePro
                         {
                             ChangeinputToEnglish();
                         }
-                        else
+                        else if (_isSwitchedToEnglish)
                         {
-                            InputLanguage.CurrentInputLanguage = _lastInputLanguage;
+                            _isSwitchedToEnglish = false;
+                            if (_lastInputLanguage != null)
+                            {
+                                InputLanguage.CurrentInputLanguage = _lastInputLanguage;
+                            }
                         }
                     }
                     catch (Exception)
@@ -299,7 +304,11 @@ namespace Product.FuturePro
                             else
                             {
                                 WirteToXMLSetState();
-                                MainControlList.Clear();
+                                int savedCount = MainControlList.Count;
+                                for (int i = 0; i < savedCount; i++)
+                                {
+                                    MainControlList.RemoveAt(0);
+                                }
                                 Paragraph.Inlines.Clear();
                                 SaveData();
                                 ((HevoWindow)Parent).Close();
@@ -431,6 +440,7 @@ namespace Product.FuturePro
                 if (lang.Culture.Name.Trim().Equals("en-US") || lang.LayoutName.Trim().Equals("美式键盘"))
                 {
                     InputLanguage.CurrentInputLanguage = lang;
+                    _isSwitchedToEnglish = true;
                     break;
                 }
             };
