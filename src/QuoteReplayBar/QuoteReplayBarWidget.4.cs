@@ -172,7 +172,6 @@ namespace Product.FuturePro.QuoteReplayBar
                     if (handle > 0)
                     {
                         CurrentHandle = handle;
-                        await StartPlay();
                     }
                     else
                     {
