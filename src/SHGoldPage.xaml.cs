@@ -59,6 +59,8 @@ namespace Product.FuturePro
         public ShangHaiGoldPage(LayoutWindow ownerWindow)
         {
             this._ownerWindow = ownerWindow;
+            // Subscribed first: the tab that InitTabItems selects builds its grid.
+            this._headerMain.SelectionChanged += this.Main_tab_SelectionChanged;
             this.InitTabItems();
             this.MakeChartGroup();
             this.MakeLayouter(this._containerMain, this._rightChartGrid);
@@ -66,12 +68,7 @@ namespace Product.FuturePro
             this._mainGrid.AddChild(this._headerMain, 0, 0);
             this._mainGrid.AddChild(new Hevo.CompositeControl.ModuleGroupContentControl(this._layouter), 0, 1);
             this.Content = this._mainGrid;
-            this._headerMain.SelectionChanged += this.Main_tab_SelectionChanged;
             this.IsVisibleChanged += this.ShangHaiGoldPage_IsVisibleChanged;
-            // Restores the last selected tab; an index that cannot be read gives 0, and one past
-            // the tab count also falls back to the first tab.
-            byte.TryParse(this._ownerWindow.WindowConfig.GetSelectedTitle(Ths.Sdk.PageNames.GetPageIndex(Ths.Sdk.PageNames.ShangHaiGoldPage)), out byte selectIndex);
-            this._headerMain.SelectedIndex = selectIndex >= this._headerMain.Items.Count ? 0 : selectIndex;
         }
 
         /// <summary>
@@ -80,6 +77,9 @@ namespace Product.FuturePro
         /// </summary>
         private async void InitTabItems()
         {
+            // Restores the last selected tab; an index that cannot be read gives 0, and one past
+            // the tab count also falls back to the first tab.
+            byte.TryParse(this._ownerWindow.WindowConfig.GetSelectedTitle(Ths.Sdk.PageNames.GetPageIndex(Ths.Sdk.PageNames.ShangHaiGoldPage)), out byte selectIndex);
             // 上海黄金按钮
             this._rightCollapsedButton = new HevoSwitchIcon(this._rightImage, this._leftImage);
             // The stored flag is "true" when the charts were collapsed, and the button then shows
@@ -101,13 +101,22 @@ namespace Product.FuturePro
             }
             // 上海黄金
             var tagNameStr = "Product.ShanghaiGold";
-            // The delayed header is computed here but never attached to the tab.
+            // The delayed header, when present, replaces the tab header.
             var ShanghaiGoldDelayedTabHeader = await this.GetShangHaiGoldDelayedTabHeaderAsync(tagNameStr);
             this._shanghaiGoldItem = this._headerMain.add_tag_and_item(tagNameStr);
+            if (ShanghaiGoldDelayedTabHeader != null)
+            {
+                this._shanghaiGoldItem.Header = ShanghaiGoldDelayedTabHeader;
+            }
             // 伦敦金
             tagNameStr = "Product.LondonGold";
             var LDDelayedTabHeader = await this.GetShangHaiGoldDelayedTabHeaderAsync(tagNameStr);
             this._londonGoldItem = this._headerMain.add_tag_and_item(tagNameStr);
+            if (LDDelayedTabHeader != null)
+            {
+                this._londonGoldItem.Header = LDDelayedTabHeader;
+            }
+            this._headerMain.SelectedIndex = selectIndex >= this._headerMain.Items.Count ? 0 : selectIndex;
         }
 
         private void MakeChartGroup()
