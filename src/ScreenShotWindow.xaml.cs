@@ -457,7 +457,7 @@ namespace Product.FuturePro
                 risePercentage = FieldTextConverter.Convert(security, QuoteFields.rise_percentage, dic,
                     FieldValueFormat.RisePercentageFutures);
                 this.PriceBrush = Theme.Brushes[FieldColorKeyCoverter.Convert(security,
-                    QuoteFields.futures_rise_amount, dic, FieldValueColor.Default)];
+                    QuoteFields.rise_amount, dic, FieldValueColor.Default)];
             }
 
             RiseFallValue = riseAmount;
@@ -842,9 +842,13 @@ namespace Product.FuturePro
             using (var ms = new MemoryStream())
             {
                 CreateImage(bitmap, ImageFormat.PNG, ms);
+                ms.Position = 0;
                 // The PNG is decoded back into a GDI+ image, because the Windows Forms clipboard
                 // takes System.Drawing.Image.
-                return System.Drawing.Image.FromStream(ms);
+                using (var image = System.Drawing.Image.FromStream(ms))
+                {
+                    return new System.Drawing.Bitmap(image);
+                }
             }
         }
 
