@@ -675,12 +675,12 @@ namespace Product.FuturePro
             return vTemp;
         }
         /// <summary>
-        /// This map holds ths_hs_bk, while the ranking menu offers ths_hszs_bk, so that menu entry
-        /// is not found here.
+        /// This map holds ths_hs_bk as well as the ths_hszs_bk block that the ranking menu offers.
         /// </summary>
         static readonly Dictionary<Hevo.Core.Block, board_type> _blockConvertToBoardTypes = new Dictionary<Hevo.Core.Block, board_type>
         {
             {Blocks.ths_hs_bk, board_type.board_block},
+            {Blocks.ths_hszs_bk, board_type.board_block},
             {Blocks.hy_index_bk, board_type.board_block},
             {Blocks.gn_index_bk, board_type.board_block},
             {Blocks.dy_index_bk, board_type.board_block}
