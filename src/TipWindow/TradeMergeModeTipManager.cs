@@ -106,7 +106,7 @@ namespace Product.FuturePro.TipWindow
             };
             // With manual placement, the handler below centers the window on the primary screen
             // every time its content changes size, not only at startup.
-            var window = new DialogWindow(DialogWindowType.OnlyRightButton, vm);
+            var window = new DialogWindow(DialogWindowType.Regular, vm);
             window.DiyContentControl.Content = MakeContentPanel();
             window.WindowStartupLocation = WindowStartupLocation.Manual;
             //ContentControl内容可动态变化，Window大小也随着变化，因此addHandle监听，使窗体显示居中
@@ -123,9 +123,9 @@ namespace Product.FuturePro.TipWindow
             };
             window.SizeChanged += handle;
             var result = window.ShowDialog();
-            // The Right result is treated as the enable choice, even though "enable" is the left
-            // button text and the window type shows only the right button.
-            if (result == StandardDialogResult.Right)
+            // The left button, whose text is "enable", gives LeftMinButton; the right one only
+            // acknowledges.
+            if (result == StandardDialogResult.LeftMinButton)
             {
                 AppService.ConfigAccessor.SetProperty<TradeSettings, bool>(settings => settings.Common.MergeOrder, true);
                 var _vm = new MessageTipWindowViewModel()
