@@ -191,13 +191,13 @@ namespace Product.FuturePro.TitleBar
             {
                 CefWPFBrowser cefBrowser = null;
                 var window = CefWindowHelper.GetWebWindow("changePw");
-                //遵循手机客户端界面尺寸
-                window.Width = 777;
-                window.Height = 610;
-
-
                 if (window != null)
+                {
+                    //遵循手机客户端界面尺寸
+                    window.Width = 777;
+                    window.Height = 610;
                     cefBrowser = window.Content as CefWPFBrowser;
+                }
                 if (cefBrowser != null)
                 {
                     var app_flag = "YOUR_APP_FLAG";
