@@ -255,11 +255,19 @@ namespace Product.FuturePro.UpdateHistory
         /// </summary>
         async Task InitWindowAsync()
         {
-            await MakeContentAsync();
-            //4.设置是否可点击
-            SetButtonVisibility();
-            //5.设置默认按钮为当前窗口的第一个分页
-            ChangePoint(_currentPage);
+            try
+            {
+                await MakeContentAsync();
+                //4.设置是否可点击
+                SetButtonVisibility();
+                //5.设置默认按钮为当前窗口的第一个分页
+                ChangePoint(_currentPage);
+            }
+            catch (Exception ex)
+            {
+                LogHelper.Quote.LogError($"UpdateHistoryWindow.InitWindowAsync ERROR :{ex}");
+                _mainGrid.AddElement(MakeCaptionBar(), 0, 0);
+            }
         }
         /// <summary>
         /// 制作内容
@@ -327,7 +335,7 @@ namespace Product.FuturePro.UpdateHistory
                         _dicPageDisappear[_currentPage] = await MakeAdvtisimentTemplate(false, accountOpenPicPath, true);
                     }
                     else
-                    { return; }
+                    { _dicPageDisappear[_currentPage] = MakeNoMessageTemple(); }
                 }
                 #endregion
                 else
@@ -714,11 +722,11 @@ namespace Product.FuturePro.UpdateHistory
             {
                 sourceByteArray = await HttpHelper.HttpByteArrayAsync(picUrl, TIMEOUT);
             }
-            else
+            else if (!string.IsNullOrEmpty(picPath))
             {
                 // The whole local file is read into memory, so the stream can be closed before the
                 // image decodes it.
-                using (BinaryReader binaryReader = new BinaryReader(File.Open(picPath, FileMode.Open)))
+                using (BinaryReader binaryReader = new BinaryReader(File.Open(picPath, FileMode.Open, FileAccess.Read, FileShare.Read)))
                 {
                     FileInfo fileInfo = new FileInfo(picPath);
                     sourceByteArray = binaryReader.ReadBytes((int)fileInfo.Length);
