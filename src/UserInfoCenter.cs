@@ -159,7 +159,7 @@ namespace Product.FuturePro
                     {
                         string site = "YOUR_APP_FLAG";
                         string appId = "YOUR_SOURCE_ID";
-                        helpBase.Url = "http://passport.vendor.example/bind/modifypasswd?app_flag=" + site + "&redir=&bfid=" + appId;
+                        helpBase.Url = "https://passport.vendor.example/bind/modifypasswd?app_flag=" + site + "&redir=&bfid=" + appId;
                         w.EnableDragging();
                         w.WindowStartupLocation = WindowStartupLocation.CenterScreen;
                         w.Show();
