@@ -22,6 +22,7 @@ namespace Product.FuturePro
 
 
 		private Hevo.Core.Security _security = Hevo.Core.Security.BadSecurity;
+		private bool _securitySetWhileVisible;
 		public Hevo.Core.Security security
 		{
 			get
@@ -30,15 +31,16 @@ namespace Product.FuturePro
 			}
 			set
 			{
-				// Setting the same security again is a no-op, so widgets are not pushed a
-				// redundant update.
-				if (this._security == value)
+				// Setting the same security again after it was set while visible is a no-op, so
+				// widgets are not pushed a redundant update.
+				if (this._security == value && this._securitySetWhileVisible)
 					return;
 				this._security = value;
+				this._securitySetWhileVisible = this.Visibility == Visibility.Visible;
 
 				// While the page is hidden only the field changes; children keep their old
-				// security until it is set again while visible.
-				if (this.Visibility != Visibility.Visible)
+				// security until it is set again while visible, even to the same one.
+				if (!this._securitySetWhileVisible)
 					return;
 				// Every child of the content grid is cast to Widget, so any non-Widget child added
 				// later would throw here.
