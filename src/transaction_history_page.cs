@@ -73,7 +73,8 @@ namespace Product.FuturePro
                 {
                     if (!(bool)e.NewValue) return;
 
-                    // Nothing changes if this window has no recorded security yet.
+                    // Without a recorded security for this window the ordinary widget is shown on
+                    // its current security.
                     if (Helpers.DicSecurity.TryGetValue(_ownerWindow.ID, out var security))
                     {
                         if (!Security.IsNullOrBad(security))
@@ -112,6 +113,11 @@ namespace Product.FuturePro
                         }
 
 
+                    }
+                    else
+                    {
+                        big_transaction_history.Visibility = Visibility.Visible;
+                        Level2big_transaction_history.Visibility = Visibility.Collapsed;
                     }
                 };
 
