@@ -31,17 +31,19 @@ namespace Product.FuturePro
 
         #region ISecuritySettable
         private Security _security = Security.BadSecurity;
+        private bool _securitySetWhileVisible;
         public Security security
         {
             get { return _security; }
             set
             {
-                if (_security == value)
+                if (_security == value && _securitySetWhileVisible)
                     return;
                 _security = value;
+                _securitySetWhileVisible = Visibility == Visibility.Visible;
                 // While hidden the new value is only stored; the grids are not updated until a
-                // later assignment arrives while visible.
-                if (Visibility != Visibility.Visible)
+                // later assignment arrives while visible, even of the same security.
+                if (!_securitySetWhileVisible)
                     return;
                 // Both grids must accept a security; if either does not, neither is updated,
                 // keeping the pair consistent.
