@@ -1319,9 +1319,9 @@ namespace Product.FuturePro.Option
 			bool isChanged = false;
 			foreach (KeyValuePair<string, List<Market>> marketKind in OptionCommon.MarketKindDic)
 			{
-				// This matches when the code starts at the second character of the list's string
-				// form.
-				if (marketKind.Value.ToString().IndexOf(market) == 1)
+				// This matches when the code starts at the second character of the string form of
+				// any of the kind's markets.
+				if (marketKind.Value.Any(m => m.ToString().IndexOf(market) == 1))
 				{
 					isChanged = true;
 					break;
