@@ -602,10 +602,7 @@ namespace Product.FuturePro
             resConatiner.Items.Add(chainBoxTag);
             info_tag.PreviewMouseDown += (sender, e) =>
             {
-                if (e.OriginalSource is System.Windows.Controls.TabControl)
-                {
-                    base.SetTagHeight(resConatiner);
-                }
+                base.SetTagHeight(resConatiner);
             };
             info_tag.IsVisibleChanged += (sender, e) =>
             {
@@ -616,10 +613,7 @@ namespace Product.FuturePro
             };
             chainBoxTag.PreviewMouseDown += (sender, e) =>
             {
-                if (e.OriginalSource is System.Windows.Controls.TabControl)
-                {
-                    base.SetTagHeight(resConatiner);
-                }
+                base.SetTagHeight(resConatiner);
             };
             return resConatiner;
         }

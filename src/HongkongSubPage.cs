@@ -135,9 +135,9 @@ namespace Product.FuturePro
 
             tabInfo.PreviewMouseDown += (sender, e) =>
             {
-                // Only clicks whose source is the TabControl itself resize the bottom area; clicks
-                // inside the news content are ignored.
-                if (e.OriginalSource is TabControl)
+                // Only clicks on the tab header resize the bottom area; clicks inside the news
+                // content are ignored.
+                if (!info_box.IsMouseOver)
                 {
                     SetTagHeight(appendix_tab);
                 }

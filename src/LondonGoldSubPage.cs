@@ -82,9 +82,9 @@ namespace Product.FuturePro
 
 			info_tag.PreviewMouseDown += (object sender, MouseButtonEventArgs e) =>
 			{
-				// Height is adjusted only when the press comes from the TabControl itself, not
-				// from the news content inside the tab.
-				if (e.OriginalSource is TabControl)
+				// Height is adjusted only when the press comes from the tab header, not from the
+				// news content inside the tab.
+				if (!info_box.IsMouseOver)
 				{
 					this.SetTagHeight(appendix_tab);
 				}

@@ -93,7 +93,7 @@ namespace Product.FuturePro
 
 			info_tag.PreviewMouseDown += (object sender, MouseButtonEventArgs e) =>
 			{
-				if (e.OriginalSource is TabControl)
+				if (!info_box.IsMouseOver)
 				{
 					this.SetTagHeight(appendix_tab);
 				}

@@ -70,9 +70,9 @@ namespace Product.FuturePro
 
             item_info.PreviewMouseDown += (sender, e) =>
             {
-                // Only a click that lands on the tab control itself changes the tag height; clicks
+                // Only a click that lands on the tab header changes the tag height; clicks
                 // inside the news content pass through.
-                if (e.OriginalSource is System.Windows.Controls.TabControl)
+                if (!info_box.IsMouseOver)
                 {
                     this.SetTagHeight(appendix_tab);
                 }
