@@ -148,11 +148,11 @@ namespace Product.FuturePro
                     if (Application.Current.MainWindow is InstanceWindow)
                     {
                         w = ((InstanceWindow) Application.Current.MainWindow).GetWebWindow("changePw", new DispatchType[0]);
-                        w.Width = 777.0;
-                        w.Height = 610.0;
                     }
                     if (w != null)
                     {
+                        w.Width = 777.0;
+                        w.Height = 610.0;
                         helpBase = w.Content as CefWinformBrowser;
                     }
                     if (helpBase != null)
