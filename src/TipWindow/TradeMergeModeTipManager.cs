@@ -179,7 +179,7 @@ namespace Product.FuturePro.TipWindow
             // The file is read whole into memory. A missing file throws here and the guide does
             // not open.
             string FilePath = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "res\\PositionMerge\\PositionMerge.gif");
-            using (System.IO.BinaryReader BinaryReader = new System.IO.BinaryReader(System.IO.File.Open(FilePath, System.IO.FileMode.Open)))
+            using (System.IO.BinaryReader BinaryReader = new System.IO.BinaryReader(System.IO.File.Open(FilePath, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read)))
             {
                 System.IO.FileInfo oFileInfo = new System.IO.FileInfo(FilePath);
                 bytes = BinaryReader.ReadBytes((Int32)oFileInfo.Length);
