@@ -45,6 +45,7 @@ namespace Product.FuturePro
 
 
         private readonly object _sync = new object();
+        private int _generation;
         private readonly ITradeCallerManagerService _rpc;
         private readonly Dictionary<CallerCacheKey, bool> _existCache = new Dictionary<CallerCacheKey, bool>();
 
@@ -83,8 +84,10 @@ namespace Product.FuturePro
         {
             // The service is called outside the lock so a slow call does not block other readers.
             // Two threads may both miss and call it, and the later write wins.
+            int generation;
             lock (_sync)
             {
+                generation = _generation;
                 if (_hasTradeCallersCount)
                     return _tradeCallersCount;
             }
@@ -93,8 +96,11 @@ namespace Product.FuturePro
 
             lock (_sync)
             {
-                _tradeCallersCount = count;
-                _hasTradeCallersCount = true;
+                if (generation == _generation)
+                {
+                    _tradeCallersCount = count;
+                    _hasTradeCallersCount = true;
+                }
             }
 
             return count;
@@ -102,8 +108,10 @@ namespace Product.FuturePro
 
         public BrokerAccount GetMainBrokerAccount()
         {
+            int generation;
             lock (_sync)
             {
+                generation = _generation;
                 if (_hasMainBrokerAccount)
                     return Copy(_mainBrokerAccount);
             }
@@ -114,8 +122,11 @@ namespace Product.FuturePro
             {
                 // The cache and the caller get separate copies, so neither can change the other's
                 // object.
-                _mainBrokerAccount = Copy(account);
-                _hasMainBrokerAccount = true;
+                if (generation == _generation)
+                {
+                    _mainBrokerAccount = Copy(account);
+                    _hasMainBrokerAccount = true;
+                }
             }
 
             return Copy(account);
@@ -135,8 +146,10 @@ namespace Product.FuturePro
         public ITradeCaller Get(BrokerAccount account)
         {
             var key = new CallerCacheKey(account, UseTraderMember.All);
+            int generation;
             lock (_sync)
             {
+                generation = _generation;
                 if (_existCache.TryGetValue(key, out var exists) && !exists)
                     return null;
                 if (_callerCache.TryGetValue(key, out var cached))
@@ -146,11 +159,14 @@ namespace Product.FuturePro
             var caller = _rpc.Get(account);
             lock (_sync)
             {
-                _existCache[key] = caller != null;
-                if (caller != null)
-                    _callerCache[key] = caller;
-                else
-                    _callerCache.Remove(key);
+                if (generation == _generation)
+                {
+                    _existCache[key] = caller != null;
+                    if (caller != null)
+                        _callerCache[key] = caller;
+                    else
+                        _callerCache.Remove(key);
+                }
             }
 
             return caller;
@@ -164,8 +180,10 @@ namespace Product.FuturePro
 
         public List<BrokerAccount> GetMainBrokerAccounts()
         {
+            int generation;
             lock (_sync)
             {
+                generation = _generation;
                 if (_mainBrokerAccounts != null)
                     return Copy(_mainBrokerAccounts);
             }
@@ -176,7 +194,8 @@ namespace Product.FuturePro
 
             lock (_sync)
             {
-                _mainBrokerAccounts = Copy(accounts);
+                if (generation == _generation)
+                    _mainBrokerAccounts = Copy(accounts);
             }
 
             return Copy(accounts);
@@ -232,8 +251,10 @@ namespace Product.FuturePro
             // _existCache.
             var key = new CallerCacheKey(account, useTraderMember);
 
+            int generation;
             lock (_sync)
             {
+                generation = _generation;
                 if (_existCache.TryGetValue(key, out var cached))
                     return cached;
             }
@@ -242,7 +263,8 @@ namespace Product.FuturePro
 
             lock (_sync)
             {
-                _existCache[key] = exists;
+                if (generation == _generation)
+                    _existCache[key] = exists;
             }
 
             return exists;
@@ -252,6 +274,7 @@ namespace Product.FuturePro
         {
             lock (_sync)
             {
+                _generation++;
                 // The event carries the new main account, so it is cached directly instead of
                 // cleared. The list may differ now and is dropped to be reloaded.
                 _mainBrokerAccount = Copy(account);
@@ -279,6 +302,7 @@ namespace Product.FuturePro
         {
             lock (_sync)
             {
+                _generation++;
                 _hasMainBrokerAccount = false;
                 _mainBrokerAccount = null;
                 _mainBrokerAccounts = null;
@@ -292,6 +316,7 @@ namespace Product.FuturePro
         {
             lock (_sync)
             {
+                _generation++;
                 _existCache.Clear();
                 _callerCache.Clear();
                 _hasTradeCallersCount = false;
