@@ -16,6 +16,7 @@ namespace Product.FuturePro
         /// </summary>
         private readonly ITradeAccountService _rpc;
         private readonly object _sync = new object();
+        private int _generation;
         /// <summary>
         /// Keyed by every GetAccounts argument, since each combination can return a different list
         /// or order.
@@ -42,8 +43,10 @@ namespace Product.FuturePro
         public string GetAccountName(BrokerAccount brokerAccount)
         {
             string accountKey = GetAccountKey(brokerAccount);
+            int generation;
             lock (_sync)
             {
+                generation = _generation;
                 if (_accountNameCache.TryGetValue(accountKey, out string cached))
                 {
                     return cached;
@@ -57,7 +60,10 @@ namespace Product.FuturePro
             {
                 // Null names are cached too, so an unknown account is not queried again until the
                 // next clear.
-                _accountNameCache[accountKey] = value;
+                if (generation == _generation)
+                {
+                    _accountNameCache[accountKey] = value;
+                }
             }
 
             return value;
@@ -66,8 +72,10 @@ namespace Product.FuturePro
         public string GetFullAccountName(BrokerAccount brokerAccount)
         {
             string accountKey = GetAccountKey(brokerAccount);
+            int generation;
             lock (_sync)
             {
+                generation = _generation;
                 if (_fullAccountNameCache.TryGetValue(accountKey, out string cached))
                 {
                     return cached;
@@ -77,7 +85,10 @@ namespace Product.FuturePro
             string value = _rpc.GetFullAccountName(brokerAccount);
             lock (_sync)
             {
-                _fullAccountNameCache[accountKey] = value;
+                if (generation == _generation)
+                {
+                    _fullAccountNameCache[accountKey] = value;
+                }
             }
 
             return value;
@@ -86,8 +97,10 @@ namespace Product.FuturePro
         public TradeAccount GetAccount(BrokerAccount brokerAccount)
         {
             string accountKey = GetAccountKey(brokerAccount);
+            int generation;
             lock (_sync)
             {
+                generation = _generation;
                 if (_accountCache.TryGetValue(accountKey, out TradeAccount cached))
                 {
                     // Deep copies go out so callers can change the result without altering the
@@ -99,7 +112,10 @@ namespace Product.FuturePro
             TradeAccount value = _rpc.GetAccount(brokerAccount);
             lock (_sync)
             {
-                _accountCache[accountKey] = Copy(value);
+                if (generation == _generation)
+                {
+                    _accountCache[accountKey] = Copy(value);
+                }
             }
 
             return Copy(value);
@@ -123,8 +139,10 @@ namespace Product.FuturePro
         public List<TradeAccount> GetAccounts(string groupID = "", bool? isChecked = default, bool sortDefault = true)
         {
             var key = new AccountsCacheKey(groupID, isChecked, sortDefault);
+            int generation;
             lock (_sync)
             {
+                generation = _generation;
                 if (_accountsCache.TryGetValue(key, out List<TradeAccount> cachedValue))
                 {
                     return Copy(cachedValue);
@@ -135,7 +153,10 @@ namespace Product.FuturePro
             List<TradeAccount> value = _rpc.GetAccounts(groupID, isChecked, sortDefault) ?? new List<TradeAccount>();
             lock (_sync)
             {
-                _accountsCache[key] = Copy(value);
+                if (generation == _generation)
+                {
+                    _accountsCache[key] = Copy(value);
+                }
             }
 
             return Copy(value);
@@ -268,6 +289,7 @@ namespace Product.FuturePro
         {
             lock (_sync)
             {
+                _generation++;
                 _accountsCache.Clear();
                 _accountCache.Clear();
                 _accountNameCache.Clear();
