@@ -35,6 +35,7 @@ namespace Product.FuturePro
         /// </summary>
         private bool _isBlockListCacheValid = false;
         private readonly object _lock = new object();
+        private int _generation;
 
         public BpBlockStockFunHandler()
         {
@@ -68,6 +69,7 @@ namespace Product.FuturePro
         {
             lock (_lock)
             {
+                _generation++;
                 _isBlockListCacheValid = false;
             }
         }
@@ -75,6 +77,7 @@ namespace Product.FuturePro
         {
             lock (_lock)
             {
+                _generation++;
                 _cachedSecurities?.Remove(id);
             }
         }
@@ -120,8 +123,10 @@ namespace Product.FuturePro
         /// </summary>
         public List<Security> GetBlockSecurities(int id)
         {
+            int generation;
             lock (_lock)
             {
+                generation = _generation;
                 if (_cachedSecurities.TryGetValue(id, out var cached))
                 {
                     return cached.ToList();
@@ -133,7 +138,10 @@ namespace Product.FuturePro
 
             lock (_lock)
             {
-                _cachedSecurities[id] = securities;
+                if (generation == _generation)
+                {
+                    _cachedSecurities[id] = securities;
+                }
             }
 
             return securities.ToList();
@@ -145,8 +153,10 @@ namespace Product.FuturePro
 
         public List<BlockStockSubItem> Getblocklist()
         {
+            int generation;
             lock (_lock)
             {
+                generation = _generation;
                 // A null cached list counts as a miss even when the flag says valid, so a null
                 // reply is fetched again next time.
                 if (_isBlockListCacheValid && _cachedBlockList != null)
@@ -159,8 +169,12 @@ namespace Product.FuturePro
 
             lock (_lock)
             {
-                // The lock is taken only for the write, not the remote call. An invalidation that
-                // arrives while the call is running can be overwritten by this valid flag.
+                // The lock is taken only for the write, not the remote call. A reply that an
+                // invalidation overtook while the call was running is returned but not cached.
+                if (generation != _generation)
+                {
+                    return dtos?.Select(d => d.ToModel()).ToList() ?? new List<BlockStockSubItem>();
+                }
                 _cachedBlockList = dtos?.Select(d => d.ToModel()).ToList();
                 _isBlockListCacheValid = true;
                 return _cachedBlockList?.ToList() ?? new List<BlockStockSubItem>();
