@@ -243,14 +243,16 @@ namespace Product.FuturePro.Option
         private void OptionProfitAnalysisCtl_IsVisibleChanged(object sender, System.Windows.DependencyPropertyChangedEventArgs e)
         {
             // When the panel becomes visible it re-announces the current selections so other views
-            // follow it. When it is hidden it stops the live push, and RefreshPageInfoAsync
-            // subscribes again on the next refresh.
+            // follow it and subscribes again to a security whose push was stopped. When it is
+            // hidden it stops the live push.
             if (IsVisible)
             {
                 Action<Security> futuresSecuritySelectionChangedEvent = FuturesSecuritySelectionChangedEvent;
                 futuresSecuritySelectionChangedEvent?.Invoke(_security);
                 Action<Security> optionSecuritySelectionChangedEvent = OptionSecuritySelectionChangedEvent;
                 optionSecuritySelectionChangedEvent?.Invoke(_optionSecurity);
+                if (!Security.IsNullOrBad(_security) && _pushJobs.Count == 0)
+                    Subscribe();
                 return;
             }
             PushStop();
