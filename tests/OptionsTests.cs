@@ -74,6 +74,11 @@ namespace Product.FuturePro.Tests
             Assert.Equal(("ContractFilter", 30d, 800d), (read.FilterKey, read.MinLeftDays, read.MaxTradeVolume));
             // The box whose name no longer fits its slot comes back as the ticked default.
             Assert.Equal(new[] { Markets.IndexOption, Markets.SHOption, Markets.ZZOption, OptionCommon.ShangNengYuan, Markets.GZOption }, read.GetSelectedMarkets());
+
+            // An unknown filter is refused and a known one is still taken after it.
+            read.FilterKey = "Unknown";
+            read.FilterKey = "FavorListFilter";
+            Assert.Equal("FavorListFilter", read.FilterKey);
         }
 
         [Fact]

@@ -118,9 +118,11 @@ namespace Product.FuturePro.Tests
         private class OptionCallers : TradeCallerDataService, IStockOptionTradeCallerManagerService
         {
             public int Calls;
+            public Action Fetching;
             public new BrokerAccount GetStockBrokerAccount(BrokerAccount account)
             {
                 Calls++;
+                Fetching?.Invoke();
                 return account == null ? null : Account("S" + account.AccountID);
             }
         }
@@ -137,6 +139,12 @@ namespace Product.FuturePro.Tests
             callers.GetStockBrokerAccount(Account("1")).AccountID = "changed";
             Assert.Equal("S1", callers.GetStockBrokerAccount(Account("1")).AccountID);
             Assert.Equal(2, fake.Calls);
+
+            // A trader added while the host answers clears the caches; that answer is not kept.
+            fake.Fetching = () => { fake.Fetching = null; fake.AddTradeCaller(new Caller { BrokerAccount = Account("2") }); };
+            callers.GetStockBrokerAccount(Account("2"));
+            callers.GetStockBrokerAccount(Account("2"));
+            Assert.Equal(4, fake.Calls);
         }
 
         private class Codes : CodeDBDataService, ICodeDBManagerService
@@ -166,10 +174,11 @@ namespace Product.FuturePro.Tests
         private class WatchList : SelfStockDataService, ISelfStockRpcService
         {
             public int Queries;
+            public TaskCompletionSource<List<SecurityDto>> Answer;
             public new Task<List<SecurityDto>> Query()
             {
                 Queries++;
-                return base.Query();
+                return Answer?.Task ?? base.Query();
             }
             public new void Add(SecurityDto security, bool addToBegin) { }
         }
@@ -195,6 +204,15 @@ namespace Product.FuturePro.Tests
             Assert.Equal(new[] { b }, await pushed.Task.WaitAsync(TimeSpan.FromSeconds(5)));
             Assert.Equal(new[] { b }, await list.Query());
             Assert.Equal(2, fake.Queries);
+
+            // A sync ends once the cache holds the answer, and what it hands out is a copy.
+            fake.Answer = new TaskCompletionSource<List<SecurityDto>>();
+            var sync = list.SyncNow();
+            Assert.False(sync.IsCompleted);
+            fake.Answer.SetResult(new List<SecurityDto> { a.ToDto() });
+            await sync;
+            list.SelfSecuities.Clear();
+            Assert.Equal(new[] { a }, list.SelfSecuities);
         }
 
         private class Blocks : BlockStockDataService, IBlockStockRpcService
@@ -230,16 +248,21 @@ namespace Product.FuturePro.Tests
         private class TradeData : TradeDataCenterDataService, ITradeDataCenterService
         {
             public List<OrderInfo> Orders = new List<OrderInfo>();
+            public Action Fetching;
             public new event Action<BrokerAccount, List<PositionInfo>> PositionUpdatedNotify;
             public new event Action<BrokerAccount, OrderInfo> OrderDataChanged;
-            public new List<OrderInfo> GetOrderInfos(BrokerAccount account) => Orders;
+            public new List<OrderInfo> GetOrderInfos(BrokerAccount account)
+            {
+                Fetching?.Invoke();
+                return Orders;
+            }
             public void PushPositions(BrokerAccount account, params string[] symbols) =>
                 PositionUpdatedNotify?.Invoke(account, symbols.Select(s => new PositionInfo { Symbol = s, BrokerAccount = account }).ToList());
             public void PushOrder(BrokerAccount account, OrderInfo order) => OrderDataChanged?.Invoke(account, order);
         }
 
         [Fact]
-        public void A_bulk_order_signal_replaces_the_cached_orders_before_it_is_passed_on()
+        public void A_bulk_order_signal_replaces_the_cached_orders_but_those_pushed_while_it_fetches_before_it_is_passed_on()
         {
             using var registry = new Registry();
             var fake = registry.Serve<ITradeDataCenterService>(new TradeData()) as TradeData;
@@ -256,6 +279,12 @@ namespace Product.FuturePro.Tests
             Assert.True(done.Wait(5000));
             Assert.Equal(new[] { "new" }, data.GetOrderInfos(Account("1")).Select(o => o.OrderID));
             Assert.True(data.AccountOrderDataCenterInited(Account("1")));
+
+            done.Reset();
+            fake.Fetching = () => fake.PushOrder(Account("1"), new OrderInfo { OrderID = "new", Symbol = "IH" });
+            fake.PushOrder(Account("1"), null);
+            Assert.True(done.Wait(5000));
+            Assert.Equal("IH", data.GetOrderInfos(Account("1")).Single().Symbol);
         }
 
         [Fact]
@@ -282,6 +311,7 @@ namespace Product.FuturePro.Tests
                 Assert.False(positions.Contains(held));
                 tradeData.PushPositions(Account("1"), "IF2406", "unknown");
                 Assert.True(positions.Contains(held));
+                Assert.True(new BpPositionStockHandler().Contains(held));
 
                 callers.RemoveTradeCaller(main, UseTraderMember.All);
                 Assert.False(positions.Contains(held));
