@@ -256,7 +256,7 @@ namespace Product.FuturePro
             };
             (SecurityHeader as IGetSecurityNameStock).GetSecurityName += (securityName) =>
             {
-                args.BlockID = Blocks.index_stocks_list.FirstOrDefault<Block>(it => it.name.Equals(securityName));
+                args.BlockID = Blocks.index_stocks_list.FirstOrDefault(it => it.name.Equals(securityName));
                 if (args.BlockID == null)
                 {
                     transBtn.Visibility = Visibility.Collapsed;

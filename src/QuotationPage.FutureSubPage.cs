@@ -177,7 +177,7 @@ namespace Product.FuturePro
             this.InitFutureIndexRowDefinitionHeight();
             this.IsVisibleChanged += IndexFutureSubPage_IsVisibleChanged;
             // Chains the handler onto any existing PreviewKeyDownAction rather than replacing it.
-            this.PreviewKeyDownAction = (Action<HotkeyEnum, object, KeyEventArgs>)Delegate.Combine(this.PreviewKeyDownAction, new Action<HotkeyEnum, object, KeyEventArgs>(SubPage_PreviewKeyDownAction));
+            this.PreviewKeyDownAction += SubPage_PreviewKeyDownAction;
 
             AppService.GetService<IConsoleEventService>().OpenCommunityTabEvent += OpenCommunityTab;
             // 行情回放
@@ -326,7 +326,7 @@ namespace Product.FuturePro
                 var marketSecurities = dataRec.securities.Where(dr => FuturesKindTypeClass.GetHomeSecurityTypeStr(dr.Code.ToString()) == FuturesKindTypeClass.GetHomeSecurityTypeStr(security.Code.ToString()) &&
                                         !dr.Code.ToString().Contains("7777") &&
                                         !dr.Code.ToString().Contains("8888") &&
-                                        !dr.Code.ToString().Contains("9999")).ToList<Security>();
+                                        !dr.Code.ToString().Contains("9999")).ToList();
 
                 (_indexSecuritiesWidget as ISecurityGrid).OutSetLocalSecurities(marketSecurities);
             }
@@ -360,7 +360,7 @@ namespace Product.FuturePro
                             {
                                 // Distinct guards against the same contract being listed twice
                                 // under one kind.
-                                List<Security> dicSecurityClone = dicSecurity.Where(p => p.Code.ToString().Contains("8888")).Distinct().ToList<Security>();
+                                List<Security> dicSecurityClone = dicSecurity.Where(p => p.Code.ToString().Contains("8888")).Distinct().ToList();
                                 if (dicSecurityClone.Count > 0)
                                 {
                                     listSecurity.AddRange(dicSecurityClone);
@@ -1680,7 +1680,7 @@ namespace Product.FuturePro
             // When no bottom tab is selected, the first visible tab is chosen, else tab 0.
             if (this.BottomContainer.SelectedIndex < 0)
             {
-                foreach (TabItem tabItem in this.BottomContainer.Items.Cast<TabItem>().Where<TabItem>((Func<TabItem, bool>)(nextitem => nextitem.IsVisible)))
+                foreach (TabItem tabItem in this.BottomContainer.Items.Cast<TabItem>().Where(nextitem => nextitem.IsVisible))
                 {
                     tabItem.IsSelected = true;
                     break;

@@ -1042,7 +1042,7 @@ namespace Product.FuturePro
                             // looks for the list entry by security, and falls back to names.
                             Paragraph.Inlines.Remove(container);
                             var query0 = MainControlList.Where(item => item.Securityzs.Equals(_name));
-                            List<TempItemInputBox> olist = query0.ToList<TempItemInputBox>();
+                            List<TempItemInputBox> olist = query0.ToList();
                             try
                             {
                                 if (olist.Count != 0)
@@ -1098,7 +1098,7 @@ namespace Product.FuturePro
                                         if (listmain.Count != 0)
                                         {
                                             var query = MainControlList.Where(item => item.Name.Equals(listmain[0]));
-                                            List<TempItemInputBox> rlist = query.ToList<TempItemInputBox>();
+                                            List<TempItemInputBox> rlist = query.ToList();
                                             if (rlist.Count != 0)
                                             {
                                                 var rt = rlist[0];
@@ -1870,7 +1870,7 @@ namespace Product.FuturePro
                                             // null, the catch drops the first Run instead, which
                                             // keeps the two lists the same length.
                                             var q = this.TxtInputList.Where(item => item.Tag.Equals(itemRemove.Securityzs));
-                                            var tomodify = q.ToList<Run>();
+                                            var tomodify = q.ToList();
                                             TxtInputList.Remove(tomodify[0]);
                                         }
 
@@ -1892,7 +1892,7 @@ namespace Product.FuturePro
                                     // The first match is taken; an empty match throws, and the
                                     // surrounding catch swallows that.
                                     var query2 = AllControlList.Where(item => item.Sec.Code.ToString().Equals(itemSecurity.Code.ToString()));
-                                    ItemControl remove = query2.ToList<ItemControl>()[0];
+                                    ItemControl remove = query2.ToList()[0];
                                     // Removing the item from AllControlList raises Remove there,
                                     // which returns it to its source grid.
                                     AllControlList.Remove(remove);

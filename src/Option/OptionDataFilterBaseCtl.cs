@@ -213,19 +213,18 @@ namespace Product.FuturePro.Option
 		{
 			if (this.AllOptionBtnList.Count == 0)
 				return;
-			double num1 = 0.0;
-			int num2 = 0;
+			double usedWidth = 0.0;
+			int fittingCount = 0;
 			foreach (OptionButtonModel optionButton in this.AllOptionBtnList)
 			{
-				double num3 = this.GetBtnModelItemWidth(optionButton);
-				num1 += num3;
-				if (totalWidth < num1)
+				usedWidth += this.GetBtnModelItemWidth(optionButton);
+				if (totalWidth < usedWidth)
 					break;
-				++num2;
+				++fittingCount;
 			}
 			// Fewer than three buttons, or all of them fitting, means nothing folds and the combo
 			// box is hidden.
-			if (num2 == this.AllOptionBtnList.Count || this.AllOptionBtnList.Count < 3)
+			if (fittingCount == this.AllOptionBtnList.Count || this.AllOptionBtnList.Count < 3)
 			{
 				this.UpdateBtnListLayout(this.AllOptionBtnList.Count);
 				if (this.FoldModelComBox != null)
@@ -237,9 +236,9 @@ namespace Product.FuturePro.Option
 			{
 				// This avoids a "more" list with a single entry. With 5 buttons of which 4 fit, 3
 				// stay flat and 2 are folded.
-				if (num2 > 1 && num2 == this.AllOptionBtnList.Count - 1)
-					--num2;
-				this.UpdateBtnListLayout(num2);
+				if (fittingCount > 1 && fittingCount == this.AllOptionBtnList.Count - 1)
+					--fittingCount;
+				this.UpdateBtnListLayout(fittingCount);
 				this.FoldOptionBtnList.Add(new OptionButtonModel()
 				{
 					ComboboxText = OptionDataFilterBaseCtl.MORE
@@ -479,7 +478,7 @@ namespace Product.FuturePro.Option
 				{
 					// Month keys sort as strings. Four-digit yyMM values sort in date order, for
 					// example "2403" before "2412".
-					monthList = monthList.OrderBy<string, string>((Func<string, string>)(x => x)).ToList<string>();
+					monthList = monthList.OrderBy(x => x).ToList();
 					foreach (string str in monthList)
 					{
 						string key = OptionCommon.GetSecuirtyKey(belongSecurity, str, isSerialOption);
@@ -601,15 +600,15 @@ namespace Product.FuturePro.Option
 				return;
 			if (this._config.OrderAscending)
 			{
-				this._exercisePriceDic[key] = exerciseList.OrderBy(item => item, (IComparer<string>)new ExerciseKeyComparer()).ToList();
-				this._callExercisePriceDic[key] = callExePriceDic.OrderBy<KeyValuePair<Security, string>, string>(d => d.Value, (IComparer<string>)new ExerciseKeyComparer()).ToDictionary(d => d.Key, d => d.Value);
-				this._putExercisePriceDic[key] = putExePriceDic.OrderBy<KeyValuePair<Security, string>, string>(d => d.Value, (IComparer<string>)new ExerciseKeyComparer()).ToDictionary(d => d.Key, d => d.Value);
+				this._exercisePriceDic[key] = exerciseList.OrderBy(item => item, new ExerciseKeyComparer()).ToList();
+				this._callExercisePriceDic[key] = callExePriceDic.OrderBy(d => d.Value, new ExerciseKeyComparer()).ToDictionary(d => d.Key, d => d.Value);
+				this._putExercisePriceDic[key] = putExePriceDic.OrderBy(d => d.Value, new ExerciseKeyComparer()).ToDictionary(d => d.Key, d => d.Value);
 			}
 			else
 			{
-				this._exercisePriceDic[key] = exerciseList.OrderByDescending(item => item, (IComparer<string>)new ExerciseKeyComparer()).ToList();
-				this._callExercisePriceDic[key] = callExePriceDic.OrderByDescending<KeyValuePair<Security, string>, string>(d => d.Value, (IComparer<string>)new ExerciseKeyComparer()).ToDictionary(d => d.Key, d => d.Value);
-				this._putExercisePriceDic[key] = putExePriceDic.OrderByDescending<KeyValuePair<Security, string>, string>(d => d.Value, (IComparer<string>)new ExerciseKeyComparer()).ToDictionary(d => d.Key, d => d.Value);
+				this._exercisePriceDic[key] = exerciseList.OrderByDescending(item => item, new ExerciseKeyComparer()).ToList();
+				this._callExercisePriceDic[key] = callExePriceDic.OrderByDescending(d => d.Value, new ExerciseKeyComparer()).ToDictionary(d => d.Key, d => d.Value);
+				this._putExercisePriceDic[key] = putExePriceDic.OrderByDescending(d => d.Value, new ExerciseKeyComparer()).ToDictionary(d => d.Key, d => d.Value);
 			}
 		}
 
@@ -624,23 +623,23 @@ namespace Product.FuturePro.Option
 		  Dictionary<string, Dictionary<Security, double>> putVolatilityDic,
 		  Dictionary<string, Dictionary<Security, double>> putRiseFallDic)
 		{
-			if (callVolumeDic.TryGetValue(key, out var dictionary1))
-				this._callVolumeDic[key] = dictionary1.OrderByDescending<KeyValuePair<Security, double>, double>(d => d.Value).ToDictionary(d => d.Key, d => d.Value);
-			if (putVolumeDic.TryGetValue(key, out var dictionary2))
-				this._putVolumeDic[key] = dictionary2.OrderByDescending<KeyValuePair<Security, double>, double>(d => d.Value).ToDictionary(d => d.Key, d => d.Value);
-			if (callPostionDic.TryGetValue(key, out var dictionary3))
-				this._callPostionDic[key] = dictionary3.OrderByDescending<KeyValuePair<Security, double>, double>(d => d.Value).ToDictionary(d => d.Key, d => d.Value);
-			if (putPostionDic.TryGetValue(key, out var dictionary4))
-				this._putPostionDic[key] = dictionary4.OrderByDescending<KeyValuePair<Security, double>, double>(d => d.Value).ToDictionary(d => d.Key, d => d.Value);
-			if (callVolatilityDic.TryGetValue(key, out var dictionary5))
-				this._callVolatilityDic[key] = dictionary5.OrderByDescending<KeyValuePair<Security, double>, double>(d => d.Value).ToDictionary(d => d.Key, d => d.Value);
-			if (putVolatilityDic.TryGetValue(key, out var dictionary6))
-				this._putVolatilityDic[key] = dictionary6.OrderByDescending<KeyValuePair<Security, double>, double>(d => d.Value).ToDictionary(d => d.Key, d => d.Value);
-			if (callRiseFallDic.TryGetValue(key, out var dictionary7))
-				this._callRiseFallDic[key] = dictionary7.OrderByDescending<KeyValuePair<Security, double>, double>(d => d.Value).ToDictionary(d => d.Key, d => d.Value);
-			if (!putRiseFallDic.TryGetValue(key, out var dictionary8))
+			if (callVolumeDic.TryGetValue(key, out var callVolumes))
+				this._callVolumeDic[key] = callVolumes.OrderByDescending(d => d.Value).ToDictionary(d => d.Key, d => d.Value);
+			if (putVolumeDic.TryGetValue(key, out var putVolumes))
+				this._putVolumeDic[key] = putVolumes.OrderByDescending(d => d.Value).ToDictionary(d => d.Key, d => d.Value);
+			if (callPostionDic.TryGetValue(key, out var callPositions))
+				this._callPostionDic[key] = callPositions.OrderByDescending(d => d.Value).ToDictionary(d => d.Key, d => d.Value);
+			if (putPostionDic.TryGetValue(key, out var putPositions))
+				this._putPostionDic[key] = putPositions.OrderByDescending(d => d.Value).ToDictionary(d => d.Key, d => d.Value);
+			if (callVolatilityDic.TryGetValue(key, out var callVolatilities))
+				this._callVolatilityDic[key] = callVolatilities.OrderByDescending(d => d.Value).ToDictionary(d => d.Key, d => d.Value);
+			if (putVolatilityDic.TryGetValue(key, out var putVolatilities))
+				this._putVolatilityDic[key] = putVolatilities.OrderByDescending(d => d.Value).ToDictionary(d => d.Key, d => d.Value);
+			if (callRiseFallDic.TryGetValue(key, out var callRiseFalls))
+				this._callRiseFallDic[key] = callRiseFalls.OrderByDescending(d => d.Value).ToDictionary(d => d.Key, d => d.Value);
+			if (!putRiseFallDic.TryGetValue(key, out var putRiseFalls))
 				return;
-			this._putRiseFallDic[key] = dictionary8.OrderByDescending<KeyValuePair<Security, double>, double>(d => d.Value).ToDictionary(d => d.Key, d => d.Value);
+			this._putRiseFallDic[key] = putRiseFalls.OrderByDescending(d => d.Value).ToDictionary(d => d.Key, d => d.Value);
 		}
 
 		protected virtual async Task UpdateFinancialMonth(
@@ -840,8 +839,8 @@ namespace Product.FuturePro.Option
 		{
 			if (callDataDic.ContainsKey(key) && callDataDic[key].Count > 0 && (putDataDic.ContainsKey(key) && putDataDic[key].Count > 0))
 			{
-				Dictionary<Security, double> dictionary1 = new Dictionary<Security, double>();
-				Dictionary<Security, double> dictionary2 = new Dictionary<Security, double>();
+				Dictionary<Security, double> callRanking = new Dictionary<Security, double>();
+				Dictionary<Security, double> putRanking = new Dictionary<Security, double>();
 				switch (optionType)
 				{
 					case Hevo.Interface.PaintGridInterface.OptionType.OutMoney:
@@ -849,51 +848,50 @@ namespace Product.FuturePro.Option
 						foreach (KeyValuePair<Security, double> keyValuePair in callDataDic[key])
 						{
 							if (callFilterData.ContainsKey(keyValuePair.Key))
-								dictionary1.Add(keyValuePair.Key, keyValuePair.Value);
+								callRanking.Add(keyValuePair.Key, keyValuePair.Value);
 						}
 						foreach (KeyValuePair<Security, double> keyValuePair in putDataDic[key])
 						{
 							if (putFilterData.ContainsKey(keyValuePair.Key))
-								dictionary2.Add(keyValuePair.Key, keyValuePair.Value);
+								putRanking.Add(keyValuePair.Key, keyValuePair.Value);
 						}
 						break;
 					default:
-						dictionary1 = callDataDic[key];
-						dictionary2 = putDataDic[key];
+						callRanking = callDataDic[key];
+						putRanking = putDataDic[key];
 						break;
 				}
-				// Takes at most filterNum entries per side. With 12 calls and filterNum 5, num1 is
+				// Takes at most filterNum entries per side. With 12 calls and filterNum 5, callCount is
 				// 5; with 3 calls it is 3.
-				int num1 = dictionary1.Count > filterNum ? filterNum : dictionary1.Count;
-				int num2 = dictionary2.Count > filterNum ? filterNum : dictionary2.Count;
+				int callCount = callRanking.Count > filterNum ? filterNum : callRanking.Count;
+				int putCount = putRanking.Count > filterNum ? filterNum : putRanking.Count;
 
 				if (this._optionGridCtl.OptionKind != OptionKindType.Put)
 				{
 					// If the only ranked entry has value 0, the ranking says nothing. The strike
 					// nearest the last price is used instead. With strikes 2.9, 3.0 and 3.2 and a
 					// last price of 3.04, 3.0 is chosen.
-					if (num1 == 1 && (isAscent ? dictionary1.Last().Value == 0.0 : dictionary1.First().Value == 0.0))
+					if (callCount == 1 && (isAscent ? callRanking.Last().Value == 0.0 : callRanking.First().Value == 0.0))
 					{
-						KeyValuePair<Security, double> keyValuePair1 = callFilterData.ToDictionary<KeyValuePair<Security, double>, Security, double>((Func<KeyValuePair<Security, double>, Security>)(item => item.Key), (Func<KeyValuePair<Security, double>, double>)(item => Math.Abs(item.Value - lastPrice))).OrderBy<KeyValuePair<Security, double>, double>((Func<KeyValuePair<Security, double>, double>)(item => item.Value)).ToList<KeyValuePair<Security, double>>().First<KeyValuePair<Security, double>>();
-						KeyValuePair<Security, double> keyValuePair2 = new KeyValuePair<Security, double>(keyValuePair1.Key, callFilterData[keyValuePair1.Key]);
-						double val = keyValuePair2.Value;
-						string str1 = val.ToString();
+						KeyValuePair<Security, double> nearest = callFilterData.ToDictionary(item => item.Key, item => Math.Abs(item.Value - lastPrice)).OrderBy(item => item.Value).First();
+						KeyValuePair<Security, double> nearestStrike = new KeyValuePair<Security, double>(nearest.Key, callFilterData[nearest.Key]);
+						string exercisePriceKey = nearestStrike.Value.ToString();
 						string name;
-						if (this._securityNameDic.TryGetValue(keyValuePair2.Key, out name) && name.EndsWith('A'))
-							str1 += "A";
-						callExercisePriceDic.Add(keyValuePair2.Key, str1);
+						if (this._securityNameDic.TryGetValue(nearestStrike.Key, out name) && name.EndsWith('A'))
+							exercisePriceKey += "A";
+						callExercisePriceDic.Add(nearestStrike.Key, exercisePriceKey);
 						if (this._optionGridCtl.OptionKind == OptionKindType.Call)
-							exerciseList.Add(str1);
+							exerciseList.Add(exercisePriceKey);
 					}
 					else
 					{
 						// The ranking dictionaries are ordered by descending value, so ascending
 						// order takes from the end and descending from the start.
-						foreach (KeyValuePair<Security, double> keyValuePair in isAscent ? dictionary1.TakeLast(num1).ToList() : dictionary1.Take(num1).ToList())
+						foreach (KeyValuePair<Security, double> keyValuePair in isAscent ? callRanking.TakeLast(callCount).ToList() : callRanking.Take(callCount).ToList())
 						{
-							if (callFilterData.TryGetValue(keyValuePair.Key, out var num3))
+							if (callFilterData.TryGetValue(keyValuePair.Key, out var exercisePrice))
 							{
-								string strExercisePriceKey = num3.ToString();
+								string strExercisePriceKey = exercisePrice.ToString();
 								string name;
 								if (this._securityNameDic.TryGetValue(keyValuePair.Key, out name) && name.EndsWith('A'))
 									strExercisePriceKey += "A";
@@ -906,39 +904,38 @@ namespace Product.FuturePro.Option
 				}
 				if (this._optionGridCtl.OptionKind != OptionKindType.Call)
 				{
-					if (num2 == 1 && (isAscent ? dictionary2.Last().Value == 0.0 : dictionary2.First().Value == 0.0))
+					if (putCount == 1 && (isAscent ? putRanking.Last().Value == 0.0 : putRanking.First().Value == 0.0))
 					{
-						KeyValuePair<Security, double> keyValuePair1 = putFilterData.ToDictionary<KeyValuePair<Security, double>, Security, double>((Func<KeyValuePair<Security, double>, Security>)(item => item.Key), (Func<KeyValuePair<Security, double>, double>)(item => Math.Abs(item.Value - lastPrice))).OrderBy<KeyValuePair<Security, double>, double>((Func<KeyValuePair<Security, double>, double>)(item => item.Value)).ToList<KeyValuePair<Security, double>>().First<KeyValuePair<Security, double>>();
-						KeyValuePair<Security, double> keyValuePair2 = new KeyValuePair<Security, double>(keyValuePair1.Key, putFilterData[keyValuePair1.Key]);
-						double val = keyValuePair2.Value;
-						string str1 = val.ToString();
-						if (this._securityNameDic.TryGetValue(keyValuePair2.Key, out var name) && name.EndsWith('A'))
-							str1 += "A";
-						putExercisePriceDic[keyValuePair2.Key] = str1;
-						if (!callExercisePriceDic.ContainsValue(str1))
+						KeyValuePair<Security, double> nearest = putFilterData.ToDictionary(item => item.Key, item => Math.Abs(item.Value - lastPrice)).OrderBy(item => item.Value).First();
+						KeyValuePair<Security, double> nearestStrike = new KeyValuePair<Security, double>(nearest.Key, putFilterData[nearest.Key]);
+						string exercisePriceKey = nearestStrike.Value.ToString();
+						if (this._securityNameDic.TryGetValue(nearestStrike.Key, out var name) && name.EndsWith('A'))
+							exercisePriceKey += "A";
+						putExercisePriceDic[nearestStrike.Key] = exercisePriceKey;
+						if (!callExercisePriceDic.ContainsValue(exercisePriceKey))
 						{
 							// A put strike with no matching call gets a placeholder call row
 							// marked isUnsurpport. This keeps both sides on the same strike rows.
-							callExercisePriceDic[new Security(Markets.ReverseForeignExchange, keyValuePair2.Value.ToString())
+							callExercisePriceDic[new Security(Markets.ReverseForeignExchange, nearestStrike.Value.ToString())
 							{
 								isUnsurpport = true
-							}] = str1;
+							}] = exercisePriceKey;
 						}
 						if (this._optionGridCtl.OptionKind == OptionKindType.Put)
-							exerciseList.Add(str1);
+							exerciseList.Add(exercisePriceKey);
 					}
 					else
 					{
-						foreach (KeyValuePair<Security, double> keyValuePair in isAscent ? dictionary2.TakeLast(num2).ToList() : dictionary2.Take(num2).ToList())
+						foreach (KeyValuePair<Security, double> keyValuePair in isAscent ? putRanking.TakeLast(putCount).ToList() : putRanking.Take(putCount).ToList())
 						{
-							if (putFilterData.TryGetValue(keyValuePair.Key, out var num3))
+							if (putFilterData.TryGetValue(keyValuePair.Key, out var exercisePrice))
 							{
-								string strExercisePriceKey = num3.ToString();
+								string strExercisePriceKey = exercisePrice.ToString();
 								if (this._securityNameDic.TryGetValue(keyValuePair.Key, out var name) && name.EndsWith('A'))
 									strExercisePriceKey += "A";
 								putExercisePriceDic[keyValuePair.Key] = strExercisePriceKey;
 								if (this._optionGridCtl.OptionKind != OptionKindType.Put && !callExercisePriceDic.ContainsValue(strExercisePriceKey))
-									callExercisePriceDic[new Security(Markets.ReverseForeignExchange, num3.ToString())
+									callExercisePriceDic[new Security(Markets.ReverseForeignExchange, exercisePrice.ToString())
 									{
 										isUnsurpport = true
 									}] = strExercisePriceKey;
@@ -965,14 +962,14 @@ namespace Product.FuturePro.Option
 				if (this._config.OrderAscending)
 				{
 					// This re-sort compares strike keys with ExerciseKeyComparer.
-					exerciseList = exerciseList.OrderBy<string, string>((Func<string, string>)(x => x), (IComparer<string>)new ExerciseKeyComparer()).ToList<string>();
-					callExercisePriceDic = callExercisePriceDic.OrderBy<KeyValuePair<Security, string>, string>((Func<KeyValuePair<Security, string>, string>)(item => item.Value), (IComparer<string>)new ExerciseKeyComparer()).ToDictionary<KeyValuePair<Security, string>, Security, string>((Func<KeyValuePair<Security, string>, Security>)(d => d.Key), (Func<KeyValuePair<Security, string>, string>)(d => d.Value));
-					putExercisePriceDic = putExercisePriceDic.OrderBy<KeyValuePair<Security, string>, string>((Func<KeyValuePair<Security, string>, string>)(item => item.Value), (IComparer<string>)new ExerciseKeyComparer()).ToDictionary<KeyValuePair<Security, string>, Security, string>((Func<KeyValuePair<Security, string>, Security>)(d => d.Key), (Func<KeyValuePair<Security, string>, string>)(d => d.Value));
+					exerciseList = exerciseList.OrderBy(x => x, new ExerciseKeyComparer()).ToList();
+					callExercisePriceDic = callExercisePriceDic.OrderBy(item => item.Value, new ExerciseKeyComparer()).ToDictionary(d => d.Key, d => d.Value);
+					putExercisePriceDic = putExercisePriceDic.OrderBy(item => item.Value, new ExerciseKeyComparer()).ToDictionary(d => d.Key, d => d.Value);
 					return;
 				}
-				exerciseList = exerciseList.OrderByDescending<string, string>((Func<string, string>)(x => x), (IComparer<string>)new ExerciseKeyComparer()).ToList<string>();
-				callExercisePriceDic = callExercisePriceDic.OrderByDescending<KeyValuePair<Security, string>, string>((Func<KeyValuePair<Security, string>, string>)(item => item.Value), (IComparer<string>)new ExerciseKeyComparer()).ToDictionary<KeyValuePair<Security, string>, Security, string>((Func<KeyValuePair<Security, string>, Security>)(d => d.Key), (Func<KeyValuePair<Security, string>, string>)(d => d.Value));
-				putExercisePriceDic = putExercisePriceDic.OrderByDescending<KeyValuePair<Security, string>, string>((Func<KeyValuePair<Security, string>, string>)(item => item.Value), (IComparer<string>)new ExerciseKeyComparer()).ToDictionary<KeyValuePair<Security, string>, Security, string>((Func<KeyValuePair<Security, string>, Security>)(d => d.Key), (Func<KeyValuePair<Security, string>, string>)(d => d.Value));
+				exerciseList = exerciseList.OrderByDescending(x => x, new ExerciseKeyComparer()).ToList();
+				callExercisePriceDic = callExercisePriceDic.OrderByDescending(item => item.Value, new ExerciseKeyComparer()).ToDictionary(d => d.Key, d => d.Value);
+				putExercisePriceDic = putExercisePriceDic.OrderByDescending(item => item.Value, new ExerciseKeyComparer()).ToDictionary(d => d.Key, d => d.Value);
 				return;
 			}
 			// When either side has no ranking data for the key, the full unfiltered chain is used.
@@ -1307,7 +1304,7 @@ namespace Product.FuturePro.Option
 			// This returns the first call security of the first key, or the default Security when
 			// that dictionary is empty.
 			if (this._callExercisePriceDic.Count > 0)
-				security = this._callExercisePriceDic.FirstOrDefault<KeyValuePair<string, Dictionary<Security, string>>>().Value.FirstOrDefault<KeyValuePair<Security, string>>().Key;
+				security = this._callExercisePriceDic.FirstOrDefault().Value.FirstOrDefault().Key;
 			return security;
 		}
 
