@@ -137,7 +137,7 @@ namespace Product.FuturePro
             // id text matches one entry exactly.
             List<string> watches = personal_center.instance.GetValue("blocks/watches").Split(',').ToList();
             int k = 0;
-            bool flag = false;
+            bool isCurrentShown = false;
             foreach (var item in items)
             {
                 // k counts only the blocks that are not hidden, so hidden blocks do not consume a
@@ -167,7 +167,7 @@ namespace Product.FuturePro
                     if (item.id == current.id)
                     {
                         sub.IsChecked = true;
-                        flag = true;
+                        isCurrentShown = true;
 
                         title.Text = item.name;
                     }
@@ -181,7 +181,7 @@ namespace Product.FuturePro
                             if (k == 0)
                             {
                                 sub.IsChecked = true;
-                                flag = true;
+                                isCurrentShown = true;
                                 current = new Block(item.id, item.name);
                                 title.Text = item.name;
                             }
@@ -193,7 +193,7 @@ namespace Product.FuturePro
             // If the current block was not found among the visible blocks, the choice falls back
             // to the bad block with the default title, for example when the current block became
             // hidden.
-            if (!flag)
+            if (!isCurrentShown)
             {
                 title.Text = "其他";
                 this.current = Blocks.bad;

@@ -158,7 +158,7 @@ namespace Product.FuturePro
             }
             
             // 加载整个配置到缓存
-            var obj1 = this.Get<TConfig>(instanceName);
+            this.Get<TConfig>(instanceName);
             // 再次尝试从缓存读取
             if (TryGetFromCache<TConfig, TValue>(configKey, propertyPath, out TValue value))
             {

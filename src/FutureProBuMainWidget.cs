@@ -449,10 +449,10 @@ public class FutureProBuMainWidget : ProductWidget,
             {
                 return;
             }
-            bool flag = false;
+            bool isForced = false;
             if (msgs.Length > 2)
             {
-                bool.TryParse(msgs[2], out flag);
+                bool.TryParse(msgs[2], out isForced);
             }
             var args = new KeyboardElfResultCastArgs()
             {
@@ -464,7 +464,7 @@ public class FutureProBuMainWidget : ProductWidget,
             };
             // The same security as the one already shown in this window is ignored, unless force
             // is set.
-            if (Helpers.DicSecurity.TryGetValue(this._ownerWindow.ID, out var oldSecurity) && args.NewSecurity == oldSecurity && !flag)
+            if (Helpers.DicSecurity.TryGetValue(this._ownerWindow.ID, out var oldSecurity) && args.NewSecurity == oldSecurity && !isForced)
             {
                 return;
             }
@@ -489,7 +489,7 @@ public class FutureProBuMainWidget : ProductWidget,
             // force is set. Otherwise the message is dropped.
             if (!isNormalQuotationPage)
             {
-                if (!flag)
+                if (!isForced)
                 {
                     return;
                 }

@@ -368,8 +368,8 @@ namespace Product.FuturePro
             else if (AtL_Z_Window == null)
             {
                 bool bCheckHide = false;
-                string text1 = "确认要隐藏【示例交易终端】？重复操作将恢复显示。";
-                if (DialogWindowShow.NoTipShow(text1, out bCheckHide, "隐藏客户端", "隐藏", "取消") ==
+                string confirmText = "确认要隐藏【示例交易终端】？重复操作将恢复显示。";
+                if (DialogWindowShow.NoTipShow(confirmText, out bCheckHide, "隐藏客户端", "隐藏", "取消") ==
                     Hevo.UI.StandardWindows.StandardDialogResult.OK)
                 {
                     LayoutWindowManager.PrimaryWindow.WindowState = WindowState.Minimized;

@@ -475,7 +475,7 @@ namespace Product.FuturePro
             // This is true only until the first button is actually created. Entries with no
             // parsable block or no name do not use it up, so the first button that is shown is the
             // one checked.
-            bool flag = true;
+            bool isFirstButton = true;
             foreach (KeyValuePair<string, string> temp in new_enumer)
             {
                 Security sec = new Security("USTI", temp.Key);
@@ -531,14 +531,14 @@ namespace Product.FuturePro
                                     }
                                 }
                             };
-                            if (flag)
+                            if (isFirstButton)
                             {
                                 // Setting IsChecked in code does not raise Click. The charts and
                                 // navi_cz are therefore not switched by this line; the trend chart
                                 // already got its security above.
                                 toggle_button.IsChecked = true;
                             }
-                            flag = false;
+                            isFirstButton = false;
                         }
                     }
                 }

@@ -1317,16 +1317,16 @@ namespace Product.FuturePro
                 return;
 
             //判断是否本界面可选市场，只判断断交易所发送的交易退市场，与基础市场无关
-            bool flag = false;
+            bool isListedMarket = false;
              foreach (var item in _marketKindDic)
             {
                 if (item.Value.Any(m => m.ToString().IndexOf(market) == 1))
                 {
-                    flag = true;
+                    isListedMarket = true;
                     break;
                 }
             }
-            if (!flag)
+            if (!isListedMarket)
                 return;
 
             //判断两次变化是否相差1小时，避免重复下载
@@ -1344,7 +1344,7 @@ namespace Product.FuturePro
             _lastMarketChangedTime= nowTime;
 
             //重新下载
-            if (flag)
+            if (isListedMarket)
             {
                 //Stocklink
                 await Hevo.Sdk.StockLinkClass.instance.RequestStockLink();
