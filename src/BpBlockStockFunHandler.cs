@@ -171,13 +171,13 @@ namespace Product.FuturePro
             {
                 // The lock is taken only for the write, not the remote call. A reply that an
                 // invalidation overtook while the call was running is returned but not cached.
-                if (generation != _generation)
+                var blocks = dtos?.Select(d => d.ToModel()).ToList();
+                if (generation == _generation)
                 {
-                    return dtos?.Select(d => d.ToModel()).ToList() ?? new List<BlockStockSubItem>();
+                    _cachedBlockList = blocks;
+                    _isBlockListCacheValid = true;
                 }
-                _cachedBlockList = dtos?.Select(d => d.ToModel()).ToList();
-                _isBlockListCacheValid = true;
-                return _cachedBlockList?.ToList() ?? new List<BlockStockSubItem>();
+                return blocks?.ToList() ?? new List<BlockStockSubItem>();
             }
         }
         public int GetUnSystemBlockCount()

@@ -153,13 +153,13 @@ namespace Product.FuturePro
             newOptionConfigList.Insert(arg2, movedName);
             OptionPageConfigManager.Instance.MarketConfig.MarketSortList = newOptionConfigList;
             //更新_allOptionCollection
-            UpdateMarketSortOfPopup(arg1, arg2);
+            UpdateMarketSortOfPopup();
             // Tells the other registered popups about the same move by index. They apply it
             // through UpdateMarketSort, which follows the saved sort list.
             OptionPageConfigManager.Instance.UpdateMarketSortConfig(this, arg1, arg2);
         }
 
-        private void UpdateMarketSortOfPopup(int oldIndex, int newIndex)
+        private void UpdateMarketSortOfPopup()
         {
             // The popup may show fewer markets than the sort control, so its items are put in the
             // order of the saved sort list instead of moving by index.
@@ -204,7 +204,7 @@ namespace Product.FuturePro
 
         public void UpdateMarketSort(int oldIndex, int newIndex)
         {
-            UpdateMarketSortOfPopup(oldIndex, newIndex);
+            UpdateMarketSortOfPopup();
             if (_martketSortCtl != null)
             {
                 _martketSortCtl.UpdateMarketSortList(oldIndex, newIndex);
