@@ -236,7 +236,7 @@ namespace Product.FuturePro
 			{
 				// list_data is replaced before parsing, so a parse failure leaves it empty for
 				// later calls.
-				this.list_data = new List<AiSimilaityData>();
+				List<AiSimilaityData> requested_list = this.list_data = new List<AiSimilaityData>();
 				JObject obj = JObject.Parse(reply_data.data);
 
 				List<string> all_filelist = new List<string>();
@@ -259,6 +259,9 @@ namespace Product.FuturePro
 				// The reply object is built off the UI thread; the await resumes on it before the
 				// grids are updated.
 				Hevo.Core.SearchLikeSecurityReplyData searchLikeSecurityReplyData = await Task.Run(() => new Hevo.Core.SearchLikeSecurityReplyData(rsp_v2));
+				// A newer request replaced list_data while this one waited: its reply is dropped.
+				if (requested_list != this.list_data)
+					return;
 
 				this.DoReqplySubReqsecurityHandle(searchLikeSecurityReplyData);
 			}
