@@ -77,8 +77,8 @@ namespace Product.FuturePro
                 }
 
                 future.Containers.Add(layerData);
-                data = future;
             }
+            data = future;
         }
 
         public FuturesDiyLayoutJson()
