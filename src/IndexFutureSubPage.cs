@@ -716,9 +716,10 @@ namespace Product.FuturePro
         /// </summary>
         private void ShowDrawlineConfig()
         {
-            ChartConfigWindow.GetInstance().ShowDialogWithLayer();
-            // Index 3 selects the drawline page in the chart settings window.
+            // Index 3 selects the drawline page in the chart settings window. It is chosen before
+            // the modal window opens, as the show returns only when it has closed.
             ChartConfigWindow.GetInstance().SetSelectIndex(3);
+            ChartConfigWindow.GetInstance().ShowDialogWithLayer();
         }
         #endregion
 
