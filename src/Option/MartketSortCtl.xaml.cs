@@ -146,11 +146,11 @@ namespace Product.FuturePro.Option
         private void MainGrid_MouseUp(object sender, MouseButtonEventArgs e)
         {
             this.Cursor = Cursors.Arrow;
-            if (MarketRowPopup.IsOpen)
+            // A press with no movement never opened the drag label; it still releases the capture
+            // and clears the row it selected.
+            if (MarketRowPopup.IsOpen || _selectedRow != null)
             {
                 MarketRowPopup.IsOpen = false;
-                // Capture is released only when the drag label was open. A press with no movement
-                // keeps the capture and leaves the row selected.
                 MainGrid.ReleaseMouseCapture();
                 MainGrid.Focus();
                 
