@@ -208,11 +208,11 @@ namespace Product.FuturePro.Option
             {
                 if (r > 1)
                 {
-                    _filterNumber = r;
-                    // The count is stored before SelectedText is set, so listeners on
-                    // FilterNumberInputEvent see the new count and the preset highlights already
-                    // cleared.
+                    // The count is stored after SelectedText is set, which clears it when the text
+                    // matches a preset, so listeners on FilterNumberInputEvent see the new count and
+                    // the highlights already updated.
                     SelectedText = NumberInputTb.Text;
+                    _filterNumber = r;
                     FilterNumberInputEvent?.Invoke(r);
                 }
                 else
