@@ -68,7 +68,7 @@ namespace Product.FuturePro.Option
                 // Clearing the cached expiry forces GetOptionExpireDateTimeAsync to request the
                 // exercise day again for the new contract instead of reusing the old date.
                 _expireDateStr = string.Empty;
-                // UpdateSerialBtnStateAsync is async void and is not awaited, so _optionMarketStr
+                // UpdateSerialBtnStateAsync is not awaited here, so _optionMarketStr
                 // and the button visibility may still hold the previous contract's values when the
                 // checks below run.
                 UpdateSerialBtnStateAsync();
@@ -341,7 +341,9 @@ namespace Product.FuturePro.Option
                 percentagetext = string.Empty;
                 PriceBrush = string.Empty;
                 dateTimeStr = String.Empty;
-                var dateString = await GetOptionExpireDateTimeAsync();
+                // The push comes on the data thread; the lookup reads the option buttons, so it
+                // runs on the UI thread.
+                var dateString = await Dispatcher.InvokeAsync(GetOptionExpireDateTimeAsync).Task.Unwrap();
                 dateTimeStr = dateString;
                 // Price and colour are computed against the previous last price, and the text is
                 // updated only when GetSecurityPriceInfo reports a usable value.
@@ -371,20 +373,20 @@ namespace Product.FuturePro.Option
                 OptionSecurity = new Security(market, code);
             });
         }
-        private void NormalOptionBtn_MouseUp(object sender, MouseButtonEventArgs e)
+        private async void NormalOptionBtn_MouseUp(object sender, MouseButtonEventArgs e)
         {
             NormalOptionBtnModel.IsSelected = true;
             SerialOptionBtnModel.IsSelected = false;
-            UpdateSerialBtnStateAsync();
+            await UpdateSerialBtnStateAsync();
             _isSerial = false;
             var funcText = $"changeUnderlyingAsset('{_codeStr}','{_marketStr}','{_varietyCodeStr}','{_optionMarketStr}')";
             ExecuteWebJSFunction(funcText);
         }
-        private void SerialOptionBtn_MouseUp(object sender, MouseButtonEventArgs e)
+        private async void SerialOptionBtn_MouseUp(object sender, MouseButtonEventArgs e)
         {
             NormalOptionBtnModel.IsSelected = false;
             SerialOptionBtnModel.IsSelected = true;
-            UpdateSerialBtnStateAsync(true);
+            await UpdateSerialBtnStateAsync(true);
             _isSerial = true;
             var funcText = $"changeUnderlyingAsset('{_codeStr}','{_marketStr}','{_varietyCodeStr}','{_optionMarketStr}')";
             ExecuteWebJSFunction(funcText);
@@ -394,7 +396,7 @@ namespace Product.FuturePro.Option
         /// option market is taken from the first security of the selected kind, and an empty string
         /// means the contract has no options.
         /// </summary>
-        private async void UpdateSerialBtnStateAsync(bool isSerial = false)
+        private async Task UpdateSerialBtnStateAsync(bool isSerial = false)
         {
             List<Security> securities = await OptionCommon.GetOptionSecuritiesAsync(_security, false);
             List<Security> serialSecurities = await OptionCommon.GetOptionSecuritiesAsync(_security, true);
