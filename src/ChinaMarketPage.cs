@@ -2497,7 +2497,7 @@ namespace Product.FuturePro
                         // Expects the first extra parameter to be a Category. A missing entry
                         // gives a null Value, and the cast throws into the catch below.
                         var type = (Category)item.Value;
-                        if (type == Category.Industry)
+                        if (type == Category.Idea)
                         {
                             // SetTargetTabItem returns the header tab. Its content already exists
                             // because MakeASharesContent ran above if needed, so the _contentDic
@@ -2517,7 +2517,7 @@ namespace Product.FuturePro
                             }
                             IdeaBtn.TitleBlock.Text = args.BlockID.name;
                         }
-                        else if (type == Category.Region)
+                        else if (type == Category.Industry)
                         {
                             var hsa_tab = this._headerMain.SetTargetTabItem("Product.HsA");
                             if (industrySecurity.Key != null)
@@ -2533,7 +2533,7 @@ namespace Product.FuturePro
                             }
                             IndustryBtn.TitleBlock.Text = args.BlockID.name;
                         }
-                        else if (type == Category.Idea)
+                        else if (type == Category.Region)
                         {
                             var hsa_tab = this._headerMain.SetTargetTabItem("Product.HsA");
                             if (defalue.Key != null)
