@@ -343,13 +343,15 @@ namespace Product.FuturePro.QuoteReplayBar
                         break;
                     // 回放状态：等待通知选择时间
                     case QuoteRepaly_Status_RequestTime:
-                        QuoteReplayStatus = QuoteReplayStatus_RequestTime;
+                        // This runs off the UI thread: the bar's state and the pickers and rate it
+                        // reads are reached on the UI thread.
+                        Execute.OnUIThread(() => QuoteReplayStatus = QuoteReplayStatus_RequestTime);
                         Task.Run(async () => //在播放速率改变时，应该先禁用播放速率的下拉框，并等待速率改变指令结束后再重新开启，否则界面会卡顿
                         {
-                            bool changeSealsRateResult = await QuoteReplayManager.SetSpeedRateAsync(CurrentHandle, GetCurrentReplayRate());
+                            bool changeSealsRateResult = await QuoteReplayManager.SetSpeedRateAsync(CurrentHandle, Dispatcher.Invoke(GetCurrentReplayRate));
                         });
 
-                        QuoteReplayManager.SendCommand(CurrentHandle, QuoteReplayCMD.CHANGE_TIME, GetReplayControlTime(ReplayTimeType.BeginTime), GetReplayControlTime(ReplayTimeType.EndTime));
+                        QuoteReplayManager.SendCommand(CurrentHandle, QuoteReplayCMD.CHANGE_TIME, Dispatcher.Invoke(() => GetReplayControlTime(ReplayTimeType.BeginTime)), Dispatcher.Invoke(() => GetReplayControlTime(ReplayTimeType.EndTime)));
                         async Task WaitPageReadyAndSendCommand()
                         {
                             const int WaitReadyTimes = 10;
@@ -368,7 +370,7 @@ namespace Product.FuturePro.QuoteReplayBar
                         break;
                     // 回放状态：正在回放
                     case QuoteRepaly_Status_Item:
-                        QuoteReplayStatus = QuoteReplayStatus_Play;
+                        Execute.OnUIThread(() => QuoteReplayStatus = QuoteReplayStatus_Play);
                         var time = QuoteReplayManager.GetReplayingTime(CurrentHandle);
                         if (quoteMinutePageWidget != null)
                         {
@@ -381,7 +383,7 @@ namespace Product.FuturePro.QuoteReplayBar
                         break;
                     // 回放状态：完成
                     case QuoteRepaly_Status_RequestCompleted:
-                        QuoteReplayStatus = QuoteReplayStatus_Realtime;
+                        Execute.OnUIThread(() => QuoteReplayStatus = QuoteReplayStatus_Realtime);
                         Execute.OnUIThread(() =>
                         {
                             StatusBlockHide();
@@ -483,7 +485,7 @@ namespace Product.FuturePro.QuoteReplayBar
                         break;
                     // 回放状态：手动暂停
                     case QuoteRepaly_Status_Pause:
-                        QuoteReplayStatus = QuoteReplayStatus_Pause;
+                        Execute.OnUIThread(() => QuoteReplayStatus = QuoteReplayStatus_Pause);
                         await WaitQuoteMinutePageReady();
                         if (quoteMinutePageWidget is { IsReady: true })
                         {
@@ -496,7 +498,7 @@ namespace Product.FuturePro.QuoteReplayBar
                         break;
                     // 回放状态：恢复正常
                     case QuoteRepaly_Status_Resume:
-                        QuoteReplayStatus = QuoteReplayStatus_Play;
+                        Execute.OnUIThread(() => QuoteReplayStatus = QuoteReplayStatus_Play);
                         break;
                     // 回放状态：跳时间
                     case QuoteRepaly_Status_JumpTime:
