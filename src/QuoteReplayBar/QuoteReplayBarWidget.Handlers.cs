@@ -383,9 +383,9 @@ namespace Product.FuturePro.QuoteReplayBar
                         break;
                     // 回放状态：完成
                     case QuoteRepaly_Status_RequestCompleted:
-                        Execute.OnUIThread(() => QuoteReplayStatus = QuoteReplayStatus_Realtime);
                         Execute.OnUIThread(() =>
                         {
+                            QuoteReplayStatus = QuoteReplayStatus_Realtime;
                             StatusBlockHide();
                         });
                         QuoteReplayManager.Instance.IsReplayMessage = false;
